@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using strange.extensions.injector.api;
+using GalraLio.MyGym.Core.Network;
+using GalraLio.MyGym.Core.PlatformSpecific;
+using GalraLio.MyGym.Core.Social.Networks;
+using UnityEngine;
+
+namespace GalraLio.MyGym.Core.Social
+{
+    /// <summary>
+    /// Holds the registered social networks and answers lookups over them; the list is never filled
+    /// in this class, so every lookup returns null or empty until something else adds to it.
+    /// </summary>
+    public class SocialManager : ISocialManager
+    {
+        [Inject]
+        public ISocialNetworksProvider SocialNetworksProvider { get; set; }
+
+        [Inject]
+        public IInjectionBinder Binder { get; set; }
+
+        [Inject]
+        public IServerApi ServerApi { get; set; }
+
+        private readonly List<SocialNetwork> networks = new List<SocialNetwork>();
+
+        public bool IsInitialized { get; private set; }
+
+        public SocialNetwork Get<T>() where T : SocialNetwork
+        {
+            // Returns the first network assignable to T, so a subclass also matches a query for
+            // its base type.
+            return networks.FirstOrDefault(network => network is T);
+        }
+
+        public List<SocialNetwork> GetAll(Predicate<SocialNetwork> rule, bool onlyLoggedIn = true)
+        {
+            // The login filter runs before the caller's rule, so by default the rule only sees
+            // networks in the LoggedInAndSynced state.
+            return networks
+                .Where(network => !onlyLoggedIn || network.State == SocialNetworkState.LoggedInAndSynced)
+                .Where(network => rule(network))
+                .ToList();
+        }
+
+        public List<SocialNetwork> GetAll()
+        {
+            // Returns a copy, so callers can change the result without touching the internal list.
+            return networks.ToList();
+        }
+
+        public void SignOutEveryWhere()
+        {
+            foreach (var network in networks)
+            {
+                network.SignOut();
+            }
+        }
+
+        public SocialNetwork Get(SocialNetworkType type)
+        {
+            return networks.FirstOrDefault(network => network.Type == type);
+        }
+    }
+}

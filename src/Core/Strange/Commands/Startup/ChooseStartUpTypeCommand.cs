@@ -1,0 +1,182 @@
+using GalraLio.MyGym.Core.Analytics;
+using GalraLio.MyGym.Core.Common.CoroutineProvider;
+using GalraLio.MyGym.Core.Common.IO.FileIO;
+using GalraLio.MyGym.Core.EventSystem;
+using GalraLio.MyGym.Core.Network;
+using GalraLio.MyGym.Core.Strange.Commands;
+using GalraLio.MyGym.Core.Strange.Commands.Tutorial;
+using GalraLio.MyGym.Core.Strange.Signals;
+using GalraLio.MyGym.Core.Strange.Signals.TimeMachine;
+using GalraLio.MyGym.Core.Strange.DomainSpecificSignals;
+using GalraLio.MyGym.Logic.Achievements;
+using GalraLio.MyGym.Logic.Achievements.Core;
+using GalraLio.MyGym.Logic.Core.Config;
+using GalraLio.MyGym.Logic.Core.Multitouch;
+using GalraLio.MyGym.Logic.Core.Purchasing;
+using GalraLio.MyGym.Logic.Core.Saves;
+using GalraLio.MyGym.Logic.Core.Sync;
+using GalraLio.MyGym.Logic.Core.Times;
+using GalraLio.MyGym.Logic.Currencies;
+using GalraLio.MyGym.Logic.Daily;
+using GalraLio.MyGym.Logic.Duels;
+using GalraLio.MyGym.Logic.Estates;
+using GalraLio.MyGym.Logic.Hints;
+using GalraLio.MyGym.Logic.Homeland;
+using GalraLio.MyGym.Logic.Opponents;
+using GalraLio.MyGym.Logic.Player.Passport;
+using GalraLio.MyGym.Logic.Player.Profiles;
+using GalraLio.MyGym.Logic.Player.Wallet;
+using GalraLio.MyGym.Logic.PlayerProfile;
+using GalraLio.MyGym.Logic.Time;
+using GalraLio.MyGym.Logic.Tutorial;
+using GalraLio.MyGym.Logic.Tutorial.Core;
+using GalraLio.MyGym.Logic.Workouts;
+using GalraLio.MyGym.Plugins.Data;
+using GalraLio.MyGym.Presentation.Estates;
+using GalraLio.MyGym.View.Base;
+using GalraLio.MyGym.View.Purchase;
+using GalraLio.MyGym.View.Purchase.View;
+using GalraLio.MyGym.View.UI.Windows.General;
+using GalraLio.Utils;
+using GalraLio.Utils.Extensions;
+using strange.extensions.command.impl;
+using Fabric.Crashlytics;
+using GalraLio.MyGym.Logic.Core.Disassembling;
+using strange.extensions.context.api;
+using GalraLio.Research.PerfectRandom;
+using GalraLio.MyGym.Logic.Core.Sound;
+using GalraLio.MyGym.Logic.Core.Sound.SoundLocations;
+using GalraLio.MyGym.Logic.Core.Sound.SoundCues;
+using GalraLio.MyGym.Logic.Core.Sound.SoundEffects;
+using GalraLio.MyGym.Logic.Seasons;
+using GalraLio.MyGym.Logic.Core.Limit;
+using GalraLio.MyGym.Presentation.Providers.Internals;
+using GalraLio.MyGym.View.UI.Windows.Profiles;
+using GalraLio.MyGym.Core.Strange.Commands.Travels;
+using GalraLio.MyGym.Logic.Core.Emotions;
+using GalraLio.MyGym.View.Interactive;
+using GalraLio.MyGym.Core.Strange.Commands.Technical;
+using GalraLio.MyGym.View.OpponentGym.Area;
+using GalraLio.MyGym.Logic.Common.StaticTouch;
+using GalraLio.MyGym.Logic.Workouts.Animator;
+using GalraLio.MyGym.Logic.Common.StaticTouch.ColliderTouchReceivers;
+using UnityEngine.EventSystems;
+using GalraLio.MyGym.Logic.Common.StaticTouch.ClickableHandlers;
+using GalraLio.MyGym.Core.Storage;
+using GalraLio.MyGym.Logic.Storables.Modifying;
+using GalraLio.MyGym.Logic.Storables.Touch;
+using GalraLio.MyGym.Logic.Mediator;
+using GalraLio.MyGym.Logic.Storables.Modifying.RestrictionLogic;
+using GalraLio.MyGym.Logic.World;
+using ModestTree;
+using GalraLio.MyGym.View.CollectableResource;
+using GalraLio.MyGym.View.Opponent;
+using GalraLio.MyGym.View.UI.DragSystem.Drags;
+using GalraLio.MyGym.Logic.DailyBonus;
+using GalraLio.MyGym.Logic.Achievements.Database.Guides;
+using GalraLio.MyGym.Logic.Opponents.Skills;
+using GalraLio.MyGym.Data.Loc;
+using GalraLio.Utils.Interval;
+using GalraLio.MyGym.Presentation.Common;
+using GalraLio.MyGym.Logic.Opponents.PickUp;
+using GalraLio.MyGym.Logic.Core.Localization;
+using UnityEngine;
+using UnityEngine.UI;
+using System.Security.Cryptography;
+using System;
+
+namespace GalraLio.MyGym.Core.Strange.Commands.Startup {
+    /// <summary>
+    /// Chooses between the first-launch and the returning-user startup sequence, and makes sure a
+    /// client id exists.
+    /// </summary>
+    public class ChooseStartUpTypeCommand : Command {
+        [Inject] public LocallySavedData Data { get; set; }
+        [Inject] public Logic.Core.Game Game { get; set; }
+        [Inject] public IAnalytics Analytics { get; set; }
+        [Inject("Offline")] public ISaveIoWorker SaveWorker { get; set; }
+        [Inject] public LocalNetworkData LocalNetworkData { get; set; }
+        [Inject] public InitialStartUpSequence InitialStartUpSequence { get; set; }
+        [Inject] public UsualStartupSequence UsualStartupSequence { get; set; }
+
+        private static readonly int clientIdBytesLength = 18;     // 144 bits
+
+        public override void Execute() {
+            // Read-only mode always uses the usual startup and skips the local data check.
+            if (Game.IsReadOnly) {
+                UsualStartup();
+            } else {
+                if (IsFirstStartup()) {
+                    CheckLocalData();
+                    InitialStartup();
+                } else {
+                    CheckLocalData();
+                    UsualStartup();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Tries, in order, the saved data, a conversion from network data, the cache saver, and
+        /// finally a newly generated client id.
+        /// </summary>
+        void CheckLocalData() {
+            if (Data.TryRestore() || LocalNetworkData.TryConvertFromNetworkData()) {
+                return;
+            } else {
+                var data = new LocallySavedData {
+                    LocalDataSaver = new CacheLocalDataSaver(),
+                    Game = Data.Game
+                };
+                if (data.TryRestore()) {
+                    Data.SetProfileId(data.ProfileId);
+                    // The profile id is set before the client id, copying both from the cached
+                    // data.
+                    Data.InitWithClientId(data.ClientId);    
+                } else {
+                    Data.InitWithClientId(GenerateClientId());
+                }  
+            }
+        }
+
+        /// <summary>
+        /// A launch counts as first only when there is no offline save and no client id.
+        /// </summary>
+        bool IsFirstStartup() {
+            var task = SaveWorker.Read();
+            // Blocks the calling thread until the offline save has been read.
+            task.Wait();
+            if (task.Result != null) {
+                return false;
+            }
+            if (Data.ClientId != null){
+                return false;
+            }
+            return true;
+        }
+
+        void UsualStartup() {
+            Crashlytics.SetKeyValue("NewUser", "no");
+            Analytics.GameEvent("Startup: Existing User");
+            UsualStartupSequence.Dispatch();
+        }
+
+        void InitialStartup() {
+            Crashlytics.SetKeyValue("NewUser", "yes");
+            Analytics.GameEvent("Startup: New User");
+            InitialStartUpSequence.Dispatch();
+        }
+
+        /// <summary>
+        /// 18 random bytes give a base64 string of 24 characters with no '=' padding. Replacing '+'
+        /// and '/' makes it URL-safe.
+        /// </summary>
+        string GenerateClientId() {
+            var bytes = new byte[clientIdBytesLength];
+            var generator = new RNGCryptoServiceProvider();
+            generator.GetBytes(bytes);
+            string base64 = Convert.ToBase64String(bytes);
+            return base64.Replace('+', '-').Replace('/', '_');
+        }
+    }
+}

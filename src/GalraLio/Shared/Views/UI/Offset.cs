@@ -1,0 +1,8 @@
+namespace GalraLio.Shared.Views.UI
+{
+    public enum Offset
+    {
+        None,
+        Circular
+    }
+}

@@ -1,0 +1,18 @@
+namespace GalraLio.MyGym.Logic.PlayerProfile.Facade
+{
+	public delegate void PostLoadEvent();
+
+	/// <summary>
+	/// Extends the profile manager with load and update notifications, advertising data and the
+	/// not-enough-money report.
+	/// </summary>
+	public interface ILogicPlayerProfile : IPlayerProfileManager
+	{
+
+		event PostLoadEvent onPostLoadEvent;
+		MyGym.Core.Advertisements.AdvertisementsData adverticementsData { get;  }
+		void SendNotEnoughMoneyEvent(Logic.Shop.Items.ItemPrice price, bool useFitbucks);
+		event PlayerProfileUpdatedEvent onPlayerProfileUpdatedEvent;
+
+	}
+}

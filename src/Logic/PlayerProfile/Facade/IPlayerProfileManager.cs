@@ -1,0 +1,44 @@
+using System.Threading.Tasks;
+using GalraLio.MyGym.Core.Analytics;
+using GalraLio.MyGym.Data;
+using GalraLio.MyGym.Data.PlayerProfile;
+using GalraLio.MyGym.Logic.Shop.Items;
+using GalraLio.MyGym.Logic.Storables;
+
+namespace GalraLio.MyGym.Logic.PlayerProfile.Facade
+{
+	/// <summary>
+	/// Read and spend operations on the player's level, experience, fitness points, wallet and
+	/// storage.
+	/// </summary>
+	public interface IPlayerProfileManager
+	{
+		#region Propeties
+
+		int level { get; }
+		Cost levelUpReward { get; }
+
+		int experience { get; }
+		ExperienceLevels expLevels { get; }
+
+		int fitPoints { get; }
+
+		void AddResource(StorableType type, int value, MoneyInfo info, bool force);
+		void AddPriceAsReward(ItemPrice price, MoneyInfo info, bool forceResourceAdd, bool fx = false);
+		void AddExperience(int exp);
+		void AddFitPoints(int points);
+		int GetFitPointsCount();
+
+		bool SpendMoney(ItemPrice price, MoneyInfo info, bool spendBucksIfNecessary = false);
+
+		ItemPrice GetPriceShortage(ItemPrice price);
+
+		ItemPrice GetAvailableAmounts(ItemPrice price);
+		bool CanSpend(ItemPrice price, bool forceFitBucks = false);
+
+
+		Task<bool> PurchaseInAppTransactionAsync(InAppItem itemToPurchase);
+		#endregion
+
+	}
+}

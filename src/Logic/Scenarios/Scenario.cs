@@ -1,0 +1,18 @@
+using strange.extensions.mediation.impl;
+
+namespace GalraLio.MyGym.Logic.Scenarios
+{
+    /// <summary>
+    /// Scenario view whose Finish removes and destroys it through the runner, keyed by Id.
+    /// </summary>
+    public abstract class Scenario : View
+    {
+        [Inject] public IScenarioRunner ScenarioRunner { get; set; }
+        public abstract string Id { get; }
+
+        public void Finish()
+        {
+            ScenarioRunner.Stop(Id);
+        }
+    }
+}

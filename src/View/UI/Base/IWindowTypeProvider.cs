@@ -1,0 +1,7 @@
+namespace GalraLio.MyGym.View.UI.Base
+{
+    public interface IWindowTypeProvider
+    {
+        WindowType Type { get; }
+    }
+}

@@ -1,0 +1,5 @@
+namespace GalraLio.MyGym.View.UI.HUD.PersonPanel
+{
+    public delegate void OnClaimRequest();
+    public delegate void OnKickRequest();
+}

@@ -1,0 +1,14 @@
+using GalraLio.MyGym.Data.Room;
+using View.Actions;
+
+namespace GalraLio.MyGym.View.UI.Quests
+{
+    /// <summary>
+    /// Caches a lazily loaded unlock image for each room type.
+    /// </summary>
+    public interface IUnlockImageProvider
+    {
+        LazyImageContainer GetImageFor(RoomType roomType);
+        void SetImageFor(RoomType roomType, LazyImageContainer imageContainer);
+    }
+}

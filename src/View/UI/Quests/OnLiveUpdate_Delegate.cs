@@ -1,0 +1,4 @@
+namespace GalraLio.MyGym.View.UI.Quests
+{
+  public delegate void OnLiveUpdate_Delegate();
+}

@@ -1,0 +1,7 @@
+namespace GalraLio.MyGym.View.UI.Windows.Offers
+{
+    public interface IOffer
+    {
+        string ViewId { get; }
+    }
+}
