@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using GalraLio.MyGym.Attributes;
 
 namespace GalraLio.MyGym.Data
 {

@@ -1,7 +1,5 @@
 using System.Reflection;
 using JetBrains.Annotations;
-using GalraLio.MyGym.Core.Gui.Windows;
-using GalraLio.MyGym.Extensions;
 using GalraLio.Utils;
 using UnityEngine;
 using Object = UnityEngine.Object;

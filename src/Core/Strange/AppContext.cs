@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Firebase.Plugins;
 using JetBrains.Annotations;
 using Newtonsoft.Json;
 using strange.extensions.context.api;

@@ -2,7 +2,6 @@ using JetBrains.Annotations;
 using strange.extensions.context.api;
 using strange.extensions.context.impl;
 using strange.framework.api;
-using strange.framework.impl;
 using GalraLio.MyGym.Logic.Core;
 using UnityEngine;
 using IContext = strange.extensions.context.api.IContext;

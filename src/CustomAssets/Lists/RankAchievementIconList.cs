@@ -1,7 +1,6 @@
 using GalraLio.InspectorHelpers;
 using GalraLio.MyGym.Data.RankAchievement;
 using UnityEngine;
-using UnityEngine.Sprites;
 
 namespace GalraLio.MyGym.CustomAssets.Lists
 {

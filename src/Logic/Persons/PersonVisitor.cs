@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using LazyUtils;
 
 using strange.extensions.injector.api;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using StrangeIoC.scripts.api.impl.extensions;
 using GalraLio.MyGym.Core.Network.Requests;
 using GalraLio.MyGym.Core.Network;
 using GalraLio.MyGym.Core.Network.Requests.Messages;
@@ -11,7 +10,6 @@ using GalraLio.MyGym.Dlc.Christmas2019.Logic.Goals;
 using GalraLio.MyGym.Logic.Rooms;
 using strange.extensions.injector.api;
 using GalraLio.MyGym.Logic.Core;
-using UnityEngine.Networking;
 
 namespace GalraLio.MyGym.Network.Messages
 {

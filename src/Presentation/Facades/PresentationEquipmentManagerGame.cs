@@ -1,4 +1,3 @@
-using OpenPlatform.CrossPlatform.Ads;
 using System;
 using System.Linq;
 using System.Collections;

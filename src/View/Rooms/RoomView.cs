@@ -33,7 +33,6 @@ using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
-using UnityEngine.Serialization;
 using Object = UnityEngine.Object;
 
 namespace GalraLio.MyGym.View.Rooms

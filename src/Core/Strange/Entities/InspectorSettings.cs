@@ -1,5 +1,4 @@
 using System;
-using GalraLio.MyGym.Data.Configuration;
 using UnityEngine;
 
 namespace GalraLio.MyGym.Core.Strange.Entities

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MoreLinq;
 using UnityEngine;
 using strange.extensions.signal.impl;
 using strange.extensions.context.api;

@@ -5,7 +5,7 @@ using GalraLio.MyGym.Data.PlayerProfile;
 using GalraLio.MyGym.Logic.Shop.Items;
 using GalraLio.MyGym.Logic.Storables;
 
-namespace GalraLio.MyGym.Logic.PlayerProfile.Facade
+namespace GalraLio.MyGym.Logic.PlayerProfile
 {
 	/// <summary>
 	/// Read and spend operations on the player's level, experience, fitness points, wallet and

@@ -4,7 +4,6 @@ using System.Linq;
 using Components;
 using JetBrains.Annotations;
 using Sources.UI.Generic.Button;
-using strange.extensions.pool.api;
 using GalraLio.MyGym.Logic.JuiceBar;
 using GalraLio.MyGym.Logic.Storables;
 using GalraLio.MyGym.Logic.Tutorial;

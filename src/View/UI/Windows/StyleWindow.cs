@@ -1,5 +1,4 @@
 using System;
-using I2.Loc;
 using MyGym.FileSystem.AddressablesTest;
 using GalraLio.MyGym;
 using GalraLio.MyGym.Core;

@@ -31,7 +31,6 @@ using strange.extensions.command.api;
 using strange.extensions.context.api;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using strange.extensions.mediation.api;
 using GalraLio.MyGym.View;
 using GalraLio.MyGym.Data.InAppPurchasing;
 using GalraLio.MyGym.Core.Storage;

@@ -68,7 +68,6 @@ using GalraLio.MyGym.Logic.Storables.Touch;
 using GalraLio.MyGym.Logic.Mediator;
 using GalraLio.MyGym.Logic.Storables.Modifying.RestrictionLogic;
 using GalraLio.MyGym.Logic.World;
-using ModestTree;
 using GalraLio.MyGym.View.CollectableResource;
 using GalraLio.MyGym.View.Opponent;
 using GalraLio.MyGym.View.UI.DragSystem.Drags;

@@ -19,7 +19,6 @@ using UnityEngine;
 using GalraLio.MyGym.Logic.Core.Sync;
 using GalraLio.MyGym.Core.Common.IO.FileWrapper;
 using GalraLio.MyGym.Logic.Common.Zip;
-using UnityEngine.Networking;
 using GalraLio.MyGym.Presentation.Estates;
 
 namespace GalraLio.MyGym.Core.Strange.Commands.Startup {

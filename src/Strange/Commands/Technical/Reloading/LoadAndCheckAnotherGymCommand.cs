@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.CompilerServices;
-using AsyncTools;
 using strange.extensions.command.impl;
 using GalraLio.MyGym.Core.Network.Friends;
 using GalraLio.MyGym.Core.PlatformSpecific;

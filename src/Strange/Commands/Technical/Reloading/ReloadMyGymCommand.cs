@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using AsyncTools;
 using strange.extensions.command.impl;
 using GalraLio.MyGym.Logic.Core;
 using GalraLio.MyGym.Logic.Core.Saves;

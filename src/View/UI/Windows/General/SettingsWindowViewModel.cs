@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Strange.Extensions.Signal.Impl;
 using GalraLio.MyGym.Core;
 using GalraLio.MyGym.Core.Legal;
 using GalraLio.MyGym.Core.Network;

@@ -12,7 +12,6 @@ using GalraLio.MyGym.Persons;
 using GalraLio.MyGym.Utils.Helper;
 using GalraLio.MyGym.View.UI.Controller;
 using UnityEngine;
-using UnityWeld;
 using UnityWeld.Binding;
 
 namespace GalraLio.MyGym.View.UI.Windows.Quests

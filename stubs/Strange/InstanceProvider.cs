@@ -1,0 +1,13 @@
+// Stands in for StrangeIoC's strange.framework.api.IInstanceProvider: something that hands out
+// instances by type.
+using System;
+
+namespace strange.framework.api
+{
+    public interface IInstanceProvider
+    {
+        T GetInstance<T>();
+
+        object GetInstance(Type key);
+    }
+}
