@@ -3,6 +3,7 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 using GalraLio.MyGym.Core.Additional.ExtensionMethods;
 using GalraLio.MyGym.Core.Advertisements;
 using GalraLio.MyGym.Core.Content;

@@ -7,7 +7,7 @@ using strange.extensions.mediation.impl;
 using JetBrains.Annotations;
 using UnityEngine;
 
-namespace View.Actions {
+namespace GalraLio.MyGym.View.Actions {
     /// <summary>
     /// Serializable so it can be embedded and edited as a field of a component.
     /// </summary>

@@ -15,7 +15,6 @@ using GalraLio.MyGym.Logic.Tutorial;
 using GalraLio.MyGym.Logic.Rooms.Events;
 using GalraLio.MyGym.Logic.Rooms.Facade;
 using GalraLio.MyGym.Data;
-using GalraLio.MyGym.Data.DataTables;
 using GalraLio.MyGym.Data.Person;
 using GalraLio.MyGym.Data.Quests.Visitor;
 using GalraLio.MyGym.Data.Room;

@@ -9,7 +9,6 @@ using GalraLio.MyGym.Core.EventSystem;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.BalanceData.QuestsBalance;
-using GalraLio.MyGym.Data.DataTables;
 using GalraLio.MyGym.Data.Estate;
 using GalraLio.MyGym.Data.Estate.Static;
 using GalraLio.MyGym.Data.Person;

@@ -1,5 +1,5 @@
 using GalraLio.MyGym.Data.Room;
-using View.Actions;
+using GalraLio.MyGym.View.Actions;
 
 namespace GalraLio.MyGym.View.UI.Quests
 {

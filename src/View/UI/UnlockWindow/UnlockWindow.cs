@@ -18,7 +18,7 @@ using GalraLio.MyGym.View.UI.WindowTypes;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityWeld.Binding;
-using View.Actions;
+using GalraLio.MyGym.View.Actions;
 
 namespace GalraLio.MyGym.View.UI.UnlockWindow
 {

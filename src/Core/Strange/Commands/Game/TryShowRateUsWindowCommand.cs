@@ -19,7 +19,7 @@ namespace GalraLio.MyGym.Core.Strange.Commands.Game
         [Inject] public DataTables DataTables { get; set; }
         [Inject] public ILogicPlayerProfile PlayerProfile { get; set; }
         [Inject] public LogicTutorial LogicTutorial { get; set; }
-        [Inject] public Game Game { get; set; }
+        [Inject] public GalraLio.MyGym.Logic.Core.Game Game { get; set; }
         [Inject] public WindowClosed WindowClosed { get; set; }
         
         public override void Execute()

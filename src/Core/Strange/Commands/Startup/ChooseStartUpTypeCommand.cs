@@ -38,7 +38,6 @@ using GalraLio.MyGym.View.Purchase;
 using GalraLio.MyGym.View.Purchase.View;
 using GalraLio.MyGym.View.UI.Windows.General;
 using GalraLio.Utils;
-using GalraLio.Utils.Extensions;
 using strange.extensions.command.impl;
 using Fabric.Crashlytics;
 using GalraLio.MyGym.Logic.Core.Disassembling;

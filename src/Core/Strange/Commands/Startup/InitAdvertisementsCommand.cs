@@ -14,7 +14,7 @@ namespace GalraLio.MyGym.Core.Strange.Commands.Startup
         [Inject]
         public IInjectionBinder Binder { get; set; }
         [Inject]
-        public Game Game { get; set; }
+        public GalraLio.MyGym.Logic.Core.Game Game { get; set; }
         [Inject]
         public IAnalytics Analytics { get; set; }
         [Inject]

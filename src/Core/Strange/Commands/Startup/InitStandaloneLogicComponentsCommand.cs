@@ -25,7 +25,7 @@ namespace GalraLio.MyGym.Core.Strange.Commands.Startup
         public strange.extensions.injector.api.IInjectionBinder Binder { get; set; }
 
         [Inject]
-        public Game Game { get; set; }
+        public GalraLio.MyGym.Logic.Core.Game Game { get; set; }
 
         [Inject]
         public LogicGuard LogicGuard { get; set; }

@@ -23,7 +23,7 @@ namespace GalraLio.MyGym.Core.Strange.Commands.Startup
         public ISaver Saver { get; set; }
 
         [Inject]
-        public Game Game { get; set; }
+        public GalraLio.MyGym.Logic.Core.Game Game { get; set; }
 
         [Inject]
         public ShoppingProvider Shop { get; set; }

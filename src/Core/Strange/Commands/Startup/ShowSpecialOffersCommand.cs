@@ -13,7 +13,7 @@ namespace GalraLio.MyGym.Core.Strange.Commands.Startup
     public class ShowSpecialOffersCommand : strange.extensions.command.impl.Command
     {
         [Inject]
-        public Game Game { get; set; }
+        public GalraLio.MyGym.Logic.Core.Game Game { get; set; }
 
         [Inject]
         public WindowRequestSignal WindowRequest { get; set; }

@@ -8,7 +8,7 @@ using GalraLio.MyGym.View.UI;
 namespace GalraLio.MyGym.Core.Strange.Commands.Technical {
 	public class SetupGlobalComponentsCommand: Command {
 		[Inject]
-		public Game Game { get; set; }
+		public GalraLio.MyGym.Logic.Core.Game Game { get; set; }
 		
 		[Inject]
 		public ISocialManager SocialManager { get; set; }

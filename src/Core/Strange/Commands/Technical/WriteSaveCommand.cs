@@ -41,7 +41,7 @@ namespace GalraLio.MyGym.Core.Strange.Commands.Technical
         public ISaveParser SaveParser { get; set; }
 
         [Inject]
-        public Game Game { get; set; }
+        public GalraLio.MyGym.Logic.Core.Game Game { get; set; }
         #endregion
 
         #region Execute
