@@ -15,6 +15,7 @@ using GalraLio.MyGym.Data.RemoteConfiguration;
 using GalraLio.MyGym.Data.RemoteConfiguration.PostProcessors;
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Data.Sport;
+using GalraLio.MyGym.DataProcessing.CSV;
 using GalraLio.MyGym.Logic.Configs;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Shop.Items;
@@ -183,7 +184,7 @@ namespace GalraLio.MyGym.Data {
 		public SpecialOfferInfo[] specialOffers { get; private set; }
 
 		[ConfigJsonProperty(Key = "_balance", PostProcessor = typeof(TempPostProcessor))]
-		public BalanceData balanceData { get; set; }
+		public BalanceData.BalanceData balanceData { get; set; }
 
 		[ConfigProperty(Key = "DailyBonusDays")]
 		public DailyBonusDayData[] _dailyBonusDays { get; set; }
@@ -211,6 +212,12 @@ namespace GalraLio.MyGym.Data {
 
 		[ConfigProperty(Key = "terms_of_use")]
 		public string TermsOfUse { get; set; }
+
+		/// <summary>
+		/// The texts, keyed by text id; each row has one column per language (eng, ru...).
+		/// </summary>
+		[ConfigProperty(Key = "Localization")]
+		public Dictionary<string, CsvData> localization { get; set; }
 
 		/// <summary>
 		/// Runs once after the remote config has filled the tables; it cross-links them in place.

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using GalraLio.MyGym.Attributes.Json.Converters.Creational;
 using GalraLio.MyGym.Core.Profile;
 using GalraLio.MyGym.Core.Saves.Data;
 using GalraLio.MyGym.Logic.Achievements;

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-namespace InspectorHelpers
+namespace GalraLio.InspectorHelpers
 {
     [Serializable]
     public class MinMaxSliderAttribute : PropertyAttribute

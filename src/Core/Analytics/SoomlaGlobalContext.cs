@@ -1,7 +1,7 @@
 using Soomla.Traceback;
 using UnityEngine;
 
-namespace GalraLio.MyGym.Core.Analytics
+namespace GalraLio.MyGym.Core.Analytics.Platforms
 {
 	/// <summary>
 	/// Sets up SoomlaTraceback once, and only on an Android or iOS device.

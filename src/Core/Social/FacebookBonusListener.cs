@@ -72,7 +72,7 @@ namespace GalraLio.MyGym.Core.Social
 			Rewarder.GiveReward(new CurrencyReward(
 				CurrencyExt.Of<FitBucks>(amount),
 				new MoneyInfo("Facebook", "Connection"),
-				needShowRewardAds: false));
+				isInApp: false));
 			
 			// Set after the reward so a repeat event returns early above.
 			PlayerProfile.wasFBConnected = true;

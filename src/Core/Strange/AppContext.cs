@@ -180,6 +180,7 @@ namespace GalraLio.MyGym.Core.Strange
 				.To<SetupGlobalComponentsCommand>()
 				.To<InitNetworkCommand>()
 				.To<ApplyFetchedConfigsCommand>()
+				.To<SetDataTablesLocalizationCommand>()
 				.To<ChooseStartUpTypeCommand>()
 				.InSequence();
 

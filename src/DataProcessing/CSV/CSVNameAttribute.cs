@@ -4,7 +4,7 @@ namespace GalraLio.MyGym.DataProcessing.CSV {
     /// <summary>
     /// Not inherited by overrides.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, Inherited = false)]
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Method, Inherited = false)]
     public class CSVNameAttribute : Attribute {
         
         private string csvName;

@@ -127,7 +127,7 @@ namespace GalraLio.MyGym.Logic.Facades {
 		}
 
 		protected override void Start() {
-			Core.EventSystem.StaticEvent<CharacterCannotTransferEvent.Delegate, Person, string, Type>.Event += OnCharacterCannotTransferEvent;
+			MyGym.Core.EventSystem.StaticEvent<CharacterCannotTransferEvent.Delegate, Person, string, Type>.Event += OnCharacterCannotTransferEvent;
 			// Cached once here; until then CanUseMyFeature treats the feature as available for
 			// unlock and the transfer warning never matches.
 			roomName = RoomManager.GetRoomNameOfType(RoomType.SportClub);
@@ -138,7 +138,7 @@ namespace GalraLio.MyGym.Logic.Facades {
 			if (sportsmanTrainingLogic != null) {
 				sportsmanTrainingLogic.OnExerciseFinish -= OnExerciseFinish;
 			}
-			Core.EventSystem.StaticEvent<CharacterCannotTransferEvent.Delegate, Person, string, Type>.Event -= OnCharacterCannotTransferEvent;
+			MyGym.Core.EventSystem.StaticEvent<CharacterCannotTransferEvent.Delegate, Person, string, Type>.Event -= OnCharacterCannotTransferEvent;
 		}
 
         //-----------------

@@ -240,7 +240,7 @@ namespace GalraLio.MyGym.Logic.Facades
             postProcessor.PostProcess(data, SpinsMax, SecondsToReset);
             data?.Timer?.FastForward((float) timePassedSinceSave.TotalSeconds);
             
-            bff.OnPostLoad();
+            presenter.OnPostLoad();
         }
 
         void IPersistent.OnLoadSkipped()

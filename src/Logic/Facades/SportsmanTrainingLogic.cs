@@ -54,12 +54,12 @@ namespace GalraLio.MyGym.Logic.Facades {
 			base.PreStart();
 			// Subscribed in PreStart so that exercise endings are caught before Start runs in any
 			// subscriber.
-			Core.EventSystem.StaticEvent<CharacterEndedExerciseEvent.Delegate, Person, Equipment, Exercise, ExerciseInitiator, ExerciseFlags>.Event += OnCharacterEndedExerciseEvent;
+			MyGym.Core.EventSystem.StaticEvent<CharacterEndedExerciseEvent.Delegate, Person, Equipment, Exercise, ExerciseInitiator, ExerciseFlags>.Event += OnCharacterEndedExerciseEvent;
 		}
 
 		protected override void CleanUp() {
 			base.CleanUp();
-			Core.EventSystem.StaticEvent<CharacterEndedExerciseEvent.Delegate, Person, Equipment, Exercise, ExerciseInitiator, ExerciseFlags>.Event -= OnCharacterEndedExerciseEvent;
+			MyGym.Core.EventSystem.StaticEvent<CharacterEndedExerciseEvent.Delegate, Person, Equipment, Exercise, ExerciseInitiator, ExerciseFlags>.Event -= OnCharacterEndedExerciseEvent;
 		}
 
 

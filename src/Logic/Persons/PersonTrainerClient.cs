@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using GalraLio.MyGym.Core.EventSystem;
-using GalraLio.MyGym.Core.EventSystem.Attributes;
 
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Room;

@@ -6,7 +6,6 @@ using UnityEngine;
 using strange.extensions.injector.api;
 
 using GalraLio.MyGym.Core.EventSystem;
-using GalraLio.MyGym.Core.EventSystem.Attributes;
 
 using GalraLio.MyGym.Core.Analytics;
 using GalraLio.MyGym.Core.NotificationSystem;
@@ -432,7 +431,7 @@ namespace GalraLio.MyGym.Logic.Persons
                 // leaves.
                 if (!jAtCapacity || !jaInLineAtCapacity)
                 {
-                    PersonJuicer personJuicer = PersonManager.BecameJuicer(this, RoomType.JuiceBar, (jAtCapacity) ? EntranceMode.Queue : EntranceMode.Default);
+                    PersonJuicer personJuicer = PersonManager.BecameJuicer(this, RoomType.JuiceBar, (jAtCapacity) ? EntranceMode.GoToQueue : EntranceMode.ImmediateEntrance);
                     if (personJuicer != null)
                     {
                         return;

@@ -49,7 +49,7 @@ namespace GalraLio.MyGym.Logic.Tutorial
         //data
         private TutorialSaveModel savedData = new TutorialSaveModel();
 
-        public PresentationTutorial Presenter { get { return Facade; } }
+        public PresentationTutorial Presenter { get { return presenter; } }
         public Serialization.Priority LoadPriority { get { return Serialization.Priority.Tutorial; } }
         public bool IsAnyTutorialRunning { get { return currentTutorial != null; } }
         public bool TutorialsEnabled { get { return !LocalDebugData.NoTutorialsMode; } }

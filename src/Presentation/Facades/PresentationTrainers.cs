@@ -85,17 +85,17 @@ namespace GalraLio.MyGym.Presentation.Facades
 
             // Static events outlive this object, so every subscription here must be removed in
             // OnDestroy.
-            EventSystem.StaticEvent<CharacterLevelUpEvent.Delegate, Person, int>.Event += CharacterLevelUpEvent;
-            EventSystem.StaticEvent<CharacterStateChangedEvent.Delegate, Person, PersonState, PersonState>.Event += OnCharacterStateChangedEvent;
+            StaticEvent<CharacterLevelUpEvent.Delegate, Person, int>.Event += CharacterLevelUpEvent;
+            StaticEvent<CharacterStateChangedEvent.Delegate, Person, PersonState, PersonState>.Event += OnCharacterStateChangedEvent;
         }
 
         protected override void OnDestroy()
         {
             // The selection handler is only added in Start. Removing a handler that was never
             // added is a no-op for C# events, so this stays valid if Start never ran.
-            EventSystem.StaticEvent<SetSelectionEvent.Delegate, Person, bool, bool>.Event -= OnSetSelectionEvent;
-            EventSystem.StaticEvent<CharacterLevelUpEvent.Delegate, Person, int>.Event -= CharacterLevelUpEvent;
-            EventSystem.StaticEvent<CharacterStateChangedEvent.Delegate, Person, PersonState, PersonState>.Event -= OnCharacterStateChangedEvent;
+            StaticEvent<SetSelectionEvent.Delegate, Person, bool, bool>.Event -= OnSetSelectionEvent;
+            StaticEvent<CharacterLevelUpEvent.Delegate, Person, int>.Event -= CharacterLevelUpEvent;
+            StaticEvent<CharacterStateChangedEvent.Delegate, Person, PersonState, PersonState>.Event -= OnCharacterStateChangedEvent;
 
             gui.windows.OnWindowCloseEvent -= OnWindowClose;
         }
@@ -124,7 +124,7 @@ namespace GalraLio.MyGym.Presentation.Facades
             }
 
             // Subscribed in Start rather than Awake, after the HUD panel callbacks above are set.
-            EventSystem.StaticEvent<SetSelectionEvent.Delegate, Person, bool, bool>.Event += OnSetSelectionEvent;
+            StaticEvent<SetSelectionEvent.Delegate, Person, bool, bool>.Event += OnSetSelectionEvent;
         }
 
         // ------------------------------------------------------------------------------

@@ -41,7 +41,6 @@ using GalraLio.MyGym.Presentation.Helpers;
 using GalraLio.MyGym.Data.Equipment.Stargate;
 using GalraLio.MyGym.Data.Player.ProfileToken;
 using GalraLio.MyGym.Data.Room.Constraint;
-using GalraLio.MyGym.Logic.Common.SkipLogic.SkipTrackerLogic;
 using GalraLio.MyGym.Logic.Equipment.Equipment.Customization.XmlWrapper;
 using GalraLio.MyGym.View.UI.HUD;
 using GalraLio.MyGym.View.UI.Equipment.Inventory;

@@ -1,12 +1,14 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using GalraLio.MyGym.Core.EventSystem;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Estate;
 using GalraLio.MyGym.Data.Estate.Info;
 using GalraLio.MyGym.Data.Person.Info;
 using GalraLio.MyGym.Data.Room;
+using GalraLio.MyGym.Data.Quests.Visitor;
 using GalraLio.MyGym.Logic;
 using GalraLio.MyGym.Logic.Common.LogicExt;
 using GalraLio.MyGym.Logic.Common.SkipLogic;
@@ -275,7 +277,7 @@ namespace GalraLio.MyGym.Presentation.Quests
                     overheadPanel.tasks[i].tier = 0;
                     // Exercise objectives use the exercise icon and tier; other objectives use the
                     // icon for the exercise type, with tier 0.
-                    if (objective.Type == VisitorQuestObjectiveLogic.TYPEEXERCISE)
+                    if (objective.Type == VisitorQuestType.Exercise)
                     {
                         overheadPanel.tasks[i].exerciseSprite =
                             GUICollections.instance.exerciseSpritesList.array[objective.Exercise.icon];

@@ -59,7 +59,7 @@ namespace GalraLio.MyGym.View.Data
         {
             foreach (var resource in resources)
             {
-                BalanceData.StorageBalance.ResourceBalance resBalanceMeta;
+                MyGym.Data.BalanceData.StorageBalance.ResourceBalance resBalanceMeta;
                 if (DataTables.instance.balanceData.Storage.Resources.TryGetValue(resource.Key, out resBalanceMeta))
                 {
                     yield return new StorageItemInfo(resource.Key, resource.Value);

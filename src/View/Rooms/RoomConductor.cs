@@ -175,7 +175,7 @@ namespace GalraLio.MyGym.View.Rooms
                 occupiedWallSpaceOrigin = RoomCoordinates.Zero;
                 occupiedWallSpaceSize = RoomCoordinates.Zero;
             }
-            return new PlacementResult(occupiesFloorSpace && wallMounted ? PlacementResult.OccupationState.Both : (occupiesFloorSpace ? PlacementResult.OccupationState.Floor : PlacementResult.OccupationState.Wall), occupiedFloorSpaceOrigin, occupiedFloorSpaceSize, occupiedWallSpaceOrigin, occupiedWallSpaceSize);
+            return new PlacementResult(occupiesFloorSpace && wallMounted ? PlacementResult.OccupationState.OccupiesFloorAndWall : (occupiesFloorSpace ? PlacementResult.OccupationState.OccupiesFloor : PlacementResult.OccupationState.OccupiesWall), occupiedFloorSpaceOrigin, occupiedFloorSpaceSize, occupiedWallSpaceOrigin, occupiedWallSpaceSize);
         }
         /// <summary>
         /// Same tests as AddEquipmentToOccupationMap, but it never writes a map. With
@@ -204,7 +204,7 @@ namespace GalraLio.MyGym.View.Rooms
             var wallSize = actor.orientedWallSizeWithMargin;
             if (wallMounted && wallOccupationMap.IsAnyOccupied(wallPosition.x, wallPosition.y, wallSize.x, wallSize.y)) { return new PlacementResult(PlacementResult.OccupationState.Invalid); }
 
-            return new PlacementResult(occupiesFloorSpace && wallMounted ? PlacementResult.OccupationState.Both : (occupiesFloorSpace ? PlacementResult.OccupationState.Floor : PlacementResult.OccupationState.Wall));
+            return new PlacementResult(occupiesFloorSpace && wallMounted ? PlacementResult.OccupationState.OccupiesFloorAndWall : (occupiesFloorSpace ? PlacementResult.OccupationState.OccupiesFloor : PlacementResult.OccupationState.OccupiesWall));
         }
 
         /// <summary>

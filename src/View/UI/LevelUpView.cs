@@ -22,7 +22,7 @@ namespace GalraLio.MyGym.View.UI
 
         public int level
         {
-            set { txtInfo.text = Data.Loc.Get("levelUpYouReachedlevel", value.ToString()); }
+            set { txtInfo.text = MyGym.Data.Loc.Get("levelUpYouReachedlevel", value.ToString()); }
         }
 
         public int rewardCoins

@@ -1,5 +1,4 @@
 using JetBrains.Annotations;
-using GalraLio.MyGym.View.UI.WindowTypes;
 using UnityEngine;
 
 namespace GalraLio.MyGym.View.UI

@@ -14,12 +14,15 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
+        public bool mute { get; set; }
 
         // A clip lasts no time here, so only a looping source stays playing.
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = clip != null && loop; }
         public void Stop() { isPlaying = false; }
+        public void PlayOneShot(AudioClip clip) { }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
     public sealed class AnimationClip : Object

@@ -34,6 +34,18 @@ namespace UnityEngine
         public void Apply() { }
     }
 
+    public static class ImageConversion
+    {
+        // Nothing is decoded: a PNG gives the texture its size (from the IHDR header); other data is refused.
+        public static bool LoadImage(this Texture2D tex, byte[] data)
+        {
+            if (data == null || data.Length < 24 || data[0] != 0x89 || data[1] != 0x50 || data[2] != 0x4E || data[3] != 0x47) return false;
+            tex.width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+            tex.height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+            return true;
+        }
+    }
+
     public sealed class Sprite : Object
     {
         public Texture2D texture { get; private set; }

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using GalraLio.MyGym.Data.Estate;
 using GalraLio.MyGym.Logic.Storables;
-using GalraLio.MyGym.Attributes.Json.Converters.Creational;
 
 namespace GalraLio.MyGym.Data.Quests.DailyQuest
 {

@@ -1,7 +1,6 @@
 using System;
 using GalraLio.MyGym.Data.Person;
 using Newtonsoft.Json;
-using GalraLio.MyGym.Attributes.Json.Converters.Creational;
 using GalraLio.MyGym.Logic.Data;
 using GalraLio.MyGym.Logic.Storables;
 using GalraLio.MyGym.Logic.Worlds.RoomContent.Persons;

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using GalraLio.MyGym.Attributes.Json.Converters.Creational;
 using GalraLio.MyGym.Logic.Worlds;
 using UnityEngine;
 

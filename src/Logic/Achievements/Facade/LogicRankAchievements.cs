@@ -311,11 +311,11 @@ namespace GalraLio.MyGym.Logic.Achievements.Facade
                 // This indexes rankReward directly, with no ContainsKey check like GetRankName and
                 // OnClaimLevelUp use, so every rank from 2 to maxRank needs an entry.
                 var reward = rewards[data.currentRank].reward;
-                bff.RankLevelUp(reward, data.currentRank);
+                presenter.RankLevelUp(reward, data.currentRank);
                 RankUpdated.Dispatch(data.currentRank);
             }
             else
-                bff.UpdateIfVisible();
+                presenter.UpdateIfVisible();
         }
         
         /// <summary>
@@ -442,7 +442,7 @@ namespace GalraLio.MyGym.Logic.Achievements.Facade
                 Debug.LogError("LogicRankAchievement::OnCliam wrong idx");
             }
 
-            bff.UpdateIfVisible();            
+            presenter.UpdateIfVisible();            
             AchievementClaimed.Dispatch();
         }
 

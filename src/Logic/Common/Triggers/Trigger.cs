@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using GalraLio.MyGym.Data;
-using GalraLio.MyGym.View.Navigation.Targets;
 using GalraLio.MyGym.View.UI;
 using UnityEngine;
 

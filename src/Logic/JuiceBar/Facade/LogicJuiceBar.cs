@@ -219,7 +219,7 @@ namespace GalraLio.MyGym.Logic.JuiceBar.Facade
 			if (PlayerProfile.SpendMoney(cost.ToItemPrice(), new MoneyInfo("JuiceBarSlot", "Slot_" + (data.orderSlotsAvailable+1).ToString()), false))
 			{
 				data.orderSlotsAvailable++;
-				Presentation.UpdateMakeJuice();
+				presenter.UpdateMakeJuice();
 			}
 		}
 
@@ -347,12 +347,12 @@ namespace GalraLio.MyGym.Logic.JuiceBar.Facade
 
 		public void SelectFruitTreeByIndex(int index)
 		{
-			Presentation.SelectFruitTreeByIndex(index);
+			presenter.SelectFruitTreeByIndex(index);
 		}
 
 		public void ShowMakeJuiceUI()
 		{
-			Presentation.ShowMakeJuiceUI();
+			presenter.ShowMakeJuiceUI();
 		}
 
 		bool IPersistent<JuiceBarSaveModel>.Deserialize(JuiceBarSaveModel obj)
@@ -438,7 +438,7 @@ namespace GalraLio.MyGym.Logic.JuiceBar.Facade
 			foreach (var tree in FruitTrees.Values)
 			{
 				var def = tree.Definition;
-				Presentation.InitTree(def.name, tree.Unlocked, !tree.Unlocked && isFeatureAvailable &&
+				presenter.InitTree(def.name, tree.Unlocked, !tree.Unlocked && isFeatureAvailable &&
 							  !(def.unlockLevel > PlayerProfile.level), def.unlockLevel, def.Cost, tree.NumFruits,
 					def.maxFruits, def.regenTime, TimeSpan.FromSeconds(tree.RegenNextTimeLeft));
 			}
@@ -553,7 +553,7 @@ namespace GalraLio.MyGym.Logic.JuiceBar.Facade
 		{
 			var def = fruitTreeLogic.Definition;
 
-			Presentation.UpdateFruitTree(def.name, fruitTreeLogic.Unlocked, !fruitTreeLogic.Unlocked && CanUseMyFeature.CanUse &&
+			presenter.UpdateFruitTree(def.name, fruitTreeLogic.Unlocked, !fruitTreeLogic.Unlocked && CanUseMyFeature.CanUse &&
 					!(def.unlockLevel >
 					  PlayerProfile.level), fruitTreeLogic.NumFruits, def.regenTime, TimeSpan.FromSeconds(fruitTreeLogic.RegenNextTimeLeft));
 		}

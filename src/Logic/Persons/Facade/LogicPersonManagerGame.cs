@@ -214,7 +214,7 @@ namespace GalraLio.MyGym.Logic.Persons.Facade
 
         public override bool ClaimQuestRequest(Person person)
         {
-            return person.ClaimQuestRequest(bySkipping: false);
+            return person.ClaimQuestRequest(forceClaim: false);
         }
 
         public override bool ClaimQuestRequest(int id)

@@ -1,6 +1,6 @@
 namespace GalraLio.MyGym.Logic.Player.Wallet
 {
-    using Strange.Signals;
+    using GalraLio.MyGym.Core.Strange.Signals;
     using Currencies;
 
     /// <summary>

@@ -12,5 +12,11 @@ namespace GalraLio.MyGym.Logic.Player.Wallet
         public int Value { get; set; }
         public int Delta { get; set; }
         public int TotalSpent { get; set; }
+
+        public void Deconstruct(out CurrencyType type, out int value)
+        {
+            type = Type;
+            value = Value;
+        }
     }
 }

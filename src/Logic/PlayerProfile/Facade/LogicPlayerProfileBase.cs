@@ -238,7 +238,7 @@ namespace GalraLio.MyGym.Logic.PlayerProfile.Facade
 			}
 		}
 
-		public virtual bool alreadyRateUs => false;
+		public virtual bool alreadyRateUs { get => false; set { } }
 
 		public bool wasFBConnected
 		{

@@ -4,12 +4,12 @@ namespace GalraLio.MyGym.Logic.PlayerProfile.Facade
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading.Tasks;
-    using Advertisements;
-    using Core.Analytics;
-    using Core.EventSystem;
-    using Core.Network;
+    using MyGym.Core.Advertisements;
+    using MyGym.Core.Analytics;
+    using MyGym.Core.EventSystem;
+    using MyGym.Core.Network;
     using Core.Saves;
-    using Core.Social;
+    using MyGym.Core.Social;
     using Data;
     using Data.PlayerProfile;
     using Events;
@@ -20,7 +20,7 @@ namespace GalraLio.MyGym.Logic.PlayerProfile.Facade
     using Shop.Facade;
     using Shop.Items;
     using StorableTables;
-    using Strange.Signals;
+    using MyGym.Core.Strange.Signals;
     using UnityEngine;
     using Currencies;
     using Storables;
@@ -44,12 +44,16 @@ namespace GalraLio.MyGym.Logic.PlayerProfile.Facade
         /// </summary>
         public override Cost levelUpReward => levelUpsReward[persistentData.data.level - 1];
 
-        public override bool alreadyRateUs => persistentData.data.alreadyRateUs;
+        public override bool alreadyRateUs
+        {
+            get => persistentData.data.alreadyRateUs;
+            set => persistentData.data.alreadyRateUs = value;
+        }
 
         protected override void PreStart()
         {
             base.PreStart();
-            StaticEvent<PlayerProfileUpdatedEvent.Delegate>.Event += OnPlayerProfileUpdatedEvent;
+            StaticEvent<Events.PlayerProfileUpdatedEvent.Delegate>.Event += OnPlayerProfileUpdatedEvent;
 
             // One Cost is built per player-level row, in table order, so the array index lines up
             // with level - 1.
@@ -74,8 +78,8 @@ namespace GalraLio.MyGym.Logic.PlayerProfile.Facade
                 if (storable.IsActive)
                     cost.AddResource(storable, 1);
 
-                // Any granted resource turns the reward into Combo; otherwise it pays coins only.
-                cost.type = cost.resources.Count > 0 ? Cost.CostType.Combo : Cost.CostType.CoinsOnly;
+                // Any granted resource turns the reward into resources plus coins; otherwise it pays coins only.
+                cost.type = cost.resources.Count > 0 ? Cost.CostType.ResourcesAndCoins : Cost.CostType.CoinsOnly;
             }
         }
 
@@ -89,7 +93,7 @@ namespace GalraLio.MyGym.Logic.PlayerProfile.Facade
         {
             base.CleanUp();
             ApplicationPausedSignal.RemoveListener(OnApplicationPausedSignal);
-            StaticEvent<PlayerProfileUpdatedEvent.Delegate>.Event -= OnPlayerProfileUpdatedEvent;
+            StaticEvent<Events.PlayerProfileUpdatedEvent.Delegate>.Event -= OnPlayerProfileUpdatedEvent;
         }
 
         [Obsolete]
@@ -138,7 +142,7 @@ namespace GalraLio.MyGym.Logic.PlayerProfile.Facade
             }
 
             Storage.AddResource(type, value, force, info);
-            StaticEvent<PlayerProfileUpdatedEvent.Delegate>.Send();
+            StaticEvent<Events.PlayerProfileUpdatedEvent.Delegate>.Send();
         }
 
         public override void AddExperience(int exp)
@@ -164,7 +168,7 @@ namespace GalraLio.MyGym.Logic.PlayerProfile.Facade
                 OnLevelChanged();
             }
 
-            StaticEvent<PlayerProfileUpdatedEvent.Delegate>.Send();
+            StaticEvent<Events.PlayerProfileUpdatedEvent.Delegate>.Send();
         }
 
         public override void AddFitPoints(int points)
@@ -172,7 +176,7 @@ namespace GalraLio.MyGym.Logic.PlayerProfile.Facade
             fitPoints += points;
             // Saved on this frame so fit points are persisted before the score is reported.
             ScheduleSave(ScheduledSaveType.SaveOnThisFrame);
-            StaticEvent<PlayerProfileUpdatedEvent.Delegate>.Send();
+            StaticEvent<Events.PlayerProfileUpdatedEvent.Delegate>.Send();
             ReportScore();
         }
 
@@ -286,7 +290,7 @@ namespace GalraLio.MyGym.Logic.PlayerProfile.Facade
             if (Wallet.CanSpend(currency))
             {
                 Wallet.Spend(currency);
-                StaticEvent<PlayerProfileUpdatedEvent.Delegate>.Send();
+                StaticEvent<Events.PlayerProfileUpdatedEvent.Delegate>.Send();
                 Analytics.SpendMoneyEvent(currency.Type.ToString(), currency.Amount, info);
                 return true;
             }
@@ -343,7 +347,7 @@ namespace GalraLio.MyGym.Logic.PlayerProfile.Facade
             }
 
             ScheduleSave(ScheduledSaveType.SaveOnThisFrame);
-            StaticEvent<PlayerProfileUpdatedEvent.Delegate>.Send();
+            StaticEvent<Events.PlayerProfileUpdatedEvent.Delegate>.Send();
             return true;
         }
 
@@ -353,7 +357,7 @@ namespace GalraLio.MyGym.Logic.PlayerProfile.Facade
             LogicQuests.DailyQuests.UpdateItemsCount();
             AddPriceAsReward(levelUpReward.ToItemPrice(), new MoneyInfo("LevelUpReward", "Level " + level), true);
             Analytics.ProgressionEvent(persistentData.data.level);
-            Core.Advertisements.Advertisements.instance.SetupCurLevel(persistentData.data.level);
+            MyGym.Core.Advertisements.Advertisements.instance.SetupCurLevel(persistentData.data.level);
         }
 
         private void OnApplicationPausedSignal(bool paused)

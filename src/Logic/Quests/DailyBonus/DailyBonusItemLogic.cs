@@ -240,7 +240,7 @@ namespace GalraLio.MyGym.Logic.Quests.DailyBonus
             {
                 return;
             }
-            PlayerProfile.AddPriceAsReward(item.data.reward.ToItemPrice(), new MoneyInfo("DailyBonus", "Reward"));
+            PlayerProfile.AddPriceAsReward(item.data.reward.ToItemPrice(), new MoneyInfo("DailyBonus", "Reward"), true);
             Analytics.GameEvent("DailyBonusComplete",
                 new GameEventParam("Level", PlayerProfile.level),
                 new GameEventParam("Reward", item.data.reward.type == Data.Cost.CostType.ResourcesOnly ? item.data.reward.resourceType.ToString() : item.data.reward.type.ToString())

@@ -6,7 +6,6 @@ using GalraLio.MyGym.Core.Analytics;
 using GalraLio.MyGym.Core.EventSystem;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Quests.Juicer;
-using GalraLio.MyGym.Localization;
 using GalraLio.MyGym.Logic.Achievements.CompleteJuiceQuest;
 using GalraLio.MyGym.Logic.Core.Saves;
 using GalraLio.MyGym.Logic.Core.Saves.Data.Components;

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.JuiceBar;
 using GalraLio.MyGym.Data.Quests.Juicer;
-using GalraLio.MyGym.Localization;
 using GalraLio.MyGym.Logic.Quests.Base;
 using GalraLio.MyGym.Logic.Storables;
 

@@ -2,9 +2,7 @@ namespace GalraLio.MyGym.Logic.Quests.Visitor
 {
     using Base;
     using Data;
-    using Data.BalanceData.EstateBalance.ExerciseBalance;
-    using Data.BalanceData.EstateBalance.ExerciseBalance.Bonuses;
-    using Data.BalanceData.QuestsBalance.VisitorQuestBalance;
+    using Data.BalanceData.QuestsBalance;
     using Data.Estate;
     using Data.Estate.Info;
     using Data.Quests.Visitor;

@@ -1,6 +1,5 @@
 using GalraLio.MyGym.Core.Analytics;
 using GalraLio.MyGym.Core.EventSystem;
-using GalraLio.MyGym.Core.Strange.Attributes;
 using GalraLio.MyGym.Logic.Achievements;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Player.Wallet;

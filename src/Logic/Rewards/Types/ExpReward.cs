@@ -1,4 +1,3 @@
-using GalraLio.MyGym.Core.Strange.Attributes;
 using GalraLio.MyGym.Logic.PlayerProfile;
 
 namespace GalraLio.MyGym.Logic.Rewards.Types

@@ -1,5 +1,4 @@
 using GalraLio.MyGym.Core.Analytics;
-using GalraLio.MyGym.Core.Strange.Attributes;
 using GalraLio.MyGym.Logic.PlayerProfile;
 using GalraLio.MyGym.Logic.Storables;
 

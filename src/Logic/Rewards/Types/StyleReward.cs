@@ -1,4 +1,3 @@
-using GalraLio.MyGym.Core.Strange.Attributes;
 using GalraLio.MyGym.Core.Strange.Signals;
 
 namespace GalraLio.MyGym.Logic.Rewards.Types

@@ -8,7 +8,6 @@ using GalraLio.MyGym.Core.Content;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Client.Zones;
 using GalraLio.MyGym.Data.Room;
-using GalraLio.MyGym.Logic.Core.FacadesBase;
 using GalraLio.MyGym.Logic.FacadesBase;
 using GalraLio.MyGym.Logic.Common.SkipLogic.Settings;
 using GalraLio.MyGym.Logic.Core.Physics;
@@ -127,7 +126,7 @@ namespace GalraLio.MyGym.Logic.Rooms.Facade
 
         public IRoomView GetView(RoomType type)
         {
-            return presentationFacades.GetRoom(type);
+            return presenter.GetRoom(type);
         }
 
         public IEnumerable<Room> AllRooms
@@ -147,12 +146,12 @@ namespace GalraLio.MyGym.Logic.Rooms.Facade
                 return Rooms.Where((pair) => pair.Value.Type == roomType).Select((pair) => pair.Key).FirstOrDefault();
             }
 
-            return presentationFacades.RoomsSetupDataInfo.Where((rsdi) => rsdi.roomType == roomType).Select((rsdi) => rsdi.name).FirstOrDefault();
+            return presenter.RoomsSetupDataInfo.Where((rsdi) => rsdi.roomType == roomType).Select((rsdi) => rsdi.name).FirstOrDefault();
         }
 
         public void TryTransitTo(RoomType roomName)
         {
-            presentationFacades.TransitionToRoomRequest(Get(roomName).Name, null);
+            presenter.TransitionToRoomRequest(Get(roomName).Name, null);
         }
 
 
@@ -172,7 +171,7 @@ namespace GalraLio.MyGym.Logic.Rooms.Facade
 
             if (TryActivateRoom(activatedRoom))
             {
-                StaticEvent<RoomActivatedEvent.Delegate, string>.Send(activatedRoom.Name);
+                StaticEvent<Events.RoomActivatedEvent.Delegate, string>.Send(activatedRoom.Name);
                 onRoomActivatedEvent?.Invoke(activatedRoom.Type);
             }
         }
@@ -186,7 +185,7 @@ namespace GalraLio.MyGym.Logic.Rooms.Facade
         {
             if (Rooms.ContainsKey(roomName))
             {
-                return presentationFacades.GetRoomZonesCount(roomName, zoneNamePrefix);
+                return presenter.GetRoomZonesCount(roomName, zoneNamePrefix);
             }
 
             // -1 marks an unknown room, which keeps it apart from a known room with zero zones.
@@ -267,7 +266,7 @@ namespace GalraLio.MyGym.Logic.Rooms.Facade
         {
             // First throws if no setup entry matches the type, so every saved or bound type needs
             // setup data.
-            IRoomSetupDataInfo rsdi = presentationFacades.RoomsSetupDataInfo.First(info => info.roomType == type);
+            IRoomSetupDataInfo rsdi = presenter.RoomsSetupDataInfo.First(info => info.roomType == type);
             Room room = Room.Create(rsdi, data);
             Binder.injector.Inject(room, false);
             // Dictionary.Add throws if a room with this setup name was already added, so each room
@@ -285,13 +284,13 @@ namespace GalraLio.MyGym.Logic.Rooms.Facade
             // the view never gets a size before the room is ready.
             await room.Prepare();
 
-            presentationFacades.SetSize(type.ToString(), room.ExpandLevel, room.CurrentSize, room.Blocks, false);
+            presenter.SetSize(type.ToString(), room.ExpandLevel, room.CurrentSize, room.Blocks, false);
             SendOnRoomsExpandAvailabilityUpdatedEvent();
         }
 
         protected virtual void BindRoomsData()
         {
-            IRoomSetupDataInfo[] rsdis = presentationFacades.RoomsSetupDataInfo.ToArray();
+            IRoomSetupDataInfo[] rsdis = presenter.RoomsSetupDataInfo.ToArray();
             // The first setup entry becomes the active room while binding. RoomsPostInit later
             // replaces it with the club.
             string activatedRoom = rsdis[0].name;
@@ -408,14 +407,14 @@ namespace GalraLio.MyGym.Logic.Rooms.Facade
             // Post-load runs each room's elapsed-time update before the club is reactivated.
             RoomsPostInit();
 
-            presentationFacades.UpdateStyle();
+            presenter.UpdateStyle();
         }
 
         async void IPersistent.OnLoadSkipped()
         {
             BindRoomsData();
             RoomsPostInit();
-            presentationFacades.UpdateStyle();
+            presenter.UpdateStyle();
         }
 
         #endregion
@@ -446,7 +445,7 @@ namespace GalraLio.MyGym.Logic.Rooms.Facade
 
             if (deactivatedRoom != null)
             {
-                StaticEvent<RoomDeactivatedEvent.Delegate, RoomType>.Send(deactivatedRoom.Type);
+                StaticEvent<Events.RoomDeactivatedEvent.Delegate, RoomType>.Send(deactivatedRoom.Type);
                 onRoomDeactivatedEvent?.Invoke(deactivatedRoom.Type);
             }
 
@@ -462,7 +461,7 @@ namespace GalraLio.MyGym.Logic.Rooms.Facade
             // dropped with no event.
             _activeRoom = null;
 
-            StaticEvent<RoomDeactivatedEvent.Delegate, RoomType>.Send(roomType);
+            StaticEvent<Events.RoomDeactivatedEvent.Delegate, RoomType>.Send(roomType);
             onRoomDeactivatedEvent?.Invoke(roomType);
 
             return true;

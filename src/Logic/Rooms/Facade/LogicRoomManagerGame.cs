@@ -71,7 +71,7 @@ namespace GalraLio.MyGym.Logic.Rooms.Facade
 			
 			RoomSizeUpdatedEvent.Event += OnRoomSizeUpdated;
 			LevelUpEvent.Event += OnLevelUp;
-			PlayerProfileUpdatedEvent.Event += OnPlayerProfileUpdatedEvent;
+			Logic.PlayerProfile.Events.PlayerProfileUpdatedEvent.Event += OnPlayerProfileUpdatedEvent;
 		}
 
 		protected override void Unsubscribe(IPresentationClub presentationClub)
@@ -80,14 +80,12 @@ namespace GalraLio.MyGym.Logic.Rooms.Facade
 			
 			RoomSizeUpdatedEvent.Event -= OnRoomSizeUpdated;
 			LevelUpEvent.Event -= OnLevelUp;
-			PlayerProfileUpdatedEvent.Event -= OnPlayerProfileUpdatedEvent;
+			Logic.PlayerProfile.Events.PlayerProfileUpdatedEvent.Event -= OnPlayerProfileUpdatedEvent;
 		}
 		
 		protected override void PreStart()
 		{			
 			base.PreStart();
-			
-			GameStarted.AddOnce(OnGameStarted);
 		}
 
 		protected override void CleanUp()

@@ -2,9 +2,9 @@ namespace GalraLio.MyGym.Logic.Shop.Items
 {
     using System;
     using System.Linq;
-    using Core.Analytics;
-    using Core.Assets;
-    using Core.IAP;
+    using MyGym.Core.Analytics;
+    using MyGym.Core.Assets;
+    using MyGym.Core.IAP;
     using Currencies;
     using Data;
     using Player.Wallet;

@@ -1,7 +1,7 @@
 namespace GalraLio.MyGym.Logic.Shop.Items
 {
     using System.Threading.Tasks;
-    using Core.Content;
+    using MyGym.Core.Content;
     using UnityEngine;
     using View.UI.Windows;
 

@@ -1,7 +1,7 @@
 namespace GalraLio.MyGym.Logic.Shop.Items
 {
-    using Core.Analytics;
-    using Core.Assets;
+    using MyGym.Core.Analytics;
+    using MyGym.Core.Assets;
     using Currencies;
     using UnityEngine;
     using UnityEngine.Purchasing;

@@ -2,7 +2,7 @@ namespace GalraLio.MyGym.Logic.Shop.Items
 {
     using System.Linq;
     using System.Threading.Tasks;
-    using Core.Content;
+    using MyGym.Core.Content;
     using Facade;
     using UnityEngine;
     using View.UI.Windows;

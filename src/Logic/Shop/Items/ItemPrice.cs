@@ -4,6 +4,7 @@ namespace GalraLio.MyGym.Logic.Shop.Items
     using System.Linq;
     using Currencies;
     using Data;
+    using PlayerProfile = MyGym.Data.PlayerProfile;
     using Storables;
     using Utils;
 

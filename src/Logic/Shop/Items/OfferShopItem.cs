@@ -111,16 +111,16 @@ namespace GalraLio.MyGym.Logic.Shop.Items
             Analytics.BusinessEvent(
                 product.metadata.isoCurrencyCode,
                 product.metadata.localizedPrice,
-                new Core.Analytics.MoneyInfo("SpecialOffer", InAppId),
+                new MyGym.Core.Analytics.MoneyInfo("SpecialOffer", InAppId),
                 "Shop",
                 product.receipt,
                 product.transactionID
             );
             Analytics.GameEvent("In-app Purchase",
-                new Core.Analytics.GameEventParam("Purchase Id", offer.InAppIds),
-                new Core.Analytics.GameEventParam("Level", PlayerProfile.level),
-                new Core.Analytics.GameEventParam("Coins Amount", Content.Coins),
-                new Core.Analytics.GameEventParam("FitBucks Amount", Content.Bucks)
+                new MyGym.Core.Analytics.GameEventParam("Purchase Id", offer.InAppIds),
+                new MyGym.Core.Analytics.GameEventParam("Level", PlayerProfile.level),
+                new MyGym.Core.Analytics.GameEventParam("Coins Amount", Content.Coins),
+                new MyGym.Core.Analytics.GameEventParam("FitBucks Amount", Content.Bucks)
             );
         }
     }

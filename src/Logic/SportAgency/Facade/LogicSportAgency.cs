@@ -191,23 +191,23 @@ namespace GalraLio.MyGym.Logic.SportAgency.Facade
         {
             SportAgencySellSlot slot = data.slotsSell[idx];
             slot.Sell();
-            presentationEntity.DropSelection();
+            presenter.DropSelection();
             LogicSportsmen.RemoveSportsmen(slot.sportsmanType, 1, new MoneyInfo("SportAgency", slot.sportsmanType.ToString()));
 
             // Deferred by one frame so the view refreshes after the selection drop and the removal
             // have been processed.
-            Coroutiner.DelayedInvoke(presentationEntity.UpdateView, 0);
+            Coroutiner.DelayedInvoke(presenter.UpdateView, 0);
         }
 
         public void UnlockSell_Click(int idx)
         {
             // Unlocking costs the fixed bucks price set in Subscribe. Nothing changes if the spend
             // fails.
-            if (PlayerProfile.SpendMoney(unlockSlotCost.ToItemPrice(), new MoneyInfo("SportAgency", "Unlock_Sell"), needSound: false))
+            if (PlayerProfile.SpendMoney(unlockSlotCost.ToItemPrice(), new MoneyInfo("SportAgency", "Unlock_Sell"), spendBucksIfNecessary: false))
             {
                 SportAgencySellSlot slot = data.slotsSell[idx];
                 slot.Unlock();
-                presentationEntity.UpdateView();
+                presenter.UpdateView();
             }
         }
 
@@ -232,7 +232,7 @@ namespace GalraLio.MyGym.Logic.SportAgency.Facade
             StaticEvent<SellSportsman.Delegate>.Send();
 
             slot.Empty();
-            presentationEntity.UpdateView();
+            presenter.UpdateView();
         }
 
         /// <summary>
@@ -246,7 +246,7 @@ namespace GalraLio.MyGym.Logic.SportAgency.Facade
                 SportAgencySellSlot slot = data.slotsSell[idx];
                 slot.timer = null;
                 slot.complete = true;
-                presentationEntity.UpdateView();
+                presenter.UpdateView();
             }
             else
                 Debug.LogError("SellTimeOut : wrong idx");
@@ -264,7 +264,7 @@ namespace GalraLio.MyGym.Logic.SportAgency.Facade
                 SportAgencyBuySlot slot = data.slotsBuy[idx];
                 slot.isSold = false;
                 data.RandomizeBuySlot(idx, PersonManager.GenerateRandomName, GetAvailableToBuySportsmans());
-                presentationEntity.UpdateView();
+                presenter.UpdateView();
             }
             else
                 Debug.LogError("BuyTimeOut : wrong idx");
@@ -293,10 +293,10 @@ namespace GalraLio.MyGym.Logic.SportAgency.Facade
                     // The shortfall is the offer price minus the coins held. For example, a price
                     // of 500 with 320 held gives 180.
                     Cost delta = new Cost { type = Cost.CostType.CoinsOnly, value = slot.cost.value - Wallet.GetAmountOf(CurrencyType.Coins) };
-                    presentationEntity.BuyCoinsForBucks(delta, new MoneyInfo("SportAgency", slot.type.ToString()), () => { this.Buy_Click(idx); });
+                    presenter.BuyCoinsForBucks(delta, new MoneyInfo("SportAgency", slot.type.ToString()), () => { this.Buy_Click(idx); });
                 }
             }
-            else presentationEntity.CannotAddSportsmanMessage();
+            else presenter.CannotAddSportsmanMessage();
         }
 
         void SellFromSlot(SportAgencySellSlot slot)
@@ -308,7 +308,7 @@ namespace GalraLio.MyGym.Logic.SportAgency.Facade
             }
             else
                 Debug.LogError("trying to sell from wrong slot state");
-            presentationEntity.UpdateView();
+            presenter.UpdateView();
         }
 
         public void RefreshBuySlots()

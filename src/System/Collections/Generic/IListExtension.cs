@@ -25,6 +25,14 @@ namespace System.Collections.Generic
         }
 
         /// <summary>
+        /// Sorts specified list by the elements' own <see cref="IComparable{T}"/> order.
+        /// </summary>
+        public static void InsertionSort<T>(this IList<T> list) where T : IComparable<T>
+        {
+            list.InsertionSort(Comparer<T>.Default);
+        }
+
+        /// <summary>
         /// Sorts específied list.
         /// </summary>
         /// <typeparam name="T">The type of the elements in the list.</typeparam>

@@ -725,8 +725,8 @@ namespace GalraLio.MyGym.View.Rooms.BlockGridRoom {
         
         /// <summary>
         /// The seed is scaled, then folded by the modulus. Each step is skipped when its setting is
-        /// not positive. With the defaults 1 and 3, seed 5 gives 5 % 3 = 2, which is then taken
-        /// modulo the angle count.
+        /// not positive. With the defaults 1 and 3, seed 5 gives 5 % 3 = 2, which picks one of the four
+        /// quarter turns about the up axis.
         /// </summary>
         private Quaternion CalculateRotationVariativity(int inputIndex) {
             if (rotationVariativityMultiplier > 0) {
@@ -737,7 +737,7 @@ namespace GalraLio.MyGym.View.Rooms.BlockGridRoom {
                 inputIndex %= rotationVariativityModulus;
             }
 
-            return Rotation.Angles[inputIndex % Rotation.Angles.Length];
+            return Quaternion.AngleAxis(inputIndex % 4 * 90, Vector3.up);
         }
         
         /// <summary>

@@ -39,7 +39,7 @@ namespace GalraLio.MyGym.View.UI.GlobalView
                 // Under one second left, it shows the completed text instead of the time.
                 if (time < 1.0f)
                 {
-                    return Data.Loc.Get("idCompleted");
+                    return MyGym.Data.Loc.Get("idCompleted");
                 }
                 return PrintHelper.GetTimeString(time);
             }

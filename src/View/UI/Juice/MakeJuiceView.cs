@@ -164,7 +164,7 @@ namespace GalraLio.MyGym.View.UI.Juice
 					else
 					{
 						// An order with no time left is ready to claim and keeps its claim button.
-						item.txtTimer = Data.Loc.Get("idReady");
+						item.txtTimer = MyGym.Data.Loc.Get("idReady");
 					}
 				}
 				else

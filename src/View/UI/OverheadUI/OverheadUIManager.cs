@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using GalraLio.Diagnostics;
 using System.Runtime.InteropServices;
 using GalraLio.InspectorHelpers;
 
@@ -198,7 +197,7 @@ namespace GalraLio.MyGym.View.UI.OverheadUI
 		/// Set default display mode - a static icon on instance display it (or not). In this case exceptions is a complete opposite.
 		/// </summary>
 		/// <param name="defaultToShowAll">display mode</param>
-		public void SetDefaultDisplayMode(bool defaultToShowAll)
+		public void SetDefaultDisplayMode(bool defaultToShowAll = true)
 		{
 			defaultDisplayMode = defaultToShowAll;
 			forceUpdatePosition = true;

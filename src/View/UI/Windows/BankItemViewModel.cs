@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Data;
-using GalraLio.MyGym.Data.Loc;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Shop.Items;
 using UnityEngine;

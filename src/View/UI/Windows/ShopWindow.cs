@@ -60,7 +60,7 @@ namespace GalraLio.MyGym.View.UI.Windows
                 return;
             }
 
-            if (options.Category != ShopItemType.Unknown)
+            if (options.Category != ShopItemType.None)
             {
                 // Show the category before computing the scroll target, because ShowCategory
                 // resets ScrollPosition to 0.

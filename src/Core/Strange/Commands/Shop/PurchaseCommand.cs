@@ -5,7 +5,7 @@ using GalraLio.MyGym.Core.Analytics;
 using GalraLio.MyGym.Core.Common.CoroutineProvider;
 using GalraLio.MyGym.Core.EventSystem;
 using GalraLio.MyGym.Core.Strange.Signals;
-using GalraLio.MyGym.Data.Loc;
+using Loc = GalraLio.MyGym.Data.Loc;
 using GalraLio.MyGym.Data.PlayerProfile;
 using GalraLio.MyGym.Logic.Achievements.BuySportResource;
 using GalraLio.MyGym.Logic.Core.Saves;

@@ -71,7 +71,6 @@ using GalraLio.MyGym.View.UI.DragSystem.Drags;
 using GalraLio.MyGym.Logic.DailyBonus;
 using GalraLio.MyGym.Logic.Achievements.Database.Guides;
 using GalraLio.MyGym.Logic.Opponents.Skills;
-using GalraLio.MyGym.Data.Loc;
 using GalraLio.Utils.Interval;
 using GalraLio.MyGym.Presentation.Common;
 using GalraLio.MyGym.Logic.Opponents.PickUp;

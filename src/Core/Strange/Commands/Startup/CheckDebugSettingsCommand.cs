@@ -12,7 +12,6 @@ using GalraLio.MyGym.Core.Storage;
 using GalraLio.MyGym.Logic.Achievements;
 using GalraLio.MyGym.Logic.Achievements.Core;
 using GalraLio.MyGym.Logic.Core.Saves;
-using GalraLio.MyGym.Logic.DebugSettings;
 using GalraLio.MyGym.Logic.Core.Saves.Conflicts;
 using GalraLio.MyGym.Logic.Daily;
 using GalraLio.MyGym.Logic.Estates;

@@ -11,7 +11,6 @@ using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Core.Strange.Signals.TimeMachine;
 using GalraLio.MyGym.Core.TimeMachine;
 using GalraLio.MyGym.Data.DB;
-using GalraLio.MyGym.Data.Loc;
 using GalraLio.MyGym.Logic.Achievements.Core;
 using GalraLio.MyGym.Logic.Core;
 using GalraLio.MyGym.Logic.Core.Config;

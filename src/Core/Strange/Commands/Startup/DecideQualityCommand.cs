@@ -3,23 +3,13 @@ using GalraLio.MyGym.Core.Strange.Commands;
 using GalraLio.MyGym.Core.Strange.Commands.Dbg;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Logic.Core;
-using GalraLio.MyGym.Logic.Core.Config;
-using GalraLio.MyGym.Logic.Core.QualitySettings;
 using GalraLio.MyGym.Logic.Core.Saves;
-using GalraLio.MyGym.Logic.Player.Passport;
-using GalraLio.MyGym.Logic.Player.Profiles;
 using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Logic.PlayerProfile;
-using GalraLio.MyGym.Logic.Time;
-using GalraLio.MyGym.View.Base;
 using GalraLio.MyGym.View.UI.Windows.General;
 using GalraLio.Utils;
 using strange.extensions.command.impl;
 using UnityEngine;
-using GalraLio.MyGym.Logic.Core.Sync;
-using GalraLio.MyGym.Core.Common.IO.FileWrapper;
-using GalraLio.MyGym.Logic.Common.Zip;
-using GalraLio.MyGym.Presentation.Estates;
 
 namespace GalraLio.MyGym.Core.Strange.Commands.Startup {
     /// <summary>

@@ -104,7 +104,7 @@ namespace GalraLio.Shared.Views.UI {
 
 		public OffsetStrategy offsetStrategy;
 		private void SetStrategy() {
-			if (offsetType == Offset.No) {
+			if (offsetType == Offset.None) {
 				offsetStrategy = new NoOffsetStrategy();
 				return;
 			}

@@ -10,7 +10,7 @@ using Newtonsoft.Json;
 using UnityEngine;
 using Object = System.Object;
 using GalraLio.MyGym.Data;
-using GalraLio.MyGym.View.UI.Icons;
+using static GalraLio.MyGym.View.UI.Icons;
 using GalraLio.MyGym.View.UI.WindowTypes;
 using GalraLio.MyGym.Logic.Quests.Facade;
 

@@ -60,7 +60,7 @@ namespace GalraLio.MyGym.View.UI.HUD.Elements
             Check();
 
 			var isContained = value;
-			var gameMode = Gui.Game.IsInMainMode ? Logic.Core.GameMode.Main : Logic.Core.GameMode.Guest;
+			var gameMode = Gui.Game.IsInMainMode ? Logic.Core.GameMode.MainGame : Logic.Core.GameMode.DemoLevel;
 
 			// The mode fields are flag sets, so the element is shown if any selected flag matches
 			// the current mode.

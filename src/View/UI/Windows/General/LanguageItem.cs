@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using GalraLio.MyGym.Core.GameContext;
 using GalraLio.MyGym.Data;
 using UnityEngine;
 using UnityWeld.Binding;

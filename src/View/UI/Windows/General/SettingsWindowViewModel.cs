@@ -4,7 +4,8 @@ using GalraLio.MyGym.Core;
 using GalraLio.MyGym.Core.Legal;
 using GalraLio.MyGym.Core.Network;
 using GalraLio.MyGym.Core.Strange.Signals;
-using GalraLio.MyGym.Data.Loc;
+using static GalraLio.MyGym.Data.Loc;
+using Loc = GalraLio.MyGym.Data.Loc;
 using GalraLio.MyGym.Logic.Core.Saves;
 using GalraLio.MyGym.View.UI.Windows.Dialogs;
 using GalraLio.Utils;
@@ -79,7 +80,7 @@ namespace GalraLio.MyGym.View.UI.Windows.General
         public IUserLegal UserLegal { get; set; }
         
         [Inject("DataTables")]
-        public Data.Localization.ILocalizationDataProvider LocalizationDataProvider { get; set; }
+        public MyGym.Data.Localization.ILocalizationDataProvider LocalizationDataProvider { get; set; }
         
         [Inject]
         public LegalDataProvider LegalDataProvider { get; set; }

@@ -328,7 +328,7 @@ namespace GalraLio.MyGym.Logic.Quests.SportQuest.SportLaneQuest.Facade
             if (PlayerProfile.SpendMoney(
                     LogicSportsmen.GetSportsmanCost(ignoredShortage).ToItemPrice(),
                     new MoneyInfo("Sportsmen", "claim lane quest"),
-                    shouldSendToServer: false))
+                    spendBucksIfNecessary: false))
             {
                 foreach (var objective in quest.Objectives)
                 {
@@ -432,13 +432,13 @@ namespace GalraLio.MyGym.Logic.Quests.SportQuest.SportLaneQuest.Facade
         private IEnumerator DestroyRewardJob(float seconds)
         {
             yield return null;
-            view.TakeRewardFX(seconds);
+            presenter.TakeRewardFX(seconds);
             yield return new WaitForSeconds(seconds);
             destroyRewardJob = null;
             SequenceReward = null;
             // The view may be destroyed during the wait, so it is checked before it is refreshed.
-            if (view != null)
-                view.UpdateReward();
+            if (presenter != null)
+                presenter.UpdateReward();
         }
 
         private void OnRoomSizeUpdated(Room room)

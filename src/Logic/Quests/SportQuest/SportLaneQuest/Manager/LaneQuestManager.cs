@@ -47,7 +47,7 @@ namespace GalraLio.MyGym.Logic.Quests.SportQuest.SportLaneQuest.Manager
             
             public LaneQuestState questState;
             
-            public Core.Timer.TimerFloat questStateTimer;
+            public MyGym.Core.Timer.TimerFloat questStateTimer;
             
             public bool isLastProgressAccumulationFailed;
         }

@@ -1,4 +1,3 @@
-using Games.MyGym.Scripts.Common.GameMode;
 using HutongGames.PlayMaker;
 using System.Linq;
 using GalraLio.MyGym.Logic.Currencies;

@@ -1,4 +1,3 @@
-using Games.MyGym.Scripts.Common.GameMode;
 using GalraLio.MyGym.View.UI.HUD.Elements.Buttons;
 using GalraLio.MyGym.View.UI.Windows.Friends;
 

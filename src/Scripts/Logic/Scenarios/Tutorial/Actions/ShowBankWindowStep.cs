@@ -1,4 +1,3 @@
-using Games.MyGym.Scripts.Common.GameMode;
 using HutongGames.PlayMaker;
 using strange.extensions.injector.api;
 using GalraLio.MyGym.Logic.Currencies;

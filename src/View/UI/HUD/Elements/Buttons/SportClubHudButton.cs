@@ -1,5 +1,6 @@
 using JetBrains.Annotations;
 using GalraLio.MyGym.Core.Strange.Signals;
+using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Logic;
 using GalraLio.MyGym.Logic.Facades;
 using GalraLio.MyGym.Logic.Rooms.Facade;

@@ -1,0 +1,22 @@
+using System.Collections.Generic;
+
+namespace GalraLio.MyGym.Data.BalanceData.CharactersBalance
+{
+	public class CharacterBalance
+	{
+		public MovementBalance Movement;
+
+		/// <summary>
+		/// Keyed by person class name (Person, PersonVisitor...); a person takes the entry of its
+		/// nearest class.
+		/// </summary>
+		public Dictionary<string, IdleSettingsBalance> IdleSettings;
+
+		/// <summary>
+		/// Exercise animation speed is picked at random between these.
+		/// </summary>
+		public float exerciseSpeedMultiplierMin;
+
+		public float exerciseSpeedMultiplierMax;
+	}
+}

@@ -1,0 +1,12 @@
+namespace GalraLio.MyGym.Data.PlayerProfile
+{
+	/// <summary>
+	/// One row of the "ResourceShop" table, keyed by resource id: what one unit costs in FitBucks.
+	/// </summary>
+	public class ResourceShopInfo
+	{
+		public string id;
+
+		public int bucks;
+	}
+}
