@@ -4,7 +4,7 @@ using GalraLio.MyGym.Core.Analytics;
 namespace GalraLio.MyGym.Core
 {
 	[System.Obsolete]
-	public class AnalyticsCore : View
+	public class AnalyticsCore : strange.extensions.mediation.impl.View
 	{
 		[Inject]
 		public IAnalytics Analytics { get; set; }

@@ -1,8 +1,5 @@
 using Newtonsoft.Json;
-using GalraLio.MyGym.Core.Profile;
-using GalraLio.MyGym.Core.Saves.Data;
 using GalraLio.MyGym.Logic.Achievements;
-using GalraLio.MyGym.Logic.Camaign;
 using GalraLio.MyGym.Logic.Storables;
 using System.Collections.Generic;
 using GalraLio.MyGym.Data.Room;

@@ -6,6 +6,7 @@ using GalraLio.MyGym.Core;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.RemoteConfiguration;
 using GalraLio.MyGym.Logic.Currencies;
+using GalraLio.MyGym.Logic.Shop.Items;
 
 namespace GalraLio.MyGym.Addons.Xmas
 {

@@ -10,7 +10,6 @@ using GalraLio.MyGym.Core.Advertisements.Networks;
 using JetBrains.Annotations;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.View;
-using GalraLio.MyGym.Core.UI;
 using UnityEngine.Advertisements;
 using GalraLio.MyGym.Logic.Tutorial;
 using System.Threading.Tasks;

@@ -106,10 +106,7 @@ namespace GalraLio.MyGym.Core.Analytics
                     throw new Exception("platform constructor null exeption");
                 }
 
-                // The controller is passed to the constructor and also set again through the
-                // property, so the field holds it even if the constructor ignores its argument.
                 var inst = constructor.Invoke(new[] {this});
-                (inst as IAnalyticsPlatform).platformController = this;
                 // The binding is named after the adapter's class name, so two platforms with the
                 // same simple name in different namespaces would use the same name.
                 Binder.Bind(proxyType).ToValue(inst).Named(adapterType.Name);
@@ -118,10 +115,7 @@ namespace GalraLio.MyGym.Core.Analytics
                 // Platforms start one after another, in assembly and type enumeration order. A
                 // slow InitAsync delays all the platforms after it.
                 await plat.InitAsync();
-                // Init runs only when the async step reports success. The platform is added to the
-                // list either way.
-                if (plat.isInited)
-                    plat.Init();
+                // The platform is added to the list whether its init succeeded or not.
                 platforms.Add(plat);
             }
 

@@ -188,7 +188,7 @@ namespace GalraLio.MyGym.Core.Network
         /// Unlike the other calls, this one unwraps the response into a status and an array, and it
         /// can report the error itself.
         /// </summary>
-        public async Task<(GetFriendsStatus status, FriendInfo[] friends)> GetFriendsAsync(bool silentErrors = true)
+        public async Task<(GetFriendsStatus Status, FriendInfo[] Friends)> GetFriendsAsync(bool silentErrors = true)
         {
             var info = await NetworkCore.SendAsync(new GetFriendsRequest());
 

@@ -2,13 +2,10 @@ using System;
 using System.Threading.Tasks;
 
 using GalraLio.MyGym.Core.Analytics;
-using GalraLio.MyGym.Core.Characters;
-using GalraLio.MyGym.Core.Conditions;
 using GalraLio.MyGym.Core.Network.Core;
 using GalraLio.MyGym.Core.Network.Requests;
 using GalraLio.MyGym.Logic.Core;
 using GalraLio.MyGym.Logic.Core.Saves;
-using GalraLio.MyGym.Logic.Modules;
 
 namespace GalraLio.MyGym.Core.Network
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GalraLio.MyGym.Core.IAP;
-using GalraLio.MyGym.Core.Player;
 using GalraLio.MyGym.Core.Social.Networks;
 using UnityEngine;
 

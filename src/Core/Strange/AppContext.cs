@@ -37,7 +37,6 @@ using GalraLio.MyGym.Logic.Estate;
 using GalraLio.MyGym.Logic.Rooms;
 using GalraLio.MyGym.Logic.Storables;
 using GalraLio.MyGym.Logic.Tutorial;
-using GalraLio.MyGym.Logic.Workouts.Social;
 using GalraLio.MyGym.Network.Messages;
 using GalraLio.MyGym.Strange.Commands.Technical;
 using GalraLio.MyGym.Strange.Commands.Technical.Reloading;
@@ -178,7 +177,6 @@ namespace GalraLio.MyGym.Core.Strange
 				.To<InitConfigsFetchingCommand>()
 				.To<CheckDebugSettingsCommand>()
 				.To<SetupGlobalComponentsCommand>()
-				.To<InitNetworkCommand>()
 				.To<ApplyFetchedConfigsCommand>()
 				.To<SetDataTablesLocalizationCommand>()
 				.To<ChooseStartUpTypeCommand>()
@@ -199,6 +197,7 @@ namespace GalraLio.MyGym.Core.Strange
 			commandBinder.Bind<SetGameObjectActiveStateByTag>().To<SetGameObjectActiveStateByTagCommand>();
 			commandBinder.Bind<ContactSupportRequest>().To<ContactSupportCommand>();
 
+			ShouldInstall(new Addons.Xmas.XmasAddonInstaller());
 			InstallAddons();
 		}
 

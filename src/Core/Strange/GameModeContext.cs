@@ -7,21 +7,9 @@ using strange.extensions.context.api;
 using strange.extensions.context.impl;
 using strange.extensions.injector.api;
 using GalraLio.MyGym.Addons;
-using GalraLio.MyGym.AdditionalProducts;
-using GalraLio.MyGym.Analytics.Events;
 using GalraLio.MyGym.Core.Analytics.EventRouters;
-using GalraLio.MyGym.Core.Common;
-using GalraLio.MyGym.Core.Common.CostTables;
-using GalraLio.MyGym.Core.DailyGifts;
-using GalraLio.MyGym.Core.Info;
-using GalraLio.MyGym.Core.Interfaces;
 using GalraLio.MyGym.Core.Legal;
-using GalraLio.MyGym.Core.Server;
-using GalraLio.MyGym.Core.Server.Facade;
-using GalraLio.MyGym.Core.Server.ResourcesSynchroniser;
-using GalraLio.MyGym.Core.Settings;
 using GalraLio.MyGym.Core.Social;
-using GalraLio.MyGym.Core.Strange.AssetLoader;
 using GalraLio.MyGym.Core.Strange.Commands;
 using GalraLio.MyGym.Core.Strange.Commands.Dbg;
 using GalraLio.MyGym.Core.Strange.Commands.Game;
@@ -29,41 +17,28 @@ using GalraLio.MyGym.Core.Strange.Commands.Game.Person;
 using GalraLio.MyGym.Core.Strange.Commands.Shop;
 using GalraLio.MyGym.Core.Strange.Commands.Startup;
 using GalraLio.MyGym.Core.Strange.Commands.Technical;
-using GalraLio.MyGym.Core.Strange.Commands.Tutorials;
 using GalraLio.MyGym.Core.Strange.Entities;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Core.Strange.Signals.Tutorial;
-using GalraLio.MyGym.Core.Strange.Signals.Tutorial.Trainings;
 using GalraLio.MyGym.Data.Quests.DailyQuest;
 using GalraLio.MyGym.Data.Quests.Juicer;
 using GalraLio.MyGym.Data.Quests.SportQuest;
 using GalraLio.MyGym.Data.Quests.Visitor;
 using GalraLio.MyGym.Strange.Commands.Technical;
 using GalraLio.MyGym.Strange.Commands.Technical.Reloading;
-using GalraLio.MyGym.Gui.TutorialHintSite;
 using GalraLio.MyGym.Logic;
 using GalraLio.MyGym.Logic.Achievements.Facade;
 using GalraLio.MyGym.Logic.Common.SkipLogic;
 using GalraLio.MyGym.Logic.Common.SkipLogic.Strategies;
 using GalraLio.MyGym.Logic.Core;
-using GalraLio.MyGym.Logic.Core.Helpers;
-using GalraLio.MyGym.Logic.Core.Logic;
 using GalraLio.MyGym.Logic.Core.Saves;
-using GalraLio.MyGym.Logic.CutScenes;
 using GalraLio.MyGym.Logic.Estate;
 using GalraLio.MyGym.Logic.Estate.Facade;
-using GalraLio.MyGym.Logic.Events;
 using GalraLio.MyGym.Logic.Facades;
-using GalraLio.MyGym.Logic.Game;
-using GalraLio.MyGym.Logic.Game.Events;
 using GalraLio.MyGym.Logic.JuiceBar.Facade;
-using GalraLio.MyGym.Logic.LegacyScenarios;
-using GalraLio.MyGym.Logic.Monetization;
 using GalraLio.MyGym.Logic.Notifications.Facade;
 using GalraLio.MyGym.Logic.Persons;
 using GalraLio.MyGym.Logic.Persons.Facade;
-using GalraLio.MyGym.Logic.Persons.Monthly;
-using GalraLio.MyGym.Logic.Persons.Transferring;
 using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Logic.PlayerProfile;
 using GalraLio.MyGym.Logic.PlayerProfile.Facade;
@@ -78,19 +53,16 @@ using GalraLio.MyGym.Logic.Rewards;
 using GalraLio.MyGym.Logic.Rooms;
 using GalraLio.MyGym.Logic.Rooms.Facade;
 using GalraLio.MyGym.Logic.Scenarios;
-using GalraLio.MyGym.Logic.Scenarios.Bonuses;
 using GalraLio.MyGym.Logic.Scenarios.CutScenes;
 using GalraLio.MyGym.Logic.Scenarios.Tutorial;
 using GalraLio.MyGym.Logic.Serialization;
 using GalraLio.MyGym.Logics;
 using GalraLio.MyGym.Logic.Shop;
-using GalraLio.MyGym.Logic.Shop.Coopers;
 using GalraLio.MyGym.Logic.Shop.Facade;
 using GalraLio.MyGym.Logic.Shop.Items;
 using GalraLio.MyGym.Logic.SpecialOffers;
 using GalraLio.MyGym.Logic.SportAgency;
 using GalraLio.MyGym.Logic.SportAgency.Facade;
-using GalraLio.MyGym.Logic.Stat.Facade;
 using GalraLio.MyGym.Logic.Storables;
 using GalraLio.MyGym.Logic.Tutorial;
 using GalraLio.MyGym.Logic.Trainers.Facade;
@@ -102,11 +74,7 @@ using GalraLio.MyGym.View.Rooms;
 using GalraLio.Shared.Strange;
 using GalraLio.MyGym.View.UI.GlobalView;
 using GalraLio.MyGym.View.UI.GlobalView.Zones;
-using GalraLio.MyGym.Logic.Notifications.Rules;
-using GalraLio.MyGym.Core.Strange.Signals.ChosingChapter;
-using GalraLio.MyGym.View.UI.HUD.Repair;
 using GalraLio.MyGym.View.UI.Quests;
-using GalraLio.MyGym.View.UI.Remoting;
 using GalraLio.MyGym.View.UI.Windows;
 using GalraLio.MyGym.View.UI.Windows.Dialogs;
 using UnityEngine;
@@ -191,6 +159,7 @@ namespace GalraLio.MyGym.Core.Strange
             injectionBinder.Bind<SignalScheduler>().To<GameSignalsScheduler>().ToSingleton()
                            .ToName("Game");
             injectionBinder.Bind<RefreshMessages>().ToSingleton();
+            injectionBinder.Bind<NetworkSessionStarted>().ToSingleton();
             injectionBinder.Bind<SaveRequested>().ToSingleton();
             injectionBinder.Bind<GameStarted>().ToSingleton();
             injectionBinder.Bind<TransactionalSaveRequested>().ToSingleton();
@@ -240,7 +209,7 @@ namespace GalraLio.MyGym.Core.Strange
                         .To<LaunchGameCommand>()
                         .To<CheckLegalIssuesCommand>()
                         .To<InitAdvertisementsCommand>()
-                        .To<TryToStartNetworkSessionCommand>()
+                        .To<StartNetworkSessionCommand>()
                         .To<TryUnblockSavesCommand>()
                         .To<WaitForSceneBuildCompletionCommand>()
                         .To<RemoveSplashAsyncCommand>()

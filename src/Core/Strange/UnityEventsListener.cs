@@ -8,7 +8,7 @@ namespace GalraLio.MyGym.Core.Strange
     /// <summary>
     /// Relays Unity lifecycle messages into signals and analytics.
     /// </summary>
-    public class UnityEventsListener : View
+    public class UnityEventsListener : strange.extensions.mediation.impl.View
     {
         [Inject]
         public ApplicationPausedSignal ApplicationPausedSignal { get; set; }

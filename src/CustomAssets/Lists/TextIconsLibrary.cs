@@ -1,7 +1,6 @@
 using UnityEngine;
 using GalraLio.InspectorHelpers;
 using GalraLio.MyGym.Data.Person;
-using GalraLio.MyGym.Data.Stats;
 using GalraLio.MyGym.Logic.Components.Stats;
 
 namespace GalraLio.MyGym.CustomAssets.Lists

@@ -16,6 +16,11 @@ namespace GalraLio.MyGym.Data.BalanceData
 		/// FitBucks given once for connecting Facebook.
 		/// </summary>
 		public int facebookConnectReward;
+
+		/// <summary>
+		/// Player level from which the leaderboards open.
+		/// </summary>
+		public int leaderboardUnlockLevel;
 	}
 
 	public class ConstantsBalance
@@ -62,6 +67,11 @@ namespace GalraLio.MyGym.Data.BalanceData
 	public class AgencyBalance
 	{
 		public int startLevel;
+
+		/// <summary>
+		/// How long selling a sportsman through the agency takes.
+		/// </summary>
+		public TimeSpan sellTime;
 	}
 
 	public class AdvertisementBalance

@@ -1,7 +1,5 @@
-using GalraLio.MyGym.Core.Profile;
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Logic;
-using GalraLio.MyGym.Logic.Camaign;
 using GalraLio.MyGym.Logic.Storables;
 
 namespace GalraLio.MyGym.Data.RankAchievement

@@ -10,7 +10,7 @@ namespace GalraLio.Utils
     /// <summary>
     /// Holds only injected bindings; no behaviour is defined here.
     /// </summary>
-    public class HotKeyListener : View
+    public class HotKeyListener : strange.extensions.mediation.impl.View
     {
         [Inject]
         public WindowWithOptionsRequest Request { get; set; }

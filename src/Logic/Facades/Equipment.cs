@@ -2,7 +2,6 @@ using UnityEngine;
 using GalraLio.MyGym.Core.Content;
 using GalraLio.MyGym.Data.PlayerProfile;
 using GalraLio.MyGym.Logic.Estate;
-using GalraLio.MyGym.Logic.Player.Bank;
 using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Logic.Shop;
 using GalraLio.MyGym.Logic.Shop.Items;

@@ -86,7 +86,7 @@ namespace GalraLio.MyGym.Logic.Facades {
 				if(roomName == null) {
 					return new CanUseFeatureResult(CanUseFeatureResult.ResultType.AvailableForUnlock);
 				}
-				SportClubRoom room = RoomManager.Get<SportClubRoom>();
+				var room = RoomManager.Get<SportClubRoom>();
 				if (room.ExpandLevel != 0) {
 					return new CanUseFeatureResult(CanUseFeatureResult.ResultType.CanUse);
 				}

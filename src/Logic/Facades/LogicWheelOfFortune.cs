@@ -13,7 +13,6 @@ using GalraLio.MyGym.Logic.Shop.Facade;
 using GalraLio.MyGym.Logic.Statistics;
 using GalraLio.MyGym.Logic.WheelOfFortune;
 using GalraLio.MyGym.Presentation.Facades;
-using GalraLio.MyGym.View.Dialogs;
 using GalraLio.MyGym.View.UI;
 using GalraLio.Utils;
 using UnityEngine;

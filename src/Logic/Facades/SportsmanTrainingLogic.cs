@@ -14,7 +14,6 @@ using GalraLio.MyGym.Logic.PlayerProfile;
 using GalraLio.MyGym.Logic.Rooms.Facade;
 using GalraLio.MyGym.Logic.SportAgency.Facade;
 using GalraLio.MyGym.Logic.Storables;
-using GalraLio.MyGym.Logic.TaskSystem;
 using GalraLio.MyGym.Presentation.Facades;
 using UnityEngine;
 
@@ -87,7 +86,7 @@ namespace GalraLio.MyGym.Logic.Facades {
 				if(sportsman != null) {
 					// The preferred sportsman is dropped when busy with an idle activity or of the
 					// wrong type, and any suitable one in the active room is used instead.
-					if((sportsman.idleType != PersonIdle.IdleType.None) || (sportsman.sportsmanType != sportExercise.trainFrom)) {
+					if((sportsman.idleType != Person.IdleType.Idle) || (sportsman.sportsmanType != sportExercise.trainFrom)) {
 						sportsman = null;
 					}
 				}
@@ -116,7 +115,7 @@ namespace GalraLio.MyGym.Logic.Facades {
 				EquipmentManager.equipment.TryGetValue(equipmentId, out equipment);
 
 				// The equipment must exist, be Idle and match the exercise's estate type.
-				if (equipment == null || (equipment.state != Equipment.State.Idle) || (equipment.estateType.id != equipmentEstateType.id)) {
+				if (equipment == null || (equipment.state != EquipmentState.Idle) || (equipment.estateType.id != equipmentEstateType.id)) {
 					Debug.LogErrorFormat("Cannot find suitable equipment! Estate Type ID: {0}, Room: {1}.", sportExercise.equipmentId, RoomManager.ActiveRoom);
 					return false;
 				}

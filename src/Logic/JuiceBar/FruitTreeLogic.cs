@@ -21,6 +21,7 @@ using GalraLio.MyGym.Logic.Rewards.Types;
 using GalraLio.MyGym.Logic.Storables;
 using GalraLio.MyGym.Logic.Tutorial;
 using GalraLio.MyGym.Logic.Tutorial.Sequences;
+using GalraLio.MyGym.Logic.Scenarios.Tutorial.Sequences;
 using UnityEngine;
 
 namespace GalraLio.MyGym.Logic.JuiceBar
@@ -91,7 +92,7 @@ namespace GalraLio.MyGym.Logic.JuiceBar
 		public int NumFruits => data.numFruits;
 		public string SkipContextTag => "FruitTree";
 
-		public SkipMode SkipMode => LogicTutorial.IsTutorialRunning<TutorSequenceJuiceBar>() ? SkipMode.None : SkipStrategy.GetSkipMode(SkipSettings, TimeLeft);
+		public SkipMode SkipMode => LogicTutorial.IsTutorialRunning<JuiceBarTutorialSequence>() ? SkipMode.None : SkipStrategy.GetSkipMode(SkipSettings, TimeLeft);
 
 		public ISkipSettings SkipSettings
 		{
@@ -109,7 +110,7 @@ namespace GalraLio.MyGym.Logic.JuiceBar
 
 		public float TimeLeft => RegenNextTimeLeft;
 
-		public Cost SkipCost => LogicTutorial.IsTutorialRunning<TutorSequenceJuiceBar>() ? null : SkipStrategy.GetSkipCost(SkipSettings, TimeLeft);
+		public Cost SkipCost => LogicTutorial.IsTutorialRunning<JuiceBarTutorialSequence>() ? null : SkipStrategy.GetSkipCost(SkipSettings, TimeLeft);
 
 		public async Task<SkipResult> TrySkipAsync([CanBeNull] ISkipSettings customSettings = null)
 		{

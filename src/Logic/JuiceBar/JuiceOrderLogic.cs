@@ -19,6 +19,7 @@ using GalraLio.MyGym.Logic.PlayerProfile.Events;
 using GalraLio.MyGym.Logic.Storables;
 using GalraLio.MyGym.Logic.Tutorial;
 using GalraLio.MyGym.Logic.Tutorial.Sequences;
+using GalraLio.MyGym.Logic.Scenarios.Tutorial.Sequences;
 using UnityEngine;
 
 namespace GalraLio.MyGym.Logic.JuiceBar
@@ -81,7 +82,7 @@ namespace GalraLio.MyGym.Logic.JuiceBar
 
 		public string SkipContextTag => "JuiceOrder";
 
-		public SkipMode SkipMode => LogicTutorial.IsTutorialRunning<TutorSequenceJuiceBar>() ? SkipMode.None : SkipStrategy.GetSkipMode(SkipSettings, TimeLeft);
+		public SkipMode SkipMode => LogicTutorial.IsTutorialRunning<JuiceBarTutorialSequence>() ? SkipMode.None : SkipStrategy.GetSkipMode(SkipSettings, TimeLeft);
 
 		public ISkipSettings SkipSettings
 		{
@@ -94,7 +95,7 @@ namespace GalraLio.MyGym.Logic.JuiceBar
 		public float TotalTime => Time.SecondsTotal;
 
 		public float TimeLeft => Time.SecondsToFinish;
-		public Cost SkipCost => LogicTutorial.IsTutorialRunning<TutorSequenceJuiceBar>() ? null : SkipStrategy.GetSkipCost(SkipSettings, TimeLeft);
+		public Cost SkipCost => LogicTutorial.IsTutorialRunning<JuiceBarTutorialSequence>() ? null : SkipStrategy.GetSkipCost(SkipSettings, TimeLeft);
 
 		public void Cleanup(ICollection<JuiceOrder> dataCollection)
 		{

@@ -17,7 +17,6 @@ using GalraLio.MyGym.Logic.Estate;
 using GalraLio.MyGym.Logic.Core.Saves;
 using GalraLio.MyGym.Logic.Persons.Tasks;
 using GalraLio.MyGym.Logic.Persons.Events;
-using GalraLio.MyGym.Logic.Persons.Services;
 using GalraLio.MyGym.Logic.Quests.Visitor;
 
 namespace GalraLio.MyGym.Logic.Persons

@@ -8,13 +8,9 @@ using strange.extensions.injector.api;
 using GalraLio.MyGym.Core.EventSystem;
 
 using GalraLio.MyGym.Core.Analytics;
-using GalraLio.MyGym.Core.NotificationSystem;
 
 using GalraLio.MyGym.Data;
-using GalraLio.MyGym.Data.Timeline;
 using GalraLio.MyGym.Data.Quests;
-using GalraLio.MyGym.Data.Components;
-using GalraLio.MyGym.Data.PlacementSystem;
 
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Data.Person;
@@ -28,11 +24,9 @@ using GalraLio.MyGym.Logic.Persons.Events;
 using GalraLio.MyGym.Logic.Quests.Facade;
 using GalraLio.MyGym.Logic.Quests.Visitor;
 using GalraLio.MyGym.Logic.JuiceBar.Facade;
-using GalraLio.MyGym.Logic.Persons.Services;
 
 using GalraLio.MyGym.Data.Quests.Juicer;
 using GalraLio.MyGym.Data.Quests.Visitor;
-using GalraLio.MyGym.Data.Quests.VisitorTracks;
 
 using GalraLio.MyGym.Data.Person.Info;
 

@@ -18,7 +18,6 @@ using GalraLio.MyGym.Logic.Rooms.Facade;
 using UnityEngine;
 using Random = UnityEngine.Random;
 using GalraLio.MyGym.Core;
-using MyGym.Model;
 using GalraLio.MyGym.Core.Content;
 using GalraLio.MyGym.Logic.Rooms.Types;
 using GalraLio.MyGym.View.Rooms.BlockGridRoom;

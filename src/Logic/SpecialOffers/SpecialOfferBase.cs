@@ -3,7 +3,6 @@ using System.Linq;
 using strange.extensions.injector.api;
 using GalraLio.MyGym.Core.IAP;
 using GalraLio.MyGym.Core.Strange.Signals;
-using GalraLio.MyGym.Data.Inapps;
 using GalraLio.MyGym.Logic.Common.Triggers;
 using UnityEngine;
 

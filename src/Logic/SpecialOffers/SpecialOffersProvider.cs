@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalraLio.MyGym.Core.Data.Balance;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Logic.FacadesBase;
 using GalraLio.MyGym.Logic.Serialization;

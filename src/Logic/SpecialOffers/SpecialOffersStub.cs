@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using JetBrains.Annotations;
-using GalraLio.MyGym.Core.Data.Balance;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Logic.Common.Triggers;
 using GalraLio.MyGym.Logic.Serialization;

@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using GalraLio.MyGym.Core.StaticData;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Person;
 using GalraLio.MyGym.Data.Sport;
-using GalraLio.MyGym.Logic.Resources;
 using UnityEngine;
-using ExerciseReward = GalraLio.MyGym.Data.Tutorial.ExerciseReward;
 
 namespace GalraLio.MyGym.Logic.SportAgency
 {

@@ -247,7 +247,7 @@ namespace GalraLio.MyGym.Logic.Storables
 
             SaveRequested.Dispatch(SaveType.OnThisFrame);
             // Analytics gets the requested amount even when only part was stored.
-            Analytics.AddMoneyEvent(resourceBalance.category, value, info);
+            Analytics.AddMoneyEvent(resourceBalance.category, value, info, false);
             float ratio = CapacityRatio;
             StaticEvent<StorageUpdatedEvent.Delegate, int, int, float>.Send(CountTotal, Capacity, ratio);
             StorageUpdated.Dispatch();

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using strange.extensions.signal.impl;
 using GalraLio.MyGym.Core.EventSystem;
-using GalraLio.MyGym.Core.Scenario;
 using GalraLio.MyGym.Logic.Core;
 using GalraLio.MyGym.Logic.Core.Saves.Data.Components;
-using GalraLio.MyGym.Logic.Core.Saves.Data.Components.Models;
 using GalraLio.MyGym.Logic.Tutorial;
 using GalraLio.MyGym.Presentation.Facades;
 

@@ -2,7 +2,6 @@ using System;
 using GalraLio.MyGym.Core.Network.Requests;
 using Newtonsoft.Json;
 using GalraLio.MyGym.Core.Network;
-using GalraLio.MyGym.Core.Network.Requests.Messages;
 
 namespace GalraLio.MyGym.Network.Messages
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using GalraLio.MyGym.Core.Analytics;
-using GalraLio.MyGym.Core.Strange.InjectAttributes;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Person;
 using GalraLio.MyGym.Data.Sport;

@@ -4,10 +4,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using Debug = UnityEngine.Debug;
-using GalraLio.MyGym.Core.Additional.ExtensionMethods;
 using GalraLio.MyGym.Core.Advertisements;
 using GalraLio.MyGym.Core.Content;
-using GalraLio.MyGym.Core.Helpers;
 using GalraLio.MyGym.Core.Social;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.CustomAssets.Lists;
@@ -34,7 +32,6 @@ using GalraLio.MyGym.View.UI.OverheadUI.Components;
 using GalraLio.MyGym.View.UI.OverheadUI.Data;
 using GalraLio.MyGym.View.UI.WindowTypes;
 using GalraLio.MyGym.View.UI.Windows;
-using GalraLio.MyGym.View.UI.Windows.Options;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -66,7 +66,7 @@ namespace GalraLio.MyGym.Presentation.Facades
 
             // Awake runs before any Start, so the room view and actor map are ready before
             // subclasses subscribe to room events in Start.
-            juiceBarRoomView = clubInteractionProvider.GetRoomOfType(Room.RoomType.JuiceBar);
+            juiceBarRoomView = clubInteractionProvider.GetRoomOfType(Data.Room.RoomType.JuiceBar);
 
             // Unity's overloaded bool test on RoomObject treats a destroyed object as missing, not
             // only a null reference.

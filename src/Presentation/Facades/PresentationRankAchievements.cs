@@ -8,7 +8,6 @@ using GalraLio.MyGym.Logic.Achievements;
 using GalraLio.MyGym.Logic.Achievements.Facade;
 using GalraLio.MyGym.Logic.Tutorial;
 using GalraLio.MyGym.Presentation.Base;
-using GalraLio.MyGym.Presentation.Rooms;
 using GalraLio.MyGym.View.Rooms.LinearExpandRoom;
 using GalraLio.MyGym.View.UI;
 using GalraLio.MyGym.View.UI.HUD.Elements.Buttons;

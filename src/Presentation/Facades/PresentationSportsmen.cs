@@ -15,7 +15,6 @@ using GalraLio.MyGym.View.UI.Base;
 using GalraLio.MyGym.View.UI.HUD.Elements.Buttons;
 using UnityEngine;
 using UnityEngine.UI;
-using LogicCharacterController = GalraLio.MyGym.Logic.CharacterController;
 using JetBrains.Annotations;
 
 namespace GalraLio.MyGym.Presentation.Facades

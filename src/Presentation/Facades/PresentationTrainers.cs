@@ -8,10 +8,8 @@ using GalraLio.MyGym.Logic.PlayerProfile;
 using GalraLio.MyGym.Logic.Trainers;
 using GalraLio.MyGym.Logic.Trainers.Facade;
 using GalraLio.MyGym.View.Actors;
-using GalraLio.MyGym.View.Facades;
 using GalraLio.MyGym.View.UI;
 using GalraLio.MyGym.View.UI.Base;
-using GalraLio.MyGym.View.UI.Actions;
 using GalraLio.MyGym.View.UI.OverheadUI;
 using GalraLio.MyGym.View.UI.Trainers;
 using GalraLio.MyGym.Data;
@@ -19,19 +17,17 @@ using GalraLio.MyGym.Data.Estate;
 using GalraLio.MyGym.Logic.Persons.Events;
 using GalraLio.MyGym.Core.EventSystem;
 using GalraLio.MyGym.Data.Person;
-using GalraLio.MyGym.View.UI.Highlight;
 using GalraLio.MyGym.View.UI.OverheadUI.Components;
 using GalraLio.MyGym.View.UI.OverheadUI.Data;
 using GalraLio.MyGym.Data.Person.Info;
-using GalraLio.MyGym.Core.Extensions;
 using GalraLio.MyGym.View.UI.HUD.PersonPanel;
 using GalraLio.MyGym.View.Actors.Helpers;
 using GalraLio.MyGym.View.CameraHelpers;
 using GalraLio.MyGym.View.UI.Windows;
 using GalraLio.MyGym.View.UI.Windows.Dialogs;
 using GalraLio.MyGym.View.UI.WindowTypes;
-using GalraLio.MyGym.Logic.Quests.Goal;
 using UnityEngine;
+using TrainerClientType = GalraLio.MyGym.Presentation.Trainer.StateChooseWindow.QuestState.TrainerClientType;
 
 namespace GalraLio.MyGym.Presentation.Facades
 {

@@ -5,7 +5,6 @@ using GalraLio.MyGym.Logic.Facades;
 using GalraLio.MyGym.Logic.WheelOfFortune;
 using GalraLio.MyGym.Presentation.Base;
 using GalraLio.MyGym.View;
-using GalraLio.MyGym.View.HelpersUI;
 using GalraLio.MyGym.View.Rewards;
 using GalraLio.MyGym.View.UI;
 using GalraLio.MyGym.View.UI.Quests;

@@ -1,24 +1,16 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using GalraLio.MyGym.Core.Components.Tools.PointerInput;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Logic.Rooms.Facade;
 using GalraLio.MyGym.Presentation.Base;
 using GalraLio.MyGym.Presentation.Facades.Interfaces.Club;
-using GalraLio.MyGym.Presentation.Providers;
-using GalraLio.MyGym.Presentation.View.Effects.FxTools.FxSystem.FxSystemBuilders;
 using GalraLio.MyGym.View.Rooms;
 using System.Linq;
-using GalraLio.MyGym.Core.Components.Tools.ViewSkipping;
-using GalraLio.MyGym.Model.Skins.View.ClubObjects;
-using GalraLio.MyGym.Presentation.Messages;
 using GalraLio.MyGym.View.Data;
 using GalraLio.MyGym.View.PrefabResources;
-using GalraLio.MyGym.View.Rooms.ObjectWithSkin;
-using GalraLio.Tools;
 
 namespace GalraLio.MyGym.Presentation.Facades
 {

@@ -1,8 +1,6 @@
-using GalraLio.MyGym.Core.Components.Tools.ViewSkipping;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Logic.Common.SkipLogic;
-using GalraLio.MyGym.Presentation.Messages;
 using GalraLio.MyGym.View.Rooms;
 using UnityEngine;
 

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using GalraLio.MyGym.View.UI;
 using GalraLio.MyGym.Presentation.Base;
 using GalraLio.MyGym.Data;
-using GalraLio.MyGym.Data.Quest;
 using GalraLio.MyGym.Data.Sport;
 using GalraLio.MyGym.Logic.Facades;
 using System.Linq;
 using GalraLio.MyGym.View.UI.Windows;
-using GalraLio.MyGym.View.Effects;
 using GalraLio.MyGym.Core;
 using GalraLio.MyGym.Core.Analytics;
 using GalraLio.MyGym.Data.Estate;
@@ -20,17 +18,10 @@ using GalraLio.MyGym.Logic.Persons.Events;
 using GalraLio.MyGym.Logic.PlayerProfile;
 using GalraLio.MyGym.Logic.Rewards;
 using GalraLio.MyGym.Logic.Rewards.Types;
-using GalraLio.MyGym.Presentation.Providers;
-using GalraLio.MyGym.Data.Content;
-using GalraLio.MyGym.Data.Person.StatusHandlers;
 using GalraLio.MyGym.Logic.SportAgency.Facade;
 using GalraLio.MyGym.Logic.Storables;
 using GalraLio.MyGym.View.UI.Base;
 using GalraLio.MyGym.View.UI.SportTable;
-using GalraLio.MyGym.Presentation.Providers.CharacterInteraction;
-using GalraLio.MyGym.Core.Audio;
-using GalraLio.MyGym.Data.Popup;
-using GalraLio.MyGym.Logic.Popup;
 using GalraLio.MyGym.View.UI.WindowTypes;
 
 namespace GalraLio.MyGym.Presentation.Facades {
@@ -229,7 +220,7 @@ namespace GalraLio.MyGym.Presentation.Facades {
         private void OnEquipmentSelected(int id, IEquipmentInfo equipmentInfo) {
             // Only sport machines in working order open the training view; other selections leave
             // the current one as is.
-            if (equipmentInfo.estateType.itemType == EstateType.Subtype.Sport && equipmentInfo.state == EstateItemState.Ok) {
+            if (equipmentInfo.estateType.itemType == EstateType.Subtype.Sport && equipmentInfo.state == EquipmentState.Idle) {
                 selectedEquipment = equipmentInfo;
                 UpdateView();
                 view.Show();

@@ -1,11 +1,9 @@
 using System.Linq;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Logic.Storables;
-using GalraLio.MyGym.Presentation.Providers;
 using GalraLio.MyGym.View.UI;
 using UnityEngine;
 using GalraLio.MyGym.View.UI.Base;
-using GalraLio.MyGym.View.UI.Views.Overlays.SimpleBlack;
 
 namespace GalraLio.MyGym.Presentation.Helpers {
     public static class PresentationBuyHelper {

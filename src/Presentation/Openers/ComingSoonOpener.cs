@@ -11,7 +11,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using GalraLio.MyGym.View.Effects;
 
 namespace GalraLio.MyGym.Presentation.Openers {
     public class ComingSoonOpener : FeatureOpener {

@@ -13,7 +13,7 @@ namespace GalraLio.MyGym.Presentation.Openers
     /// after the game starts, and only in main mode unless activeInDemoMode is set.
     /// </summary>
     [RequireComponent(typeof(EventTrigger))]
-    public abstract class FeatureOpener : View
+    public abstract class FeatureOpener : strange.extensions.mediation.impl.View
     {
         [Inject] public Game Game { get; set; }
         [Inject] public GameStarted GameStarted { get; set; }

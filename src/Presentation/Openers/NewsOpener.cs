@@ -1,6 +1,5 @@
 using strange.extensions.mediation.impl;
 using GalraLio.MyGym.Core.Strange.Signals;
-using GalraLio.MyGym.Presentation.News;
 using GalraLio.MyGym.View.News;
 using GalraLio.MyGym.View.UI;
 using GalraLio.MyGym.View.UI.WindowTypes;

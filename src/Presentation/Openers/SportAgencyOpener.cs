@@ -9,7 +9,6 @@ using GalraLio.MyGym.Logic.Tutorial;
 using GalraLio.MyGym.View.UI;
 using GalraLio.MyGym.View.UI.OverheadUI;
 using GalraLio.MyGym.View.UI.OverheadUI.Components;
-using GalraLio.MyGym.View.UI.OverheadUI.Components.SingleActionIcon;
 using GalraLio.MyGym.View.UI.OverheadUI.Data;
 using GalraLio.MyGym.View.UI.WindowTypes;
 using UnityEngine;
@@ -32,7 +31,7 @@ namespace GalraLio.MyGym.Presentation.Openers
         /// </summary>
         public static readonly string sportAgencyTag = "SportAgency";
         private static readonly string iconAttachmentObjectName = "icon_attachment";
-        public Holder overheadIcon;
+        public SingleActionIcon.Holder overheadIcon;
 
         /// <summary>
         /// The overhead icon is created only when the prefab, the tagged building and its

@@ -6,7 +6,6 @@ using GalraLio.MyGym.Presentation.Facades;
 using GalraLio.MyGym.View;
 using GalraLio.MyGym.View.UI.Base;
 using GalraLio.MyGym.View.UI.DailyBonus;
-using GalraLio.MyGym.View.UI.DailyBonus.Goal;
 using GalraLio.MyGym.View.UI.HUD;
 using GalraLio.MyGym.View.Data;
 

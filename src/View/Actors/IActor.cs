@@ -1,4 +1,5 @@
 using GalraLio.MyGym.View.UI.OverheadUI;
+using UnityEngine;
 
 namespace GalraLio.MyGym.View.Actors
 {
@@ -9,6 +10,8 @@ namespace GalraLio.MyGym.View.Actors
     public interface IActor<T>
     {
         T id { get; }
+
+        GameObject gameObject { get; }
 
         IWorldPositionProvider defaultWorldPositionProvider { get; }
     }

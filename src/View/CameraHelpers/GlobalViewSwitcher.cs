@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace GalraLio.MyGym.View.CameraHelpers
 {
-    public class GlobalViewSwitcher : View
+    public class GlobalViewSwitcher : strange.extensions.mediation.impl.View
     {
         [Inject] public SwitchGlobalViewSignal SwitchGlobalViewSignal { get; set; }
         [Inject] public GlobalViewData GlobalViewData { get; set; }

@@ -9,7 +9,7 @@ using UnityEngine;
 
 namespace GalraLio.MyGym.View.News
 {
-    public class MailboxCityObject : View
+    public class MailboxCityObject : strange.extensions.mediation.impl.View
     {
         [Inject] public Game Game { get; set; }
         [Inject] public INewsProvider NewsProvider { get; set; }

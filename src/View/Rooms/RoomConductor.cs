@@ -4,7 +4,6 @@ using JetBrains.Annotations;
 using MathHelpers;
 using GalraLio.InspectorHelpers;
 using GalraLio.MyGym.Data.Room;
-using GalraLio.MyGym.Data.Root;
 using GalraLio.MyGym.View.Actors;
 using GalraLio.MyGym.View.RenderHelpers;
 using UnityEngine;
@@ -547,6 +546,42 @@ namespace GalraLio.MyGym.View.Rooms
             }
             position = default(Vector3);
             rotation = default(Quaternion);
+            return false;
+        }
+
+        /// <summary>
+        /// Same as GetZoneCenter, in the room's local space.
+        /// </summary>
+        public bool GetZoneCenterLocal(string zoneName, out Vector3 position)
+        {
+            if (GetZoneCenter(zoneName, out position))
+            {
+                position = transform.InverseTransformPoint(position);
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Same as GenerateRandomPointInsideZone, in the room's local space.
+        /// </summary>
+        public bool GenerateRandomLocalPointInsideZone(string zoneName, out Vector3 localPosition)
+        {
+            if (GenerateRandomPointInsideZone(zoneName, out localPosition))
+            {
+                localPosition = transform.InverseTransformPoint(localPosition);
+                return true;
+            }
+            return false;
+        }
+
+        public bool GenerateRandomLocalPointInsideZone(string zoneName, out Vector3 localPosition, out Quaternion rotation)
+        {
+            if (GenerateRandomPointInsideZone(zoneName, out localPosition, out rotation))
+            {
+                localPosition = transform.InverseTransformPoint(localPosition);
+                return true;
+            }
             return false;
         }
 

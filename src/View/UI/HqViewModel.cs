@@ -63,7 +63,7 @@ namespace GalraLio.MyGym.View.UI
 		[Inject]
 		public Logic.Trainers.Facade.LogicTrainers LogicTrainers { get; set; }
 
-		[Inject] public Data.Leaderboards.Leaderboards Leaderboards { get; set; }
+		[Inject] public MyGym.Data.Leaderboards.Leaderboards Leaderboards { get; set; }
 		
 		[Inject] public LogicRankAchievements LogicRankAchievements { get; set; }
 

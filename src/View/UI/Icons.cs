@@ -22,6 +22,7 @@ namespace GalraLio.MyGym.View.UI
             public static Sprite Warning => Load(nameof(General), nameof(Warning));
             public static Sprite DefaultAvatar => Load(nameof(General), nameof(DefaultAvatar));
             public static Sprite DailyBonus => Load(nameof(General), nameof(DailyBonus));
+            public static Sprite VideoAd => Load(nameof(General), nameof(VideoAd));
         }
 
         /// <summary>

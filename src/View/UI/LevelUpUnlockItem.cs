@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using JetBrains.Annotations;
 using GalraLio.MyGym.Logic.Shop.Items;
 using GalraLio.MyGym.View.UI.Base;
-using GalraLio.MyGym.View.UI.Shop;
 using UnityEngine;
 using UnityEngine.UI;
 

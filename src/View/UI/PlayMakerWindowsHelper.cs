@@ -11,7 +11,7 @@ namespace GalraLio.MyGym.View.UI
     {
         private static readonly Dictionary<PlayMakerWindowType, WindowType> map = new Dictionary<PlayMakerWindowType, WindowType>
         {
-            { PlayMakerWindowType.Shop, new Shop() },
+            { PlayMakerWindowType.Shop, new WindowTypes.Shop() },
             { PlayMakerWindowType.DailyQuests, new DailyQuests() },
             { PlayMakerWindowType.XShop, new XShop() },
             { PlayMakerWindowType.FriendsList, new FriendsList() },
@@ -22,7 +22,7 @@ namespace GalraLio.MyGym.View.UI
             { PlayMakerWindowType.Welcome, new Welcome() },
             { PlayMakerWindowType.Bank, new Bank() },
             { PlayMakerWindowType.HQ, new HQ() },
-            { PlayMakerWindowType.Trainers, new Trainers() },
+            { PlayMakerWindowType.Trainers, new WindowTypes.Trainers() },
             { PlayMakerWindowType.BuyWithResources, new BuyWithResources() },
         };
 

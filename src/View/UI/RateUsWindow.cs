@@ -1,5 +1,4 @@
 using System;
-using MyGym.FileSystem.AddressablesTest;
 using GalraLio.MyGym.Core.Analytics;
 using GalraLio.MyGym.Core.PlatformSpecific;
 using GalraLio.MyGym.Core.Strange.Signals;

@@ -225,6 +225,11 @@ namespace UnityEngine
             return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         }
 
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            return ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
+        }
+
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
             Vector2 half = HalfExtents(position.z);

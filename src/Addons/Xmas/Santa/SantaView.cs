@@ -70,7 +70,7 @@
 				// Both checks are repeated at tap time because the mode or the condition may have
 				// changed since the icon was created.
 				if (SantaAppearanceCondition.IsTrue && Game.IsInMainMode)
-					WindowRequestSignal.Dispatch(new WindowTypes.Santa());
+					WindowRequestSignal.Dispatch(new View.UI.WindowTypes.Santa());
 			}
 		}
   }

@@ -118,7 +118,7 @@ namespace GalraLio.MyGym.Core.Network.Friends
 		{
 			Debug.Log("Refreshing friends...");
 
-			var response = await ServerApi.GetFriendsAsync(forceUpdate: true);
+			var response = await ServerApi.GetFriendsAsync(silentErrors: true);
 
 			// A null friend list becomes an empty one, so the following AddRange, loop and
 			// dispatch never see null.

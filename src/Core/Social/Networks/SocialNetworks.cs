@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using GalraLio.MyGym.Core.Network;
 using GalraLio.MyGym.Core.Network.Requests;
 using GalraLio.MyGym.Core.Network.Requests.Social;
-using GalraLio.MyGym.Core.Utils;
 using GalraLio.MyGym.Logic.Core.Saves.Conflicts;
 
 namespace GalraLio.MyGym.Core.Social.Networks

@@ -18,5 +18,15 @@ namespace GalraLio.MyGym.Data.BalanceData.CharactersBalance
 		public float exerciseSpeedMultiplierMin;
 
 		public float exerciseSpeedMultiplierMax;
+
+		/// <summary>
+		/// Skipping the rest of a visitor's exercise.
+		/// </summary>
+		public SkipSettingsBalance exerciseSkipSettings;
+
+		/// <summary>
+		/// Skipping everything left of the quests of all visitors (the skip-all button).
+		/// </summary>
+		public SkipSettingsBalance skipAllSkipSettings;
 	}
 }

@@ -14,6 +14,19 @@ namespace GalraLio.MyGym.Data.BalanceData.QuestsBalance
 		public int startLevel;
 
 		public SkipSettingsBalance questSkipSettings;
+
+		/// <summary>
+		/// The level opening each regular task slot; the backpack task has its own slot from
+		/// startLevel.
+		/// </summary>
+		public int[] slotUnlockLevels;
+
+		/// <summary>
+		/// Coins and experience of a task per player level, before the task's complexity is added.
+		/// </summary>
+		public int rewardCoinsPerLevel;
+
+		public int rewardExpPerLevel;
 	}
 
 	public class LaneQuestBalance

@@ -10,6 +10,11 @@ namespace GalraLio.MyGym.Data.BalanceData.QuestsBalance
 		public SkipSettingsBalance regenQuestSkipSettings;
 
 		/// <summary>
+		/// Seconds a kicked visitor's quest keeps the visitor's slot before a new visitor may come.
+		/// </summary>
+		public float regenQuestTime;
+
+		/// <summary>
 		/// Objectives of a stat (arms, legs...) rather than of one exercise, by stat.
 		/// </summary>
 		public Dictionary<ExerciseType, StatsObjectiveBalance> StatsObjectives;

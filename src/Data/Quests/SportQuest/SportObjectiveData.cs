@@ -1,9 +1,7 @@
 using System;
 using GalraLio.MyGym.Data.Person;
 using Newtonsoft.Json;
-using GalraLio.MyGym.Logic.Data;
 using GalraLio.MyGym.Logic.Storables;
-using GalraLio.MyGym.Logic.Worlds.RoomContent.Persons;
 
 namespace GalraLio.MyGym.Data.Quests.SportQuest
 {

@@ -2,8 +2,6 @@ using GalraLio.MyGym.Data.Person;
 using Newtonsoft.Json;
 using GalraLio.MyGym.Core.Timer;
 using GalraLio.MyGym.Logic.Storables;
-using GalraLio.MyGym.Logic.Worlds.RoomContent.Persons;
-using GalraLio.MyGym.UI.Windows.Additional;
 
 namespace GalraLio.MyGym.Data.Quests.SportQuest
 {

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using GalraLio.MyGym.Logic.Worlds;
 using UnityEngine;
 
 namespace GalraLio.MyGym.Data.Quests.Visitor

@@ -2,14 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Facades.Logic;
 using GalraLio.MyGym.Core.Analytics;
 using GalraLio.MyGym.Core.EventSystem;
 using GalraLio.MyGym.Core.Timer;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.JuiceBar;
 using GalraLio.MyGym.Data.Room;
-using GalraLio.MyGym.Logic.Achievements.MakeJuice;
+using GalraLio.MyGym.Logic.Achievements;
 using GalraLio.MyGym.Logic.Common.SkipLogic;
 using GalraLio.MyGym.Logic.Common.SkipLogic.Settings;
 using GalraLio.MyGym.Logic.Core.Saves;
@@ -32,6 +31,7 @@ using GalraLio.MyGym.Logic.Shop.Items;
 using GalraLio.MyGym.Logic.Storables;
 using GalraLio.MyGym.Logic.Tutorial;
 using GalraLio.MyGym.Logic.Tutorial.Sequences;
+using GalraLio.MyGym.Logic.Scenarios.Tutorial.Sequences;
 using GalraLio.MyGym.Presentation.Facades;
 using UnityEngine;
 
@@ -290,12 +290,12 @@ namespace GalraLio.MyGym.Logic.JuiceBar.Facade
 				x.meetsLevelRequirement && x.isPotentiallyAvailableForUse);
 		}
 
-		public bool TryUnlockTree(string fruitTreeName, bool spendBucksIfNecessary)
+		public bool TryUnlockTree(string fruitTreeName, bool force = false)
 		{
 			if (CanUseMyFeature.CanUse)
 			{
 				if (FruitTrees.TryGetValue(fruitTreeName, out var fruitTree))
-					return fruitTree.TryToUnlock(spendBucksIfNecessary);
+					return fruitTree.TryToUnlock(force);
 			
 				Debug.LogWarningFormat("Logic error: Cannot find Fruit tree (or its definition) with name '{0}'.", fruitTreeName);
 			}
@@ -596,7 +596,7 @@ namespace GalraLio.MyGym.Logic.JuiceBar.Facade
 
 		private List<StorableType> GetAvailableJuices()
 		{
-			if (LogicTutorial.IsTutorialRunning<TutorSequenceJuiceBar>())
+			if (LogicTutorial.IsTutorialRunning<JuiceBarTutorialSequence>())
 			{
 				var list = new List<StorableType>();
 				list.Add(Storable.OfType<Apple>());

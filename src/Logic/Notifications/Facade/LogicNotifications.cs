@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using GalraLio.MyGym.Core.Strange.MVCS;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Logic.Facades;
@@ -31,6 +30,11 @@ namespace GalraLio.MyGym.Logic.Notifications.Facade
         [Inject] public Logic.Quests.Facade.LogicQuests LogicQuests { get; set; }
         [Inject] public Rooms.Facade.IRoomManager RoomManager { get; set; }
         [Inject] public Estate.IEquipmentManager EquipmentManager { get; set; }
+
+        /// <summary>
+        /// The presenter schedules the notifications on the device.
+        /// </summary>
+        private PresentationNotifications LocalNotificationManager => presenter;
 
         #region Life Cycle
 
@@ -126,7 +130,7 @@ namespace GalraLio.MyGym.Logic.Notifications.Facade
                     // As with visitors, the latest assembly end time is chosen, so the
                     // notification means all assemblies are complete.
                     var firstEquipment = EquipmentManager.equipment.Values
-                        .Where(e => e.estateType.itemType == Data.Estate.EstateType.Equipment && 
+                        .Where(e => e.estateType.itemType == Data.Estate.EstateType.Subtype.Equipment && 
                                     e.state == Data.Estate.EquipmentState.Assembling && 
                                     e.assemblyEndTime > utcNow)
                         .OrderByDescending(e => e.assemblyEndTime)

@@ -16,7 +16,6 @@ using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Person;
 using GalraLio.MyGym.Data.Quests.Visitor;
 using GalraLio.MyGym.Data.Room;
-using GalraLio.MyGym.Data.Treeplates;
 using GalraLio.MyGym.Core.EventSystem;
 
 

@@ -18,7 +18,6 @@ using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Person;
 using GalraLio.MyGym.Data.Quests.Visitor;
 using GalraLio.MyGym.Data.Room;
-using GalraLio.MyGym.Data.Treeplates;
 using GalraLio.MyGym.Core.EventSystem;
 using GalraLio.MyGym.Core.Analytics;
 using GalraLio.MyGym.Data.Estate;

@@ -23,6 +23,8 @@ namespace GalraLio.MyGym.Logic.PlayerProfile
 
 		int fitPoints { get; }
 
+		bool wasFBConnected { get; set; }
+
 		void AddResource(StorableType type, int value, MoneyInfo info, bool force);
 		void AddPriceAsReward(ItemPrice price, MoneyInfo info, bool forceResourceAdd, bool fx = false);
 		void AddExperience(int exp);
@@ -35,6 +37,13 @@ namespace GalraLio.MyGym.Logic.PlayerProfile
 
 		ItemPrice GetAvailableAmounts(ItemPrice price);
 		bool CanSpend(ItemPrice price, bool forceFitBucks = false);
+
+		MyGym.Core.Advertisements.AdvertisementsData adverticementsData { get; }
+
+		/// <summary>
+		/// Tells the player the price cannot be paid (useFitbucks: with conversion allowed).
+		/// </summary>
+		void SendNotEnoughMoneyEvent(ItemPrice price, bool useFitbucks);
 
 
 		Task<bool> PurchaseInAppTransactionAsync(InAppItem itemToPurchase);

@@ -19,7 +19,6 @@ namespace GalraLio.MyGym.Logic.PlayerProfile.Facade
     using Serialization;
     using Shop.Facade;
     using Shop.Items;
-    using StorableTables;
     using MyGym.Core.Strange.Signals;
     using UnityEngine;
     using Currencies;

@@ -8,7 +8,6 @@ namespace GalraLio.MyGym.Logic.Quests.Visitor
     using Data.Quests.Visitor;
     using Helpers;
     using Logic.Currencies;
-    using Logic.Exercises;
     using Logic.Common.SkipLogic.Strategies;
     using Logic.Common.SkipLogic.Settings;
 

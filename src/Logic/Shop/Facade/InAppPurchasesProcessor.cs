@@ -9,7 +9,7 @@ using GalraLio.MyGym.Core.IAP;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Estate;
 using GalraLio.MyGym.Data.IAP;
-using GalraLio.MyGym.Logic.Achievements.CompleteDailyActivity;
+using GalraLio.MyGym.Logic.Achievements;
 using GalraLio.MyGym.Logic.Core.Saves.Data.Components;
 using GalraLio.MyGym.Logic.FacadesBase;
 using GalraLio.MyGym.Logic.PlayerProfile;

@@ -6,7 +6,7 @@ using GalraLio.MyGym.Core.EventSystem;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Presentation.Facades;
-using GalraLio.MyGym.Logic.Achievements.CompleteDailyActivity;
+using GalraLio.MyGym.Logic.Achievements;
 using GalraLio.MyGym.Logic.Core;
 using GalraLio.MyGym.Logic.FacadesBase;
 using GalraLio.MyGym.Logic.Player.Wallet;
@@ -261,7 +261,7 @@ namespace GalraLio.MyGym.Logic.Shop.Facade
                     new GameEventParam("Ad Source", placement)
                 };
             
-            GalraLio.MyGym.Core.Analytics.Analytics.GameEvent("Watch VideoAd", parameters);
+            Analytics.GameEvent("Watch VideoAd", parameters);
         }
         
         /// <summary>

@@ -1,16 +1,13 @@
 using GalraLio.MyGym.Core;
-using GalraLio.MyGym.Core.Strange.MVCS;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Core.Timer;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Logic.Common;
 using GalraLio.MyGym.Logic.Facades;
-using GalraLio.MyGym.Logic.Facades.Economy;
 using GalraLio.MyGym.Logic.FacadesBase;
 using GalraLio.MyGym.Logic.PlayerProfile;
 using GalraLio.MyGym.Logic.Shop.Items;
-using GalraLio.MyGym.Logic.Shop.Logic;
 using GalraLio.MyGym.Presentation.Facades;
 
 // ReSharper disable once CheckNamespace

@@ -72,32 +72,32 @@ namespace GalraLio.MyGym.Logic.Shop.Facade
                 if (isSupportMsgRequiered)
                 {
                     ModalConfirmWindow.QueueModalConfirmMessage(
-                        title : Loc.Get($"InAppPurchaseFailureReason{message}Header"),
-                        message : Loc.Get("InAppPurchaseMessageFormat", itemName, Loc.Get($"InAppPurchaseFailureReason{message}Message")),
-                        okAction: () =>
+                        header : Loc.Get($"InAppPurchaseFailureReason{message}Header"),
+                        text : Loc.Get("InAppPurchaseMessageFormat", itemName, Loc.Get($"InAppPurchaseFailureReason{message}Message")),
+                        onConfirm: () =>
                         {
                             WriteToSupport(FailureReason);
                         },
-                        okText: Loc.Get("idSupport"),
-                        cancelAction: () =>
+                        okButtonText: Loc.Get("idSupport"),
+                        onCancel: () =>
                         {
                             // Noop
                         },
-                        cancelText: Loc.Get("idClose")
+                        cancelButtonText: Loc.Get("idClose")
                     );
                 }
                 else
                 {
                     ModalConfirmWindow.QueueModalConfirmMessage(
-                        title : Loc.Get($"InAppPurchaseFailureReason{message}Header"),
-                        message : Loc.Get("InAppPurchaseMessageFormat", itemName, Loc.Get($"InAppPurchaseFailureReason{message}Message")),
-                        okAction: () =>
+                        header : Loc.Get($"InAppPurchaseFailureReason{message}Header"),
+                        text : Loc.Get("InAppPurchaseMessageFormat", itemName, Loc.Get($"InAppPurchaseFailureReason{message}Message")),
+                        onConfirm: () =>
                         {
                             // Noop
                         },
-                        okText: Loc.Get("idClose"),
-                        cancelAction: null,
-                        cancelText: "Cancel"
+                        okButtonText: Loc.Get("idClose"),
+                        onCancel: null,
+                        cancelButtonText: "Cancel"
                     );
                 }
             }

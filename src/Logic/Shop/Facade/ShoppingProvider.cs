@@ -6,7 +6,7 @@ using GalraLio.MyGym.Core.EventSystem;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Core.Timer;
 using GalraLio.MyGym.Data;
-using GalraLio.MyGym.Logic.Achievements.BuySportResource;
+using GalraLio.MyGym.Logic.Achievements;
 using GalraLio.MyGym.Logic.Common.SkipLogic.Settings;
 using GalraLio.MyGym.Logic.Estate;
 using GalraLio.MyGym.Logic.FacadesBase;

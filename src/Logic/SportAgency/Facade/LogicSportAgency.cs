@@ -28,7 +28,6 @@ using GalraLio.MyGym.Logic.Rooms.Facade;
 using GalraLio.MyGym.Logic.Rooms.Types;
 using UnityEngine;
 using PersonSportsman = GalraLio.MyGym.Logic.Persons.PersonSportsman;
-using TTutorial = GalraLio.MyGym.Data.Tutorial;
 using GalraLio.MyGym.Logic.Scenarios.Tutorial;
 using GalraLio.MyGym.Logic.Core.Saves.Data.Components;
 using GalraLio.MyGym.Logic.Serialization;

@@ -5,7 +5,7 @@ using GalraLio.MyGym.Presentation.Openers;
 using GalraLio.MyGym.View;
 using GalraLio.MyGym.View.UI;
 using GalraLio.MyGym.View.UI.OverheadUI;
-using GalraLio.MyGym.View.UI.OverheadUI.Components.SingleActionIcon;
+using GalraLio.MyGym.View.UI.OverheadUI.Components;
 using GalraLio.MyGym.View.UI.OverheadUI.Data;
 using GalraLio.MyGym.View.UI.WindowTypes;
 using UnityEngine;
@@ -101,7 +101,7 @@ namespace GalraLio.MyGym.Logic.Storables.Views {
 			if (!IsAvaliable)
 				return;
 
-			WindowRequestSignal.Dispatch(new Storage());
+			WindowRequestSignal.Dispatch(new View.UI.WindowTypes.Storage());
 		}
 	}
 }

@@ -13,6 +13,6 @@ namespace GalraLio.MyGym.Logic.Storables.Views {
 		/// <summary>
 		/// The opener asks for the window with this same WindowType.
 		/// </summary>
-		public override WindowType Type => new Storage();
+		public override WindowType Type => new View.UI.WindowTypes.Storage();
 	}
 }

@@ -136,7 +136,7 @@ namespace GalraLio.MyGym.Logic.Storables.Views {
 
 		private void SellResource(Resource resource) {
 			// Sells exactly one unit per tap.
-			Storage.SpendResource(resource.Type, new MoneyInfo("Sell", resource.ToString()), 1, track: false);
+			Storage.SpendResource(resource.Type, new MoneyInfo("Sell", resource.ToString()), 1, force: false);
 			var coins = CurrencyExchange.PriceInFitbucks(resource.Type).Of<Coins>();
 			// Must match StorageItemViewModel.SellPrice so the paid amount equals the shown price.
 			int price = (int)(coins.Amount / coins.BucksExchangeRate * 0.5f);

@@ -4,9 +4,6 @@ using System.Linq;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 using UnityEngine;
-using GalraLio.MyGym.Core.Debug;
-using GalraLio.MyGym.Core.Extensions;
-using GalraLio.MyGym.Core.GameCamera;
 using GalraLio.MyGym.Logic.Core;
 using GalraLio.MyGym.Logic.Persons;
 using GalraLio.MyGym.Logic.PlayerProfile;
@@ -253,7 +250,7 @@ namespace GalraLio.MyGym.Logic.Trainers.Facade
             var trainer = person as GalraLio.MyGym.Logic.Persons.PersonTrainer;
             if (trainer != null)
             {
-                Facade.OnXpUpdate(trainer, xp);
+                presenter.OnXpUpdate(trainer, xp);
             }
         }
     }

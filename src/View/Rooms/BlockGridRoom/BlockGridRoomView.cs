@@ -878,6 +878,31 @@ namespace GalraLio.MyGym.View.Rooms.BlockGridRoom {
             }
         }
 
+        /// <summary>
+        /// Wall-mounted equipment standing in the unlocked block at those coordinates, which lies
+        /// on that side of the block being expanded; none for a locked or missing block.
+        /// </summary>
+        private IEnumerable<IEquipmentActor> GetAdjacentEquipment(RoomCoordinates neighbourBlockCoords, BlockSide side) {
+            if (!neighbourBlockCoords.IsInConstraints(MaxDimensions) ||
+                !blocksRuntimeData[neighbourBlockCoords.ToSpiralBlockIndex(MaxDimensions)].unlocked) {
+                yield break;
+            }
+
+            int blockSize = this.RoomConductor.RoomSetupDataInfo.blockSize;
+            RoomCoordinates origin = neighbourBlockCoords * blockSize;
+            foreach (IEquipmentActor actor in this.RoomObject.GetComponentsInChildren<IEquipmentActor>()) {
+                if (!actor.wallMounted || actor.placement == null) {
+                    continue;
+                }
+
+                RoomCoordinates position = actor.placement.Position;
+                if (position.x >= origin.x && position.x < origin.x + blockSize &&
+                    position.y >= origin.y && position.y < origin.y + blockSize) {
+                    yield return actor;
+                }
+            }
+        }
+
         private enum FindRoomBlockMode {
             Any,
             LockedAny,

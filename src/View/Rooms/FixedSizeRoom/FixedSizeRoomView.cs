@@ -1,14 +1,6 @@
 using System.Collections.Generic;
-using GalraLio.MyGym.Core.Services;
 using GalraLio.MyGym.CustomAssets;
-using GalraLio.MyGym.Data.Logic;
 using GalraLio.MyGym.Data.Room;
-using GalraLio.MyGym.Infrastructure.SceneInstallers;
-using GalraLio.MyGym.View.Core;
-using GalraLio.MyGym.View.Effects.Appearances;
-using GalraLio.MyGym.View.Effects.CameraTween;
-using GalraLio.MyGym.View.Effects.Particles;
-using GalraLio.MyGym.View.Effects.Particles.Interfaces;
 using UnityEngine;
 
 namespace GalraLio.MyGym.View.Rooms.FixedSizeRoom

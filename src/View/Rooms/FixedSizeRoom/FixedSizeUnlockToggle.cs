@@ -1,10 +1,5 @@
-using GalraLio.MyGym.Core.Services;
-using GalraLio.MyGym.Data.Logic;
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.CustomAssets;
-using GalraLio.MyGym.View.Core;
-using GalraLio.MyGym.View.UI.Buttons;
-using GalraLio.Shared.Logic.Analytics;
 using UnityEngine;
 
 namespace GalraLio.MyGym.View.Rooms.FixedSizeRoom

@@ -11,7 +11,7 @@ using UnityEngine.UI;
 namespace GalraLio.MyGym.View.UI.Components
 {
 	[UsedImplicitly]
-	public class SocialNetworkIndicator : View
+	public class SocialNetworkIndicator : strange.extensions.mediation.impl.View
 	{
 		[EditorAssigned, SerializeField] private SocialNetworkType socialNetworkType;
 		[EditorAssigned, SerializeField] private Toggle toggle;

@@ -4,7 +4,6 @@ using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Logic.Persons;
 using GalraLio.MyGym.Logic.Rooms.Types;
-using GalraLio.MyGym.View.Core.Pooling;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
 using GalraLio.MyGym.Core.Strange.Signals;
-using GalraLio.MyGym.Data.Sportsman;
 using GalraLio.MyGym.Logic.Core;
 using GalraLio.MyGym.View.UI.Base;
 using GalraLio.MyGym.View.UI.HUD.Elements;

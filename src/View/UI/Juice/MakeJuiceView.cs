@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Components;
 using JetBrains.Annotations;
-using Sources.UI.Generic.Button;
 using GalraLio.MyGym.Logic.JuiceBar;
 using GalraLio.MyGym.Logic.Storables;
 using GalraLio.MyGym.Logic.Tutorial;

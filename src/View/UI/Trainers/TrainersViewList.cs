@@ -3,7 +3,6 @@ using UnityEngine;
 using GalraLio.MyGym.Presentation.Base;
 
 using GalraLio.MyGym.Data;
-using GalraLio.MyGym.Data.Actors;
 
 using GalraLio.MyGym.View.Actors;
 using GalraLio.MyGym.View.Actors.Helpers;

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Logic.Currencies;
-using GalraLio.MyGym.Logic.Currencies.Dispatcher;
 using GalraLio.MyGym.Logic.Shop.Items;
 using GalraLio.MyGym.View.UI.Windows.Locks;
 using UnityWeld.Binding;

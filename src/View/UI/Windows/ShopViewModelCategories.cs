@@ -2,7 +2,6 @@ using System.Linq;
 using JetBrains.Annotations;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Estate;
-using GalraLio.MyGym.Data.Estate.Models;
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Logic.Shop.Facade;
 using GalraLio.MyGym.Logic.Shop.Items;

@@ -10,7 +10,6 @@ using GalraLio.MyGym.Logic.Rooms.Facade;
 using GalraLio.MyGym.Logic.Shop.Facade;
 using GalraLio.MyGym.Logic.Shop.Items;
 using GalraLio.MyGym.Presentation.Base;
-using GalraLio.MyGym.Presentation.Providers;
 using GalraLio.MyGym.View.UI.WindowTypes;
 using GalraLio.MyGym.View.UI.Windows.General;
 using UnityEngine;
@@ -256,13 +255,13 @@ namespace GalraLio.MyGym.View.UI.Windows
             // Counts only decor in the Idle state; the same filter feeds DecorPoints, so the count
             // and the points describe the same items.
             DecorsCountText = Loc.Get("styleWindowCurrentDecors", EquipmentManager.equipment.Count(i =>
-                i.Value.estateType.itemType == Data.Estate.EstateType.Subtype.Decor &&
-                i.Value.state == Data.Estate.EquipmentState.Idle));
+                i.Value.estateType.itemType == MyGym.Data.Estate.EstateType.Subtype.Decor &&
+                i.Value.state == MyGym.Data.Estate.EquipmentState.Idle));
             // Sums the style value of each idle decor, e.g. three decors worth 5, 5 and 10 give
             // 20.
             DecorPoints = EquipmentManager.equipment.Where(i =>
-                i.Value.estateType.itemType == Data.Estate.EstateType.Subtype.Decor &&
-                i.Value.state == Data.Estate.EquipmentState.Idle).Sum(i => i.Value.estateType.style);
+                i.Value.estateType.itemType == MyGym.Data.Estate.EstateType.Subtype.Decor &&
+                i.Value.state == MyGym.Data.Estate.EquipmentState.Idle).Sum(i => i.Value.estateType.style);
         }
     }
 }

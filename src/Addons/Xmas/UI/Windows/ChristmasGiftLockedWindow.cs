@@ -7,7 +7,7 @@ namespace GalraLio.MyGym.Addons.Xmas.UI.Windows
     {
         public override WindowType Type
         {
-            get { return new WindowTypes.ChristmasGiftsLocked(); }
+            get { return new View.UI.WindowTypes.ChristmasGiftsLocked(); }
         }
 
         protected override ChristmasGiftLockedWindowOptions DefaultOptions

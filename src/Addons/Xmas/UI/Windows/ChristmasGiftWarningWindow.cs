@@ -7,7 +7,7 @@ namespace GalraLio.MyGym.Addons.Xmas.UI.Windows
     {
         public override WindowType Type
         {
-            get { return new WindowTypes.ChristmasGiftsWarning(); }
+            get { return new View.UI.WindowTypes.ChristmasGiftsWarning(); }
         }
 
         protected override ChristmasGiftWarningWindowOptions DefaultOptions

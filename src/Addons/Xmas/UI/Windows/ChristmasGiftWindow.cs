@@ -16,7 +16,7 @@ namespace GalraLio.MyGym.Addons.Xmas.UI.Windows
 
         public override WindowType Type
         {
-            get { return new WindowTypes.ChristmasGift(); }
+            get { return new View.UI.WindowTypes.ChristmasGift(); }
         }
 
         protected override ChristmasGiftWindowOptions DefaultOptions

@@ -10,7 +10,7 @@ namespace GalraLio.MyGym.Addons.Xmas.UI.Windows
     {
         public override WindowType Type
         {
-            get { return new WindowTypes.ChristmasMerryChristmas(); }
+            get { return new View.UI.WindowTypes.ChristmasMerryChristmas(); }
         }
     }
 }

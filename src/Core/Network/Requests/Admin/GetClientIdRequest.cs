@@ -1,7 +1,5 @@
 using BestHTTP;
 
-using GalraLio.MyGym.Core.Network.Requests.Response;
-
 namespace GalraLio.MyGym.Core.Network.Requests.Admin
 {
     /// <summary>

@@ -2,7 +2,6 @@ using BestHTTP;
 using System;
 using System.Collections.Generic;
 using System.Net;
-using GalraLio.MyGym.Core.Utils.Extensions;
 
 namespace GalraLio.MyGym.Core.Network.Requests.Social
 {

@@ -34,7 +34,7 @@ namespace GalraLio.MyGym.Core.Strange.Commands.Game
             gui.windows.OnWindowCloseEvent += OnWindowClosed;
         
             WindowWithOptionsRequest.Dispatch(
-                new WindowTypes.SpecialOffers(),
+                new View.UI.WindowTypes.SpecialOffers(),
                 new SpecialOffersWindowOptions()
                 {
                     Offers = offers.ToArray()

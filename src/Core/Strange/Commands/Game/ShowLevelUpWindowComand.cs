@@ -10,7 +10,6 @@ using GalraLio.MyGym.Logic.Shop.Items;
 using GalraLio.MyGym.Logic.Storables;
 using GalraLio.MyGym.View.UI;
 using GalraLio.MyGym.View.UI.HUD;
-using GalraLio.MyGym.View.UI.Windows.Prop3;
 using UnityEngine;
 
 namespace GalraLio.MyGym.Core.Strange.Commands.Game

@@ -71,7 +71,7 @@ namespace GalraLio.MyGym.Core.Strange.Commands.Game {
 
             // The listener is added before the window is requested so a close is never missed.
             WindowClosedSignal.AddListener(OnWindowClosed);
-            WindowWithOptionsRequest.Dispatch(new WindowTypes.NewsWindowType(), new NewsWindowOptions {allNews = data});
+            WindowWithOptionsRequest.Dispatch(new View.UI.WindowTypes.NewsWindowType(), new NewsWindowOptions {allNews = data});
         }
 
         /// <summary>

@@ -1,5 +1,3 @@
-using GalraLio.MyGym.Core.Presenters;
-using GalraLio.MyGym.Core.Strange.Bridges;
 using strange.extensions.command.impl;
 using UnityEngine;
 

@@ -123,7 +123,7 @@ namespace GalraLio.MyGym.Core.Strange.Commands.Startup
                     },
                 Loc.Get("UpdateGameButton"),
                 null,
-                confirmIconType: GalraLio.MyGym.View.UI.ModalConfirmWindow.IconType.Default);
+                iconType: GalraLio.MyGym.View.UI.ModalConfirmWindow.IconType.Default);
 
             return true;
         }

@@ -35,7 +35,7 @@ namespace GalraLio.MyGym.Logic.Quests.DailyQuest.Types
 
         public override DailyQuestType DailyQuestType => DailyQuestType.BuyEquip;
 
-        public override string Title => Loc.Get("daiyleQuestbuyEquip", data.equipment.locNameId);
+        public override string Title => Loc.Get("daiyleQuestbuyEquip", Loc.Get(data.equipment.locNameId));
 
         public override void Subscribe()
         {

@@ -59,7 +59,7 @@ namespace GalraLio.MyGym.Logic.Quests.DailyQuest.Types
             {
                 return QuestHintResult.Error;
             }
-            WindowRequestSignal.Dispatch(new DailyBonus());
+            WindowRequestSignal.Dispatch(new GalraLio.MyGym.View.UI.WindowTypes.DailyBonus());
             return QuestHintResult.Ok;
         }
     }

@@ -1,8 +1,6 @@
 using GalraLio.MyGym.Core.EventSystem;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Data;
-using GalraLio.MyGym.Data.Estate.EstateType;
-using GalraLio.MyGym.Data.Estate.Static;
 using GalraLio.MyGym.Data.Person;
 using GalraLio.MyGym.Data.Quests.DailyQuest;
 using GalraLio.MyGym.Logic.Core.Saves.Data.Components;

@@ -1,7 +1,5 @@
 using GalraLio.MyGym.Core.EventSystem;
 using GalraLio.MyGym.Data;
-using GalraLio.MyGym.Data.Estate.EstateType;
-using GalraLio.MyGym.Data.Estate.Static;
 using GalraLio.MyGym.Data.Person;
 using GalraLio.MyGym.Data.Quests.DailyQuest;
 using GalraLio.MyGym.Logic.Core.Saves.Data.Components;

@@ -5,7 +5,6 @@ using System.Linq;
 using DG.Tweening;
 using JetBrains.Annotations;
 using GalraLio.MyGym.Data.Room;
-using GalraLio.MyGym.View.Selections;
 using GalraLio.Shared.Utils;
 using GalraLio.Utils;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using JetBrains.Annotations;
 using GalraLio.MyGym.Data.Estate;
 using GalraLio.MyGym.Logic.Core;
-using GalraLio.MyGym.View.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -16,7 +16,7 @@ namespace GalraLio.MyGym.View.UI.HUD.Elements
     /// Shows an icon for the current network status and a confirm window when a status is reported.
     /// It stays active only while the status has an entry in networkStatusIcons.
     /// </summary>
-    public class InternetCheckerView : View {
+    public class InternetCheckerView : strange.extensions.mediation.impl.View {
         [SerializeField, EditorAssigned]
         protected RectTransform hintRoot;
         

@@ -9,7 +9,7 @@ namespace GalraLio.MyGym.View.UI.HUD.Elements
     /// Turns the label on in read-only games. It never turns it off, so the label's initial state
     /// in the scene is what shows otherwise.
     /// </summary>
-    public class ReadonlyModeHudLabel : View {
+    public class ReadonlyModeHudLabel : strange.extensions.mediation.impl.View {
         [SerializeField, EditorAssigned]
         protected GameObject label;
         

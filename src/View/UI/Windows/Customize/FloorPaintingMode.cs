@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using HedgehogTeam.EasyTouch;
 using GalraLio.MyGym.Data.Room;
-using GalraLio.MyGym.Extensions;
 using GalraLio.MyGym.Logic.Rooms.Types;
 using GalraLio.MyGym.Logic.Shop.Items;
 using GalraLio.MyGym.View.CameraHelpers;
 using GalraLio.MyGym.View.Rooms.BlockGridRoom;
-using GalraLio.MyGym.View.UI.Global;
 using GalraLio.Shared.Utils;
 using GalraLio.Shared.Views.UI;
 using UnityEngine;

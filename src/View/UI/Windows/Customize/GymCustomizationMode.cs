@@ -2,10 +2,9 @@ using HedgehogTeam.EasyTouch;
 using GalraLio.MyGym.Core.Content;
 using GalraLio.MyGym.Logic.Rooms;
 using GalraLio.MyGym.Logic.Rooms.Facade;
-using GalraLio.MyGym.Logic.Rooms.Panelization;
 using GalraLio.MyGym.Logic.Shop.Facade;
+using GalraLio.MyGym.Presentation.Facades;
 using GalraLio.MyGym.View.Rooms;
-using GalraLio.MyGym.View.Rooms.RoomStrategies;
 using UnityEngine;
 
 namespace GalraLio.MyGym.View.UI.Windows.Customize

@@ -1,5 +1,3 @@
-using GalraLio.MyGym.Extensions;
-using GalraLio.MyGym.IoC.Beans;
 using GalraLio.MyGym.View.UI.HUD;
 using GalraLio.MyGym.View.UI.WindowTypes;
 using GalraLio.MyGym.View.UI.Windows.General;

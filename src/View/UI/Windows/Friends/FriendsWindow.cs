@@ -1,7 +1,7 @@
 using GalraLio.MyGym.View.UI.Windows.General;
 using GalraLio.MyGym.View.UI.WindowTypes;
 using UnityEngine;
-using Debug = GalraLio.MyGym.Data.Debug;
+using Debug = GalraLio.Debug;
 
 namespace GalraLio.MyGym.View.UI.Windows.Friends
 {

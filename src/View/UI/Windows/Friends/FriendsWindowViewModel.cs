@@ -7,8 +7,6 @@ using GalraLio.MyGym.Core.Social;
 using GalraLio.MyGym.Core.Social.Networks;
 using GalraLio.MyGym.Core.Strange.Signals;
 using JetBrains.Annotations;
-using GalraLio.MyGym.Core.Strange.Signals.Models;
-using GalraLio.MyGym.Core.Strange.Ticking;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Logic.Core;
 using GalraLio.MyGym.View.UI.Windows.Friends.Categories;
@@ -16,7 +14,7 @@ using GalraLio.MyGym.View.UI.Windows.General;
 using GalraLio.MyGym.View.UI.WindowTypes;
 using UnityEngine;
 using UnityWeld.Binding;
-using Debug = GalraLio.MyGym.Data.Debug;
+using Debug = GalraLio.Debug;
 
 namespace GalraLio.MyGym.View.UI.Windows.Friends
 {

@@ -1,14 +1,6 @@
 using System;
 using JetBrains.Annotations;
-using GalraLio.MyGym.Core.GameContext;
 using GalraLio.MyGym.Data;
-using GalraLio.MyGym.Logic.Analytics;
-using GalraLio.MyGym.Logic.Analytics.DevToDev;
-using GalraLio.MyGym.Logic.General;
-using GalraLio.MyGym.Persons.Custom;
-using GalraLio.MyGym.Plugins;
-using GalraLio.MyGym.Utils.Helper;
-using GalraLio.MyGym.View.UI.Controller;
 using GalraLio.MyGym.View.UI.WindowTypes;
 using UnityEngine;
 using UnityWeld.Binding;

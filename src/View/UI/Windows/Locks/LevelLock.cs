@@ -1,7 +1,5 @@
-using GalraLio.MyGym.Logic.Configuration;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Storables;
-using GalraLio.MyGym.Logic.Train;
 
 namespace GalraLio.MyGym.View.UI.Windows.Locks
 {

@@ -6,16 +6,11 @@ using System.Linq;
 using JetBrains.Annotations;
 using GalraLio.MyGym.Core.Timer;
 using GalraLio.MyGym.Data;
-using GalraLio.MyGym.Data.GameDataProviders;
-using GalraLio.MyGym.Data.Modifier;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Quests;
 using GalraLio.MyGym.Logic.Quests.Base;
 using GalraLio.MyGym.Logic.Quests.DailyQuest;
-using GalraLio.MyGym.Logic.Quests.DailyQuest.Data;
 using GalraLio.MyGym.Logic.Quests.DailyQuest.Types;
-using GalraLio.MyGym.Utils.Helper;
-using GalraLio.MyGym.View.UI.Panels;
 using UnityEngine;
 using UnityWeld.Binding;
 

@@ -2,15 +2,9 @@ using System.ComponentModel;
 using JetBrains.Annotations;
 using GalraLio.MyGym.Core.Timer;
 using GalraLio.MyGym.Data;
-using GalraLio.MyGym.Data.GameDataProviders;
-using GalraLio.MyGym.Data.Modifier;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Quests;
 using GalraLio.MyGym.Logic.Quests.DailyQuest;
-using GalraLio.MyGym.Logic.Quests.DailyQuest.Data;
-using GalraLio.MyGym.Persons;
-using GalraLio.MyGym.Utils.Helper;
-using GalraLio.MyGym.View.UI.Controller;
 using UnityEngine;
 using UnityWeld.Binding;
 

@@ -1,6 +1,5 @@
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Data;
-using GalraLio.MyGym.Logic.Player.Emotions;
 using GalraLio.MyGym.View.UI.Windows.General;
 using UnityWeld.Binding;
 

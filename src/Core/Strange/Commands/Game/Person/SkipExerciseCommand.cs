@@ -1,6 +1,5 @@
 using strange.extensions.command.impl;
 using GalraLio.MyGym.Logic.Persons;
-using GalraLio.MyGym.Logic.PlayerProfile.Quests;
 
 namespace GalraLio.MyGym.Core.Strange.Commands.Game.Person
 {

@@ -109,7 +109,7 @@ namespace GalraLio.MyGym.Logic.Core.Saves.Data.Components
         /// </summary>
         public SportLaneQuestData[] questDatas;
         public SportObjectiveData[][] objectiveDatas;
-        public SportLaneQuest.LaneQuestState questState;
+        public Quests.SportQuest.SportLaneQuest.LaneQuestState questState;
         public GalraLio.MyGym.Core.Timer.TimerFloat questStateTimer;
         public bool isLastProgressAccumulationFailed;
     }

@@ -12,8 +12,7 @@ using GalraLio.MyGym.Data.Person;
 using GalraLio.MyGym.Data.Quests.SportQuest;
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Data.Sport;
-using GalraLio.MyGym.Data.Storables;
-using GalraLio.MyGym.Logic.Achievements.CompleteLaneQuest;
+using GalraLio.MyGym.Logic.Achievements;
 using GalraLio.MyGym.Logic.Common.SkipLogic;
 using GalraLio.MyGym.Logic.Common.SkipLogic.Settings;
 using GalraLio.MyGym.Logic.Core.Saves.Data.Components;
@@ -23,7 +22,6 @@ using GalraLio.MyGym.Logic.Facades;
 using GalraLio.MyGym.Logic.FacadesBase;
 using GalraLio.MyGym.Logic.Quests.Events;
 using GalraLio.MyGym.Logic.Quests.SportQuest.SportLaneQuest.Manager;
-using GalraLio.MyGym.Logic.Quests.SportQuest.UI.LaneQuestUI;
 using GalraLio.MyGym.Logic.PlayerProfile;
 using GalraLio.MyGym.Logic.Rewards;
 using GalraLio.MyGym.Logic.Rewards.Types;
@@ -390,7 +388,7 @@ namespace GalraLio.MyGym.Logic.Quests.SportQuest.SportLaneQuest.Facade
                     new GameEventParam("Reward XP amount", quest.Reward.experience), 
                     new GameEventParam("Reward Coins amount", quest.Reward.coins),
                     new GameEventParam("Reward Resource", quest.RewardResource.ToString()));
-                StaticEvent<CompleteLaneQuestEvent.Delegate>.Send();
+                StaticEvent<CompleteLaneQuest.Delegate>.Send();
             }
         }
 

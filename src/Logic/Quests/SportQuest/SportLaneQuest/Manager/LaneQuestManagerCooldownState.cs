@@ -179,7 +179,7 @@ namespace GalraLio.MyGym.Logic.Quests.SportQuest.SportLaneQuest.Manager
             }
             
             Debug.Log("LaneQuests: cooldown state finished, let's go new state");
-            onStateCompleted();
+            onStateCompleted.Invoke();
         }
 
         public override void Release()

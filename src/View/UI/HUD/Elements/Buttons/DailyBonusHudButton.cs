@@ -10,7 +10,7 @@ namespace GalraLio.MyGym.View.UI.HUD.Elements.Buttons
 
 		protected override bool CanBeEnabled => LogicQuests.DailyBonus.IsAvailable();
 
-		public override WindowType Type => new DailyBonus();
+		public override WindowType Type => new WindowTypes.DailyBonus();
 		
 		protected override void OnElementShown(bool value)
 		{

@@ -68,7 +68,7 @@ namespace GalraLio.MyGym.View.UI.HUD.Elements.Buttons {
             costValid = false;
             levelLoaded = true;
         }
-        private void OnCharacterStateChangedEvent(int id, Data.Person.PersonState oldState, Data.Person.PersonState newState) {
+        private void OnCharacterStateChangedEvent(int id, MyGym.Data.Person.PersonState oldState, MyGym.Data.Person.PersonState newState) {
             costValid = false;
         }
         protected override void OnDestroy() {

@@ -21,7 +21,7 @@ namespace GalraLio.MyGym.View.UI.HUD.Elements.Buttons {
         [EditorAssigned]
         protected Slider slider;
 
-        public override WindowType Type => new Storage();
+        public override WindowType Type => new WindowTypes.Storage();
 
         protected override void Start() {
             base.Start();

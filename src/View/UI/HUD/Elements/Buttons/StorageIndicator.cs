@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Logic.Core;
 using GalraLio.MyGym.Logic.Storables;

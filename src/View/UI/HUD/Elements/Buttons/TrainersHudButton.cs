@@ -6,7 +6,7 @@ namespace GalraLio.MyGym.View.UI.HUD.Elements.Buttons {
         [Inject]
         public LogicTrainers Trainers { get; set; }
 
-        public override WindowType Type => new Trainers();
+        public override WindowType Type => new WindowTypes.Trainers();
         
         protected override bool CanBeEnabled => Trainers.CanUseMyFeature.CanUse;
     }

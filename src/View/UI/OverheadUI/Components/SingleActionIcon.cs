@@ -1,0 +1,55 @@
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace GalraLio.MyGym.View.UI.OverheadUI.Components
+{
+    /// <summary>
+    /// Overhead button with one action: a background, an icon, a level mark and a label.
+    /// </summary>
+    public class SingleActionIcon : ActionIcon
+    {
+        [SerializeField] protected Button button;
+        [SerializeField] protected Image background;
+        [SerializeField] protected Image icon;
+        [SerializeField] protected Image level;
+        [SerializeField] protected Text label;
+
+        public override UnityEvent onClick
+        {
+            get { return button.onClick; }
+        }
+
+        public override bool interactable
+        {
+            get { return button.interactable; }
+            set { button.interactable = value; }
+        }
+
+        public override Sprite backgroundSprite
+        {
+            set { background.sprite = value; }
+        }
+
+        public override Sprite levelSprite
+        {
+            set { level.sprite = value; }
+        }
+
+        public override Sprite iconSprite
+        {
+            set { icon.sprite = value; }
+        }
+
+        public override string labelText
+        {
+            set { label.text = value; }
+        }
+
+        [Serializable]
+        public class Holder : OverheadIconInstanceHolder<SingleActionIcon>
+        {
+        }
+    }
+}
