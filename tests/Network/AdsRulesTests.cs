@@ -1,32 +1,23 @@
-using GalraLio.MyGym.Core.Advertisements;
-using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Data;
-using GalraLio.MyGym.Logic.Core;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Logic.Shop.Facade;
+using MyGym.Tests.Start;
 using Xunit;
 
 namespace MyGym.Tests.Network
 {
     // Rewarded videos: the ads stand-in always has a video ready and reports it watched to the end.
-    [Collection(NetworkGameCollection.Name)]
+    [Collection(EngineCollection.Name)]
     public class AdsRulesTests
     {
         [Fact]
         public void A_rewarded_video_watched_to_the_end_grants_its_reward()
         {
-            using (var game = new NetworkGame())
+            using (var game = new StartedGame(level: 5, fitBucks: 10))
             {
-                game.LoadPlayer(level: 5, fitBucks: 10);
-
-                // The loader scene's ads object, set up as InitAdvertisementsCommand does once the
-                // game has started.
-                var ads = game.AddToLoaderScene<Advertisements>();
-                ads.Init(null, canUsePersonalData: true);
-                game.Get<SwitchGameState>().Dispatch(GameState.Game);
-
-                var logic = game.Prepared<LogicAdvertisements>();
+                // The ads were set up by InitAdvertisementsCommand at start.
+                var logic = game.Get<LogicAdvertisements>();
                 bool? watched = null;
                 Cost reward = null;
                 Assert.True(logic.ShowRewardedVideo((finished, cost) =>
@@ -35,7 +26,7 @@ namespace MyGym.Tests.Network
                     reward = cost;
                 }, "wheel"));
 
-                game.RunUntil(() => watched != null);
+                Assert.True(game.RunUntil(() => watched != null));
                 Assert.True(watched);
                 Assert.Equal(Cost.CostType.BucksOnly, reward.type);
 

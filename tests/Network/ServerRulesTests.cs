@@ -1,28 +1,27 @@
 using GalraLio.MyGym.Core.Network;
+using MyGym.Tests.Start;
 using Xunit;
 
 namespace MyGym.Tests.Network
 {
     // The game server is not running: every call fails as the network core allows, and the status
     // the game shows (the internet indicator, the bank's purchase check) follows the failure.
-    [Collection(NetworkGameCollection.Name)]
+    [Collection(EngineCollection.Name)]
     public class ServerRulesTests
     {
         [Fact]
         public void Starting_the_session_without_a_server_fails_and_leaves_the_network_status_failed()
         {
-            using (var game = new NetworkGame())
+            using (var game = new StartedGame())
             {
+                // The start's StartNetworkSessionCommand found no server; the game plays offline.
                 var session = game.Get<Session>();
                 var network = game.Get<INetworkStatusChecker>();
-                game.Get<IServerApi>();
-
-                // What the start sequence's StartNetworkSessionCommand runs.
-                LoginStatus status = game.Wait(session.TryStartSession());
-
-                Assert.NotEqual(LoginStatus.OK, status);
                 Assert.False(session.SessionStarted);
                 Assert.Equal(GenericNetworkStatus.ConnectionFailed, network.CurrentStatus);
+
+                // Trying again fails the same way.
+                Assert.NotEqual(LoginStatus.OK, game.Wait(session.TryStartSession()));
 
                 // A later call fails in the same way and keeps the status.
                 var follow = game.Wait(game.Get<IServerApi>().FollowAsync("598dd5e2db2900148a31e5a0"));

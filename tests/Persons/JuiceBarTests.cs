@@ -7,6 +7,9 @@ using GalraLio.MyGym.Logic.JuiceBar.Facade;
 using GalraLio.MyGym.Logic.PlayerProfile;
 using GalraLio.MyGym.Logic.Serialization;
 using GalraLio.MyGym.Logic.Storables;
+using GalraLio.MyGym.Core.Strange.Signals;
+using GalraLio.MyGym.View.UI.WindowTypes;
+using MyGym.Tests.Start;
 using Xunit;
 
 namespace MyGym.Tests.Persons
@@ -14,22 +17,14 @@ namespace MyGym.Tests.Persons
     // The juice bar (job 18): a fruit tree is harvested into the storage, a juice is made from
     // the fruits of its recipe and collected when ready; without the fruits (and the FitBucks to
     // buy them) no juice is made.
-    [Collection(GameWorldCollection.Name)]
+    [Collection(EngineCollection.Name)]
     public class JuiceBarTests : IDisposable
     {
-        private readonly GameWorld world = new GameWorld();
+        private readonly StartedGame world = new StartedGame(level: 5);
 
         public void Dispose()
         {
             world.Dispose();
-        }
-
-        private LogicJuiceBar StartJuiceBar(int playerLevel)
-        {
-            world.LoadPlayer(playerLevel);
-            var juiceBar = world.Get<LogicJuiceBar>();
-            ((IPersistent) juiceBar).OnLoadSkipped();
-            return juiceBar;
         }
 
         private static JuiceRecipesTableData Recipe<T>() where T : StorableType, new()
@@ -40,18 +35,20 @@ namespace MyGym.Tests.Persons
         [Fact]
         public void Harvested_fruits_go_to_the_storage_and_make_the_juice_of_their_recipe()
         {
-            LogicJuiceBar juiceBar = StartJuiceBar(5);
+            var juiceBar = world.Get<LogicJuiceBar>();
             var storage = world.Get<IStorage>();
             // An unlocked apple tree full of fruits, as the juice bar makes it from the save.
             FruitTreeDefinition appleTreeDefinition = DataTables.instance.fruitTrees.First(tree => tree.name == "AppleTree");
             var appleTree = new FruitTreeLogic(new FruitTree { unlocked = true, numFruits = appleTreeDefinition.maxFruits }, appleTreeDefinition);
-            world.Binder.injector.Inject(appleTree, false);
+            world.Get<strange.extensions.injector.api.IInjectionBinder>().injector.Inject(appleTree, false);
 
             int harvested = appleTree.CollectFruits();
 
             Assert.Equal(appleTreeDefinition.maxFruits, harvested);
             Assert.Equal(harvested, storage.GetResourcesCount(Storable.OfType<Apple>()));
 
+            // The juice window is open and the player picks the apple juice.
+            world.Get<WindowRequestSignal>().Dispatch(new MakeJuice());
             JuiceRecipesTableData appleJuice = Recipe<AppleJuice>();
             Assert.True(juiceBar.Make(appleJuice));
             Assert.Equal(harvested - appleJuice.count_1, storage.GetResourcesCount(Storable.OfType<Apple>()));
@@ -66,7 +63,7 @@ namespace MyGym.Tests.Persons
         [Fact]
         public void No_juice_is_made_when_its_fruits_are_short()
         {
-            LogicJuiceBar juiceBar = StartJuiceBar(5);
+            var juiceBar = world.Get<LogicJuiceBar>();
 
             Assert.False(juiceBar.Make(Recipe<AppleJuice>()));
             Assert.Empty(juiceBar.Orders);

@@ -10,15 +10,17 @@ using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Persons;
 using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Logic.Serialization;
+using GalraLio.MyGym.Core;
+using MyGym.Tests.Start;
 using Xunit;
 
 namespace MyGym.Tests.Persons
 {
     // Serving visitors (job 13).
-    [Collection(GameWorldCollection.Name)]
+    [Collection(EngineCollection.Name)]
     public class VisitorTests : IDisposable
     {
-        private readonly GameWorld world = new GameWorld();
+        private readonly StartedGame world = new StartedGame(level: 5, fitBucks: 20);
 
         public void Dispose()
         {
@@ -28,7 +30,6 @@ namespace MyGym.Tests.Persons
         [Fact]
         public void Skipping_an_exercise_costs_what_the_exercise_skip_settings_say()
         {
-            world.LoadPlayer(level: 5, fitBucks: 20);
             // A visitor saved in the middle of an exercise that is skipped for FitBucks, ten
             // minutes before its end.
             Exercise exercise = DataTables.instance.exercises.Values.First(e => e.interruptType == Exercise.InterruptType.ForBucks);
@@ -37,9 +38,10 @@ namespace MyGym.Tests.Persons
                 state = PersonState.Workout,
                 workoutExercise = exercise,
                 exerciseTotalTime = 600f,
-                exerciseEndTime = GameWorld.Clock.UtcNow.AddMinutes(10)
+                exerciseEndTime = world.Get<IDateTime>().UtcNow.AddMinutes(10)
             };
             var personManager = world.Get<IPersonManager>();
+            // Loaded as the game loads its persons from a save.
             var persistent = (IPersistent<CharactersSaveModel>) personManager;
             persistent.OnPreLoad();
             persistent.Deserialize(new CharactersSaveModel { PersonsData = new List<PersonData> { visitorData } });
@@ -50,7 +52,7 @@ namespace MyGym.Tests.Persons
             int expected = (int) Math.Ceiling(visitor.TimeLeft / 60f * settings.skipCostPerMinute);
             Assert.Equal(expected, visitor.SkipCost.value);
 
-            SkipResult result = visitor.TrySkipAsync(null).Result;
+            SkipResult result = world.Wait(visitor.TrySkipAsync(null));
 
             Assert.Equal(SkipResult.Skipped, result);
             Assert.Equal(20 - expected, world.Get<IWallet>().GetAmountOf(CurrencyType.FitBucks));

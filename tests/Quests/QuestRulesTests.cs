@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Core.Timer;
@@ -19,29 +20,41 @@ using GalraLio.MyGym.Logic.Scenarios.Tutorial.Sequences;
 using GalraLio.MyGym.Logic.Serialization;
 using GalraLio.MyGym.Logic.Storables;
 using GalraLio.MyGym.Logic.Tutorial;
+using GalraLio.MyGym.Logic.Player.Wallet;
+using GalraLio.MyGym.Logic.PlayerProfile;
+using GalraLio.MyGym.Logic.Quests.Facade;
+using GalraLio.MyGym.Data.Person;
+using GalraLio.MyGym.Data.Room;
+using GalraLio.MyGym.Logic.Persons;
+using GalraLio.MyGym.Logic.Persons.Facade;
+using MyGym.Tests.Start;
 using UnityEngine;
 using Xunit;
 
 namespace MyGym.Tests.Quests
 {
     // Quests, the daily bonus, the wheel of fortune, rank achievements and tutorials, run through
-    // the game's own quest logic on the shipped tables.
-    [Collection("Engine")]
+    // the game's own quest logic in the started game, on the shipped tables.
+    [Collection(EngineCollection.Name)]
     public class QuestRulesTests
     {
         [Fact]
         public void A_visitor_quest_is_completed_by_its_exercises_and_only_then_claimed()
         {
-            using (var game = new QuestsGame(level: 5, prepareQuests: false))
+            using (var game = new StartedGame(level: 5))
             {
+                // A visitor comes in with a quest of two treadmill runs and two cardio points, as
+                // the game brings in a visitor with a set quest.
                 var exercises = DataTables.instance.exercises;
-                var quest = game.Quests.visitorQuests.GeneratePredefinedQuest(new VisitorQuestData(7), new List<VisitorQuestObjectiveData>
+                var visitor = ((LogicPersonManagerBase) game.Get<IPersonManager>()).CreateVisitor(RoomType.Club, Person.EntranceMode.ImmediateEntrance, null, new List<VisitorQuestObjectiveData>
                 {
                     new VisitorQuestObjectiveData { type = VisitorQuestType.Exercise, exercise = exercises[101], iterationsGoal = 2 },
                     new VisitorQuestObjectiveData { type = VisitorQuestType.Stats, exerciseType = ExerciseType.Cardio, iterationsGoal = 2 }
                 });
+                Assert.True(game.RunUntil(() => visitor.visitorQuest != null));
+                var quest = visitor.visitorQuest;
                 var completed = 0;
-                game.Binder.GetInstance<QuestCompleted<VisitorQuestLogic, VisitorQuestData>>().AddListener(q => completed++);
+                game.Get<QuestCompleted<VisitorQuestLogic, VisitorQuestData>>().AddListener(q => { if (q == quest) completed++; });
 
                 Assert.False(quest.Claim());
 
@@ -62,11 +75,9 @@ namespace MyGym.Tests.Quests
         [Fact]
         public void Daily_tasks_are_made_for_the_players_level_and_more_slots_open_with_levels()
         {
-            using (var game = new QuestsGame(level: 3))
+            using (var game = new StartedGame(level: 3))
             {
-                var daily = game.Quests.DailyQuests;
-
-                ((IPersistent) daily).OnLoadSkipped();
+                var daily = game.Get<LogicQuests>().DailyQuests;
 
                 var tasks = daily.Quests;
                 Assert.Equal(4, tasks.Count);
@@ -75,9 +86,11 @@ namespace MyGym.Tests.Quests
                 Assert.Equal(3, regular.Select(task => task.DailyQuestType).Distinct().Count());
                 Assert.All(regular.Where(task => task.Equipment != null), task => Assert.True(task.Equipment.levelRequirement <= 3));
 
-                game.SetLevel(5);
-                daily.UpdateItemsCount();
+                // The player gains the experience of level 5.
+                var profile = game.Get<IPlayerProfileManager>();
+                profile.AddExperience(((GalraLio.MyGym.Logic.PlayerProfile.Facade.LogicPlayerProfileBase) profile).expLevels.GetPrevExpThreshold(5) - profile.experience);
 
+                Assert.Equal(5, profile.level);
                 Assert.Equal(5, daily.Quests.Count);
             }
         }
@@ -85,53 +98,54 @@ namespace MyGym.Tests.Quests
         [Fact]
         public void A_claimed_daily_task_whose_rest_ran_out_while_away_is_replaced_in_its_slot()
         {
-            using (var game = new QuestsGame(level: 6))
+            using (var game = new StartedGame(level: 6))
             {
-                var daily = game.Quests.DailyQuests;
-                var backpack = new DailyQuestData { dailyQuestType = DailyQuestType.DailyQuest, iterationsGoal = 3, rewardResource = Storable.OfType<Brick>() };
-                var claimed = new DailyQuestData
-                {
-                    dailyQuestType = DailyQuestType.ExerciseTotal, iterationsGoal = 5, iterationsDone = 5, claimed = true,
-                    timer = new TimerFloat(600), rewardCoins = 120, rewardExp = 12
-                };
-                DailyQuest oldTask = null, newTask = null;
-                game.Binder.GetInstance<DailyQuestReplaced>().AddListener((was, now) => { oldTask = was; newTask = now; });
+                // The player does a regular daily task and claims it; at level 6 it rests 20
+                // minutes before a new task takes its slot.
+                var daily = game.Get<LogicQuests>().DailyQuests;
+                int count = daily.Quests.Count;
+                var task = daily.Quests.First(quest => quest.DailyQuestType != DailyQuestType.DailyQuest);
+                int slot = daily.Quests.IndexOf(task);
+                task.CompleteSteps(task.Serialize().iterationsGoal);
+                var saved = File.GetLastWriteTimeUtc(game.Host.SavePath);
+                Assert.True(task.Claim());
+                Assert.Equal(20 * 60f, task.TotalTime);
+                Assert.True(game.RunUntil(() => File.GetLastWriteTimeUtc(game.Host.SavePath) > saved));
 
-                ((IPersistent) daily).OnPreLoad();
-                ((IPersistent<DailyQuestsSaveModel>) daily).Deserialize(new DailyQuestsSaveModel { questsData = new List<DailyQuestData> { backpack, claimed } });
-                ((IPersistent) daily).OnLoaded(true);
-                ((IPersistent) daily).OnPostLoad(TimeSpan.FromMinutes(15), DateTime.UtcNow);
+                // The next start, an hour later.
+                game.Restart(hoursLater: 1f);
 
-                Assert.True(Engine.RunUntil(() => newTask != null, 200));
-                Assert.Same(claimed, oldTask.Serialize());
-                Assert.Same(newTask, daily.Quests[1]);
-                Assert.False(newTask.Claimed);
-                Assert.DoesNotContain(oldTask, daily.Quests);
+                // The quests' clock (a check a second) finds the rest over.
+                daily = game.Get<LogicQuests>().DailyQuests;
+                Assert.True(game.RunUntil(() => !daily.Quests[slot].Claimed));
+                Assert.Equal(count, daily.Quests.Count);
+                Assert.False(daily.Quests[slot].Completed);
             }
         }
 
         [Fact]
         public void The_daily_bonus_pays_once_a_day()
         {
-            using (var game = new QuestsGame(level: 1))
+            using (var game = new StartedGame())
             {
-                var bonus = game.Quests.DailyBonus;
-                ((IPersistent) bonus).InitDefaultData();
-                ((IPersistent) bonus).OnLoadSkipped();
-                var storage = game.Binder.GetInstance<IStorage>();
+                var bonus = game.Get<LogicQuests>().DailyBonus;
+                var storage = game.Get<IStorage>();
+                var wallet = game.Get<IWallet>();
                 var day = bonus.currentDay;
                 var reward = bonus.items[day].data.reward;
-                Func<int> held = () => reward.type == Cost.CostType.CoinsOnly ? game.Wallet.GetAmountOf(CurrencyType.Coins)
-                    : reward.type == Cost.CostType.BucksOnly ? game.Wallet.GetAmountOf(CurrencyType.FitBucks)
+                Func<int> held = () => reward.type == Cost.CostType.CoinsOnly ? wallet.GetAmountOf(CurrencyType.Coins)
+                    : reward.type == Cost.CostType.BucksOnly ? wallet.GetAmountOf(CurrencyType.FitBucks)
                     : storage.GetResourcesCount(reward.resourceType);
+                var before = held();
 
+                // The daily bonus window's day card, tapped twice, then closed.
                 Assert.True(bonus.IsAvailable());
                 bonus.Unlock(day);
                 var afterClaim = held();
                 bonus.Unlock(day);
                 bonus.OnCloseByUserClick();
 
-                Assert.Equal(reward.value, afterClaim);
+                Assert.Equal(before + reward.value, afterClaim);
                 Assert.Equal(afterClaim, held());
                 Assert.False(bonus.IsAvailable());
                 Assert.Equal(day + 1, bonus.currentDay);
@@ -141,16 +155,16 @@ namespace MyGym.Tests.Quests
         [Fact]
         public void A_wheel_spin_gives_one_of_the_wheels_items()
         {
-            using (var game = new QuestsGame(level: 5))
+            using (var game = new StartedGame(level: 5))
             {
-                var wheel = game.Binder.GetInstance<LogicWheelOfFortune>();
-                ((IPersistent) wheel).InitDefaultData();
-                var storage = game.Binder.GetInstance<IStorage>();
+                var wheel = game.Get<LogicWheelOfFortune>();
+                var storage = game.Get<IStorage>();
+                var wallet = game.Get<IWallet>();
 
                 wheel.RandomizeItems();
                 var index = wheel.Spin();
                 var item = wheel.Items[index];
-                Func<int> held = () => item.Reward is CurrencyReward currency ? game.Wallet.GetAmountOf(currency.CurrencyType)
+                Func<int> held = () => item.Reward is CurrencyReward currency ? wallet.GetAmountOf(currency.CurrencyType)
                     : storage.GetResourcesCount(((ResourcesReward) item.Reward).Resource);
                 var before = held();
                 wheel.GiveRewardForSpin(index, true);
@@ -181,22 +195,24 @@ namespace MyGym.Tests.Quests
         [Fact]
         public void Tutorials_run_one_at_a_time_by_priority_and_a_completed_one_gives_way_to_the_next()
         {
-            using (var game = new QuestsGame(level: 5))
+            // The two tutorials' prefabs (their steps are PlayMaker graphs, which do not run here).
+            Action tutorials = () =>
             {
                 Engine.RegisterPrefab("Scenarios/Tutorials/LinaGym", Engine.CreatePrefab("LinaGym", go => go.AddComponent<LinaGymTutorialSequence>().priority = 1));
                 Engine.RegisterPrefab("Scenarios/Tutorials/WheelOfFortune", Engine.CreatePrefab("WheelOfFortune", go => go.AddComponent<WheelOfFortuneTutorialSequence>().priority = 2));
-                var scenarios = game.Scenarios;
-                game.Binder.GetInstance<TutorialSharedState>().LinaGymTutorialNeeded = true;
-                var tutorial = game.Binder.GetInstance<LogicTutorial>();
-                ((IPersistent) tutorial).OnLoadSkipped();
-                tutorial.OnGameStarted(false);
-
-                tutorial.StartNeededSequences();
+            };
+            using (var game = new StartedGame(level: 5, onStart: tutorials))
+            {
+                // The start (StartNeededTutorialsCommand) began the wheel's tutorial, which the
+                // wheel's level opens; now the gym visit's one is wanted too.
+                var scenarios = GameObject.Find("Active Scenarios");
+                var tutorial = game.Get<LogicTutorial>();
+                game.Get<TutorialSharedState>().LinaGymTutorialNeeded = true;
                 Assert.True(tutorial.IsTutorialRunning<WheelOfFortuneTutorialSequence>());
                 Assert.Single(scenarios.GetComponentsInChildren<TutorialSequence>());
 
                 tutorial.CompleteCurrentTutorial();
-                Assert.True(Engine.RunUntil(() => tutorial.IsTutorialRunning<LinaGymTutorialSequence>(), 10));
+                Assert.True(game.RunUntil(() => tutorial.IsTutorialRunning<LinaGymTutorialSequence>()));
 
                 Assert.True(tutorial.IsTutorialFinished<WheelOfFortuneTutorialSequence>());
                 Assert.IsType<LinaGymTutorialSequence>(scenarios.GetComponentsInChildren<TutorialSequence>().Single());

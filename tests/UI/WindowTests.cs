@@ -1,46 +1,36 @@
-using GalraLio.MyGym.Core.Analytics;
-using GalraLio.MyGym.View.UI;
-using GalraLio.MyGym.View.UI.Trainers;
-using GalraLio.MyGym.View.UI.Windows;
+using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.View.UI.WindowTypes;
-using UnityEngine;
+using MyGym.Tests.Start;
+using UnityEngine.UI;
 using Xunit;
 
 namespace MyGym.Tests.UI
 {
     // The window manager that GUIRoot builds registers each window view by its window type; a
-    // request for a type shows that window (the HUD goes into window mode), and hiding the window
-    // returns to no window.
-    [Collection(UiSceneCollection.Name)]
+    // request for a type shows that window (the HUD goes into window mode), and the window's close
+    // button returns to no window.
+    [Collection(EngineCollection.Name)]
     public class WindowTests
     {
         [Fact]
         public void A_window_asked_for_by_its_type_opens_and_closing_it_returns_to_no_window()
         {
-            var scene = new UiScene();
-            var trainers = scene.AddView<TrainersView>("Trainers");
-            scene.Wake();
-
-            // What GUIRoot.Start does, with the manager's [Inject] properties set as the context would.
-            var windows = new WindowManager(new GameObject("OverheadCanvas").AddComponent<Canvas>(), scene.Hud, scene.Gui, null, null)
+            using (var game = new StartedGame(level: 5))
             {
-                Analytics = new AnalyticsManager { Game = scene.Game },
-                WindowPrefabProvider = new WindowPrefabProvider()
-            };
-            windows.AddWindow(trainers.Type, trainers);
-            windows.InitialShow();
+                var trainers = game.Gui.trainers;
 
-            windows.ShowWindowById(new Trainers());
+                game.Get<WindowRequestSignal>().Dispatch(new Trainers());
 
-            Assert.True(trainers.gameObject.activeSelf);
-            Assert.IsType<Trainers>(windows.GetCurrentType());
-            Assert.True(scene.Hud.wndMode);
+                Assert.True(trainers.gameObject.activeSelf);
+                Assert.IsType<Trainers>(game.Gui.windows.GetCurrentType());
+                Assert.True(game.Gui.hud.wndMode);
 
-            trainers.Hide();
+                trainers.genericView.GetComponent<Button>("btnClose").onClick.Invoke();
 
-            Assert.False(trainers.gameObject.activeSelf);
-            Assert.IsType<NoWindow>(windows.GetCurrentType());
-            Assert.False(scene.Hud.wndMode);
+                Assert.False(trainers.gameObject.activeSelf);
+                Assert.IsType<NoWindow>(game.Gui.windows.GetCurrentType());
+                Assert.False(game.Gui.hud.wndMode);
+            }
         }
     }
 }

@@ -10,6 +10,7 @@ namespace GalraLio.MyGym.Data.Room
     /// cells and for block coordinates of block-grid rooms.
     /// </summary>
     [Serializable]
+    [Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.Fields)]
     public struct RoomCoordinates : IEquatable<RoomCoordinates>
     {
         public int x;

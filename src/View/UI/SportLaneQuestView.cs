@@ -43,7 +43,8 @@ namespace GalraLio.MyGym.View.UI
 
         protected override void OnHide()
         {
-            presenter.LaneUpdated -= Refresh;
+            // The window manager hides every window once at start, before any was shown.
+            if (presenter != null) presenter.LaneUpdated -= Refresh;
             base.OnHide();
         }
 

@@ -44,14 +44,18 @@ namespace GalraLio.MyGym.Logic.Core.Saves
 		}
 
 		/// <summary>
-		/// An empty save (a new game) gives each logic its default data and OnLoadSkipped. Otherwise
-		/// in three rounds: OnPreLoad for all; Deserialize of its component (InitDefaultData when the
-		/// save has none) and OnLoaded; OnPostLoad with the time passed since the save.
+		/// OnPreLoad for all first. Then an empty save (a new game) gives each logic its default data
+		/// and OnLoadSkipped. Otherwise Deserialize of its component (InitDefaultData when the save
+		/// has none) and OnLoaded; then OnPostLoad with the time passed since the save.
 		/// </summary>
 		public void LoadFromSave(SaveData saveData)
 		{
 			// Priority is declared in load order.
 			var persistents = PersistentsProvider.Persistents.OrderBy(persistent => persistent.LoadPriority).ToList();
+			foreach (var persistent in persistents)
+			{
+				persistent.OnPreLoad();
+			}
 
 			if (saveData.IsEmpty)
 			{
@@ -64,11 +68,6 @@ namespace GalraLio.MyGym.Logic.Core.Saves
 			}
 
 			var model = saveData.Result;
-			foreach (var persistent in persistents)
-			{
-				persistent.OnPreLoad();
-			}
-
 			foreach (var persistent in persistents)
 			{
 				var persistentInterface = PersistentInterfaceOf(persistent);

@@ -210,7 +210,8 @@ namespace GalraLio.MyGym.View.UI.Juice
 
 		public void SubscribeOnDrop(Action val)
 		{
-			JuiceDropHandler a = GetComponentInChildren<JuiceDropHandler>();
+			// The window is hidden when its presenter subscribes.
+			JuiceDropHandler a = GetComponentInChildren<JuiceDropHandler>(true);
 			a.OnDropCallback = val;
 		}
 

@@ -1,0 +1,188 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GalraLio.MyGym.Data;
+using GalraLio.MyGym.Data.Room;
+using GalraLio.MyGym.Logic.Tutorial.CutScenes;
+using GalraLio.MyGym.Presentation.Facades;
+using GalraLio.MyGym.View.Actors;
+using GalraLio.MyGym.View.Actors.Helpers;
+using GalraLio.MyGym.View.NavigationHelpers;
+using GalraLio.MyGym.View.UI.Base;
+using GalraLio.MyGym.View.UI.Windows.General;
+using UnityEngine;
+using UnityEngine.AI;
+
+namespace MyGym.Host.Scenes
+{
+    /// <summary>
+    /// The prefab assets: the presenter sets PresenterSpawner instantiates, the character actors,
+    /// and the prefabs the game loads from Resources (one per window type under "Windows").
+    /// </summary>
+    public static class Prefabs
+    {
+        /// <summary>Every presenter of the main mode, on one object (they find each other with GetComponent).</summary>
+        public static GameObject MainPresenters()
+        {
+            return Engine.CreatePrefab("MainGamePresenters", root =>
+            {
+                foreach (var type in new[]
+                {
+                    typeof(RoomsPresenterGame), typeof(PresentationEquipmentManagerGame), typeof(PresentationPersonManager),
+                    typeof(PresentationQuests), typeof(PresentationAdvertisements), typeof(PresentationPlayerProfileGame),
+                    typeof(PresentationJuiceBarGame), typeof(PresentationNotifications), typeof(PresentationRankAchievements),
+                    typeof(PresentationSportAgency), typeof(PresentationSportsmen), typeof(PresentationTrainers),
+                    typeof(PresentationTutorial), typeof(PresentationWheelOfFortune), typeof(SportsmanTrainingPresenter),
+                    typeof(SportLaneQuestPresenter), typeof(TooltipPresenter)
+                })
+                {
+                    root.AddComponent(type);
+                }
+
+                SetActors(root);
+                root.GetComponent<PresentationEquipmentManagerGame>().equipmentPrefabs = EquipmentModels();
+                SceneKit.Complete(root);
+            });
+        }
+
+        /// <summary>The presenters of a visited gym (demo mode).</summary>
+        public static GameObject DemoPresenters()
+        {
+            return Engine.CreatePrefab("DemoLevelPresenters", root =>
+            {
+                foreach (var type in new[]
+                {
+                    typeof(RoomsPresenterDemo), typeof(PresentationPlayerProfileDemo), typeof(PresentationJuiceBarDemo),
+                    typeof(PresentationEquipmentManagerDemo), typeof(PresentationPersonManager)
+                })
+                {
+                    root.AddComponent(type);
+                }
+
+                SetActors(root);
+                root.GetComponent<PresentationEquipmentManagerDemo>().equipmentPrefabs = EquipmentModels();
+                SceneKit.Complete(root);
+            });
+        }
+
+        /// <summary>
+        /// A model per mesh the shop configs name (equipment, decor, sport equipment), named after
+        /// it, with its equipment actor: a 2 x 2 footprint for equipment, 1 x 1 for decor.
+        /// </summary>
+        public static List<GameObject> EquipmentModels()
+        {
+            var models = new List<GameObject>();
+            var meshes = DataTables.instance.shopEquip.Select(c => (c.Mesh, size: 2))
+                .Concat(DataTables.instance.shopDecor.Select(c => (c.Mesh, size: 1)))
+                .Concat(DataTables.instance.sportEquipment.Select(c => (c.Mesh, size: 2)));
+            foreach (var (mesh, size) in meshes)
+            {
+                if (string.IsNullOrEmpty(mesh) || models.Any(m => m.name == mesh)) continue;
+                models.Add(Engine.CreatePrefab(mesh, root => EquipmentModel(root, size)));
+            }
+
+            return models;
+        }
+
+        /// <summary>An equipment's model on the object: a box the pointer hits, the actor with its footprint.</summary>
+        public static EquipmentActor EquipmentModel(GameObject root, int size)
+        {
+            root.AddComponent<BoxCollider>();
+            root.AddComponent<MeshRenderer>();
+            SceneKit.Child(root, "OverheadAnchor").transform.localPosition = new Vector3(0f, 2f, 0f);
+            var actor = root.AddComponent<EquipmentActor>();
+            SceneKit.Set(actor, "footprint", new RoomCoordinates(size, size));
+            SceneKit.Set(actor, "overheadAnchor", root.transform.Find("OverheadAnchor"));
+            return actor;
+        }
+
+        /// <summary>The prefabs the game loads from Resources.</summary>
+        public static void Register()
+        {
+            RegisterWindows();
+            RegisterCutScenes();
+        }
+
+        /// <summary>
+        /// The equipment models shown in the shop and the level-up window ("UI/EquipmentUI3dPrefabs/&lt;mesh&gt;"),
+        /// once the shop configs are read.
+        /// </summary>
+        public static void RegisterShopModels()
+        {
+            foreach (var model in EquipmentModels())
+            {
+                Engine.RegisterPrefab("UI/EquipmentUI3dPrefabs/" + model.name, model);
+            }
+        }
+
+        /// <summary>
+        /// The cut scene the code plays by id ("NewTrainer", when a trainer is hired), under
+        /// "Scenarios/CutScenes". Its animation does not play here. No tutorial is registered: their
+        /// steps are PlayMaker graphs, which do not run here, so a started tutorial would never end.
+        /// </summary>
+        private static void RegisterCutScenes()
+        {
+            var prefab = Engine.CreatePrefab(CutScene.NewTrainer, root =>
+            {
+                root.AddComponent<Animator>();
+                SceneKit.Child(root, "Camera");
+                root.AddComponent<CutScene>().id = CutScene.NewTrainer;
+            });
+            Engine.RegisterPrefab("Scenarios/CutScenes/" + CutScene.NewTrainer, prefab);
+        }
+
+        /// <summary>
+        /// One prefab per concrete Window type, named after it, under "Windows/": the window and
+        /// its view model on one object, as WindowPrefabProvider loads them.
+        /// </summary>
+        private static void RegisterWindows()
+        {
+            var windowTypes = typeof(Window).Assembly.GetTypes()
+                .Where(t => typeof(Window).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters);
+            foreach (var type in windowTypes)
+            {
+                var prefab = Engine.CreatePrefab(type.Name, root =>
+                {
+                    root.AddComponent<RectTransform>();
+                    root.AddComponent<UIGenericView>();
+                    var viewModel = ViewModelType(type);
+                    if (viewModel != null) root.AddComponent(viewModel);
+                    root.AddComponent(type);
+                    SceneKit.Complete(root);
+                });
+                Engine.RegisterPrefab("Windows/" + type.Name, prefab);
+            }
+        }
+
+        private static Type ViewModelType(Type window)
+        {
+            for (var t = window; t != null; t = t.BaseType)
+            {
+                if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Window<>)) return t.GetGenericArguments()[0];
+            }
+
+            return null;
+        }
+
+        /// <summary>The persons presenter's character actors and portrait.</summary>
+        private static void SetActors(GameObject presenters)
+        {
+            var persons = presenters.GetComponent<PresentationPersonManager>();
+            SceneKit.Set(persons, "visitorPrefab", Character<CharacterVisitorActor>("Visitor"));
+            SceneKit.Set(persons, "trainerPrefab", Character<CharacterTrainerActor>("Trainer"));
+            SceneKit.Set(persons, "passerbyPrefab", Character<CharacterPasserbyActor>("Passerby"));
+            SceneKit.Set(persons, "portraitPrefab", Engine.CreatePrefab("CharacterPortrait", root => root.AddComponent<CharacterPortrait>()).GetComponent<CharacterPortrait>());
+        }
+
+        private static T Character<T>(string name) where T : CharacterActor
+        {
+            return Engine.CreatePrefab(name, root =>
+            {
+                root.AddComponent<NavMeshAgent>();
+                root.AddComponent<NavigationController>();
+                root.AddComponent<T>();
+                SceneKit.Child(root, "OverheadAnchor");
+            }).GetComponent<T>();
+        }
+    }
+}

@@ -1,0 +1,154 @@
+using System.Collections.Generic;
+using System.Linq;
+using GalraLio.MyGym.Data;
+using GalraLio.MyGym.Data.Estate;
+using GalraLio.MyGym.Data.Room;
+using GalraLio.MyGym.Logic.Rooms;
+using GalraLio.MyGym.View.Actors;
+using GalraLio.MyGym.View.Juice;
+using GalraLio.MyGym.View.PrefabResources;
+using GalraLio.MyGym.View.Rooms;
+using GalraLio.MyGym.View.Rooms.BlockGridRoom;
+using GalraLio.MyGym.View.Rooms.FixedSizeRoom;
+using GalraLio.MyGym.View.Rooms.LinearExpandRoom;
+using UnityEngine;
+using static MyGym.Host.Scenes.SceneKit;
+
+namespace MyGym.Host.Scenes
+{
+    /// <summary>
+    /// "_Rooms": the room views RoomsPresenterBase finds through the root's GameObjectsArray, each
+    /// with its RoomConductor set up as the editor sets it. The club grows block by block (a 3 x 3
+    /// grid of 6 x 6 cells, three floor tiles a side per block, as the expand table's club levels
+    /// need: level L has L - 1 blocks, up to 10); the juice bar and the sport club unlock and grow
+    /// by levels of the expand table; the city is a fixed room where passers-by walk.
+    /// </summary>
+    public static class Rooms
+    {
+        public const string RootName = "_Rooms";
+
+        public static void Build(GameObject parent)
+        {
+            var root = Child(parent, RootName);
+            var array = root.AddComponent<GameObjectsArray>();
+            array.array = new[]
+            {
+                Room<BlockGridRoomView>(root, new RoomSetupData
+                {
+                    roomType = RoomType.Club,
+                    roomExpandMode = RoomExpandMode.BlockGrid,
+                    blockSize = 6,
+                    maxSizeInBlocks = new RoomCoordinates(3, 3),
+                    initialSizeInCells = new RoomCoordinates(18, 18),
+                    maxSizeInCells = new RoomCoordinates(18, 18),
+                    floorTilesCount = 3,
+                    autoFillUpRoomLimit = 3,
+                    autoFillUpQueueLimit = 2,
+                    queueRunThreshold = 2,
+                    delayQueueStart = 1f,
+                    queueSpawnChancePerFreeSlotPerMinute = 1f
+                }),
+                Room<LinearExpandRoomView>(root, new RoomSetupData
+                {
+                    roomType = RoomType.JuiceBar,
+                    roomExpandMode = RoomExpandMode.Linear,
+                    initialSizeInCells = new RoomCoordinates(10, 8),
+                    maxSizeInCells = new RoomCoordinates(10, 8),
+                    autoFillUpRoomLimit = 2,
+                    autoFillUpQueueLimit = 2,
+                    queueRunThreshold = 1,
+                    delayQueueStart = 1f,
+                    queueSpawnChancePerFreeSlotPerMinute = 1f
+                }),
+                Room<LinearExpandRoomView>(root, new RoomSetupData
+                {
+                    roomType = RoomType.SportClub,
+                    roomExpandMode = RoomExpandMode.Linear,
+                    initialSizeInCells = new RoomCoordinates(12, 10),
+                    maxSizeInCells = new RoomCoordinates(12, 10)
+                }),
+                Room<FixedSizeRoomView>(root, new RoomSetupData
+                {
+                    roomType = RoomType.City,
+                    roomExpandMode = RoomExpandMode.None,
+                    initialSizeInCells = new RoomCoordinates(20, 20),
+                    maxSizeInCells = new RoomCoordinates(20, 20),
+                    autoFillUpRoomLimit = 2,
+                    autoFillUpQueueLimit = 1,
+                    queueSpawnChancePerFreeSlotPerMinute = 1f
+                })
+            };
+        }
+
+        /// <summary>The juice cloud over the bar, where made juices show, and a fruit tree per tree of the table.</summary>
+        private static void BuildJuiceBar(GameObject room)
+        {
+            Child(room, "JuiceCloud").AddComponent<JuiceCloud>();
+            var trees = Child(room, "FruitTrees");
+            int place = 0;
+            foreach (var definition in DataTables.instance.fruitTrees)
+            {
+                var tree = Child(trees, definition.name, typeof(BoxCollider));
+                tree.transform.localPosition = new Vector3(0.2f + 0.2f * place++, 0f, 0.7f);
+                var fruits = new GameObject[definition.maxFruits];
+                for (int i = 0; i < fruits.Length; i++) fruits[i] = Child(tree, "Fruit" + (i + 1), typeof(MeshRenderer));
+                Set(tree.AddComponent<FruitTreeActor>(), "fruits", fruits);
+            }
+        }
+
+        /// <summary>The sport club's machines, placed in the room (static equipment, named after their estate type).</summary>
+        private static void BuildSportClub(GameObject room)
+        {
+            int place = 0;
+            foreach (var estateType in DataTables.instance.estateTypes.Values.Where(t => t.itemType == EstateType.Subtype.Sport))
+            {
+                var machine = Child(room, estateType.locNameId);
+                machine.transform.localPosition = new Vector3(0.3f + 0.3f * place++, 0f, 0.3f);
+                Prefabs.EquipmentModel(machine, 2);
+            }
+        }
+
+        /// <summary>
+        /// The places persons go to, by the names the persons' code gives them: where each kind of
+        /// person comes in, waits (lobby) and leaves, the queue places, in the room's local x/z (its
+        /// cells are 0.1 wide).
+        /// </summary>
+        private static RoomZone[] Zones(RoomCoordinates size)
+        {
+            float width = size.x * CoordsMapper.defaultCellSize, depth = size.y * CoordsMapper.defaultCellSize;
+            var zones = new List<RoomZone>();
+            foreach (var person in new[] { "visitor", "trainer", "sportsman", "juicer", "passerby" })
+            {
+                zones.Add(new RoomZone { name = person + "_spawn", position = new Vector2(0.1f, depth * 0.5f), size = new Vector2(0.2f, 0.2f) });
+                zones.Add(new RoomZone { name = person + "_lobby", position = new Vector2(width * 0.5f, depth * 0.5f), size = new Vector2(width * 0.5f, depth * 0.5f) });
+                zones.Add(new RoomZone { name = person + "_despawn", position = new Vector2(width - 0.1f, depth * 0.5f), size = new Vector2(0.2f, 0.2f) });
+            }
+
+            for (int i = 0; i < 3; i++)
+            {
+                zones.Add(new RoomZone { name = "queue_" + i, position = new Vector2(0.3f + 0.2f * i, 0.1f), size = new Vector2(0.2f, 0.2f), heading = 0f });
+            }
+
+            return zones.ToArray();
+        }
+
+        private static GameObject Room<TView>(GameObject root, RoomSetupData setup) where TView : RoomView
+        {
+            setup.name = setup.roomType.ToString();
+            var room = Child(root, setup.name);
+            var conductor = room.AddComponent<RoomConductor>();
+            conductor.roomObject = room;
+            Set(conductor, "roomSetupData", setup);
+            conductor.coordsMapper = new CoordsMapper { cellSize = CoordsMapper.defaultCellSize };
+            conductor.zones = Zones(setup.maxSizeInCells);
+
+            var floor = Child(room, "floor", typeof(BoxCollider));
+            floor.tag = RoomView.roomFloorTag;
+            if (typeof(TView) == typeof(BlockGridRoomView)) Child(room, "_Blocks");
+            if (setup.roomType == RoomType.JuiceBar) BuildJuiceBar(room);
+            if (setup.roomType == RoomType.SportClub) BuildSportClub(room);
+            room.AddComponent<TView>();
+            return room;
+        }
+    }
+}
