@@ -4,6 +4,7 @@ using GalraLio.MyGym.Core.Legal.Views;
 using GalraLio.MyGym.View.UI.Base;
 using GalraLio.MyGym.View.UI.Windows.News;
 using GalraLio.MyGym.View.UI.Windows.Offers;
+using GalraLio.MyGym.View.UI.Windows.Tutorial;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -12,8 +13,9 @@ namespace MyGym.Host
 {
     /// <summary>
     /// The taps a player makes on what the start shows: accepts the terms of use and the consent to
-    /// process personal data (the first start stops at them), and closes the special offer and the
-    /// news that open at start with their close button. Each tap is logged.
+    /// process personal data (the first start stops at them), and closes the special offer, the
+    /// news and Lina's welcome (a new player's first tutorial) that open at start with their close
+    /// button. Each tap is logged.
     /// </summary>
     public sealed class Player
     {
@@ -47,7 +49,8 @@ namespace MyGym.Host
             }
 
             return Close(Object.FindObjectOfType<SpecialOffersWindow>(), "the special offer")
-                || Close(Object.FindObjectOfType<NewsWindow>(), "the news");
+                || Close(Object.FindObjectOfType<NewsWindow>(), "the news")
+                || Close(Object.FindObjectOfType<FullLinaWindow>(), "Lina's welcome");
         }
 
         private bool Close(UIBaseView window, string what)

@@ -1,10 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using GalraLio.MyGym.Core.Network;
 using System.Reflection;
 using BridgeBinder;
 using GalraLio.MyGym.Addons.Xmas.Santa;
-using GalraLio.MyGym.Addons.Xmas.Tree;
 using GalraLio.MyGym.Core.Strange;
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Logic.Rooms;
@@ -21,6 +21,7 @@ using GalraLio.MyGym.View.Rooms.FixedSizeRoom;
 using GalraLio.MyGym.View.Rooms.LinearExpandRoom;
 using GalraLio.MyGym.View.UI;
 using GalraLio.MyGym.View.UI.Base;
+using GalraLio.MyGym.View.UI.GlobalView;
 using GalraLio.MyGym.Logic.Core;
 using GalraLio.MyGym.View.Juice;
 using GalraLio.MyGym.View.UI.HUD;
@@ -31,6 +32,8 @@ using GalraLio.MyGym.View.UI.HUD.ExerciseSelector;
 using GalraLio.MyGym.View.UI.HUD.PersonPanel;
 using GalraLio.MyGym.View.UI.HUD.Skip;
 using GalraLio.MyGym.View.UI.OverheadUI;
+using GalraLio.MyGym.View.UI.Trainers;
+using GalraLio.MyGym.View.UI.WindowTypes;
 using GalraLio.MyGym.View.WheelOfFortune;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -77,6 +80,22 @@ namespace MyGym.Host.Scenes
             Set(spawner, "demoLevelPrefab", Prefabs.DemoPresenters());
 
             SceneKit.Complete(root);
+            // The two cells of each exercise's stats grid in the exercise selector.
+            foreach (var grid in root.GetComponentsInChildren<StatsGrid>(true))
+            {
+                Set(grid, "cells", new[] { 1, 2 }.Select(i => Placeholders.Fill(Ui(grid.gameObject, "Cell" + i).AddComponent<StatsGridItem>())).ToArray());
+            }
+
+            // A row of the trainers list holds its four client slots (TrainerClientSlot_0..3).
+            foreach (var list in root.GetComponentsInChildren<TrainersViewList>(true))
+            {
+                for (int i = 0; i < 4; i++)
+                {
+                    var slot = SubView(list.itemPrefab, "TrainerClientSlot_" + i);
+                    slot.AddComponent<TrainerClientInfoView>();
+                    SceneKit.Complete(slot);
+                }
+            }
         }
 
         /// <summary>
@@ -92,8 +111,6 @@ namespace MyGym.Host.Scenes
                 .Distinct();
             foreach (var type in views)
             {
-                // The debug panel (GUIRoot does without it) is left out.
-                if (type == typeof(DbgView)) continue;
                 if (type == typeof(HUD))
                 {
                     BuildHud(gui);
@@ -102,17 +119,91 @@ namespace MyGym.Host.Scenes
 
                 var view = Ui(gui, type.Name, typeof(UIGenericView));
                 view.SetActive(false);
-                view.AddComponent(type);
+                // A window's view model sits beside it (Window<T>.Awake takes it with GetComponent).
+                var viewModel = Prefabs.ViewModelType(type);
+                if (viewModel != null) view.AddComponent(viewModel);
+                var component = view.AddComponent(type);
+                if (component is LevelUpView levelUp) levelUp.itemPrefab = Prefabs.LevelUpItem();
+                if (component is DbgView)
+                {
+                    // Each notification panel of the debug view: a slider and the text showing its value.
+                    foreach (var notification in new[] { "dailyQuest", "equipAssembly", "visitorFininshExercise", "resourceCooldownFinish", "laneQuestCooldownFinish", "laneQuestPrepareFinish", "sportsmanFinishExercise", "dailyActive" })
+                    {
+                        var panel = Item(view, "notificationPanel_" + notification + "Notification");
+                        Ui(panel, "Slider", typeof(Slider));
+                        Ui(panel, "DenominatorValue", typeof(Text));
+                    }
+                }
+                if (component is BuyWithResourcesView)
+                {
+                    // Its headers, one shown at a time (IsolateHeader), with the texts their callers fill.
+                    foreach (var header in new Dictionary<string, string[]>
+                    {
+                        ["expandStorage"] = new[] { "from", "to", "diff", "description" },
+                        ["expandGym"] = new[] { "newSize", "newStyle", "expandNewGymSize", "expandStyleReward" },
+                        ["expandSportsmenLimit"] = new[] { "newSize", "sportsmansDescription" }
+                    })
+                    {
+                        var part = SubView(view, header.Key);
+                        foreach (var text in header.Value) Item(part, text, typeof(Text));
+                    }
+                }
+
+                if (component is SportsmenAgencyView agency)
+                {
+                    agency.tabsGenericAliases = Tabs(view, "tabSell", "tabBuy");
+                    // The sell slots and the offers, each in the part of the view its tab shows.
+                    Set(agency, "sellSlots", Ui(SubView(view, "sell"), "sellSlots").AddComponent<SportAgencySellSlotsList>());
+                    Set(agency, "buySlots", Ui(SubView(view, "buy"), "buySlots").AddComponent<SportAgencyBuySlotsList>());
+                }
             }
 
             gui.AddComponent<GUIRoot>();
+        }
+
+        /// <summary>A part of a view it shows alone (IsolateSubView), found by its alias.</summary>
+        private static GameObject SubView(GameObject view, string alias)
+        {
+            var part = Ui(view, alias);
+            part.AddComponent<UIGenericView>().alias = alias;
+            return part;
+        }
+
+        private static Component Element(GameObject panel, string name, Type type)
+        {
+            var component = Ui(panel, name, typeof(Image), typeof(Button)).AddComponent(type);
+            Set(component, "gameModes", type == typeof(GymOwnerHudElement) ? GameMode.DemoLevel : type == typeof(BackHudButton) ? GameMode.MainGame | GameMode.DemoLevel : GameMode.MainGame);
+            Set(component, "hudModes", HUDMode.None | HUDMode.Club | HUDMode.SportClub | HUDMode.JuiceBar | HUDMode.Editing | HUDMode.Customize);
+            return component;
+        }
+
+        /// <summary>A view's tabs: toggles of one group, the first one on.</summary>
+        private static string[] Tabs(GameObject view, params string[] aliases)
+        {
+            var group = view.AddComponent<ToggleGroup>();
+            foreach (var alias in aliases)
+            {
+                var toggle = Item(view, alias, typeof(Toggle)).GetComponent<Toggle>();
+                toggle.group = group;
+                toggle.isOn = alias == aliases[0];
+            }
+
+            return aliases;
         }
 
         private static void BuildHud(GameObject gui)
         {
             var hud = Ui(gui, "HUD");
             Ui(Ui(hud, "BotRight"), "BtnBack", typeof(Button));
-            Ui(hud, "PersonPanel", typeof(UIGenericView), typeof(HUDPersonPanel));
+            var person = Ui(hud, "PersonPanel", typeof(UIGenericView), typeof(HUDPersonPanel));
+            // The visitor card shows up to three quest tasks.
+            var visitor = Ui(person, "visitorPanel").AddComponent<HUDVisitorPanel>();
+            Set(visitor, "taskViews", new[] { 1, 2, 3 }.Select(i => Ui(visitor.gameObject, "Task" + i).AddComponent<HUDVisitorTask>()).ToArray());
+            Set(person.GetComponent<HUDPersonPanel>(), "visitorPanel", visitor);
+            // The trainer card shows four client slots, as a row of the trainers list does.
+            var trainer = Ui(person, "trainerPanel").AddComponent<HUDTrainerPanel>();
+            Set(trainer, "clientViews", new[] { 1, 2, 3, 4 }.Select(i => Ui(trainer.gameObject, "Client" + i).AddComponent<TrainerClientInfoView>()).ToArray());
+            Set(person.GetComponent<HUDPersonPanel>(), "trainerPanel", trainer);
             Ui(hud, "SportsmenPanel", typeof(UIGenericView), typeof(SportsmanPanel));
             Ui(hud, "ExerciseSelectorPanel", typeof(UIGenericView), typeof(ExerciseSelectorPanel));
             Ui(hud, "SkipPanel", typeof(UIGenericView), typeof(SkipPanel));
@@ -132,13 +223,21 @@ namespace MyGym.Host.Scenes
             // in the demo mode, the back button in both, the others in the main game.
             var elements = typeof(HudElement).Assembly.GetTypes().Where(t => typeof(HudElement).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters);
             var panel = Ui(hud, "Elements", typeof(GridLayoutGroup));
-            foreach (var type in elements)
+            foreach (var type in elements.Where(t => t != typeof(SimpleHudWindowOpener)))
             {
-                var element = Ui(panel, type.Name, typeof(Image), typeof(Button));
-                var component = element.AddComponent(type);
-                Set(component, "gameModes", type == typeof(GymOwnerHudElement) ? GameMode.DemoLevel : type == typeof(BackHudButton) ? GameMode.MainGame | GameMode.DemoLevel : GameMode.MainGame);
-                Set(component, "hudModes", HUDMode.None | HUDMode.Club | HUDMode.SportClub | HUDMode.JuiceBar | HUDMode.Editing | HUDMode.Customize);
+                Element(panel, type.Name, type);
             }
+
+            // A plain window opener for each window the game asks the HUD for that has no button of its own.
+            foreach (var window in new[] { typeof(Settings), typeof(Style), typeof(SportsmansList), typeof(SportLaneQuest) })
+            {
+                Set(Element(panel, window.Name + "Opener", typeof(SimpleHudWindowOpener)), "windowType", window.FullName);
+            }
+
+            // The card of a visited gym's owner, with its likes, hidden until the HUD shows it in a visited gym.
+            var owner = panel.transform.Find(nameof(GymOwnerHudElement)).gameObject;
+            Ui(owner, "LikesPanel").AddComponent<LikesPanelViewModel>();
+            owner.SetActive(false);
 
             // The internet indicator: an icon for each failed network status.
             var internet = Ui(hud, "InternetChecker", typeof(Image));
@@ -155,7 +254,7 @@ namespace MyGym.Host.Scenes
         private static void BuildCamera(GameObject root)
         {
             var pivot = Child(root, "CameraSetup");
-            pivot.transform.position = new Vector3(1f, 0f, 1f);
+            pivot.transform.position = new Vector3(-0.9f, 0f, -0.9f);
             pivot.transform.eulerAngles = new Vector3(0f, 45f, 0f);
             var camera = Child(pivot, "Main Camera", typeof(Camera));
             camera.tag = "MainCamera";
@@ -210,6 +309,30 @@ namespace MyGym.Host.Scenes
             Set(rewarder, "explosionPrefab", Engine.CreatePrefab("RewardExplosion", null));
         }
 
+        /// <summary>
+        /// The anchors of the zones' signs in the city's overview (the global view), one per zone,
+        /// each with the sign it shows: an overhead icon with an icon entry for every zone.
+        /// </summary>
+        private static void BuildZoneSigns(GameObject city)
+        {
+            var zones = (GameZone[])Enum.GetValues(typeof(GameZone));
+            var sign = Engine.CreatePrefab("ZoneSign", root =>
+            {
+                root.AddComponent<RectTransform>();
+                root.AddComponent<Image>();
+                root.AddComponent<OverheadUIIcon>();
+                root.AddComponent<ZoneSignViewModel>();
+                Set(root.AddComponent<ZoneSign>(), "icons", zones.Select(zone => new ZoneIcon { Zone = zone }).ToList());
+                SceneKit.Complete(root);
+            });
+            foreach (var zone in zones)
+            {
+                var anchor = Child(city, zone + "Sign").AddComponent<ZoneSignAnchor>();
+                Set(anchor, "signPrefab", sign.GetComponent<ZoneSign>());
+                Set(anchor, "gameZone", zone);
+            }
+        }
+
         /// <summary>The objects of the city around the gym.</summary>
         private static void BuildCity(GameObject root)
         {
@@ -243,7 +366,8 @@ namespace MyGym.Host.Scenes
             Child(city, "ComingSoon", typeof(EventTrigger)).AddComponent<ComingSoonOpener>();
 
             BuildVisualRewarder(city);
-            Child(city, "XmasTree").AddComponent<TreeView>();
+            BuildZoneSigns(city);
+            XmasTree.Build(city);
             Child(city, "Santa").AddComponent<SantaView>();
         }
     }

@@ -104,9 +104,9 @@ namespace MyGym.Host.Scenes
                 object made = null;
                 Engine.CreatePrefab(field.Name, root =>
                 {
-                    // An overhead icon's prefab carries the icon part the overhead canvas places, as
-                    // a button to tap.
-                    if (target is OverheadIconInstanceHolder || type == typeof(OverheadUIIcon))
+                    // An overhead icon's prefab (an icon holder's, or one of an overhead UI component)
+                    // carries the icon part the overhead canvas places, as a button to tap.
+                    if (target is OverheadIconInstanceHolder || type.Namespace?.StartsWith(typeof(OverheadUIIcon).Namespace) == true)
                     {
                         root.AddComponent<RectTransform>();
                         root.AddComponent<OverheadUIIcon>();

@@ -1,17 +1,28 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GalraLio.MyGym.Core.Network.Friends;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Room;
+using GalraLio.MyGym.Logic.Scenarios.Tutorial;
 using GalraLio.MyGym.Logic.Tutorial.CutScenes;
 using GalraLio.MyGym.Presentation.Facades;
+using GalraLio.MyGym.Scripts.Logic.Scenarios.Tutorial.Actions;
+using GalraLio.MyGym.Scripts.Logic.Scenarios.Tutorial.Actions.Cameras;
 using GalraLio.MyGym.View.Actors;
 using GalraLio.MyGym.View.Actors.Helpers;
 using GalraLio.MyGym.View.NavigationHelpers;
+using GalraLio.MyGym.View.UI;
 using GalraLio.MyGym.View.UI.Base;
+using GalraLio.MyGym.View.UI.Windows.Friends;
+using GalraLio.MyGym.View.UI.Windows.Customize;
 using GalraLio.MyGym.View.UI.Windows.General;
+using GalraLio.Shared.Views.UI;
+using HutongGames.PlayMaker;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.UI;
+using WindowTypes = GalraLio.MyGym.View.UI.WindowTypes;
 
 namespace MyGym.Host.Scenes
 {
@@ -41,8 +52,23 @@ namespace MyGym.Host.Scenes
 
                 SetActors(root);
                 root.GetComponent<PresentationEquipmentManagerGame>().equipmentPrefabs = EquipmentModels();
+                SceneKit.Set(root.GetComponent<PresentationNotifications>(), "notifications", Notifications());
                 SceneKit.Complete(root);
             });
+        }
+
+        /// <summary>
+        /// The local notifications the game schedules (LogicNotifications), each under its own id,
+        /// with sound; their texts are "Notification&lt;name&gt;Title/Message".
+        /// </summary>
+        private static PresentationNotifications.NotificationDescription[] Notifications()
+        {
+            return new[]
+            {
+                "VisitorsFinishedExercises", "EquipmentAssemblyComplete", "DailyQuest", "SportResourcesCooldownFinished",
+                "SportsmenFinishedExercises", "LaneQuestCooldownFinished", "LaneQuestAlmostFinished", "UnlockedSportClub",
+                "UnlockedSportClubRoom", "UnlockedJuiceBar", "JuiceBarAllOrdersComplete", "WheelOfFortuneAvailable", "DailyActive"
+            }.Select(name => new PresentationNotifications.NotificationDescription { name = name, id = name, useSound = true, smallIcon = string.Empty, largeIcon = string.Empty, customSoundName = string.Empty }).ToArray();
         }
 
         /// <summary>The presenters of a visited gym (demo mode).</summary>
@@ -101,6 +127,7 @@ namespace MyGym.Host.Scenes
         {
             RegisterWindows();
             RegisterCutScenes();
+            RegisterTutorials();
         }
 
         /// <summary>
@@ -117,8 +144,7 @@ namespace MyGym.Host.Scenes
 
         /// <summary>
         /// The cut scene the code plays by id ("NewTrainer", when a trainer is hired), under
-        /// "Scenarios/CutScenes". Its animation does not play here. No tutorial is registered: their
-        /// steps are PlayMaker graphs, which do not run here, so a started tutorial would never end.
+        /// "Scenarios/CutScenes". Its animation does not play here: a stand-in clip ends it.
         /// </summary>
         private static void RegisterCutScenes()
         {
@@ -127,8 +153,32 @@ namespace MyGym.Host.Scenes
                 root.AddComponent<Animator>();
                 SceneKit.Child(root, "Camera");
                 root.AddComponent<CutScene>().id = CutScene.NewTrainer;
+                root.AddComponent<CutSceneClip>();
             });
             Engine.RegisterPrefab("Scenarios/CutScenes/" + CutScene.NewTrainer, prefab);
+        }
+
+        /// <summary>
+        /// The first tutorial of a new player (InitialTutorialSequence, wanted at level 1, first by
+        /// priority), under "Scenarios/Tutorials". Its graph asset is not in the source: its FSM holds
+        /// the game's own steps in order, each ending as its code ends it: Lina's welcome window, the
+        /// camera's move to the club (ends when the camera arrives), and the step that completes the
+        /// tutorial. The other tutorials are left out: their graphs' steps are not in the source, so
+        /// one started would never end.
+        /// </summary>
+        private static void RegisterTutorials()
+        {
+            var prefab = Engine.CreatePrefab("Initial", root =>
+            {
+                root.AddComponent<InitialTutorialSequence>().priority = 10;
+                root.AddComponent<PlayMakerFSM>().Fsm.Actions = new FsmStateAction[]
+                {
+                    new ShowFullLinaWindowStep { MessageLocId = "tutorial_welcome", IsWelcomeWindow = true, ShowCloseButton = true },
+                    new MoveCameraToRoomStep { RoomType = RoomType.Club, FinishEvent = new FsmEvent("FINISHED") },
+                    new CompleteTutorialStep()
+                };
+            });
+            Engine.RegisterPrefab("Scenarios/Tutorials/Initial", prefab);
         }
 
         /// <summary>
@@ -148,13 +198,43 @@ namespace MyGym.Host.Scenes
                     var viewModel = ViewModelType(type);
                     if (viewModel != null) root.AddComponent(viewModel);
                     root.AddComponent(type);
+                    if (type == typeof(HqWindow)) AddHqTiles(root);
+                    if (type == typeof(GymCustomizeWindow)) AddPaintPool(root);
+                    // The premade friend (the built-in demo gym, level 10).
+                    if (type == typeof(FriendsWindow)) SceneKit.Set(root.GetComponent<FriendsWindowViewModel>(), "premadeCharacter", new PlayerDescriptor(10, "Lina", Gender.Female, null));
                     SceneKit.Complete(root);
                 });
                 Engine.RegisterPrefab("Windows/" + type.Name, prefab);
             }
         }
 
-        private static Type ViewModelType(Type window)
+        /// <summary>
+        /// The customize window's list of finishes (its view model copies this hidden template for
+        /// each mode): a scroll list whose content, the first child of its first child, holds one
+        /// item wrapper with the draggable finish; the list clones the wrapper.
+        /// </summary>
+        private static void AddPaintPool(GameObject window)
+        {
+            var pool = SceneKit.Ui(window, "PaintPool", typeof(ScrollRect));
+            var content = SceneKit.Ui(SceneKit.Ui(pool, "Viewport"), "Content");
+            var wrapper = SceneKit.Ui(content, "Item", typeof(CanvasGroup)).AddComponent<DraggableItemWrapper>();
+            wrapper.Content = content.GetComponent<RectTransform>();
+            SceneKit.Ui(wrapper.gameObject, "Finish", typeof(Image), typeof(InteriorDraggable));
+            var list = pool.AddComponent<PooledScrollRect>();
+            SceneKit.Set(list, "wrappersCount", 5);
+            SceneKit.Set(window.GetComponent<GymCustomizeViewModel>(), "poolPreset", list);
+        }
+
+        /// <summary>The HQ's tiles, one per window it opens (its view model looks up these three).</summary>
+        private static void AddHqTiles(GameObject hq)
+        {
+            foreach (var window in new[] { typeof(WindowTypes.Trainers), typeof(WindowTypes.Leaderboard), typeof(WindowTypes.RankAchievements) })
+            {
+                SceneKit.Set(SceneKit.Ui(hq, window.Name).AddComponent<HqCategoryViewModel>(), "windowToOpen", window.FullName);
+            }
+        }
+
+        internal static Type ViewModelType(Type window)
         {
             for (var t = window; t != null; t = t.BaseType)
             {
@@ -162,6 +242,28 @@ namespace MyGym.Host.Scenes
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// A cell of the level-up list: the coins with their text, the resource icon with its
+        /// count, and the wall/floor preview it copies.
+        /// </summary>
+        public static GameObject LevelUpItem()
+        {
+            return Engine.CreatePrefab(nameof(LevelUpUnlockItem), root =>
+            {
+                root.AddComponent<RectTransform>();
+                SceneKit.Ui(SceneKit.Ui(root, "Coins"), "CoinsTxt", typeof(Text));
+                SceneKit.Ui(SceneKit.Ui(root, "Resources", typeof(Image)), "Count", typeof(Text));
+                var item = root.AddComponent<LevelUpUnlockItem>();
+                item.wallFloorItemPrefab = Engine.CreatePrefab("WallFloor", wallFloor =>
+                {
+                    wallFloor.AddComponent<RectTransform>();
+                    wallFloor.AddComponent<ShopScrollViewItemWallFloor>();
+                    SceneKit.Complete(wallFloor);
+                });
+                SceneKit.Complete(root);
+            });
         }
 
         /// <summary>The persons presenter's character actors and portrait.</summary>

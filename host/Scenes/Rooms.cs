@@ -111,9 +111,9 @@ namespace MyGym.Host.Scenes
         /// <summary>
         /// The places persons go to, by the names the persons' code gives them: where each kind of
         /// person comes in, waits (lobby) and leaves, the queue places, in the room's local x/z (its
-        /// cells are 0.1 wide).
+        /// cells are 0.1 wide; a flipped room lies on the negative side).
         /// </summary>
-        private static RoomZone[] Zones(RoomCoordinates size)
+        private static RoomZone[] Zones(RoomCoordinates size, bool flipped)
         {
             float width = size.x * CoordsMapper.defaultCellSize, depth = size.y * CoordsMapper.defaultCellSize;
             var zones = new List<RoomZone>();
@@ -129,25 +129,49 @@ namespace MyGym.Host.Scenes
                 zones.Add(new RoomZone { name = "queue_" + i, position = new Vector2(0.3f + 0.2f * i, 0.1f), size = new Vector2(0.2f, 0.2f), heading = 0f });
             }
 
+            if (flipped) zones.ForEach(zone => zone.position = -zone.position);
             return zones.ToArray();
+        }
+
+        /// <summary>
+        /// Where the room stands: the club's corner at the origin (its floor on the negative side:
+        /// BlockGridRoomView reads floor tiles along negative x and z), the juice bar and the sport
+        /// club beside it, the city's square beyond.
+        /// </summary>
+        private static Vector3 Position(RoomType type)
+        {
+            switch (type)
+            {
+                case RoomType.JuiceBar: return new Vector3(0.4f, 0f, -1.8f);
+                case RoomType.SportClub: return new Vector3(-1.8f, 0f, 0.4f);
+                case RoomType.City: return new Vector3(0.4f, 0f, 0.4f);
+                default: return Vector3.zero;
+            }
         }
 
         private static GameObject Room<TView>(GameObject root, RoomSetupData setup) where TView : RoomView
         {
             setup.name = setup.roomType.ToString();
             var room = Child(root, setup.name);
+            room.transform.localPosition = Position(setup.roomType);
             var conductor = room.AddComponent<RoomConductor>();
             conductor.roomObject = room;
             Set(conductor, "roomSetupData", setup);
-            conductor.coordsMapper = new CoordsMapper { cellSize = CoordsMapper.defaultCellSize };
-            conductor.zones = Zones(setup.maxSizeInCells);
+            bool flipped = typeof(TView) == typeof(BlockGridRoomView);
+            conductor.coordsMapper = new CoordsMapper { cellSize = CoordsMapper.defaultCellSize, flipX = flipped, flipY = flipped };
+            conductor.zones = Zones(setup.maxSizeInCells, flipped);
 
             var floor = Child(room, "floor", typeof(BoxCollider));
             floor.tag = RoomView.roomFloorTag;
             if (typeof(TView) == typeof(BlockGridRoomView)) Child(room, "_Blocks");
+            // Where the camera looks at the room (RoomView.HomeFocusPosition) and at it once unlocked: the floor's middle.
+            var middle = new Vector3(setup.maxSizeInCells.x, 0f, setup.maxSizeInCells.y) * (CoordsMapper.defaultCellSize * 0.5f);
+            Child(room, "home_look").transform.localPosition = middle;
+            Child(room, "unlock_look").transform.localPosition = middle;
             if (setup.roomType == RoomType.JuiceBar) BuildJuiceBar(room);
             if (setup.roomType == RoomType.SportClub) BuildSportClub(room);
             room.AddComponent<TView>();
+            room.AddComponent<RoomZoneTrigger>();
             return room;
         }
     }

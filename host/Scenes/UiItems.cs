@@ -192,7 +192,8 @@ namespace MyGym.Host.Scenes
         }
 
         // Walks the method's IL: a string constant followed by a call of a UIGenericView method is an
-        // alias (of the view whose genericView was taken last), followed by Transform.Find (or
+        // alias (of the view whose genericView was taken last: this, a view a call returned, or the
+        // view in the argument, local or field loaded just before), followed by Transform.Find (or
         // GetComponentInChild) a path.
         private static void Scan(MethodBase method)
         {
@@ -215,6 +216,8 @@ namespace MyGym.Host.Scenes
             string path = null;
             string subView = null;
             Type lastView = null;
+            Type loadedView = null;
+            string firstAfterView = null;
             Type viewOwner = owner;
             OpCode previous = OpCodes.Nop;
             for (int i = 0; i < il.Length;)
@@ -223,10 +226,12 @@ namespace MyGym.Host.Scenes
                 if (!OpCodesByValue.TryGetValue(value, out var op)) return;
                 i += op.Size;
                 int operand = i + 4 <= il.Length ? BitConverter.ToInt32(il, i) : 0;
+                Type loaded = Loaded(method, op, il, i, operand);
                 if (op == OpCodes.Ldstr)
                 {
                     string text = Resolve(() => module.ResolveString(operand));
                     pending = text != null && Name.IsMatch(text.Replace(' ', '_').Replace('/', '_')) ? text : null;
+                    firstAfterView = firstAfterView ?? pending;
                 }
                 else if (op == OpCodes.Call || op == OpCodes.Callvirt)
                 {
@@ -239,11 +244,14 @@ namespace MyGym.Host.Scenes
                     else if (called.Name == "get_genericView")
                     {
                         // this.genericView is the view's own; x.genericView is of the view x returned.
-                        viewOwner = previous == OpCodes.Ldarg_0 ? owner : lastView ?? owner;
+                        viewOwner = previous == OpCodes.Ldarg_0 ? owner : lastView ?? loadedView ?? owner;
+                        firstAfterView = null;
                     }
-                    else if (pending != null && called.DeclaringType == typeof(UIGenericView) && Name.IsMatch(pending))
+                    else if ((pending ?? firstAfterView) != null && called.DeclaringType == typeof(UIGenericView) && Name.IsMatch(pending ?? firstAfterView))
                     {
-                        AddAlias(Of(viewOwner).Aliases, pending, called);
+                        // The alias is the call's first argument: the first name after genericView
+                        // when other calls (Loc.Get...) make the rest of the arguments.
+                        AddAlias(Of(viewOwner).Aliases, pending ?? firstAfterView, called);
                     }
                     else if (pending != null && called.DeclaringType == typeof(Transform) && called.Name == "Find")
                     {
@@ -274,18 +282,43 @@ namespace MyGym.Host.Scenes
                     }
 
                     subView = pending != null && called?.DeclaringType == typeof(UIGenericView) && (called.Name == "GetSubView" || called.Name == "IsolateSubView") ? pending : subView;
+                    if (called?.DeclaringType == typeof(UIGenericView)) firstAfterView = null;
                     lastView = called is MethodInfo info && IsView(info.ReturnType) ? info.ReturnType : null;
                     pending = null;
                     path = found;
                     previous = op;
+                    loadedView = null;
                     i += OperandSize(op, il, i);
                     continue;
                 }
 
                 if (op != OpCodes.Ldstr) path = null;
                 previous = op;
+                loadedView = IsView(loaded) && !loaded.IsAbstract && loaded != typeof(UIGenericMonoBehaviour) ? loaded : null;
                 i += OperandSize(op, il, i);
             }
+        }
+
+        // The type of the argument, local or field the instruction loads (x.genericView takes x's view).
+        private static Type Loaded(MethodBase method, OpCode op, byte[] il, int at, int operand)
+        {
+            int arg = op == OpCodes.Ldarg_1 ? 1 : op == OpCodes.Ldarg_2 ? 2 : op == OpCodes.Ldarg_3 ? 3 : op == OpCodes.Ldarg_S ? il[at] : -1;
+            if (arg >= 0)
+            {
+                var parameters = method.GetParameters();
+                int index = method.IsStatic ? arg : arg - 1;
+                return index >= 0 && index < parameters.Length ? parameters[index].ParameterType : null;
+            }
+
+            int local = op == OpCodes.Ldloc_0 ? 0 : op == OpCodes.Ldloc_1 ? 1 : op == OpCodes.Ldloc_2 ? 2 : op == OpCodes.Ldloc_3 ? 3 : op == OpCodes.Ldloc_S ? il[at] : -1;
+            if (local >= 0)
+            {
+                var locals = Resolve(() => method.GetMethodBody()?.LocalVariables);
+                return locals != null && local < locals.Count ? locals[local].LocalType : null;
+            }
+
+            if (op == OpCodes.Ldfld) return Resolve(() => method.Module.ResolveField(operand, method.DeclaringType.IsGenericType ? method.DeclaringType.GetGenericArguments() : null, method.IsGenericMethod ? method.GetGenericArguments() : null))?.FieldType;
+            return null;
         }
 
         private static bool IsComponent(Type type)

@@ -1,3 +1,4 @@
+using System.Linq;
 using GalraLio.MyGym.Core.Legal;
 using MyGym.Tests.Start;
 using Xunit;
@@ -15,7 +16,7 @@ namespace MyGym.Tests.Network
             using (var game = new StartedGame())
             {
                 // The first start stopped at the terms, then at the consent; the player accepted both.
-                Assert.Equal(new[] { "accepts the terms of use", "accepts the processing of personal data" }, game.Host.Player.Taps);
+                Assert.Equal(new[] { "accepts the terms of use", "accepts the processing of personal data" }, game.Host.Player.Taps.Take(2));
                 var legal = game.Get<IUserLegal>();
                 Assert.True(legal.HasGivenConsentToProcessPersonalData);
 

@@ -10,7 +10,9 @@ using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Logic.PlayerProfile;
 using GalraLio.MyGym.Logic.PlayerProfile.Facade;
 using GalraLio.MyGym.Logic.Serialization;
+using GalraLio.MyGym.Logic.Tutorial;
 using GalraLio.MyGym.View.UI;
+using GalraLio.MyGym.View.UI.WindowTypes;
 using MyGym.Host;
 using Xunit;
 
@@ -36,18 +38,25 @@ namespace MyGym.Tests.Start
         }
 
         /// <summary>onStart runs right after each start of the app, before its first frame (to register prefabs).</summary>
-        public StartedGame(Action onStart)
+        public StartedGame(Action onStart) : this(onStart, 0f)
+        {
+        }
+
+        private StartedGame(Action onStart, float clockHours)
         {
             this.onStart = onStart;
-            Host = GameHost.Start(folder);
+            Host = GameHost.Start(folder, clockHours);
             onStart?.Invoke();
             Assert.True(Host.Play(() => Host.SplashRemoved && File.Exists(Host.SavePath), Timeout), "The game did not start.");
             AfterStart();
         }
 
-        public StartedGame(int level, int coins = 0, int fitBucks = 0, int platinum = 0, Action onStart = null) : this(onStart)
+        /// <summary>clockHours moves the game's clock of both starts by that many hours from now.</summary>
+        public StartedGame(int level, int coins = 0, int fitBucks = 0, int platinum = 0, Action onStart = null, float clockHours = 0f) : this(onStart, clockHours)
         {
-            // The player reaches the level as by play (the game opens what its level-ups open).
+            // The player goes through the first tutorial, then reaches the level as by play (the game
+            // opens what its level-ups open).
+            Assert.True(RunUntil(() => !Get<LogicTutorial>().IsAnyTutorialRunning), "The first tutorial did not end.");
             var profile = (LogicPlayerProfileBase) Get<IPlayerProfileManager>();
             profile.AddExperience(profile.expLevels.GetPrevExpThreshold(level) - profile.experience);
             ((IPersistent<WalletSaveModel>) Get<IWallet>()).Deserialize(new WalletSaveModel
@@ -63,7 +72,7 @@ namespace MyGym.Tests.Start
             Get<SaveRequested>().Dispatch(SaveType.Immediate);
             Assert.True(Host.Play(() => File.GetLastWriteTimeUtc(Host.SavePath) > written, Timeout), "The game did not save.");
 
-            Restart();
+            Restart(clockHours);
         }
 
         public GameHost Host { get; private set; }
@@ -82,11 +91,12 @@ namespace MyGym.Tests.Start
 
         public GUIRoot Gui => GUIRoot.instance;
 
-        // The start sequence's last commands (offers, tutorials, news) run a frame or two after the splash goes.
+        // The start sequence's last commands (offers, tutorials, news) run after the splash goes: the news
+        // opens once the camera has flown to the mailbox (within two seconds), and the player closes it.
         private void AfterStart()
         {
             int frames = Host.Frames;
-            Host.Play(() => Host.Frames >= frames + 5, Timeout);
+            Host.Play(() => Host.Frames >= frames + 60 && !(Gui.windows.GetCurrentType() is NewsWindowType), Timeout);
         }
 
         /// <summary>An instance of the game's context (its logic, signals...).</summary>

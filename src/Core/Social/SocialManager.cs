@@ -10,8 +10,7 @@ using UnityEngine;
 namespace GalraLio.MyGym.Core.Social
 {
     /// <summary>
-    /// Holds the registered social networks and answers lookups over them; the list is never filled
-    /// in this class, so every lookup returns null or empty until something else adds to it.
+    /// Holds the platform's social networks and answers lookups over them.
     /// </summary>
     public class SocialManager : ISocialManager
     {
@@ -27,6 +26,27 @@ namespace GalraLio.MyGym.Core.Social
         private readonly List<SocialNetwork> networks = new List<SocialNetwork>();
 
         public bool IsInitialized { get; private set; }
+
+        /// <summary>
+        /// Registers the networks the platform offers, each injected, once the manager is built,
+        /// then initializes them (each is signed out until the player signs in).
+        /// </summary>
+        [PostConstruct]
+        public async void Initialize()
+        {
+            foreach (var network in SocialNetworksProvider.Networks)
+            {
+                Binder.injector.Inject(network);
+                networks.Add(network);
+            }
+
+            foreach (var network in networks)
+            {
+                await network.InitializeAsync();
+            }
+
+            IsInitialized = true;
+        }
 
         public SocialNetwork Get<T>() where T : SocialNetwork
         {

@@ -20,10 +20,13 @@ namespace GalraLio.MyGym.Data.RemoteConfiguration
 	{
 		private static readonly MethodInfo ParseMethod = typeof(IConfigParser).GetMethod(nameof(IConfigParser.ParseStringToObjects));
 
-		// FeatureConfig is abstract: its converter picks the concrete config by its "type".
+		// FeatureConfig is abstract: its converter picks the concrete config by its "type". The
+		// other abstract members (a special offer's conditions) name their type in "$type", as the
+		// app's own JSON settings read them.
 		private static readonly JsonSerializerSettings JsonSettings = new JsonSerializerSettings
 		{
-			Converters = { new FeatureConfigConverter() }
+			Converters = { new FeatureConfigConverter() },
+			TypeNameHandling = TypeNameHandling.Auto
 		};
 
 		public BackedUpConfigApplier ConfigApplier { get; set; }

@@ -17,6 +17,9 @@ namespace GalraLio.MyGym.Logic.FacadesBase
     /// </summary>
     public interface IPresenter<TLogic, TPresenter>
     {
+        void Subscribe(TLogic logic);
+
+        void Unsubscribe(TLogic logic);
     }
 
     /// <summary>

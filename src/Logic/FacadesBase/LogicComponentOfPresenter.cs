@@ -2,7 +2,8 @@ namespace GalraLio.MyGym.Logic.FacadesBase
 {
     /// <summary>
     /// A logic component that has a presenter in the scene (a BasePresenter&lt;TPresenter, TLogic&gt;):
-    /// the presenter prepares it and hands itself over; Subscribe and Unsubscribe are where the
+    /// the presenter prepares it and hands itself over, and is handed this component in turn (its
+    /// Subscribe, Unsubscribe when it is destroyed); Subscribe and Unsubscribe here are where the
     /// component hooks to it and lets go of it.
     /// </summary>
     public abstract class LogicComponent<TPresenter, TLogic> : LogicComponent, ILogic<TLogic, TPresenter>
@@ -16,6 +17,11 @@ namespace GalraLio.MyGym.Logic.FacadesBase
         public void Prepare(TPresenter presenter)
         {
             this.presenter = presenter;
+            if (presenter is IPresenter<TLogic, TPresenter> pair && this is TLogic logic)
+            {
+                pair.Subscribe(logic);
+            }
+
             Subscribe(presenter);
             Prepare();
         }
@@ -23,6 +29,11 @@ namespace GalraLio.MyGym.Logic.FacadesBase
         public void OnPresenterDestroyed(TPresenter presenter)
         {
             Unsubscribe(presenter);
+            if (presenter is IPresenter<TLogic, TPresenter> pair && this is TLogic logic)
+            {
+                pair.Unsubscribe(logic);
+            }
+
             this.presenter = null;
         }
 

@@ -46,6 +46,11 @@ namespace GalraLio.MyGym.Logic.Persons
 
 		PersonPasserby CreatePasserby(RoomType roomName, Person.EntranceMode entranceMode, string spawnZoneName);
 
+		/// <summary>
+		/// A newly hired trainer, with the looks and the name of his hire number.
+		/// </summary>
+		PersonTrainer CreateTrainer(RoomType roomName, Person.EntranceMode entranceMode);
+
 		PersonSportsman CreateSportsman(RoomType roomName, Person.EntranceMode entranceMode, SportsmanType sportsmanType, PersonAppearance.Gender gender, string name = null, string spawnZoneName = null);
 
 		PersonSportsman CreateSportsman(RoomType roomName, Person.EntranceMode entranceMode, SportsmanType sportsmanType, PersonAppearance appearance, string name = null, string spawnZoneName = null);

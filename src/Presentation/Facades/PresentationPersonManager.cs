@@ -83,6 +83,16 @@ namespace GalraLio.MyGym.Presentation.Facades
 			CharacterStateChangedEvent.Event += OnCharacterStateChanged;
 		}
 
+		/// <summary>
+		/// The visitor card's claim and kick buttons act on the selected visitor.
+		/// </summary>
+		protected override void Start()
+		{
+			base.Start();
+			gui.hud.personPanel.visitor.OnClaimRequest = () => logic.ClaimQuestRequest(logic.selectedCharacterId);
+			gui.hud.personPanel.visitor.OnKickRequest = () => KickVisitor(logic.selectedCharacterId);
+		}
+
 		protected override void OnDestroy()
 		{
 			CharacterBirthEvent.Event -= OnCharacterBirth;

@@ -104,6 +104,8 @@ namespace GalraLio.MyGym.Presentation.Facades
         protected override void Start()
         {
             base.Start();
+            // The debug view's confirmed "delete save" resets the account (both live in the scene).
+            if (gui.dbgView != null) gui.dbgView.onPerformSaveGameDelete += ResetAccount.Dispatch;
         }
 
         protected override void OnDestroy()

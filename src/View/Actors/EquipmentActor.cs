@@ -147,9 +147,17 @@ namespace GalraLio.MyGym.View.Actors
             this.invalidPlacementMaterial = invalidPlacementMaterial;
             this.settings = settings;
 
-            // A bought equipment stands in its room object; a static one is already there.
+            // A bought equipment stands in its room object; a static one is already there, and its
+            // placement is where it stands.
             if (!equipmentInfo.isStatic && roomConductor != null)
                 transform.SetParent(roomConductor.roomObject.transform, false);
+            else if (roomConductor != null)
+            {
+                int heading = Mathf.RoundToInt(transform.localEulerAngles.y / 90f) & 3;
+                Vector3 local = roomConductor.roomObject.transform.InverseTransformPoint(transform.position);
+                RoomCoordinates orientedFootprint = footprint.GetOrientedSize(heading);
+                placement = new EquipmentPlacement(roomConductor.coordsMapper.AlignPositionToRoomCoordinatesRounded(local, orientedFootprint, EquipmentPlacement.GetShiftRotated(modelShift, heading)), heading);
+            }
 
             foreach (Renderer renderer in GetComponentsInChildren<Renderer>(true))
                 renderer.enabled = displayMode == DisplayMode.Passive;
@@ -203,13 +211,23 @@ namespace GalraLio.MyGym.View.Actors
             if (iconHolder.icon != null && iconHolder.icon.worldPositionProvider == null)
                 iconHolder.icon.worldPositionProvider = defaultWorldPositionProvider;
 
+            iconHolder.icon?.gameObject.SetActive(true);
             overheadIcons.Add(iconHolder);
         }
 
+        /// <summary>
+        /// Destroys the icons given to it; one its owner keeps (the presenter's placement icon) is
+        /// only hidden, for its next use.
+        /// </summary>
         public void RemoveOverheadUIIcon()
         {
             foreach (OverheadIconInstanceHolder icon in overheadIcons)
-                icon.Cleanup();
+            {
+                if (icon.owner != null)
+                    icon.icon?.gameObject.SetActive(false);
+                else
+                    icon.Cleanup();
+            }
 
             overheadIcons.Clear();
         }

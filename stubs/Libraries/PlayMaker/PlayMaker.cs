@@ -1,8 +1,11 @@
 // Stands in for PlayMaker (HutongGames.PlayMaker and the global PlayMakerFSM component). The state
-// graphs live in assets that are not here, so nothing runs a graph: variables hold their values and
-// are found by name (one is made on first lookup when the graph would have declared it), events
-// sent to an FSM are recorded in Fsm.SentEvents, and an action is driven by whoever enters it
-// (its OnEnter/OnUpdate/OnExit; Finish marks it finished).
+// graphs live in assets that are not here; an FSM made in code holds its graph as its actions in order
+// (Fsm.Actions, a stand-in addition: one state per action, each state's one transition leading to the
+// next). It runs them as PlayMaker runs states: when the component starts, the first action's OnEnter;
+// when the action sends an event (Fsm.Event), or has finished (Finish) by the end of its OnEnter or of
+// a frame's OnUpdate, its OnExit and the next one's OnEnter. Variables hold their values and are found
+// by name (one is made on first lookup when the graph would have declared it), and the events sent to
+// an FSM are recorded in Fsm.SentEvents. The serialized fields are copied by Instantiate, as Unity does.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -10,6 +13,7 @@ using UnityEngine;
 
 namespace HutongGames.PlayMaker
 {
+    [Serializable]
     public class FsmEvent
     {
         public FsmEvent(string name)
@@ -17,9 +21,11 @@ namespace HutongGames.PlayMaker
             Name = name;
         }
 
+        [field: SerializeField]
         public string Name { get; private set; }
     }
 
+    [Serializable]
     public abstract class NamedVariable
     {
         protected NamedVariable()
@@ -32,9 +38,11 @@ namespace HutongGames.PlayMaker
             UseVariable = !string.IsNullOrEmpty(name);
         }
 
+        [field: SerializeField]
         public string Name { get; set; }
 
         /// <summary>True when the field refers to an FSM variable rather than holding a value.</summary>
+        [field: SerializeField]
         public bool UseVariable { get; set; }
 
         /// <summary>True when the field was left at "None" in the editor.</summary>
@@ -44,6 +52,7 @@ namespace HutongGames.PlayMaker
         }
     }
 
+    [Serializable]
     public class FsmFloat : NamedVariable
     {
         public FsmFloat()
@@ -54,9 +63,11 @@ namespace HutongGames.PlayMaker
         {
         }
 
+        [field: SerializeField]
         public float Value { get; set; }
     }
 
+    [Serializable]
     public class FsmInt : NamedVariable
     {
         public FsmInt()
@@ -67,9 +78,11 @@ namespace HutongGames.PlayMaker
         {
         }
 
+        [field: SerializeField]
         public int Value { get; set; }
     }
 
+    [Serializable]
     public class FsmGameObject : NamedVariable
     {
         public FsmGameObject()
@@ -80,9 +93,11 @@ namespace HutongGames.PlayMaker
         {
         }
 
+        [field: SerializeField]
         public GameObject Value { get; set; }
     }
 
+    [Serializable]
     public class FsmArray : NamedVariable
     {
         private object[] values = new object[0];
@@ -131,9 +146,17 @@ namespace HutongGames.PlayMaker
         }
     }
 
+    [Serializable]
     public class Fsm
     {
         private readonly List<string> sentEvents = new List<string>();
+
+        /// <summary>The graph's states in order, one action each (a stand-in addition).</summary>
+        public FsmStateAction[] Actions = new FsmStateAction[0];
+
+        private int activeIndex = -1;
+        private bool eventSent;
+        private bool running;
 
         public Fsm()
         {
@@ -151,11 +174,17 @@ namespace HutongGames.PlayMaker
             get { return sentEvents; }
         }
 
+        /// <summary>The action of the state the FSM is in; null before it starts and after its last state.</summary>
+        public FsmStateAction ActiveAction
+        {
+            get { return activeIndex >= 0 && activeIndex < Actions.Length ? Actions[activeIndex] : null; }
+        }
+
         public void Event(FsmEvent fsmEvent)
         {
             if (fsmEvent != null)
             {
-                sentEvents.Add(fsmEvent.Name);
+                Event(fsmEvent.Name);
             }
         }
 
@@ -164,10 +193,69 @@ namespace HutongGames.PlayMaker
             if (!string.IsNullOrEmpty(eventName))
             {
                 sentEvents.Add(eventName);
+                eventSent = true;
+                Run();
             }
+        }
+
+        /// <summary>Enters the first state.</summary>
+        internal void Start()
+        {
+            if (Actions.Length == 0)
+            {
+                return;
+            }
+
+            activeIndex = 0;
+            Enter(Actions[0]);
+            Run();
+        }
+
+        /// <summary>A frame: the active action's OnUpdate, then the state changes it led to.</summary>
+        internal void Update()
+        {
+            FsmStateAction action = ActiveAction;
+            if (action != null && !action.Finished)
+            {
+                action.OnUpdate();
+            }
+
+            Run();
+        }
+
+        // Leaves each state whose action has finished or sent an event for the next one.
+        private void Run()
+        {
+            if (running)
+            {
+                return;
+            }
+
+            running = true;
+            while (ActiveAction != null && (ActiveAction.Finished || eventSent))
+            {
+                ActiveAction.OnExit();
+                activeIndex++;
+                if (ActiveAction != null)
+                {
+                    Enter(ActiveAction);
+                }
+            }
+
+            running = false;
+        }
+
+        private void Enter(FsmStateAction action)
+        {
+            eventSent = false;
+            action.Fsm = this;
+            action.Owner = GameObject;
+            action.ClearFinished();
+            action.OnEnter();
         }
     }
 
+    [Serializable]
     public abstract class FsmStateAction
     {
         /// <summary>
@@ -213,12 +301,18 @@ namespace HutongGames.PlayMaker
         {
             Finished = true;
         }
+
+        internal void ClearFinished()
+        {
+            Finished = false;
+        }
     }
 }
 
 /// <summary>The component that holds an FSM on a GameObject.</summary>
 public class PlayMakerFSM : MonoBehaviour
 {
+    [SerializeField]
     private HutongGames.PlayMaker.Fsm fsm;
 
     public HutongGames.PlayMaker.Fsm Fsm
@@ -227,11 +321,22 @@ public class PlayMakerFSM : MonoBehaviour
         {
             if (fsm == null)
             {
-                fsm = new HutongGames.PlayMaker.Fsm { GameObject = gameObject };
+                fsm = new HutongGames.PlayMaker.Fsm();
             }
 
+            fsm.GameObject = gameObject;
             return fsm;
         }
+    }
+
+    private void Start()
+    {
+        Fsm.Start();
+    }
+
+    private void Update()
+    {
+        Fsm.Update();
     }
 
     public HutongGames.PlayMaker.FsmVariables FsmVariables

@@ -129,6 +129,23 @@ namespace GalraLio.MyGym.Logic.Persons.Facade
 			return passerby;
 		}
 
+		/// <summary>
+		/// The trainer hired as number n (0 first) has the n-th trainer looks and the n-th name of
+		/// the trainer names table, and slots for as many clients as his top level allows.
+		/// </summary>
+		public PersonTrainer CreateTrainer(RoomType roomName, Person.EntranceMode entranceMode)
+		{
+			int key = persons.ProposeKey();
+			int trainerIdx = persons.Values.OfType<PersonTrainer>().Count();
+			var data = new PersonTrainerData(key, roomName, DataTables.instance.trainerLevels.Max(row => row.clients));
+			data.appearance = GetTrainerAppearance(trainerIdx);
+			data.name = DataTables.instance.trainerNames[trainerIdx + 1].name;
+
+			var trainer = new PersonTrainer(data);
+			AddNewPerson(trainer, data, null, entranceMode);
+			return trainer;
+		}
+
 		public PersonSportsman CreateSportsman(RoomType roomName, Person.EntranceMode entranceMode, SportsmanType sportsmanType,
 			PersonAppearance.Gender gender, string name = null, string spawnZoneName = null)
 		{

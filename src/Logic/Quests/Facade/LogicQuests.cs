@@ -43,7 +43,9 @@ namespace GalraLio.MyGym.Logic.Quests.Facade
 
         /// <summary>
         /// The parts are made as soon as this component is injected, so the presenter and the
-        /// saver find them before the component is prepared.
+        /// saver find them before the component is prepared. They subscribe to static events when
+        /// made, so they are let go with the context even when this component is never prepared
+        /// (a visited gym injects it but does not run it).
         /// </summary>
         [PostConstruct]
         public void CreateParts()
@@ -57,11 +59,7 @@ namespace GalraLio.MyGym.Logic.Quests.Facade
             Binder.injector.Inject(juiceQuests, false);
             Binder.injector.Inject(DailyQuests, false);
             Binder.injector.Inject(DailyBonus, false);
-        }
-
-        protected override void Subscribe(PresentationQuests presenter)
-        {
-            presenter.Subscribe(this);
+            GameModeContextRemoved.AddOnce(CleanUp);
         }
 
         protected override void PreStart()

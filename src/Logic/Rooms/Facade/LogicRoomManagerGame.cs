@@ -14,7 +14,6 @@ using GalraLio.MyGym.Logic.Shop;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Logic.Tutorial;
 using GalraLio.MyGym.Presentation.Facades.Interfaces.Club;
-using GalraLio.MyGym.Logic.Debugging;
 using GalraLio.MyGym.Core.Analytics;
 using GalraLio.MyGym.Data.Person;
 using GalraLio.MyGym.Logic.PlayerProfile.Events;
@@ -152,7 +151,7 @@ namespace GalraLio.MyGym.Logic.Rooms.Facade
 			
 			RoomSizeUpdatedEvent.Send(room);
 			
-			Debug_SetRoomSize.SetSize(room.Name, room.ExpandLevel, room.CurrentSize, room.Blocks);
+			presenter.SetSize(room.Name, room.ExpandLevel, room.CurrentSize, room.Blocks, true);
 
 			SendOnRoomUnlockCompleteEvent(room.Type);
 			

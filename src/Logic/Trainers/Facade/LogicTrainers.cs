@@ -33,6 +33,8 @@ namespace GalraLio.MyGym.Logic.Trainers.Facade
 
         public GalraLio.MyGym.Logic.Persons.PersonVisitor VisitorToAssign { get; private set; }
 
+        private GalraLio.MyGym.Logic.Tutorial.CutScenes.CutScene hireCutScene;
+
         /// <summary>
         /// Trainers come back ordered by spawn time, so a trainer's index is its hire order;
         /// AssignVisitorToTrainer and the unlock table both rely on that order.
@@ -128,12 +130,24 @@ namespace GalraLio.MyGym.Logic.Trainers.Facade
                 // trainers already exist.
                 if (PlayerProfile.SpendMoney(HireCost.ToItemPrice(), new GalraLio.MyGym.Core.Analytics.MoneyInfo("HireTrainer", $"idx {trainers.Length + 1}"), false))
                 {
-                    CutScenesDirector.Run("NewTrainer");
+                    hireCutScene = CutScenesDirector.Run("NewTrainer");
+                    hireCutScene.CutSceneStopped += OnHireCutSceneStopped;
                     return true;
                 }
                 ChangeSaveBehaviour.Dispatch(GalraLio.MyGym.Logic.Serialization.SaveBehaviour.SaveEnabled, GalraLio.MyGym.Logic.Core.Saves.SaveBlockingContext.TrainerSequence);
             }
             return false;
+        }
+
+        /// <summary>
+        /// The hire completes when the "NewTrainer" cut scene stops: the trainer comes into the
+        /// club and saves are turned back on.
+        /// </summary>
+        void OnHireCutSceneStopped()
+        {
+            hireCutScene.CutSceneStopped -= OnHireCutSceneStopped;
+            PersonManager.CreateTrainer(GalraLio.MyGym.Data.Room.RoomType.Club, GalraLio.MyGym.Logic.Persons.Person.EntranceMode.ImmediateEntrance);
+            ChangeSaveBehaviour.Dispatch(GalraLio.MyGym.Logic.Serialization.SaveBehaviour.SaveEnabled, GalraLio.MyGym.Logic.Core.Saves.SaveBlockingContext.TrainerSequence);
         }
 
         public void RememberSelectedVisitor()

@@ -17,6 +17,12 @@ namespace GalraLio.MyGym.View.UI.OverheadUI
         /// </summary>
         public bool autoHideExisting { get; protected set; } = true;
 
+        /// <summary>
+        /// The component that made the instance with Instantiate and keeps it; null for an icon made
+        /// with a prefab, which belongs to whoever it is given to.
+        /// </summary>
+        public MonoBehaviour owner { get; protected set; }
+
         /// <summary>Destroys the instance; the holder can make a new one afterwards.</summary>
         public abstract void Cleanup();
     }
@@ -52,6 +58,7 @@ namespace GalraLio.MyGym.View.UI.OverheadUI
         {
             Create(OverheadUIManager.instance.transform, instantiateInWorldSpace);
             instance.name = $"{prefab.name} ({owner.name})";
+            this.owner = owner;
         }
 
         public override void Cleanup()

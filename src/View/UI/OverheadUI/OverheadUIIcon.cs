@@ -63,6 +63,16 @@ namespace GalraLio.MyGym.View.UI.OverheadUI
             get { return transform; }
         }
 
+        /// <summary>
+        /// An icon made at the scene's root (a zone sign its anchor instantiates) moves onto the
+        /// overhead canvas, where the manager places it.
+        /// </summary>
+        private void Awake()
+        {
+            if (transform.parent == null && OverheadUIManager.instance != null)
+                transform.SetParent(OverheadUIManager.instance.transform, false);
+        }
+
         private void OnEnable()
         {
             autoHideLeft = autoHide;

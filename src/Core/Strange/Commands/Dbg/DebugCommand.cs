@@ -19,6 +19,7 @@ namespace GalraLio.MyGym.Core.Strange.Commands.Dbg
         /// </summary>
         public sealed override void Execute()
         {
+            DebugAction();
         }
     }
 }

@@ -205,7 +205,7 @@ namespace GalraLio.MyGym.Core.Strange.Commands.Shop {
                     // Saves on this frame so the purchase is persisted before anything else
                     // happens.
                     SaveRequested.Dispatch(SaveType.OnThisFrame);
-                    StaticEvent<Delegate, SportResourceShopItem>.Send(item);
+                    StaticEvent<BuySportResource.Delegate, SportResourceShopItem>.Send(item);
                     ItemBought.Dispatch(item);
                     return true;
                 } else {

@@ -28,6 +28,10 @@ namespace GalraLio.MyGym.View.UI.HUD.PersonPanel
 
         public Action OnAssignTrainer;
 
+        public OnClaimRequest OnClaimRequest;
+
+        public OnKickRequest OnKickRequest;
+
         public HUDVisitorTask[] tasks => taskViews;
 
         public string personName
@@ -85,6 +89,8 @@ namespace GalraLio.MyGym.View.UI.HUD.PersonPanel
         protected void Awake()
         {
             assignTrainerButton.onClick.AddListener(() => OnAssignTrainer?.Invoke());
+            claimButton.onClick.AddListener(() => OnClaimRequest?.Invoke());
+            kickButton.onClick.AddListener(() => OnKickRequest?.Invoke());
         }
 
         public void SetQuestReward(QuestRewards rewards, bool shouldBecomeSportsman)

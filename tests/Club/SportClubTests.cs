@@ -1,0 +1,53 @@
+using System.Linq;
+using GalraLio.MyGym.Core.Analytics;
+using GalraLio.MyGym.Data.Estate;
+using GalraLio.MyGym.Data.Person;
+using GalraLio.MyGym.Logic.Estate;
+using GalraLio.MyGym.Logic.Facades;
+using GalraLio.MyGym.Logic.Persons;
+using GalraLio.MyGym.Logic.Storables;
+using GalraLio.MyGym.Presentation.Facades;
+using GalraLio.MyGym.View.Actors;
+using GalraLio.MyGym.View.UI;
+using GalraLio.MyGym.View.UI.WindowTypes;
+using MyGym.Tests.Start;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace MyGym.Tests.Club
+{
+    // The sport club (job 19): its sportsmen and their training on the sport equipment.
+    [Collection(EngineCollection.Name)]
+    public class SportClubTests
+    {
+        [Fact]
+        public void A_regular_sportsman_trained_on_the_bike_trainer_becomes_a_cyclist()
+        {
+            // The unlocked club comes with a regular sportsman; the save holds the bike trainer in
+            // working order and a cycling helmet in the storage.
+            using (var game = ClubGame.WithSportClub(level: 10, coins: 40000, fitBucks: 500))
+            {
+                game.Get<IEquipmentManager>().equipment.Values.First(e => e.estateType.id == 30).SetState(EquipmentState.Idle);
+                var helmet = Storable.OfType<CyclingHelmet>();
+                game.Get<IStorage>().AddResource(helmet, 1, false, new MoneyInfo("Shop", "CyclingHelmet"));
+                ClubGame.ComeBack(game);
+                var sportsmen = game.Get<LogicSportsmen>();
+                Assert.True(game.RunUntil(() => sportsmen.GetSportsmanCount(SportsmanType.Regular, null, PersonState.Idle) == 1));
+                var sportsman = sportsmen.members.Single();
+
+                // The player picks him in the sportsmen list, taps the bike trainer and its exercise.
+                ClubGame.Tap(game.Gui.hud.GetWindowOpener(new SportsmansList()));
+                ClubGame.Tap(game.Gui.sportsmen.items.Single());
+                var bike = game.Get<IEquipmentManager>().equipment.Values.First(e => e.estateType.id == 30);
+                ((EquipmentActor) Object.FindObjectOfType<PresentationEquipmentManagerGame>().GetEquipmentActor(bike.id)).pointerClickEvent.Invoke(bike.id, null);
+                ClubGame.Tap(game.Gui.sportsmanTrainingView.GetComponentInChildren<SportExercisesList>(true).items[0]);
+                Assert.True(game.RunUntil(() => sportsman.state == PersonState.Workout));
+                game.Wait(sportsman.TrySkipAsync(null));
+                Assert.True(game.RunUntil(() => sportsman.state == PersonState.ExerciseComplete));
+
+                Assert.Equal(SportsmanType.Sportsman_0, sportsman.sportsmanType);
+                Assert.Equal(0, game.Get<IStorage>().GetResourcesCount(helmet));
+            }
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using GalraLio.MyGym.Data.Room;
+using GalraLio.MyGym.Logic.Currencies;
+using GalraLio.MyGym.Logic.Player.Wallet;
+using GalraLio.MyGym.Logic.Rooms.Facade;
+using GalraLio.MyGym.Presentation.Base;
+using GalraLio.MyGym.Presentation.Facades;
+using GalraLio.MyGym.View.Rooms;
+using GalraLio.MyGym.View.UI.UnlockWindow;
+using MyGym.Tests.Start;
+using UnityEngine;
+using Xunit;
+
+namespace MyGym.Tests.Economy
+{
+    [Collection(EngineCollection.Name)]
+    public class RoomUnlockTests
+    {
+        // Job 9: the locked sport club's expand icon opens the unlock window; its button pays the
+        // 5000 coins of the expand table and starts the 30 minutes of building, the same button then
+        // skips them for bucks, and the camera takes the player into the new room.
+        [Fact]
+        public void The_sport_club_is_built_for_its_price_and_its_building_time_skipped_for_bucks()
+        {
+            using (var game = new StartedGame(level: 8, coins: 5000, fitBucks: 200))
+            {
+                var rooms = game.Get<IRoomManager>();
+                var room = rooms.Get(RoomType.SportClub);
+                ((RoomView) rooms.GetView(RoomType.SportClub)).StartExpand();
+                UnlockWindowViewModel window = null;
+                Assert.True(game.RunUntil(() => (window = Object.FindObjectOfType<UnlockWindowViewModel>()) != null && window.Title != null));
+
+                window.OnUnlockClick();
+
+                Assert.True(game.RunUntil(() => window.IsInWaitingMode));
+                Assert.Equal(0, game.Get<IWallet>().GetAmountOf(CurrencyType.Coins));
+                int bucks = room.SkipCost.value;
+
+                window.OnUnlockClick();
+
+                Assert.True(game.RunUntil(() => room.ExpandLevel == 1));
+                Assert.Equal(200 - bucks, game.Get<IWallet>().GetAmountOf(CurrencyType.FitBucks));
+                var club = Object.FindObjectOfType<RoomsPresenterGame>() as IClubInteractionProvider;
+                Assert.True(game.RunUntil(() => club.activeRoomName == RoomType.SportClub.ToString()));
+            }
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using System.IO;
+using GalraLio.MyGym.Core.Strange.Signals;
+using GalraLio.MyGym.Data.Estate;
+using GalraLio.MyGym.Logic.Core.Saves;
+using GalraLio.MyGym.Logic.Core.Saves.Data.Components;
+using GalraLio.MyGym.Logic.Estate;
+using GalraLio.MyGym.Logic.Serialization;
+using MyGym.Tests.Start;
+using Xunit;
+
+namespace MyGym.Tests.Economy
+{
+    internal static class SavedGym
+    {
+        /// <summary>
+        /// The player's gym holds this equipment besides what it has (as its save holds it): the
+        /// game saves, and the app is started again on that save.
+        /// </summary>
+        public static void WithEquipment(StartedGame game, params EquipmentData[] equipment)
+        {
+            ((IPersistent<EquipmentSaveModel>) game.Get<IEquipmentManager>()).Deserialize(new EquipmentSaveModel
+            {
+                Equipments = new List<EquipmentData>(equipment)
+            });
+            var written = File.GetLastWriteTimeUtc(game.Host.SavePath);
+            game.Get<SaveRequested>().Dispatch(SaveType.Immediate);
+            Assert.True(game.RunUntil(() => File.GetLastWriteTimeUtc(game.Host.SavePath) > written));
+            game.Restart();
+        }
+    }
+}

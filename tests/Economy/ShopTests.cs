@@ -1,0 +1,46 @@
+using System.Linq;
+using GalraLio.MyGym.Data.Estate;
+using GalraLio.MyGym.Data.Room;
+using GalraLio.MyGym.Logic.Currencies;
+using GalraLio.MyGym.Logic.Estate;
+using GalraLio.MyGym.Logic.Player.Wallet;
+using GalraLio.MyGym.Presentation.Facades;
+using GalraLio.MyGym.View.UI.HUD.Elements.Buttons;
+using GalraLio.MyGym.View.UI.Windows;
+using MyGym.Tests.Start;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace MyGym.Tests.Economy
+{
+    [Collection(EngineCollection.Name)]
+    public class ShopTests
+    {
+        // Job 2: the shop's bike is previewed on a free place of the club, and its confirm icon pays
+        // its 450 coins and places it, assembling.
+        [Fact]
+        public void A_bike_bought_in_the_shop_is_placed_in_the_club_and_paid()
+        {
+            using (var game = new StartedGame(level: 2, coins: 1000))
+            {
+                var manager = game.Get<IEquipmentManager>();
+                game.Gui.hud.Get<ShopHudButton>().GetComponent<Button>().onClick.Invoke();
+                var shop = game.Gui.xshop.GetComponent<ShopWindowViewModel>();
+                Assert.True(game.RunUntil(() => shop.CategoriesShown));
+                shop.ShowEquipment();
+                shop.CurrentItems.OfType<EquipmentShopItemViewModel>().First(i => i.Data.Id == 2).OnBuyClicked();
+                var icons = Object.FindObjectOfType<PresentationEquipmentManagerGame>().equipmentPlacementIcon;
+                Assert.True(game.RunUntil(() => icons.instance.gameObject.activeSelf));
+
+                icons.instance.onConfirmClick.Invoke();
+
+                Assert.Equal(550, game.Get<IWallet>().GetAmountOf(CurrencyType.Coins));
+                var bike = manager.equipment.Values.Single(e => e.estateType.id == 2);
+                Assert.Equal(RoomType.Club, bike.roomName);
+                Assert.Equal(EquipmentState.Assembling, bike.state);
+                Assert.True(bike.placement.IsValid());
+            }
+        }
+    }
+}

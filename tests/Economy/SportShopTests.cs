@@ -1,0 +1,44 @@
+using System.Linq;
+using GalraLio.MyGym.Data.Estate;
+using GalraLio.MyGym.Logic.Currencies;
+using GalraLio.MyGym.Logic.Estate;
+using GalraLio.MyGym.Logic.Player.Wallet;
+using GalraLio.MyGym.Presentation.Facades;
+using GalraLio.MyGym.View.UI.HUD.Elements.Buttons;
+using GalraLio.MyGym.View.UI.Windows;
+using MyGym.Tests.Start;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace MyGym.Tests.Economy
+{
+    [Collection(EngineCollection.Name)]
+    public class SportShopTests
+    {
+        // Job 3: in a built sport club, the shop's bike trainer (3000 coins) unlocks the locked
+        // machine standing there, which then assembles.
+        [Fact]
+        public void A_sport_machine_bought_in_the_shop_is_unlocked_and_assembles()
+        {
+            using (var game = new StartedGame(level: 8, coins: 9000, fitBucks: 200))
+            {
+                SportClub.Open(game);
+                game.Gui.hud.Get<ShopHudButton>().GetComponent<Button>().onClick.Invoke();
+                var shop = game.Gui.xshop.GetComponent<ShopWindowViewModel>();
+                Assert.True(game.RunUntil(() => shop.CategoriesShown));
+                shop.ShowSportEquipment();
+                shop.CurrentItems.OfType<SportEquipmentShopItemViewModel>().First(i => i.Data.Id == 30).OnBuyClicked();
+                var icons = Object.FindObjectOfType<PresentationEquipmentManagerGame>().equipmentPlacementIcon;
+                Assert.True(game.RunUntil(() => icons.instance.gameObject.activeSelf));
+
+                icons.instance.onConfirmClick.Invoke();
+
+                Assert.Equal(1000, game.Get<IWallet>().GetAmountOf(CurrencyType.Coins));
+                var machine = game.Get<IEquipmentManager>().equipment.Values.Single(e => e.estateType.id == 30);
+                Assert.True(machine.isStatic);
+                Assert.Equal(EquipmentState.Assembling, machine.state);
+            }
+        }
+    }
+}
