@@ -1,10 +1,12 @@
 using System;
 using System.IO;
 using GalraLio.MyGym.Addons.Xmas.Logic;
+using GalraLio.MyGym.Addons.Xmas.Santa;
 using GalraLio.MyGym.Addons.Xmas.Tree;
 using GalraLio.MyGym.Addons.Xmas.UI.Windows;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Player.Wallet;
+using GalraLio.MyGym.View.UI.WindowTypes;
 using MyGym.Tests.Start;
 using UnityEngine.UI;
 using Xunit;
@@ -47,6 +49,18 @@ namespace MyGym.Tests.Events
 
                 Assert.Equal(coins + XmasLogic.GiftRewardCoins, wallet.GetAmountOf(CurrencyType.Coins));
                 Assert.False(xmas.PlayerHasSomeGiftsToUnpack);
+            }
+        }
+
+        [Fact]
+        public void Santa_tapped_in_the_event_opens_his_window()
+        {
+            using (var game = new StartedGame(level: 6, clockHours: HoursUntil(new DateTime(2026, 12, 20, 12, 0, 0))))
+            {
+                var santa = Object.FindObjectOfType<SantaView>();
+                Assert.True(game.RunUntil(() => santa.iconHolder != null));
+                santa.iconHolder.icon.GetComponent<Button>().onClick.Invoke();
+                Assert.True(game.RunUntil(() => game.Gui.windows.GetCurrentType() is Santa));
             }
         }
 

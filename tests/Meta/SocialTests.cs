@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using GalraLio.MyGym.Core.Network;
 using GalraLio.MyGym.Core.Network.Friends;
@@ -77,27 +78,27 @@ namespace MyGym.Tests.Meta
             }
         }
 
-        // Job 29: the likes of a visited gym come from the server; offline the panel stays without
-        // likes and leaving the gym sends no like.
+        // Job 29: the player likes a visited gym (offline the server's count is not there); the
+        // like is sent once, when he leaves the gym.
         [Fact]
-        public void Offline_a_visited_gym_offers_no_likes_and_leaving_it_sends_none()
+        public void A_like_given_in_a_visited_gym_is_sent_when_leaving_it()
         {
             using (var game = new StartedGame())
             {
                 game.Settle();
-                int liked = 0;
-                game.Host.AppBinder.GetInstance<GymLiked>().AddListener(likes => liked++);
+                var liked = new List<int>();
+                game.Host.AppBinder.GetInstance<GymLiked>().AddListener(liked.Add);
                 VisitLina(game);
                 var likes = Object.FindObjectOfType<LikesPanelViewModel>();
                 game.Settle();
 
                 likes.Like();
 
-                Assert.False(likes.LikesAvailable);
-                Assert.False(likes.HasLikes);
+                Assert.True(likes.AlreadyLiked);
+                Assert.Equal(1, likes.Likes);
                 game.Gui.hud.Get<BackHudButton>().GetComponent<Button>().onClick.Invoke();
                 Assert.True(game.RunUntil(() => game.Host.AppBinder.GetInstance<Game>().IsInMainMode && game.Host.SplashRemoved));
-                Assert.Equal(0, liked);
+                Assert.Equal(new[] { 1 }, liked);
             }
         }
 

@@ -173,6 +173,7 @@ namespace GalraLio.MyGym.View.UI.HUD.Elements
 		[global::UnityWeld.Binding.Binding]
 		public void Like()
 		{
+			AlreadyLiked = !AlreadyLiked;
 		}
 
 	    protected override void OnDestroy()
