@@ -37,26 +37,26 @@ namespace MyGym.Host.Scenes
             // The loader scene's Strange views sit under the app root.
             Child(appRoot, "UnityEventsListener").AddComponent<UnityEventsListener>();
             // Views at the scene's root are injected by the app context, the first one.
-            SecondaryInit(null, "Advertisements").AddComponent<Advertisements>();
-            SecondaryInit(null, "AnalyticsCore").AddComponent<AnalyticsCore>();
+            SecondaryInit("Advertisements").AddComponent<Advertisements>();
+            SecondaryInit("AnalyticsCore").AddComponent<AnalyticsCore>();
 
             new GameObject("InitialLocalizationDataProvider").AddComponent<InitialLocalizationDataProvider>();
             if (ClockOffsetHours != 0f) Set(new GameObject("DateTimeProvider").AddComponent<DateTimeProvider>(), "offsetHours", ClockOffsetHours);
             BuildOverlay();
             BuildSplash();
 
-            var music = SecondaryInit(null, "Music");
+            var music = SecondaryInit("Music");
             music.AddComponent<AudioSource>();
             music.AddComponent<Music>().tracks = new[] { Resources.Load<AudioClip>("Music/track") };
-            SecondaryInit(null, "LeanTweenSetup").AddComponent<LeanTweenSetup>();
+            SecondaryInit("LeanTweenSetup").AddComponent<LeanTweenSetup>();
 
             var sound = new GameObject("Sound");
             Placeholders.Fill(sound.AddComponent<Sound>());
         }
 
-        private static GameObject SecondaryInit(GameObject parent, string name)
+        private static GameObject SecondaryInit(string name)
         {
-            var gameObject = Child(parent, name);
+            var gameObject = new GameObject(name);
             gameObject.tag = SecondaryInitTag;
             gameObject.SetActive(false);
             return gameObject;

@@ -6,7 +6,7 @@ namespace GalraLio.MyGym.Addons
     /// <summary>
     /// An add-on of the game: what it binds in the application context, what it binds in each
     /// game context, and the logic component prepared with the standalone logic. Installers with a
-    /// higher priority install first; any part may be null.
+    /// higher priority install first; the game context installer and the logic component may be null.
     /// </summary>
     public interface IAddonInstaller
     {

@@ -44,8 +44,6 @@ namespace GalraLio.MyGym.Data
 
 		public int id;
 
-		public int equipmentId;
-
 		public int tier;
 
 		/// <summary>

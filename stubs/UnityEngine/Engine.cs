@@ -63,17 +63,6 @@ namespace UnityEngine
         // end-of-frame coroutines and deferred destroys.
         public static void Frame(float deltaTime = 1f / 30f) { Player.Frame(deltaTime); }
 
-        // Runs frames until `done` is true (checked before each frame); false if maxFrames ran out first.
-        public static bool RunUntil(Func<bool> done, int maxFrames, float deltaTime = 1f / 30f)
-        {
-            for (int i = 0; i < maxFrames; i++)
-            {
-                if (done()) return true;
-                Frame(deltaTime);
-            }
-            return done();
-        }
-
         // Sends OnApplicationPause(paused) to every live behaviour.
         public static void SetApplicationPaused(bool paused)
         {

@@ -1,6 +1,4 @@
-using System.IO;
-using GalraLio.MyGym.Core.Strange.Signals;
-using GalraLio.MyGym.Logic.Core.Saves;
+using GalraLio.MyGym.Logic.Common.SkipLogic;
 using GalraLio.MyGym.Logic.Rooms.Facade;
 using GalraLio.MyGym.Logic.Rooms.Types;
 using MyGym.Tests.Start;
@@ -10,7 +8,7 @@ using Xunit;
 
 namespace MyGym.Tests.Club
 {
-    /// <summary>The player's steps the club tests share.</summary>
+    /// <summary>The player's steps the club and sport shop tests share.</summary>
     internal static class ClubGame
     {
         /// <summary>
@@ -22,17 +20,8 @@ namespace MyGym.Tests.Club
             var game = new StartedGame(level, coins, fitBucks);
             var sportClub = game.Get<IRoomManager>().Get<SportClubRoom>();
             Assert.True(sportClub.TryUnlockRequest());
-            game.Wait(sportClub.TrySkipAsync());
+            Assert.Equal(SkipResult.Skipped, game.Wait(sportClub.TrySkipAsync()));
             return game;
-        }
-
-        /// <summary>The game saves, the app is closed and started again hoursLater.</summary>
-        public static void ComeBack(StartedGame game, float hoursLater = 0f)
-        {
-            var written = File.GetLastWriteTimeUtc(game.Host.SavePath);
-            game.Get<SaveRequested>().Dispatch(SaveType.Immediate);
-            Assert.True(game.RunUntil(() => File.GetLastWriteTimeUtc(game.Host.SavePath) > written), "The game did not save.");
-            game.Restart(hoursLater);
         }
 
         /// <summary>Taps the button of the view's child of that name (a [SerializeField] button the editor named after its field).</summary>

@@ -44,7 +44,7 @@ namespace MyGym.Tests.Club
                 Assert.Equal(0, sportsmen.GetSportsmanCount(offer.type, null, PersonState.Idle));
 
                 // The sale takes an hour; then he claims the agency's price.
-                ClubGame.ComeBack(game, hoursLater: 1f);
+                game.ComeBack(hoursLater: 1f);
                 agency = game.Get<LogicSportAgency>();
                 wallet = game.Get<IWallet>();
                 coins = wallet.GetAmountOf(CurrencyType.Coins);

@@ -30,7 +30,7 @@ namespace MyGym.Tests.Club
                 game.Get<IEquipmentManager>().equipment.Values.First(e => e.estateType.id == 30).SetState(EquipmentState.Idle);
                 var helmet = Storable.OfType<CyclingHelmet>();
                 game.Get<IStorage>().AddResource(helmet, 1, false, new MoneyInfo("Shop", "CyclingHelmet"));
-                ClubGame.ComeBack(game);
+                game.ComeBack();
                 var sportsmen = game.Get<LogicSportsmen>();
                 Assert.True(game.RunUntil(() => sportsmen.GetSportsmanCount(SportsmanType.Regular, null, PersonState.Idle) == 1));
                 var sportsman = sportsmen.members.Single();

@@ -31,7 +31,7 @@ namespace MyGym.Tests.Club
                 Assert.Equal(Cost.CostType.CoinsOnly, price.type);
                 Assert.Equal(5000 - price.value, game.Get<IWallet>().GetAmountOf(CurrencyType.Coins));
                 // The save holds him: he is there when the game starts again.
-                ClubGame.ComeBack(game);
+                game.ComeBack();
                 Assert.Single(game.Get<LogicTrainers>().Trainers);
             }
         }

@@ -4,15 +4,14 @@ using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Estate;
 using GalraLio.MyGym.Data.Person;
 using GalraLio.MyGym.Data.Room;
-using GalraLio.MyGym.Logic.Core.Saves.Data.Components;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Estate;
 using GalraLio.MyGym.Logic.Persons;
 using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Logic.PlayerProfile;
-using GalraLio.MyGym.Logic.Serialization;
 using GalraLio.MyGym.Presentation.Facades;
 using GalraLio.MyGym.View.Actors;
+using MyGym.Tests.Economy;
 using MyGym.Tests.Start;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -30,15 +29,11 @@ namespace MyGym.Tests.Club
             {
                 // The club holds a treadmill, a bike, dumbbells and a bench, as the save keeps them.
                 int[] placed = { 1, 2, 3, 4 };
-                ((IPersistent<EquipmentSaveModel>) game.Get<IEquipmentManager>()).Deserialize(new EquipmentSaveModel
+                SavedGym.WithEquipment(game, placed.Select((type, i) => new EquipmentData
                 {
-                    Equipments = placed.Select((type, i) => new EquipmentData
-                    {
-                        id = 10 + i, estateType = DataTables.instance.estateTypes[type], roomName = RoomType.Club,
-                        state = EquipmentState.Idle, position = new RoomCoordinates(i % 2 * 3, i / 2 * 3)
-                    }).ToList()
-                });
-                ClubGame.ComeBack(game);
+                    id = 10 + i, estateType = DataTables.instance.estateTypes[type], roomName = RoomType.Club,
+                    state = EquipmentState.Idle, position = new RoomCoordinates(i % 2 * 3, i / 2 * 3)
+                }).ToArray());
                 var persons = game.Get<IPersonManager>();
                 Func<PersonVisitor, bool> servable = v => v.state == PersonState.Idle && v.visitorQuest != null && v.visitorQuest.Objectives.All(o => placed.Contains(o.Exercise.equipment.id));
                 Assert.True(game.RunUntil(() => persons.persons.Values.OfType<PersonVisitor>().Any(servable)));

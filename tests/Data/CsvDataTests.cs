@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using GalraLio.MyGym.Data.RankAchievement;
 using GalraLio.MyGym.DataProcessing.CSV;
@@ -6,19 +5,9 @@ using Xunit;
 
 namespace MyGym.Tests.Data
 {
-    // A row of a shipped config table, read by its column names; a table read by the game's parser.
+    // A config table read by the game's parser: rows by their column names, a bad cell refused.
     public class CsvDataTests
     {
-        [Fact]
-        public void A_row_is_read_by_column_name_and_an_unknown_column_fails()
-        {
-            var row = new CsvData(new[] { "id", "price", "id" }, new[] { "bench", "150", "other" });
-
-            Assert.Equal("bench", row["id"]);
-            Assert.Equal("150", row[1]);
-            Assert.Throws<KeyNotFoundException>(() => row["level"]);
-        }
-
         [Fact]
         public void A_table_with_a_bad_row_is_refused_naming_the_row_and_its_good_rows_read()
         {

@@ -2,7 +2,7 @@ using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Logic.Rooms.Facade;
-using GalraLio.MyGym.Presentation.Base;
+using GalraLio.MyGym.Presentation.Providers;
 using GalraLio.MyGym.Presentation.Facades;
 using GalraLio.MyGym.View.Rooms;
 using GalraLio.MyGym.View.UI.UnlockWindow;

@@ -1,13 +1,9 @@
 using System.Collections.Generic;
-using System.IO;
-using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Data.Estate;
-using GalraLio.MyGym.Logic.Core.Saves;
 using GalraLio.MyGym.Logic.Core.Saves.Data.Components;
 using GalraLio.MyGym.Logic.Estate;
 using GalraLio.MyGym.Logic.Serialization;
 using MyGym.Tests.Start;
-using Xunit;
 
 namespace MyGym.Tests.Economy
 {
@@ -23,10 +19,7 @@ namespace MyGym.Tests.Economy
             {
                 Equipments = new List<EquipmentData>(equipment)
             });
-            var written = File.GetLastWriteTimeUtc(game.Host.SavePath);
-            game.Get<SaveRequested>().Dispatch(SaveType.Immediate);
-            Assert.True(game.RunUntil(() => File.GetLastWriteTimeUtc(game.Host.SavePath) > written));
-            game.Restart();
+            game.ComeBack();
         }
     }
 }

@@ -5,6 +5,7 @@ using GalraLio.MyGym.Logic.Storables;
 using GalraLio.MyGym.View.UI.HUD.Elements.Buttons;
 using GalraLio.MyGym.View.UI.Windows;
 using GalraLio.MyGym.View.UI.Windows.Locks;
+using MyGym.Tests.Club;
 using MyGym.Tests.Start;
 using UnityEngine.UI;
 using Xunit;
@@ -17,9 +18,8 @@ namespace MyGym.Tests.Economy
         [Fact]
         public void A_bought_sport_resource_goes_to_the_storage_and_its_restock_is_skipped_for_bucks()
         {
-            using (var game = new StartedGame(level: 8, coins: 5100, fitBucks: 200))
+            using (var game = ClubGame.WithSportClub(level: 8, coins: 5100, fitBucks: 200))
             {
-                SportClub.Open(game);
                 var wallet = game.Get<IWallet>();
                 int bucks = wallet.GetAmountOf(CurrencyType.FitBucks);
                 var storage = game.Get<IStorage>();

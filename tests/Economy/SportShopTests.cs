@@ -6,6 +6,7 @@ using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Presentation.Facades;
 using GalraLio.MyGym.View.UI.HUD.Elements.Buttons;
 using GalraLio.MyGym.View.UI.Windows;
+using MyGym.Tests.Club;
 using MyGym.Tests.Start;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,9 +22,8 @@ namespace MyGym.Tests.Economy
         [Fact]
         public void A_sport_machine_bought_in_the_shop_is_unlocked_and_assembles()
         {
-            using (var game = new StartedGame(level: 8, coins: 9000, fitBucks: 200))
+            using (var game = ClubGame.WithSportClub(level: 8, coins: 9000, fitBucks: 200))
             {
-                SportClub.Open(game);
                 game.Gui.hud.Get<ShopHudButton>().GetComponent<Button>().onClick.Invoke();
                 var shop = game.Gui.xshop.GetComponent<ShopWindowViewModel>();
                 Assert.True(game.RunUntil(() => shop.CategoriesShown));

@@ -20,8 +20,12 @@ namespace MyGym.Tests.Events
         {
             using (var game = new StartedGame(level: 5, coins: 150, fitBucks: 10))
             {
-                // Floor 2 costs 200 coins; the 50 missing coins come to 0.5 FitBucks, rounded up to 1.
+                // Floor 2 costs 200 coins. Without the exchange it is not bought.
                 var floor = game.Get<ShoppingProvider>().DefaultShop.GetItems<FloorShopItem>().First(item => item.Id == 2);
+                Assert.False(game.Wait(game.Get<ICashier>().TryToBuy(floor, allowBuyForFitbucks: false)));
+                Assert.False(floor.AlreadyBought);
+
+                // With it the 50 missing coins come to 0.5 FitBucks, rounded up to 1.
                 var buying = game.Get<ICashier>().TryToBuy(floor, allowBuyForFitbucks: true);
 
                 Assert.True(game.RunUntil(() => Object.FindObjectOfType<BuyWithBucksWindowViewModel>()?.OnConfirm != null));

@@ -28,7 +28,6 @@ namespace MyGym.Tests.Meta
         {
             using (var game = new StartedGame())
             {
-                game.Settle();
                 var wallet = game.Get<IWallet>();
                 int coins = wallet.GetAmountOf(CurrencyType.Coins);
 
@@ -54,8 +53,6 @@ namespace MyGym.Tests.Meta
         {
             using (var game = new StartedGame(level: 4))
             {
-                game.Settle();
-
                 Object.FindObjectOfType<HqOpener>().TryClick();
                 Assert.True(game.RunUntil(() => game.Gui.windows.GetCurrentType() is HQ && Object.FindObjectOfType<HqViewModel>()?.StaffViewModel != null));
                 var hq = Object.FindObjectOfType<HqViewModel>();
@@ -77,8 +74,6 @@ namespace MyGym.Tests.Meta
         {
             using (var game = new StartedGame(level: 5))
             {
-                game.Settle();
-
                 EasyTouch.RaiseEvent(EasyTouch.EvtType.On_PinchIn, new Gesture { deltaPinch = 400f });
                 Assert.True(game.RunUntil(() => game.Get<GlobalViewData>().IsGlobalViewEnabled));
                 Assert.Equal(HUDMode.None, game.Gui.hud.Mode);

@@ -17,7 +17,6 @@ namespace MyGym.Tests.Meta
         {
             using (var game = new StartedGame())
             {
-                game.Settle();
                 PlayerPrefs.SetString("LocalizationLanguage", "ru");
 
                 game.Gui.hud.Get<CheatsHudButton>().GetComponent<Button>().onClick.Invoke();

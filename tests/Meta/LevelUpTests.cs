@@ -21,7 +21,6 @@ namespace MyGym.Tests.Meta
         {
             using (var game = new StartedGame(level: 5))
             {
-                game.Settle();
                 var profile = (LogicPlayerProfileBase) game.Get<IPlayerProfileManager>();
                 int coins = game.Get<IWallet>().GetAmountOf(CurrencyType.Coins);
                 int stored = game.Get<IStorage>().CountTotal;

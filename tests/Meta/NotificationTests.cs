@@ -18,8 +18,6 @@ namespace MyGym.Tests.Meta
         {
             using (var game = new StartedGame())
             {
-                game.Settle();
-
                 Engine.SetApplicationPaused(true);
 
                 // The balance's dailyActiveRemainderDays (1, 3, 7) give one reminder each.

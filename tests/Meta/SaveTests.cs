@@ -26,7 +26,6 @@ namespace MyGym.Tests.Meta
         {
             using (var game = new StartedGame(level: 3))
             {
-                game.Settle();
                 var wallet = game.Get<IWallet>();
                 wallet.Add(750.Of<Coins>());
                 int coins = wallet.GetAmountOf(CurrencyType.Coins);

@@ -22,7 +22,6 @@ namespace MyGym.Tests.Meta
         {
             using (var game = new StartedGame())
             {
-                game.Settle();
                 var settings = OpenSettings(game);
 
                 settings.SoundOn = false;

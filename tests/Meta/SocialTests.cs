@@ -35,7 +35,6 @@ namespace MyGym.Tests.Meta
         {
             using (var game = new StartedGame())
             {
-                game.Settle();
                 var friends = OpenFriends(game);
 
                 Assert.True(game.RunUntil(() => friends.InternetUnavailable));
@@ -61,7 +60,6 @@ namespace MyGym.Tests.Meta
         {
             using (var game = new StartedGame(level: 5, coins: 300))
             {
-                game.Settle();
                 var mode = game.Host.AppBinder.GetInstance<Game>();
 
                 VisitLina(game);
@@ -85,7 +83,6 @@ namespace MyGym.Tests.Meta
         {
             using (var game = new StartedGame())
             {
-                game.Settle();
                 var liked = new List<int>();
                 game.Host.AppBinder.GetInstance<GymLiked>().AddListener(liked.Add);
                 VisitLina(game);
@@ -108,7 +105,6 @@ namespace MyGym.Tests.Meta
         {
             using (var game = new StartedGame(level: 5))
             {
-                game.Settle();
                 Object.FindObjectOfType<GalraLio.MyGym.Presentation.Openers.HqOpener>().TryClick();
                 Assert.True(game.RunUntil(() => game.Gui.windows.GetCurrentType() is HQ && Object.FindObjectOfType<HqViewModel>()?.LeaderboardViewModel != null));
                 var tile = Object.FindObjectOfType<HqViewModel>().LeaderboardViewModel;
@@ -133,7 +129,6 @@ namespace MyGym.Tests.Meta
         {
             using (var game = new StartedGame())
             {
-                game.Settle();
                 var api = (ServerApi) game.Get<IServerApi>();
                 var equipment = game.Get<IEquipmentManager>().equipment.Keys.First();
 
@@ -155,7 +150,6 @@ namespace MyGym.Tests.Meta
         {
             using (var game = new StartedGame())
             {
-                game.Settle();
                 var network = game.Get<ISocialManager>().Get<FacebookNetwork>();
                 Assert.Equal(SocialNetworkState.LoggedOut, network.State);
                 int fitBucks = game.Get<IWallet>().GetAmountOf(CurrencyType.FitBucks);

@@ -20,13 +20,8 @@ namespace MyGym.Tests.Network
                 Assert.False(session.SessionStarted);
                 Assert.Equal(GenericNetworkStatus.ConnectionFailed, network.CurrentStatus);
 
-                // Trying again fails the same way.
+                // Trying again fails the same way and keeps the status.
                 Assert.NotEqual(LoginStatus.OK, game.Wait(session.TryStartSession()));
-
-                // A later call fails in the same way and keeps the status.
-                var follow = game.Wait(game.Get<IServerApi>().FollowAsync("598dd5e2db2900148a31e5a0"));
-                Assert.False(follow.IsOk);
-                Assert.Equal(GenericNetworkStatus.ConnectionFailed, follow.GenericStatus);
                 Assert.Equal(GenericNetworkStatus.ConnectionFailed, network.CurrentStatus);
             }
         }

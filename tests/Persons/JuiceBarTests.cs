@@ -27,11 +27,6 @@ namespace MyGym.Tests.Persons
             world.Dispose();
         }
 
-        private static JuiceRecipesTableData Recipe<T>() where T : StorableType, new()
-        {
-            return DataTables.instance.juiceRecipes.First(recipe => recipe.id == Storable.OfType<T>());
-        }
-
         [Fact]
         public void Harvested_fruits_go_to_the_storage_and_make_the_juice_of_their_recipe()
         {
@@ -41,6 +36,10 @@ namespace MyGym.Tests.Persons
             FruitTreeDefinition appleTreeDefinition = DataTables.instance.fruitTrees.First(tree => tree.name == "AppleTree");
             var appleTree = new FruitTreeLogic(new FruitTree { unlocked = true, numFruits = appleTreeDefinition.maxFruits }, appleTreeDefinition);
             world.Get<strange.extensions.injector.api.IInjectionBinder>().injector.Inject(appleTree, false);
+            JuiceRecipesTableData appleJuice = DataTables.instance.juiceRecipes.First(recipe => recipe.id == Storable.OfType<AppleJuice>());
+            // Without the fruits no juice is made.
+            Assert.False(juiceBar.Make(appleJuice));
+            Assert.Empty(juiceBar.Orders);
 
             int harvested = appleTree.CollectFruits();
 
@@ -49,7 +48,6 @@ namespace MyGym.Tests.Persons
 
             // The juice window is open and the player picks the apple juice.
             world.Get<WindowRequestSignal>().Dispatch(new MakeJuice());
-            JuiceRecipesTableData appleJuice = Recipe<AppleJuice>();
             Assert.True(juiceBar.Make(appleJuice));
             Assert.Equal(harvested - appleJuice.count_1, storage.GetResourcesCount(Storable.OfType<Apple>()));
             Assert.Single(juiceBar.Orders);
@@ -57,15 +55,6 @@ namespace MyGym.Tests.Persons
             juiceBar.Orders[0].Time.FastForward(juiceBar.Orders[0].Time.SecondsToFinish);
             Assert.True(juiceBar.ClaimOrder(0));
             Assert.Equal(1, storage.GetResourcesCount(Storable.OfType<AppleJuice>()));
-            Assert.Empty(juiceBar.Orders);
-        }
-
-        [Fact]
-        public void No_juice_is_made_when_its_fruits_are_short()
-        {
-            var juiceBar = world.Get<LogicJuiceBar>();
-
-            Assert.False(juiceBar.Make(Recipe<AppleJuice>()));
             Assert.Empty(juiceBar.Orders);
         }
     }

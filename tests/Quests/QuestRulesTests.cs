@@ -9,6 +9,7 @@ using GalraLio.MyGym.Data.Quests.DailyQuest;
 using GalraLio.MyGym.Data.Quests.Visitor;
 using GalraLio.MyGym.Data.RankAchievement;
 using GalraLio.MyGym.Logic.Achievements;
+using GalraLio.MyGym.Logic.Achievements.Facade;
 using GalraLio.MyGym.Logic.Core.Saves.Data.Components;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Facades;
@@ -39,7 +40,7 @@ namespace MyGym.Tests.Quests
     public class QuestRulesTests
     {
         [Fact]
-        public void A_visitor_quest_is_completed_by_its_exercises_and_only_then_claimed()
+        public void A_visitor_quest_is_completed_by_its_exercises_and_only_then_claimed_counting_a_trained_visitor()
         {
             using (var game = new StartedGame(level: 5))
             {
@@ -53,6 +54,7 @@ namespace MyGym.Tests.Quests
                 });
                 Assert.True(game.RunUntil(() => visitor.visitorQuest != null));
                 var quest = visitor.visitorQuest;
+                var trained = game.Get<LogicRankAchievements>().tasks.Single(task => task.type == RankAchievementType.TrainVisitors);
                 var completed = 0;
                 game.Get<QuestCompleted<VisitorQuestLogic, VisitorQuestData>>().AddListener(q => { if (q == quest) completed++; });
 
@@ -67,8 +69,11 @@ namespace MyGym.Tests.Quests
                 Assert.Equal(1, completed);
                 // Two treadmill runs of 10 coins, and two cardio points at 6 coins each.
                 Assert.Equal(32, quest.Reward.coins.BaseReward.Amount);
+                Assert.Equal(0, trained.data.stepsCompleted);
                 Assert.True(quest.Claim());
                 Assert.True(quest.Claimed);
+                // The claim sends the static event TrainVisitor, which counts a trained visitor in the rank achievements.
+                Assert.Equal(1, trained.data.stepsCompleted);
             }
         }
 

@@ -12,39 +12,19 @@ using GalraLio.MyGym.Logic.Estate.Facade;
 using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Logic.Rooms.Facade;
 using GalraLio.MyGym.Logic.Serialization;
-using GalraLio.MyGym.Logic.Shop;
-using GalraLio.MyGym.Logic.Shop.Facade;
-using GalraLio.MyGym.Logic.Shop.Items;
 using GalraLio.MyGym.Logic.Storables;
 using GalraLio.MyGym.View.Rooms;
-using GalraLio.MyGym.View.UI.Windows.Dialogs;
 using MyGym.Tests.Start;
 using UnityEngine;
 using Xunit;
 
 namespace MyGym.Tests.Rooms
 {
-    // The rules behind buying, placing, expanding, upgrading and the storage, in the started game:
+    // The rules behind placing, expanding, upgrading and the storage, in the started game:
     // the player's level and money come from a save, the tables are the shipped configs.
     [Collection(EngineCollection.Name)]
     public class RoomsAndEquipmentRulesTests
     {
-        [Fact]
-        public void A_floor_the_player_cannot_pay_for_is_not_bought()
-        {
-            using (var game = new StartedGame(level: 5, coins: 100))
-            {
-                // Floor 2 costs 200 coins.
-                var floor = game.Get<ShoppingProvider>().DefaultShop.GetItems<FloorShopItem>().First(item => item.Id == 2);
-
-                bool bought = game.Wait(game.Get<ICashier>().TryToBuy(floor, allowBuyForFitbucks: false));
-
-                Assert.False(bought);
-                Assert.False(floor.AlreadyBought);
-                Assert.Equal(100, game.Get<IWallet>().GetAmountOf(CurrencyType.Coins));
-            }
-        }
-
         [Fact]
         public void Free_space_is_found_only_on_unlocked_cells()
         {

@@ -11,6 +11,7 @@ using GalraLio.MyGym.Logic.PlayerProfile;
 using GalraLio.MyGym.Logic.PlayerProfile.Facade;
 using GalraLio.MyGym.Logic.Serialization;
 using GalraLio.MyGym.Logic.Tutorial;
+using GalraLio.MyGym.View.CameraHelpers;
 using GalraLio.MyGym.View.UI;
 using GalraLio.MyGym.View.UI.WindowTypes;
 using MyGym.Host;
@@ -21,7 +22,7 @@ namespace MyGym.Tests.Start
     /// <summary>
     /// The game started as the host starts it, in a fresh data folder, through its start sequence:
     /// the player has accepted the legal windows, the start has written its save and removed the
-    /// splash, and the game is in its Game state. Given a level and
+    /// splash, the game is in its Game state and what the start showed is over. Given a level and
     /// money, the player comes from a save holding them: in the first run the player gains the
     /// experience the level starts at and the wallet is loaded with the money, the game saves, and
     /// it is started again on that save.
@@ -48,7 +49,7 @@ namespace MyGym.Tests.Start
             Host = GameHost.Start(folder, clockHours);
             onStart?.Invoke();
             Assert.True(Host.Play(() => Host.SplashRemoved && File.Exists(Host.SavePath), Timeout), "The game did not start.");
-            AfterStart();
+            Settle();
         }
 
         /// <summary>clockHours moves the game's clock of both starts by that many hours from now.</summary>
@@ -68,11 +69,7 @@ namespace MyGym.Tests.Start
                     new AccountSaveModel { Type = CurrencyType.Platinum, Amount = platinum }
                 }
             });
-            var written = File.GetLastWriteTimeUtc(Host.SavePath);
-            Get<SaveRequested>().Dispatch(SaveType.Immediate);
-            Assert.True(Host.Play(() => File.GetLastWriteTimeUtc(Host.SavePath) > written, Timeout), "The game did not save.");
-
-            Restart(clockHours);
+            ComeBack(clockHours);
         }
 
         public GameHost Host { get; private set; }
@@ -86,17 +83,33 @@ namespace MyGym.Tests.Start
             Host = GameHost.Start(folder, hoursLater);
             onStart?.Invoke();
             Assert.True(Host.Play(() => Host.SplashRemoved, Timeout), "The game did not start again.");
-            AfterStart();
+            Settle();
+        }
+
+        /// <summary>The game saves, and the app is closed and started again on that save hoursLater.</summary>
+        public void ComeBack(float hoursLater = 0f)
+        {
+            var written = File.GetLastWriteTimeUtc(Host.SavePath);
+            Get<SaveRequested>().Dispatch(SaveType.Immediate);
+            Assert.True(RunUntil(() => File.GetLastWriteTimeUtc(Host.SavePath) > written), "The game did not save.");
+            Restart(hoursLater);
         }
 
         public GUIRoot Gui => GUIRoot.instance;
 
-        // The start sequence's last commands (offers, tutorials, news) run after the splash goes: the news
-        // opens once the camera has flown to the mailbox (within two seconds), and the player closes it.
-        private void AfterStart()
+        /// <summary>
+        /// Runs until what the game shows is over (after a start: the offer, the tutorial's window,
+        /// the camera's flight to the mailbox and the news, each closed by the player): no window
+        /// open and no camera flight for a second.
+        /// </summary>
+        public void Settle()
         {
-            int frames = Host.Frames;
-            Host.Play(() => Host.Frames >= frames + 60 && !(Gui.windows.GetCurrentType() is NewsWindowType), Timeout);
+            int quiet = 0;
+            Assert.True(RunUntil(() =>
+            {
+                quiet = Gui.windows.GetCurrentType() is NoWindow && !CameraController.instance.IsAutoMoving ? quiet + 1 : 0;
+                return quiet >= 30;
+            }), "The game did not settle.");
         }
 
         /// <summary>An instance of the game's context (its logic, signals...).</summary>

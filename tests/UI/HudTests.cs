@@ -1,5 +1,8 @@
+using GalraLio.MyGym.Logic.PlayerProfile;
+using GalraLio.MyGym.Logic.PlayerProfile.Facade;
 using GalraLio.MyGym.View.UI.HUD.Elements.Buttons;
 using MyGym.Tests.Start;
+using UnityEngine.UI;
 using Xunit;
 
 namespace MyGym.Tests.UI
@@ -9,16 +12,31 @@ namespace MyGym.Tests.UI
     [Collection(EngineCollection.Name)]
     public class HudTests
     {
-        [Theory]
-        [InlineData(3, false)]
-        [InlineData(4, true)]
-        public void The_trainers_button_shows_only_once_trainers_are_unlocked(int playerLevel, bool shown)
+        [Fact]
+        public void The_trainers_button_shows_only_once_trainers_are_unlocked()
         {
-            using (var game = new StartedGame(playerLevel))
+            using (var game = new StartedGame(level: 3))
             {
                 var button = game.Gui.hud.Get<TrainersHudButton>();
+                Assert.True(game.RunUntil(() => !button.gameObject.activeSelf));
 
-                Assert.True(game.RunUntil(() => button.gameObject.activeSelf == shown));
+                // The player reaches level 4 and closes its level-up window.
+                var profile = (LogicPlayerProfileBase) game.Get<IPlayerProfileManager>();
+                profile.AddExperience(profile.expLevels.GetPrevExpThreshold(4) - profile.experience);
+                game.Gui.levelUp.btnContinue.onClick.Invoke();
+
+                Assert.True(game.RunUntil(() => button.gameObject.activeSelf));
+            }
+        }
+
+        // Job 24: the achievements button opens the rank achievements window (its tasks listed with their icons).
+        [Fact]
+        public void The_achievements_button_opens_the_rank_achievements()
+        {
+            using (var game = new StartedGame(level: 5))
+            {
+                game.Gui.hud.Get<AchievementsHudButton>().GetComponent<Button>().onClick.Invoke();
+                Assert.True(game.RunUntil(() => game.Gui.rankAchievements.isVisible));
             }
         }
     }

@@ -84,19 +84,6 @@ namespace GalraLio.MyGym.Core.EventSystem
     }
 
     /// <summary>
-    /// A game-wide event with 6 arguments; see StaticEvent&lt;TDelegate&gt;.
-    /// </summary>
-    public class StaticEvent<TDelegate, T1, T2, T3, T4, T5, T6> where TDelegate : Delegate
-    {
-        public static event Action<T1, T2, T3, T4, T5, T6> Event;
-
-        public static void Send(T1 arg1, T2 arg2, T3 arg3, T4 arg4, T5 arg5, T6 arg6)
-        {
-            Event?.Invoke(arg1, arg2, arg3, arg4, arg5, arg6);
-        }
-    }
-
-    /// <summary>
     /// A game-wide event with 7 arguments; see StaticEvent&lt;TDelegate&gt;.
     /// </summary>
     public class StaticEvent<TDelegate, T1, T2, T3, T4, T5, T6, T7> where TDelegate : Delegate

@@ -65,8 +65,6 @@ namespace GalraLio.MyGym.Data.Person
 
 		public ViewType viewType;
 
-		public int viewTypeIndex;
-
 		public Gender gender;
 
 		public Race race;

@@ -5,8 +5,6 @@ namespace GalraLio.MyGym.Data.PlayerProfile
 	/// </summary>
 	public class ResourceShopInfo
 	{
-		public string id;
-
 		public int bucks;
 	}
 }

@@ -12,10 +12,6 @@ namespace GalraLio.MyGym.Logic.Currencies
         {
         }
 
-        public Platinum(int amount) : base(amount)
-        {
-        }
-
         public override CurrencyType Type => CurrencyType.Platinum;
 
         public override float BucksExchangeRate => DataTables.instance.resourceShop[nameof(Platinum)].bucks;

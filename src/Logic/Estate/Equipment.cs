@@ -104,8 +104,6 @@ namespace GalraLio.MyGym.Logic.Estate
 
         public DateTime assemblyEndTime => data.state == EquipmentState.Assembling ? EndTime : System.DateTime.MinValue;
 
-        public Exercise currentExercise => data.exercise;
-
         private bool isBeingBuilt => data.state == EquipmentState.Assembling || data.state == EquipmentState.AssemblyComplete;
 
         /// <summary>

@@ -19,8 +19,6 @@ namespace GalraLio.MyGym.Logic.Persons
 		/// </summary>
 		int selectedCharacterId { get; }
 
-		bool hasSelection { get; }
-
 		/// <summary>
 		/// Row of the sport club capacity table ("SportListCapacity") the club has reached.
 		/// </summary>

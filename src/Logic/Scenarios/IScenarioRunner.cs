@@ -6,8 +6,6 @@ namespace GalraLio.MyGym.Logic.Scenarios
     /// </summary>
     public interface IScenarioRunner
     {
-        bool IsAnyScenarioRunning { get; }
-
         T Run<T>(T prefab) where T : Scenario;
 
         void Stop(string id);

@@ -4,6 +4,7 @@ using GalraLio.MyGym;
 using GalraLio.MyGym.Core.Analytics;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Logic.FacadesBase;
+using GalraLio.MyGym.Presentation.Providers;
 using GalraLio.MyGym.View.UI;
 using UnityEngine;
 

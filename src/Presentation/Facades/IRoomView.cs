@@ -85,8 +85,6 @@ namespace GalraLio.MyGym.Presentation.Facades
 
         int GetRoomZonesCount(string zoneNamePrefix);
 
-        bool GetZoneCenter(string zoneName, out Vector3 position);
-
         bool GenerateRandomPointInsideZone(string zoneName, out Vector3 position);
 
         bool GenerateRandomPointInsideZone(string zoneName, out Vector3 position, out Quaternion rotation);

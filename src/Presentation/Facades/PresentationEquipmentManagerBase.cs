@@ -188,16 +188,6 @@ namespace GalraLio.MyGym.Presentation.Facades
             impostorsRoot.gameObject.SetActive(false);
         }
 
-        protected override void Start()
-        {
-            base.Start();
-        }
-
-        protected override void OnDestroy()
-        {
-            base.OnDestroy();
-        }
-
         #region Logic events
 
         [BridgeBinder.BindBridgeEvent("EquipmentSelectedEvent")]

@@ -8,6 +8,7 @@ using GalraLio.MyGym.Logic.Rooms.Facade;
 using GalraLio.MyGym.Presentation.Base;
 using GalraLio.MyGym.Presentation.Facades.Interfaces.Club;
 using GalraLio.MyGym.View.Rooms;
+using GalraLio.MyGym.Presentation.Providers;
 using System.Linq;
 using GalraLio.MyGym.View.Data;
 using GalraLio.MyGym.View.PrefabResources;

@@ -13,8 +13,7 @@ namespace GalraLio.MyGym.Presentation.Facades
 {
     /// <summary>
     /// Presenter of the sport lane quests: the lane window claims quests through it (offering to
-    /// pay for missing sportsmen), finishes the cooldown, and follows the lane through the events
-    /// below (the lane changed; the lane's sequence reward is being taken).
+    /// pay for missing sportsmen), finishes the cooldown, and follows the lane through LaneUpdated.
     /// </summary>
     public class SportLaneQuestPresenter : BasePresenter<SportLaneQuestPresenter, SportLaneQuestLogic>
     {
@@ -24,14 +23,9 @@ namespace GalraLio.MyGym.Presentation.Facades
         private const float SequenceRewardShowSeconds = 2f;
 
         /// <summary>
-        /// The lane's quests or state changed.
+        /// The lane's quests, state or sequence reward changed.
         /// </summary>
         public event Action LaneUpdated;
-
-        /// <summary>
-        /// The sequence reward is taken; it disappears after the given seconds.
-        /// </summary>
-        public event Action<float> SequenceRewardTaken;
 
         [Inject]
         public WindowRequestSignal WindowRequestSignal { get; set; }
@@ -89,9 +83,12 @@ namespace GalraLio.MyGym.Presentation.Facades
             return logic.FinishCooldownStateIfCan();
         }
 
+        /// <summary>
+        /// The sequence reward is being taken; it is gone after the given seconds (UpdateReward).
+        /// </summary>
         public void TakeRewardFX(float seconds)
         {
-            SequenceRewardTaken?.Invoke(seconds);
+            LaneUpdated?.Invoke();
         }
 
         public void UpdateReward()

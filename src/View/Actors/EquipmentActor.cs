@@ -160,7 +160,7 @@ namespace GalraLio.MyGym.View.Actors
             }
 
             foreach (Renderer renderer in GetComponentsInChildren<Renderer>(true))
-                renderer.enabled = displayMode == DisplayMode.Passive;
+                renderer.enabled = displayMode != DisplayMode.Hidden;
         }
 
         public void Destroy()

@@ -6,22 +6,15 @@ using System;
 public class AndroidPermissionCallback
 {
     private readonly Action<string> onGranted;
-    private readonly Action<string> onDenied;
 
     public AndroidPermissionCallback(Action<string> onGrantedCallback, Action<string> onDeniedCallback)
     {
         onGranted = onGrantedCallback;
-        onDenied = onDeniedCallback;
     }
 
     public virtual void OnPermissionGranted(string permissionName)
     {
         onGranted?.Invoke(permissionName);
-    }
-
-    public virtual void OnPermissionDenied(string permissionName)
-    {
-        onDenied?.Invoke(permissionName);
     }
 }
 

@@ -1,6 +1,6 @@
 // Stands in for EasyTouch (HedgehogTeam.EasyTouch): the gesture data and the static gesture events.
-// Nothing reads touches here; the host raises a gesture with EasyTouch.RaiseEvent, which sets the
-// gesture's type and calls the handlers of that event.
+// Nothing reads touches here; a player's gesture is raised with EasyTouch.RaiseEvent (the tests
+// do), which sets the gesture's type and calls the handlers of that event.
 using UnityEngine;
 
 namespace HedgehogTeam.EasyTouch

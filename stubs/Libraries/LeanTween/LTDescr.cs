@@ -62,12 +62,6 @@ public class LTDescr
     internal Action<float> onUpdateFloat;
     internal Action<Color> onUpdateColor;
 
-    /// <summary>The id that LeanTween.cancel(int) takes: the slot and how many tweens came before.</summary>
-    public int id
-    {
-        get { return (counter << 16) | slot; }
-    }
-
     public LTDescr setDelay(float delay)
     {
         this.delay = delay;

@@ -59,10 +59,6 @@ namespace HutongGames.PlayMaker
         {
         }
 
-        public FsmFloat(string name) : base(name)
-        {
-        }
-
         [field: SerializeField]
         public float Value { get; set; }
     }
@@ -86,10 +82,6 @@ namespace HutongGames.PlayMaker
     public class FsmGameObject : NamedVariable
     {
         public FsmGameObject()
-        {
-        }
-
-        public FsmGameObject(string name) : base(name)
         {
         }
 

@@ -1,9 +1,8 @@
 // Stands in for the Facebook SDK (Facebook.Unity). Sign-in is not rebuilt: Init succeeds at once,
 // and a login signs in the local user of this machine (see LocalAccount) with the permissions asked
 // for. Graph requests: "me" answers that local user's id and name, "me/friends" an empty list
-// ({"data": []}), any other request an error. Shares and invites answer cancelled. App events and
-// purchases are logged through Debug.Log; nothing is sent. Callbacks run at once.
-using System;
+// ({"data": []}), any other request an error. App events and purchases are logged through
+// Debug.Log; nothing is sent. Callbacks run at once.
 using System.Collections.Generic;
 using System.Linq;
 using SdkStandIns;
@@ -20,8 +19,6 @@ namespace Facebook.Unity
     public enum HttpMethod
     {
         GET,
-        POST,
-        DELETE
     }
 
     public interface IResult
@@ -39,14 +36,6 @@ namespace Facebook.Unity
     }
 
     public interface ILoginResult : IResult
-    {
-    }
-
-    public interface IShareResult : IResult
-    {
-    }
-
-    public interface IAppInviteResult : IResult
     {
     }
 
@@ -106,13 +95,6 @@ namespace Facebook.Unity
             callback?.Invoke(AnswerGraph(query, method));
         }
 
-        public static void FeedShare(string toId = "", Uri link = null, string linkName = "", string linkCaption = "", string linkDescription = "",
-            Uri picture = null, string mediaSource = "", FacebookDelegate<IShareResult> callback = null)
-        {
-            Debug.Log("Facebook: feed share answers cancelled (nothing is posted).");
-            callback?.Invoke(Result.CancelledResult());
-        }
-
         public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
         {
             Debug.Log("Facebook app event '" + logEvent + "'" + (valueToSum.HasValue ? ", value " + valueToSum.Value : string.Empty)
@@ -149,16 +131,7 @@ namespace Facebook.Unity
             return new Result("Graph request '" + query + "' is not available: the Graph API is not reachable from this machine.", false, null);
         }
 
-        public static class Mobile
-        {
-            public static void AppInvite(Uri appLinkUrl, Uri previewImageUrl = null, FacebookDelegate<IAppInviteResult> callback = null)
-            {
-                Debug.Log("Facebook: app invite answers cancelled (nothing is sent).");
-                callback?.Invoke(Result.CancelledResult());
-            }
-        }
-
-        private sealed class Result : IGraphResult, ILoginResult, IShareResult, IAppInviteResult
+        private sealed class Result : IGraphResult, ILoginResult
         {
             public Result(string error, bool cancelled, IDictionary<string, object> resultDictionary)
             {
@@ -174,11 +147,6 @@ namespace Facebook.Unity
             public bool Cancelled { get; }
 
             public Texture2D Texture => null;
-
-            public static Result CancelledResult()
-            {
-                return new Result(null, true, new Dictionary<string, object> { { "cancelled", true } });
-            }
 
             public static string Describe(IDictionary<string, object> values)
             {

@@ -18,7 +18,6 @@ namespace Firebase.RemoteConfig
     public enum ValueSource
     {
         StaticValue,
-        DefaultValue,
         RemoteValue
     }
 

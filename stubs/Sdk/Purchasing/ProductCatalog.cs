@@ -3,7 +3,7 @@
 // Resources/IAPProductCatalog.json, read through Resources.Load<TextAsset>("IAPProductCatalog").
 // Format (price and currency are optional and only feed the price shown to the player):
 //   { "products": [ { "id": "coins_pack_1", "type": "Consumable", "price": 0.99, "currency": "USD" } ] }
-// "type" is Consumable, NonConsumable or Subscription. An absent file gives an empty catalog.
+// "type" is Consumable (the only type the game sells). An absent file gives an empty catalog.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -14,8 +14,6 @@ namespace UnityEngine.Purchasing
     public enum ProductType
     {
         Consumable,
-        NonConsumable,
-        Subscription
     }
 
     public class ProductCatalogItem

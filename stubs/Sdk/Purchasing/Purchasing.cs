@@ -18,7 +18,6 @@ namespace UnityEngine.Purchasing
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
         NoProductsAvailable
     }
 
@@ -140,8 +139,6 @@ namespace UnityEngine.Purchasing
         {
             this.products = products;
         }
-
-        public Product[] all => products;
 
         public Product WithID(string id)
         {

@@ -1,14 +1,9 @@
 // Stands in for StrangeIoC's strange.extensions.command.impl.Command: the base class of the game's
 // commands (Execute, and Retain/Release/Fail to hold or stop the sequence it runs in).
-using strange.extensions.injector.api;
-
 namespace strange.extensions.command.impl
 {
     public class Command
     {
-        [Inject]
-        public IInjectionBinder injectionBinder { get; set; }
-
         /// <summary>True between Retain() and Release() (or Fail()): the sequence waits for this command.</summary>
         public bool retain { get; private set; }
 

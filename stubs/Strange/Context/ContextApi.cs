@@ -12,9 +12,6 @@ namespace strange.extensions.context.api
     [Flags]
     public enum ContextStartupFlags
     {
-        /// <summary>The constructor starts the context.</summary>
-        AUTOMATIC = 0,
-
         /// <summary>The constructor does not start the context; the caller calls Start().</summary>
         MANUAL_MAPPING = 1
     }

@@ -58,11 +58,6 @@ namespace strange.extensions.injector.impl
             return null;
         }
 
-        public bool Has(BindingKey key)
-        {
-            return Get(key) != null;
-        }
-
         public void Add(BindingKey key, InjectionBinding binding)
         {
             List<InjectionBinding> list;

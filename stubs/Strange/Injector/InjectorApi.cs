@@ -16,8 +16,6 @@ namespace strange.extensions.injector.api
 
         T GetInstance<T>(object name);
 
-        object GetInstance(Type key, object name);
-
         void Unbind<T>();
     }
 
@@ -28,8 +26,6 @@ namespace strange.extensions.injector.api
     public interface IInjectionBinding
     {
         IInjectionBinding Bind<T>();
-
-        IInjectionBinding Bind(Type key);
 
         IInjectionBinding To<T>();
 
@@ -58,11 +54,6 @@ namespace strange.extensions.injector.api
     {
         public InjectionException(string message)
             : base(message)
-        {
-        }
-
-        public InjectionException(string message, Exception inner)
-            : base(message, inner)
         {
         }
     }

@@ -160,11 +160,6 @@ namespace strange.extensions.signal.impl
             Add(callback, args => callback((T)args[0], (U)args[1]), false);
         }
 
-        public void AddOnce(Action<T, U> callback)
-        {
-            Add(callback, args => callback((T)args[0], (U)args[1]), true);
-        }
-
         public void RemoveListener(Action<T, U> callback)
         {
             Remove(callback);

@@ -1,13 +1,10 @@
 // Stand-in for UnityEngine.AI: the whole world is walkable; a NavMeshAgent walks its transform in a straight line
 // toward its destination at its speed each frame, and paths are the straight segment from start to end.
-using System;
-
 namespace UnityEngine.AI
 {
     public enum NavMeshPathStatus
     {
         PathComplete = 0,
-        PathPartial = 1,
         PathInvalid = 2
     }
 
@@ -23,8 +20,6 @@ namespace UnityEngine.AI
     public struct OffMeshLinkData
     {
         public bool valid { get; internal set; }
-        public bool activated { get; internal set; }
-        public Vector3 startPos { get; internal set; }
         public Vector3 endPos { get; internal set; }
     }
 
@@ -80,8 +75,6 @@ namespace UnityEngine.AI
         public NavMeshPathStatus pathStatus { get; private set; } = NavMeshPathStatus.PathComplete;
 
         public Vector3 destination { get { return m_HasPath ? m_Destination : transform.position; } }
-
-        public float remainingDistance { get { return m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f; } }
 
         public bool SetDestination(Vector3 target)
         {

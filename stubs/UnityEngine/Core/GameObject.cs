@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.GameObject: a named node with components, tag, layer and active state;
-// Find/FindWithTag search the live objects of the loaded scenes.
+// Find/FindGameObjectWithTag search the live objects of the loaded scenes.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
@@ -12,8 +12,6 @@ namespace UnityEngine
         Capsule = 1,
         Cylinder = 2,
         Cube = 3,
-        Plane = 4,
-        Quad = 5
     }
 
     public sealed class GameObject : Object
@@ -25,8 +23,6 @@ namespace UnityEngine
         internal SceneData m_Scene;
         private string m_Tag = "Untagged";
         private int m_Layer;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, Type.EmptyTypes) { }
 
@@ -40,7 +36,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return m_Transform; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return m_ActiveSelf; } }
 
         public bool activeInHierarchy
@@ -69,8 +64,6 @@ namespace UnityEngine
             }
         }
 
-        public Scene scene { get { return new Scene(Player.SceneOf(this)); } }
-
         public bool CompareTag(string tag) { return m_Tag == tag; }
 
         public void SetActive(bool value)
@@ -95,32 +88,23 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
-        public Component[] GetComponents(Type type) { return Search(type, 0, true).ToArray(); }
         public T[] GetComponents<T>() { return Cast<T>(Search(typeof(T), 0, true)); }
-        public void GetComponents<T>(List<T> results) { Fill(results, Search(typeof(T), 0, true)); }
 
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public Component GetComponentInChildren(Type type, bool includeInactive) { return First(Search(type, 1, includeInactive)); }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
 
-        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return Search(type, 1, includeInactive).ToArray(); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Cast<T>(Search(typeof(T), 1, includeInactive)); }
-        public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { Fill(results, Search(typeof(T), 1, includeInactive)); }
 
-        public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
         public Component GetComponentInParent(Type type, bool includeInactive) { return First(Search(type, -1, includeInactive)); }
         public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
         public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)GetComponentInParent(typeof(T), includeInactive); }
 
-        public Component[] GetComponentsInParent(Type type) { return GetComponentsInParent(type, false); }
-        public Component[] GetComponentsInParent(Type type, bool includeInactive) { return Search(type, -1, includeInactive).ToArray(); }
         public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
         public T[] GetComponentsInParent<T>(bool includeInactive) { return Cast<T>(Search(typeof(T), -1, includeInactive)); }
-        public void GetComponentsInParent<T>(bool includeInactive, List<T> results) { Fill(results, Search(typeof(T), -1, includeInactive)); }
 
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
@@ -152,8 +136,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (GameObject go in Player.LiveGameObjects())
@@ -161,16 +143,6 @@ namespace UnityEngine
                 if (go.m_Tag == tag && go.activeInHierarchy) return go;
             }
             return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var list = new List<GameObject>();
-            foreach (GameObject go in Player.LiveGameObjects())
-            {
-                if (go.m_Tag == tag && go.activeInHierarchy) list.Add(go);
-            }
-            return list.ToArray();
         }
 
         // direction: 0 = this object only, 1 = this and its descendants, -1 = this and its ancestors.

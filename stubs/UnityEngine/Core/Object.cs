@@ -9,15 +9,9 @@ namespace UnityEngine
     [Flags]
     public enum HideFlags
     {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
         DontSaveInEditor = 4,
         NotEditable = 8,
         DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
     }
 
     public class Object
@@ -133,9 +127,6 @@ namespace UnityEngine
         [Obsolete("use Object.Destroy instead.")]
         public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
 
-        [Obsolete("use Object.Destroy instead.")]
-        public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -162,7 +153,5 @@ namespace UnityEngine
             foreach (Object o in Player.FindObjects(type, true)) return o;
             return null;
         }
-
-        public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Player.FindObjects(type, false)).ToArray(); }
     }
 }

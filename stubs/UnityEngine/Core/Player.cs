@@ -85,10 +85,7 @@ namespace UnityEngine
             }
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
-                {
-                    if (required != null && go.GetComponent(required) == null) AddComponent(go, required);
-                }
+                if (go.GetComponent(require.m_Type0) == null) AddComponent(go, require.m_Type0);
             }
             var c = (Component)Activator.CreateInstance(type, true);
             Cloner.InitializeDefaults(c, 0);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.PlayerPrefs: a key/value store of ints, floats and strings kept in a JSON file under
+// Stand-in for UnityEngine.PlayerPrefs: a key/value store of ints and strings kept in a JSON file under
 // Application.persistentDataPath, written on every change and on Save.
 using System;
 using System.Collections.Generic;
@@ -16,13 +16,10 @@ namespace UnityEngine
         private static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return Get(key) is int v ? v : defaultValue; }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { return Get(key) is float v ? v : defaultValue; }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return Get(key) is string v ? v : defaultValue; }
 
@@ -31,14 +28,6 @@ namespace UnityEngine
             lock (gate)
             {
                 return Values.ContainsKey(key);
-            }
-        }
-
-        public static void DeleteKey(string key)
-        {
-            lock (gate)
-            {
-                if (Values.Remove(key)) Write();
             }
         }
 
@@ -74,7 +63,6 @@ namespace UnityEngine
                         switch (pair.Value.Type)
                         {
                             case JTokenType.Integer: values[pair.Key] = (int)pair.Value; break;
-                            case JTokenType.Float: values[pair.Key] = (float)pair.Value; break;
                             case JTokenType.String: values[pair.Key] = (string)pair.Value; break;
                         }
                     }

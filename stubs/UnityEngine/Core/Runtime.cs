@@ -38,21 +38,13 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
-        WebGLPlayer = 17
     }
 
     public enum NetworkReachability
     {
         NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
         ReachableViaLocalAreaNetwork = 2
     }
 
@@ -67,7 +59,6 @@ namespace UnityEngine
         public static string persistentDataPath { get; internal set; } = Path.Combine(AppContext.BaseDirectory, "Data", "persistent");
         public static string temporaryCachePath { get; internal set; } = Path.Combine(AppContext.BaseDirectory, "Data", "cache");
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
         public static bool isFocused { get; internal set; } = true;
@@ -156,7 +147,6 @@ namespace UnityEngine
     {
         None = 0,
         Locked = 1,
-        Confined = 2
     }
 
     public static class Cursor

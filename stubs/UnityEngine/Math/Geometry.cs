@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's geometry value types (Rect, RectOffset, Bounds, Plane, Ray, LayerMask, AnimationCurve)
+// Stand-in for UnityEngine's geometry value types (Rect, RectOffset, Plane, Ray, LayerMask, AnimationCurve)
 // and UnityEngine.Random: all computed for real.
 using System;
 using System.Globalization;
@@ -20,20 +20,12 @@ namespace UnityEngine
         public float y { get; set; }
         public float width { get; set; }
         public float height { get; set; }
-        public Vector2 position { get { return new Vector2(x, y); } set { x = value.x; y = value.y; } }
         public Vector2 size { get { return new Vector2(width, height); } set { width = value.x; height = value.y; } }
         public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }
         public Vector2 min { get { return new Vector2(xMin, yMin); } }
-        public Vector2 max { get { return new Vector2(xMax, yMax); } }
         public float xMin { get { return x; } }
         public float yMin { get { return y; } }
-        public float xMax { get { return x + width; } }
-        public float yMax { get { return y + height; } }
 
-        public bool Contains(Vector2 point) { return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax; }
-
-        public static bool operator ==(Rect a, Rect b) { return a.Equals(b); }
-        public static bool operator !=(Rect a, Rect b) { return !a.Equals(b); }
         public bool Equals(Rect other) { return x.Equals(other.x) && y.Equals(other.y) && width.Equals(other.width) && height.Equals(other.height); }
         public override bool Equals(object other) { return other is Rect r && Equals(r); }
         public override int GetHashCode() { return HashCode.Combine(x, y, width, height); }
@@ -49,40 +41,6 @@ namespace UnityEngine
     public class RectOffset
     {
         public int left { get; set; }
-        public int right { get; set; }
-        public int top { get; set; }
-        public int bottom { get; set; }
-        public int horizontal { get { return left + right; } }
-        public int vertical { get { return top + bottom; } }
-    }
-
-    [Serializable]
-    public struct Bounds
-    {
-        public Bounds(Vector3 center, Vector3 size)
-        {
-            this.center = center;
-            extents = size * 0.5f;
-        }
-
-        public Vector3 center { get; set; }
-        public Vector3 extents { get; set; }
-        public Vector3 size { get { return extents * 2f; } }
-        public Vector3 min { get { return center - extents; } }
-        public Vector3 max { get { return center + extents; } }
-
-        public void Encapsulate(Vector3 point)
-        {
-            Vector3 lo = Vector3.Min(min, point), hi = Vector3.Max(max, point);
-            extents = (hi - lo) * 0.5f;
-            center = lo + extents;
-        }
-
-        public bool Contains(Vector3 p)
-        {
-            Vector3 lo = min, hi = max;
-            return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-        }
     }
 
     public struct Ray
@@ -137,7 +95,6 @@ namespace UnityEngine
 
         public int value { get { return m_Mask; } set { m_Mask = value; } }
 
-        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
         public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
 
         public static int NameToLayer(string layerName) { return Array.IndexOf(LayerNames, layerName); }
@@ -213,20 +170,6 @@ namespace UnityEngine
             {
                 float angle = value * 2f * Mathf.PI, radius = MathF.Sqrt(value);
                 return new Vector2(MathF.Cos(angle) * radius, MathF.Sin(angle) * radius);
-            }
-        }
-
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                Vector3 v;
-                do
-                {
-                    v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-                }
-                while (v.sqrMagnitude > 1f);
-                return v;
             }
         }
 

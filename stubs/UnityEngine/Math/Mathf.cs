@@ -27,8 +27,6 @@ namespace UnityEngine
             return m;
         }
 
-        public static float Log(float f) { return MathF.Log(f); }
-        public static float Log(float f, float p) { return MathF.Log(f, p); }
         public static float Log10(float f) { return MathF.Log10(f); }
         public static float Floor(float f) { return MathF.Floor(f); }
         public static float Round(float f) { return MathF.Round(f, MidpointRounding.ToEven); }
@@ -40,7 +38,6 @@ namespace UnityEngine
         public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
         public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-        public static float InverseLerp(float a, float b, float value) { return a != b ? Clamp01((value - a) / (b - a)) : 0f; }
         public static float Repeat(float t, float length) { return Clamp(t - MathF.Floor(t / length) * length, 0f, length); }
 
         public static float DeltaAngle(float current, float target)

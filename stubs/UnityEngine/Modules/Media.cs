@@ -12,7 +12,6 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
 
@@ -20,8 +19,6 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = clip != null && loop; }
-        public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
@@ -37,17 +34,11 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
         public bool isInitialized { get { return gameObject.activeInHierarchy; } }
 
         public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
         public void SetTrigger(string name) { parameters[name] = true; }
-        public void ResetTrigger(string name) { parameters.Remove(name); }
-        public void Play(string stateName) { }
         public void Rebind() { parameters.Clear(); }
     }
 
@@ -72,7 +63,5 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-        public void Clear() { }
     }
 }

@@ -4,13 +4,10 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
     }
 
     public sealed class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
     }
 
     public sealed class SphereCollider : Collider

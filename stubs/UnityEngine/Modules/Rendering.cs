@@ -78,37 +78,19 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        private readonly Dictionary<int, Color> colors = new Dictionary<int, Color>();
-
-        public Material(Shader shader) { this.shader = shader; }
-
-        public Material(Material source)
-        {
-            shader = source.shader;
-            colors = new Dictionary<int, Color>(source.colors);
-            name = source.name;
-        }
-
         internal Material() { }
 
-        public Shader shader { get; set; }
-        public Color color { get { return GetColor(Shader.PropertyToID("_Color")); } set { SetColor("_Color", value); } }
         public int passCount { get { return 1; } }
 
         public bool SetPass(int pass) { return true; }
-        public void SetColor(string name, Color value) { colors[Shader.PropertyToID(name)] = value; }
-        public void SetColor(int nameID, Color value) { colors[nameID] = value; }
-        public Color GetColor(int nameID) { return colors.TryGetValue(nameID, out Color c) ? c : Color.white; }
     }
 
     public sealed class MaterialPropertyBlock
     {
         private readonly Dictionary<int, Color> colors = new Dictionary<int, Color>();
 
-        public void Clear() { colors.Clear(); }
         public void SetColor(string name, Color value) { colors[Shader.PropertyToID(name)] = value; }
         public void SetColor(int nameID, Color value) { colors[nameID] = value; }
-        public Color GetColor(int nameID) { return colors.TryGetValue(nameID, out Color c) ? c : Color.clear; }
     }
 
     public sealed class Mesh : Object
@@ -117,7 +99,6 @@ namespace UnityEngine
         private readonly List<Vector2> uvList = new List<Vector2>();
         private readonly List<List<int>> submeshes = new List<List<int>> { new List<int>() };
 
-        public Vector3[] vertices { get { return vertexList.ToArray(); } }
         public int subMeshCount { get { return submeshes.Count; } }
 
         public void Clear(bool keepVertexLayout)
@@ -154,7 +135,6 @@ namespace UnityEngine
     public sealed class MeshFilter : Component
     {
         public Mesh sharedMesh { get; set; }
-        public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
     }
 
     public class Renderer : Component
@@ -163,7 +143,6 @@ namespace UnityEngine
         public int sortingLayerID { get; set; }
         public int sortingOrder { get; set; }
         public Material sharedMaterial { get; set; }
-        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
         internal MaterialPropertyBlock PropertyBlock { get; private set; }
 
         public void SetPropertyBlock(MaterialPropertyBlock properties) { PropertyBlock = properties; }
@@ -176,7 +155,6 @@ namespace UnityEngine
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
     }
 
     public sealed class Font : Object
@@ -260,16 +238,12 @@ namespace UnityEngine
     public enum RenderMode
     {
         ScreenSpaceOverlay = 0,
-        ScreenSpaceCamera = 1,
-        WorldSpace = 2
     }
 
     public sealed class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
-        public bool overrideSorting { get; set; }
-        public int sortingOrder { get; set; }
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -296,22 +270,11 @@ namespace UnityEngine
     public enum TextAnchor
     {
         UpperLeft = 0,
-        UpperCenter = 1,
-        UpperRight = 2,
-        MiddleLeft = 3,
-        MiddleCenter = 4,
-        MiddleRight = 5,
-        LowerLeft = 6,
-        LowerCenter = 7,
-        LowerRight = 8
     }
 
     public enum FontStyle
     {
-        Normal = 0,
-        Bold = 1,
-        Italic = 2,
-        BoldAndItalic = 3
+        Normal = 0
     }
 
     public sealed class GUIStyleState

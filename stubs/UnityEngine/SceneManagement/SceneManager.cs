@@ -29,16 +29,12 @@ namespace UnityEngine.SceneManagement
 
         internal SceneData Data { get { return data; } }
 
-        public string name { get { return data?.name; } }
-        public int buildIndex { get { return data?.buildIndex ?? -1; } }
         public int handle { get { return data?.handle ?? 0; } }
         public bool isLoaded { get { return data != null && data.isLoaded; } }
 
         public bool IsValid() { return data != null && data.valid; }
         public GameObject[] GetRootGameObjects() { return data == null ? new GameObject[0] : SceneManager.Roots(data).ToArray(); }
 
-        public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
-        public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
         public bool Equals(Scene other) { return data == other.data; }
         public override bool Equals(object other) { return other is Scene s && Equals(s); }
         public override int GetHashCode() { return handle; }
@@ -55,8 +51,6 @@ namespace UnityEngine.SceneManagement
 
         public static int sceneCount { get { return loaded.Count; } }
 
-        public static Scene GetActiveScene() { return new Scene(active); }
-
         public static Scene GetSceneAt(int index)
         {
             if (index < 0 || index >= loaded.Count) throw new ArgumentException("Invalid scene index");
@@ -71,8 +65,6 @@ namespace UnityEngine.SceneManagement
         {
             if (Builder(sceneName) != null) Load(sceneName, mode);
         }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 
         // The scene is built at the start of the next frame; the operation then completes.
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)

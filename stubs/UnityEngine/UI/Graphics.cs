@@ -1,30 +1,22 @@
-// Stand-in for UnityEngine.UI's graphics (Graphic, MaskableGraphic, Text, Image, Mask, Shadow, Outline): they keep
+// Stand-in for UnityEngine.UI's graphics (Graphic, MaskableGraphic, Text, Image, Shadow, Outline): they keep
 // the values set on them and draw nothing.
-using System;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
     public enum CanvasUpdate
     {
-        Prelayout = 0,
-        Layout = 1,
-        PostLayout = 2,
         PreRender = 3,
-        LatePreRender = 4,
-        MaxUpdateValue = 5
     }
 
     public enum HorizontalWrapMode
     {
-        Wrap = 0,
-        Overflow = 1
+        Wrap = 0
     }
 
     public enum VerticalWrapMode
     {
-        Truncate = 0,
-        Overflow = 1
+        Truncate = 0
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -37,14 +29,12 @@ namespace UnityEngine.UI
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
         public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
         public virtual Material material { get { return m_Material; } set { m_Material = value; } }
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
 
         public virtual void Rebuild(CanvasUpdate update) { }
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable { get; set; } = true;
     }
 
     public class Text : MaskableGraphic
@@ -73,37 +63,11 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type
-        {
-            Simple = 0,
-            Sliced = 1,
-            Tiled = 2,
-            Filled = 3
-        }
-
-        public enum FillMethod
-        {
-            Horizontal = 0,
-            Vertical = 1,
-            Radial90 = 2,
-            Radial180 = 3,
-            Radial360 = 4
-        }
-
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private float m_FillAmount = 1f;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-        public Type type { get; set; }
-        public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-        public bool preserveAspect { get; set; }
-    }
-
-    [RequireComponent(typeof(RectTransform))]
-    public class Mask : UIBehaviour
-    {
-        public bool showMaskGraphic { get; set; } = true;
     }
 
     public abstract class BaseMeshEffect : UIBehaviour
@@ -113,7 +77,6 @@ namespace UnityEngine.UI
     public class Shadow : BaseMeshEffect
     {
         public Color effectColor { get; set; } = new Color(0f, 0f, 0f, 0.5f);
-        public Vector2 effectDistance { get; set; } = new Vector2(1f, -1f);
     }
 
     public class Outline : Shadow

@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         [SerializeField] private bool m_Interactable = true;
         [SerializeField] private Graphic m_TargetGraphic;
@@ -32,11 +32,9 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerDown(PointerEventData eventData) { }
         public virtual void OnPointerUp(PointerEventData eventData) { }
-        public virtual void OnPointerEnter(PointerEventData eventData) { }
-        public virtual void OnPointerExit(PointerEventData eventData) { }
     }
 
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -52,15 +50,13 @@ namespace UnityEngine.UI
             if (eventData == null || eventData.button == PointerEventData.InputButton.Left) Press();
         }
 
-        public virtual void OnSubmit(BaseEventData eventData) { Press(); }
-
         private void Press()
         {
             if (IsActive() && IsInteractable()) m_OnClick.Invoke();
         }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
@@ -94,8 +90,6 @@ namespace UnityEngine.UI
             if (eventData == null || eventData.button == PointerEventData.InputButton.Left) InternalToggle();
         }
 
-        public virtual void OnSubmit(BaseEventData eventData) { InternalToggle(); }
-
         private void InternalToggle()
         {
             if (IsActive() && IsInteractable()) isOn = !isOn;
@@ -123,22 +117,12 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool AnyTogglesOn() { return ActiveToggles().GetEnumerator().MoveNext(); }
-
         public IEnumerable<Toggle> ActiveToggles()
         {
             foreach (Toggle t in Toggles())
             {
                 if (t.isOn) yield return t;
             }
-        }
-
-        public void SetAllTogglesOff()
-        {
-            bool allow = allowSwitchOff;
-            allowSwitchOff = true;
-            foreach (Toggle t in Toggles()) t.isOn = false;
-            allowSwitchOff = allow;
         }
 
         internal bool OnlyOn(Toggle toggle)
@@ -175,9 +159,6 @@ namespace UnityEngine.UI
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
         public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
 
         public virtual float value
         {
@@ -198,32 +179,17 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour
     {
-        [Serializable]
-        public class ScrollRectEvent : UnityEvent<Vector2>
-        {
-        }
-
         [SerializeField] private RectTransform m_Content;
-        [SerializeField] private RectTransform m_Viewport;
-        [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
         private Vector2 m_NormalizedPosition;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
-        public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
         public Vector2 velocity { get; set; }
-        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
         public Vector2 normalizedPosition
         {
             get { return m_NormalizedPosition; }
-            set
-            {
-                if (m_NormalizedPosition == value) return;
-                m_NormalizedPosition = value;
-                m_OnValueChanged.Invoke(value);
-            }
+            set { m_NormalizedPosition = value; }
         }
 
         public float horizontalNormalizedPosition
@@ -282,12 +248,6 @@ namespace UnityEngine.UI
             set { Set(value, true); }
         }
 
-        public void AddOptions(List<string> options)
-        {
-            foreach (string s in options) m_Options.Add(new OptionData(s));
-            RefreshShownValue();
-        }
-
         public void ClearOptions()
         {
             m_Options.Clear();
@@ -314,22 +274,15 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         [Serializable]
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
-        [Serializable]
         public class SubmitEvent : UnityEvent<string>
         {
         }
 
         [SerializeField] protected string m_Text = string.Empty;
-        [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
 
         public Text textComponent { get; set; }
         public int characterLimit { get; set; }
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
 
         public string text
@@ -342,7 +295,6 @@ namespace UnityEngine.UI
                 if (m_Text == v) return;
                 m_Text = v;
                 if (textComponent != null) textComponent.text = v;
-                m_OnValueChanged.Invoke(v);
             }
         }
     }

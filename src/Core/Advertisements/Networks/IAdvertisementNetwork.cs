@@ -10,8 +10,8 @@ namespace GalraLio.MyGym.Core.Advertisements.Networks
 	public delegate void OnInterstitialAvailable();
 
 	/// <summary>
-	/// An ad network serving rewarded videos and interstitials. Its events are raised from
-	/// UpdateAds, which the Advertisements facade calls once a second on the main thread.
+	/// An ad network serving rewarded videos and interstitials. Its availability events are raised
+	/// from UpdateAds, which the Advertisements facade calls once a second on the main thread.
 	/// </summary>
 	public interface IAdvertisementNetwork
 	{

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Linq;
 using GalraLio.MyGym.Core.Analytics;
+using GalraLio.MyGym.Core.EventSystem;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Estate;
@@ -9,6 +10,7 @@ using GalraLio.MyGym.Data.Estate.Info;
 using GalraLio.MyGym.Data.Estate.Upgrades;
 using GalraLio.MyGym.Data.Person;
 using GalraLio.MyGym.Data.Room;
+using GalraLio.MyGym.Logic.Achievements;
 using GalraLio.MyGym.Logic.Common.SkipLogic;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Estate.Events;
@@ -56,6 +58,7 @@ namespace GalraLio.MyGym.Logic.Estate.Facade
 
         [Inject] public IPersonManager PersonManager { get; set; }
         [Inject] public ItemBought ItemBought { get; set; }
+        [Inject] public EquipDecorBought EquipDecorBought { get; set; }
 
         protected override void Start()
         {
@@ -464,6 +467,8 @@ namespace GalraLio.MyGym.Logic.Estate.Facade
             ResetPurchase();
             item.OnItemBought();
             ItemBought.Dispatch(item);
+            EquipDecorBought.Dispatch(eq);
+            StaticEvent<EquipDecorPurchase.Delegate, EstateType>.Send(item.Estate);
             Analytics.GameEvent("EquipmentBought", new GameEventParam("Equipment", item.Estate.locNameId));
             ScheduleSave();
             return true;

@@ -127,8 +127,8 @@ namespace GalraLio.MyGym.Logic.Shop.Facade
             var items = DefaultShop.GetItems<ShopItem>()
                                    .Where(item => item.Price != null && item.Price.Level == lvl);
 
-            // One instance is reused for every item, so if NewItemType is a class all added
-            // entries end up holding the last item's values.
+            // One instance is reused for every item; NewItemType is a struct, so each Add stores
+            // a copy.
             var newItemType = new NewItemType();
             foreach (var item in items)
             {

@@ -122,8 +122,8 @@ namespace GalraLio.MyGym.Logic.Trainers.Facade
             if (!DebugHacks.disableTrainers && !LogicTutorial.IsAnyTutorialRunning && !LogicTutorial.ForceBlockTutorialsStart)
             {
                 // Saves are turned off before money is spent, so a save can't land between the
-                // purchase and the "NewTrainer" cut scene; they are turned back on here only if
-                // the payment fails.
+                // purchase and the "NewTrainer" cut scene; they are turned back on here if the
+                // payment fails, otherwise when the cut scene stops.
                 ChangeSaveBehaviour.Dispatch(GalraLio.MyGym.Logic.Serialization.SaveBehaviour.SaveDisabled, GalraLio.MyGym.Logic.Core.Saves.SaveBlockingContext.TrainerSequence);
                 var trainers = Trainers.ToArray();
                 // The analytics tag names the new trainer's ordinal, e.g. "idx 3" when two

@@ -1,4 +1,3 @@
-using GalraLio.MyGym.View.Actors;
 using UnityEngine;
 
 namespace GalraLio.MyGym.View.UI.OverheadUI
@@ -49,40 +48,6 @@ namespace GalraLio.MyGym.View.UI.OverheadUI
         public Vector3 GetWorldPosition()
         {
             return target.position;
-        }
-    }
-
-    /// <summary>
-    /// The position of an actor of the scene, plus a shift in world space.
-    /// </summary>
-    public class ActorPositionWorldPositionProvider<T> : IWorldPositionProvider
-    {
-        private readonly IActor<T> actor;
-        private readonly Vector3 shift;
-
-        public ActorPositionWorldPositionProvider(IActor<T> actor, bool allowUpdate)
-            : this(actor, Vector3.zero, allowUpdate)
-        {
-        }
-
-        public ActorPositionWorldPositionProvider(IActor<T> actor, Vector3 shift, bool allowUpdate)
-        {
-            this.actor = actor;
-            this.shift = shift;
-            this.allowUpdate = allowUpdate;
-            enabled = true;
-        }
-
-        public bool allowUpdate { get; set; }
-        public bool enabled { get; set; }
-
-        public Vector3 GetWorldPosition()
-        {
-            var component = actor as Component;
-            Vector3 position = component != null
-                ? component.transform.position
-                : actor.defaultWorldPositionProvider.GetWorldPosition();
-            return position + shift;
         }
     }
 }

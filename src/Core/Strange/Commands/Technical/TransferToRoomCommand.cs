@@ -1,6 +1,6 @@
 using System.Collections;
 using strange.extensions.command.impl;
-using GalraLio.MyGym.Presentation.Base;
+using GalraLio.MyGym.Presentation.Providers;
 using UnityEngine;
 using BasePresenter = GalraLio.MyGym.Presentation.Base.BasePresenter;
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Logic.FacadesBase;
 using GalraLio.MyGym.Logic.Rooms.Facade;
-using GalraLio.MyGym.Presentation.Base;
+using GalraLio.MyGym.Presentation.Providers;
 
 namespace GalraLio.MyGym.Presentation.Facades.Interfaces.Club
 {

@@ -6,14 +6,12 @@ using UnityEngine.UI;
 namespace GalraLio.MyGym.View.UI.OverheadUI.Components
 {
     /// <summary>
-    /// Overhead button with one action: a background, an icon, a level mark and a label.
+    /// Overhead button with one action: an icon and a label.
     /// </summary>
     public class SingleActionIcon : ActionIcon
     {
         [SerializeField] protected Button button;
-        [SerializeField] protected Image background;
         [SerializeField] protected Image icon;
-        [SerializeField] protected Image level;
         [SerializeField] protected Text label;
 
         public override UnityEvent onClick
@@ -25,16 +23,6 @@ namespace GalraLio.MyGym.View.UI.OverheadUI.Components
         {
             get { return button.interactable; }
             set { button.interactable = value; }
-        }
-
-        public override Sprite backgroundSprite
-        {
-            set { background.sprite = value; }
-        }
-
-        public override Sprite levelSprite
-        {
-            set { level.sprite = value; }
         }
 
         public override Sprite iconSprite

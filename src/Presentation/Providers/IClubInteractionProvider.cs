@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Presentation.Facades;
 
-namespace GalraLio.MyGym.Presentation.Base
+namespace GalraLio.MyGym.Presentation.Providers
 {
     /// <summary>
     /// What other presenters and views use of the rooms presenter: the room views by name, the
