@@ -29,6 +29,7 @@ using GalraLio.MyGym.View.UI.HUD.Elements;
 using GalraLio.MyGym.View.UI.HUD.Elements.Buttons;
 using GalraLio.MyGym.View.UI.OverheadUI.Components.Juice;
 using GalraLio.MyGym.View.UI.HUD.ExerciseSelector;
+using GalraLio.MyGym.View.UI.Juice;
 using GalraLio.MyGym.View.UI.HUD.PersonPanel;
 using GalraLio.MyGym.View.UI.HUD.Skip;
 using GalraLio.MyGym.View.UI.OverheadUI;
@@ -86,6 +87,12 @@ namespace MyGym.Host.Scenes
                 Set(grid, "cells", new[] { 1, 2 }.Select(i => Placeholders.Fill(Ui(grid.gameObject, "Cell" + i).AddComponent<StatsGridItem>())).ToArray());
             }
 
+            // A juice recipe's picture is what the player drags onto the order slots.
+            foreach (var recipe in root.GetComponentsInChildren<JuiceRecipeItemView>(true))
+            {
+                recipe.imgObj.AddComponent<JuiceDragHandler>();
+            }
+
             // A row of the trainers list holds its four client slots (TrainerClientSlot_0..3).
             foreach (var list in root.GetComponentsInChildren<TrainersViewList>(true))
             {
@@ -124,6 +131,7 @@ namespace MyGym.Host.Scenes
                 if (viewModel != null) view.AddComponent(viewModel);
                 var component = view.AddComponent(type);
                 if (component is LevelUpView levelUp) levelUp.itemPrefab = Prefabs.LevelUpItem();
+                if (component is WheelOfFortuneView wheel) WheelGraph.Build(wheel);
                 if (component is DbgView)
                 {
                     // Each notification panel of the debug view: a slider and the text showing its value.
@@ -275,7 +283,7 @@ namespace MyGym.Host.Scenes
             Set(camera.AddComponent<GlobalViewSwitcher>(), "distanceToEnableGlobalView", 25f);
         }
 
-        /// <summary>The juicer's order icon on the overhead canvas: three juices, their copies for dragging.</summary>
+        /// <summary>The juicer's order icon on the overhead canvas: three juices, their copies for dragging, the order's reward.</summary>
         private static void BuildJuicerOrderIcon(GameObject overhead)
         {
             var icon = Ui(overhead, "JuicerOrderIcon");
@@ -289,6 +297,7 @@ namespace MyGym.Host.Scenes
                 copies[i] = Ui(dragCopy, "Item" + (i + 1)).AddComponent<JuicerOrderIconItem>();
             }
 
+            Ui(icon, "Reward").AddComponent<QuestRewardView>();
             var order = icon.AddComponent<JuicerOrderIcon>();
             Set(order, "orderItems", items);
             Set(order, "orderItemsCopy", copies);

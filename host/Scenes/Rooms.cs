@@ -11,7 +11,9 @@ using GalraLio.MyGym.View.Rooms;
 using GalraLio.MyGym.View.Rooms.BlockGridRoom;
 using GalraLio.MyGym.View.Rooms.FixedSizeRoom;
 using GalraLio.MyGym.View.Rooms.LinearExpandRoom;
+using GalraLio.MyGym.View.UI;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using static MyGym.Host.Scenes.SceneKit;
 
 namespace MyGym.Host.Scenes
@@ -80,9 +82,16 @@ namespace MyGym.Host.Scenes
             };
         }
 
-        /// <summary>The juice cloud over the bar, where made juices show, and a fruit tree per tree of the table.</summary>
+        /// <summary>
+        /// The bar, whose tap opens the juice window (or, while the bar is locked, its locked
+        /// window), the juice cloud over it, where made juices show, and a fruit tree per tree of the table.
+        /// </summary>
         private static void BuildJuiceBar(GameObject room)
         {
+            var tap = new EventTrigger.TriggerEvent();
+            tap.AddListener(_ => GUIRoot.instance.makeJuice.ShowByCityClick());
+            tap.AddListener(_ => GUIRoot.instance.JuiceBarLockedWindow.ShowByCityClick());
+            Child(room, "Bar", typeof(BoxCollider)).AddComponent<EventTrigger>().triggers.Add(new EventTrigger.Entry { callback = tap });
             Child(room, "JuiceCloud").AddComponent<JuiceCloud>();
             var trees = Child(room, "FruitTrees");
             int place = 0;

@@ -41,9 +41,13 @@ namespace GalraLio.MyGym.Data
 			return new Key {expandLevel = expandLevel, roomName = roomName};
 		}
 
+		/// <summary>
+		/// The coins with no resources, as a resources-and-coins cost: the expand confirm buys it
+		/// through the buy-with-resources window, which takes no other kind.
+		/// </summary>
 		public Cost CreateCost()
 		{
-			return new Cost(Cost.CostType.CoinsOnly, cost);
+			return new Cost(Cost.CostType.ResourcesAndCoins, cost);
 		}
 
 		/// <summary>

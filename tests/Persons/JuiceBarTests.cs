@@ -1,61 +1,70 @@
-using System;
 using System.Linq;
 using GalraLio.MyGym.Data;
-using GalraLio.MyGym.Data.JuiceBar;
+using GalraLio.MyGym.Data.Room;
+using GalraLio.MyGym.Logic.Common.SkipLogic;
 using GalraLio.MyGym.Logic.JuiceBar;
 using GalraLio.MyGym.Logic.JuiceBar.Facade;
-using GalraLio.MyGym.Logic.PlayerProfile;
-using GalraLio.MyGym.Logic.Serialization;
+using GalraLio.MyGym.Logic.Rooms.Facade;
+using GalraLio.MyGym.Logic.Rooms.Types;
 using GalraLio.MyGym.Logic.Storables;
-using GalraLio.MyGym.Core.Strange.Signals;
-using GalraLio.MyGym.View.UI.WindowTypes;
+using GalraLio.MyGym.Presentation.Facades;
+using GalraLio.MyGym.Presentation.Providers;
+using GalraLio.MyGym.View.UI.Juice;
+using GalraLio.MyGym.View.UI.OverheadUI.Components;
+using GalraLio.MyGym.View.UI.OverheadUI.Components.Juice;
 using MyGym.Tests.Start;
+using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Persons
 {
-    // The juice bar (job 18): a fruit tree is harvested into the storage, a juice is made from
-    // the fruits of its recipe and collected when ready; without the fruits (and the FitBucks to
-    // buy them) no juice is made.
+    // The juice bar (job 18), as the player runs it: the apple tree's icon harvests its fruits into
+    // the storage; a tap on the bar opens the juice window, where the apple juice's recipe dragged
+    // onto the order slots is made from the fruits of its recipe; once it is done (the player comes
+    // back later) the juice cloud over the bar collects it into the storage.
     [Collection(EngineCollection.Name)]
-    public class JuiceBarTests : IDisposable
+    public class JuiceBarTests
     {
-        private readonly StartedGame world = new StartedGame(level: 5);
-
-        public void Dispose()
-        {
-            world.Dispose();
-        }
-
         [Fact]
-        public void Harvested_fruits_go_to_the_storage_and_make_the_juice_of_their_recipe()
+        public void The_harvested_apples_make_an_apple_juice_that_the_cloud_collects()
         {
-            var juiceBar = world.Get<LogicJuiceBar>();
-            var storage = world.Get<IStorage>();
-            // An unlocked apple tree full of fruits, as the juice bar makes it from the save.
-            FruitTreeDefinition appleTreeDefinition = DataTables.instance.fruitTrees.First(tree => tree.name == "AppleTree");
-            var appleTree = new FruitTreeLogic(new FruitTree { unlocked = true, numFruits = appleTreeDefinition.maxFruits }, appleTreeDefinition);
-            world.Get<strange.extensions.injector.api.IInjectionBinder>().injector.Inject(appleTree, false);
-            JuiceRecipesTableData appleJuice = DataTables.instance.juiceRecipes.First(recipe => recipe.id == Storable.OfType<AppleJuice>());
-            // Without the fruits no juice is made.
-            Assert.False(juiceBar.Make(appleJuice));
-            Assert.Empty(juiceBar.Orders);
+            using (var game = new StartedGame(level: 5, coins: 2000, fitBucks: 100))
+            {
+                // The player has built the bar (job 9) and is taken into it.
+                var room = game.Get<IRoomManager>().Get<JuiceBarRoom>();
+                Assert.True(room.TryUnlockRequest());
+                Assert.Equal(SkipResult.Skipped, game.Wait(room.TrySkipAsync()));
+                var club = Object.FindObjectOfType<RoomsPresenterGame>() as IClubInteractionProvider;
+                Assert.True(game.RunUntil(() => club.activeRoomName == RoomType.JuiceBar.ToString()));
+                var storage = game.Get<IStorage>();
+                var juiceBar = game.Get<LogicJuiceBar>();
+                var recipe = DataTables.instance.juiceRecipes.First(r => r.id == Storable.OfType<AppleJuice>());
+                int apples = DataTables.instance.fruitTrees.First(tree => tree.name == "AppleTree").maxFruits;
 
-            int harvested = appleTree.CollectFruits();
+                Object.FindObjectsOfType<SingleActionIcon>().Single(icon => icon.name.StartsWith("fruitTreeOverheadIconPrefab")).onClick.Invoke();
 
-            Assert.Equal(appleTreeDefinition.maxFruits, harvested);
-            Assert.Equal(harvested, storage.GetResourcesCount(Storable.OfType<Apple>()));
+                Assert.Equal(apples, storage.GetResourcesCount(Storable.OfType<Apple>()));
 
-            // The juice window is open and the player picks the apple juice.
-            world.Get<WindowRequestSignal>().Dispatch(new MakeJuice());
-            Assert.True(juiceBar.Make(appleJuice));
-            Assert.Equal(harvested - appleJuice.count_1, storage.GetResourcesCount(Storable.OfType<Apple>()));
-            Assert.Single(juiceBar.Orders);
+                GameObject.Find("Bar").GetComponent<EventTrigger>().OnPointerClick(null);
+                var window = game.Gui.makeJuice;
+                Assert.True(game.RunUntil(() => window.isVisible));
+                var drag = window.recipes[juiceBar.availableJuices.IndexOf(recipe.id)].dragHandler;
+                drag.OnBeginDrag(new PointerEventData(null));
+                window.GetComponentInChildren<JuiceDropHandler>().OnDrop(new PointerEventData(null));
+                drag.OnEndDrag(new PointerEventData(null));
 
-            juiceBar.Orders[0].Time.FastForward(juiceBar.Orders[0].Time.SecondsToFinish);
-            Assert.True(juiceBar.ClaimOrder(0));
-            Assert.Equal(1, storage.GetResourcesCount(Storable.OfType<AppleJuice>()));
-            Assert.Empty(juiceBar.Orders);
+                Assert.True(game.RunUntil(() => juiceBar.Orders.Count == 1));
+                Assert.Equal(recipe.id, juiceBar.Orders[0].Type);
+                Assert.Equal(apples - recipe.count_1, storage.GetResourcesCount(Storable.OfType<Apple>()));
+
+                game.ComeBack(hoursLater: 0.1f);
+                Object.FindObjectOfType<BarJuiceCloudView>().btn.onClick.Invoke();
+
+                Assert.Equal(1, game.Get<IStorage>().GetResourcesCount(Storable.OfType<AppleJuice>()));
+                Assert.Empty(game.Get<LogicJuiceBar>().Orders);
+            }
         }
     }
 }

@@ -8,56 +8,90 @@ using GalraLio.MyGym.Logic.Common.SkipLogic;
 using GalraLio.MyGym.Logic.Core.Saves.Data.Components;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Persons;
+using GalraLio.MyGym.Logic.Persons.Facade;
 using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Logic.Serialization;
 using GalraLio.MyGym.Core;
+using GalraLio.MyGym.Presentation.Facades;
+using GalraLio.MyGym.View.UI.HUD.Elements.Buttons;
+using MyGym.Tests.Club;
 using MyGym.Tests.Start;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Persons
 {
-    // Serving visitors (job 13).
+    // Serving visitors (job 13): what a skip costs, kicking a visitor and skipping all. Their
+    // exercises and the claim are in Club/VisitorsTests. Each game is started inside its test, so
+    // that what the taps leave running belongs to the game's own main thread.
     [Collection(EngineCollection.Name)]
-    public class VisitorTests : IDisposable
+    public class VisitorTests
     {
-        private readonly StartedGame world = new StartedGame(level: 5, fitBucks: 20);
-
-        public void Dispose()
-        {
-            world.Dispose();
-        }
-
         [Fact]
         public void Skipping_an_exercise_costs_what_the_exercise_skip_settings_say()
         {
-            // A visitor saved in the middle of an exercise that is skipped for FitBucks, ten
-            // minutes before its end.
-            Exercise exercise = DataTables.instance.exercises.Values.First(e => e.interruptType == Exercise.InterruptType.ForBucks);
-            var visitorData = new PersonVisitorData(1, 100, RoomType.Club, null)
+            using (var world = new StartedGame(level: 5, fitBucks: 20))
             {
-                state = PersonState.Workout,
-                workoutExercise = exercise,
-                exerciseTotalTime = 600f,
-                exerciseEndTime = world.Get<IDateTime>().UtcNow.AddMinutes(10)
-            };
-            var personManager = world.Get<IPersonManager>();
-            // Loaded as the game loads its persons from a save.
-            var persistent = (IPersistent<CharactersSaveModel>) personManager;
-            persistent.OnPreLoad();
-            persistent.Deserialize(new CharactersSaveModel { PersonsData = new List<PersonData> { visitorData } });
-            persistent.OnLoaded(true);
-            Person visitor = personManager.GetPerson(1);
+                // A visitor saved in the middle of an exercise that is skipped for FitBucks, ten
+                // minutes before its end.
+                Exercise exercise = DataTables.instance.exercises.Values.First(e => e.interruptType == Exercise.InterruptType.ForBucks);
+                var visitorData = new PersonVisitorData(1, 100, RoomType.Club, null)
+                {
+                    state = PersonState.Workout,
+                    workoutExercise = exercise,
+                    exerciseTotalTime = 600f,
+                    exerciseEndTime = world.Get<IDateTime>().UtcNow.AddMinutes(10)
+                };
+                var personManager = world.Get<IPersonManager>();
+                // Loaded as the game loads its persons from a save.
+                var persistent = (IPersistent<CharactersSaveModel>) personManager;
+                persistent.OnPreLoad();
+                persistent.Deserialize(new CharactersSaveModel { PersonsData = new List<PersonData> { visitorData } });
+                persistent.OnLoaded(true);
+                Person visitor = personManager.GetPerson(1);
 
-            SkipSettingsBalance settings = DataTables.instance.balanceData.Characters.exerciseSkipSettings;
-            int expected = (int) Math.Ceiling(visitor.TimeLeft / 60f * settings.skipCostPerMinute);
-            Assert.Equal(expected, visitor.SkipCost.value);
+                SkipSettingsBalance settings = DataTables.instance.balanceData.Characters.exerciseSkipSettings;
+                int expected = (int) Math.Ceiling(visitor.TimeLeft / 60f * settings.skipCostPerMinute);
+                Assert.Equal(expected, visitor.SkipCost.value);
 
-            SkipResult result = world.Wait(visitor.TrySkipAsync(null));
+                SkipResult result = world.Wait(visitor.TrySkipAsync(null));
 
-            Assert.Equal(SkipResult.Skipped, result);
-            Assert.Equal(20 - expected, world.Get<IWallet>().GetAmountOf(CurrencyType.FitBucks));
-            // The skipped exercise is sped up to its last seconds.
-            Assert.InRange(visitor.TimeLeft, 0f, 2f);
+                Assert.Equal(SkipResult.Skipped, result);
+                Assert.Equal(20 - expected, world.Get<IWallet>().GetAmountOf(CurrencyType.FitBucks));
+                // The skipped exercise is sped up to its last seconds.
+                Assert.InRange(visitor.TimeLeft, 0f, 2f);
+            }
+        }
+
+        [Fact]
+        public void A_visitor_kicked_from_his_card_leaves_and_skip_all_finishes_the_others_quests_for_their_cost()
+        {
+            using (var world = new StartedGame(level: 5, fitBucks: 20))
+            {
+                var persons = world.Get<IPersonManager>();
+                Func<PersonVisitor[]> waiting = () => persons.persons.Values.OfType<PersonVisitor>().Where(v => v.state == PersonState.Idle && v.visitorQuest != null).ToArray();
+                Assert.True(world.RunUntil(() => waiting().Length >= 2));
+                PersonVisitor kicked = waiting()[0];
+
+                // The player taps him and the kick button of his card.
+                Object.FindObjectOfType<PresentationPersonManager>().SelectCharacter(kicked.id);
+                ClubGame.Tap(world.Gui.hud.personPanel.visitor, "kickButton");
+
+                Assert.Null(kicked.visitorQuest);
+                Assert.False(kicked.isNotLeavingOrDead);
+
+                // The skip-all button asks to confirm its price; the confirm button pays it and
+                // every other visitor's quest is done.
+                var others = persons.persons.Values.OfType<PersonVisitor>().Where(v => v.CanSkipAll).ToList();
+                Assert.NotEmpty(others);
+                int cost = world.Get<ILogicPersonManager>().SkipCostForAllVisitors.value;
+                ClubGame.Tap(world.Gui.hud.Get<SkipAllHudButton>());
+                Assert.True(world.Gui.confirmWnd.isVisible);
+                ClubGame.Tap(world.Gui.confirmWnd, "confirmButton");
+
+                Assert.Equal(20 - cost, world.Get<IWallet>().GetAmountOf(CurrencyType.FitBucks));
+                Assert.All(others, v => Assert.True(v.visitorQuest.Completed));
+            }
         }
     }
 }

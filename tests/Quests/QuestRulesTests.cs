@@ -1,24 +1,18 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using GalraLio.MyGym.Core.Strange.Signals;
-using GalraLio.MyGym.Core.Timer;
+using System.IO;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Quests.DailyQuest;
 using GalraLio.MyGym.Data.Quests.Visitor;
 using GalraLio.MyGym.Data.RankAchievement;
 using GalraLio.MyGym.Logic.Achievements;
 using GalraLio.MyGym.Logic.Achievements.Facade;
-using GalraLio.MyGym.Logic.Core.Saves.Data.Components;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Facades;
-using GalraLio.MyGym.Logic.Quests.DailyQuest;
-using GalraLio.MyGym.Logic.Quests.Visitor;
 using GalraLio.MyGym.Logic.Rewards.Types;
 using GalraLio.MyGym.Logic.Scenarios.Tutorial;
 using GalraLio.MyGym.Logic.Scenarios.Tutorial.Sequences;
-using GalraLio.MyGym.Logic.Serialization;
 using GalraLio.MyGym.Logic.Storables;
 using GalraLio.MyGym.Logic.Tutorial;
 using GalraLio.MyGym.Logic.Player.Wallet;
@@ -28,19 +22,29 @@ using GalraLio.MyGym.Data.Person;
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Logic.Persons;
 using GalraLio.MyGym.Logic.Persons.Facade;
+using GalraLio.MyGym.Logic.WheelOfFortune;
+using GalraLio.MyGym.Presentation.Facades;
+using GalraLio.MyGym.Presentation.Openers;
+using GalraLio.MyGym.View.UI.HUD.Elements.Buttons;
+using GalraLio.MyGym.View.UI.Windows.Quests;
+using MyGym.Tests.Club;
 using MyGym.Tests.Start;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Quests
 {
-    // Quests, the daily bonus, the wheel of fortune, rank achievements and tutorials, run through
-    // the game's own quest logic in the started game, on the shipped tables.
+    // Quests, the daily bonus and the wheel of fortune from the player's taps in the started game,
+    // and the rules of rank achievements and tutorials, on the shipped tables.
     [Collection(EngineCollection.Name)]
     public class QuestRulesTests
     {
+        // Job 14: the visitor quests window's row of a visitor selects him, and the claim button of
+        // his card, shown once his quest is done, pays it and counts a trained visitor.
         [Fact]
-        public void A_visitor_quest_is_completed_by_its_exercises_and_only_then_claimed_counting_a_trained_visitor()
+        public void A_visitor_quest_done_by_its_exercises_is_claimed_from_the_visitor_quests_window()
         {
             using (var game = new StartedGame(level: 5))
             {
@@ -55,48 +59,67 @@ namespace MyGym.Tests.Quests
                 Assert.True(game.RunUntil(() => visitor.visitorQuest != null));
                 var quest = visitor.visitorQuest;
                 var trained = game.Get<LogicRankAchievements>().tasks.Single(task => task.type == RankAchievementType.TrainVisitors);
-                var completed = 0;
-                game.Get<QuestCompleted<VisitorQuestLogic, VisitorQuestData>>().AddListener(q => { if (q == quest) completed++; });
-
-                Assert.False(quest.Claim());
+                var card = game.Gui.hud.personPanel.visitor;
+                var wallet = game.Get<IWallet>();
+                int coins = wallet.GetAmountOf(CurrencyType.Coins);
 
                 quest.CompleteStep(exercises[201], 0); // the bike: one cardio point, not the treadmill exercise
                 quest.CompleteStep(exercises[101], 0); // the treadmill: the exercise and the second cardio point
                 Assert.False(quest.Completed);
                 quest.CompleteStep(exercises[101], 0);
 
-                Assert.True(quest.Completed);
-                Assert.Equal(1, completed);
+                ClubGame.Tap(game.Gui.hud.Get<VisitorQuestsHudButton>());
+                Assert.True(game.RunUntil(() => game.Gui.visitorQuests.items.Any(row => row.idx == visitor.id)));
+                ClubGame.Tap(game.Gui.visitorQuests.items.Single(row => row.idx == visitor.id));
+                Assert.Equal(visitor.id, Object.FindObjectOfType<PresentationPersonManager>().selectedCharacterId);
+                Assert.True(card.transform.Find("claimButton").gameObject.activeSelf);
+                ClubGame.Tap(card, "claimButton");
+
                 // Two treadmill runs of 10 coins, and two cardio points at 6 coins each.
-                Assert.Equal(32, quest.Reward.coins.BaseReward.Amount);
-                Assert.Equal(0, trained.data.stepsCompleted);
-                Assert.True(quest.Claim());
                 Assert.True(quest.Claimed);
+                Assert.Equal(coins + 32, wallet.GetAmountOf(CurrencyType.Coins));
                 // The claim sends the static event TrainVisitor, which counts a trained visitor in the rank achievements.
                 Assert.Equal(1, trained.data.stepsCompleted);
             }
         }
 
+        // Job 15: the daily quests window shows the level's three tasks and the slots later levels
+        // open; a done task's card claims it, its card then skips its rest for FitBucks and the
+        // slot gets a new task, and the backpack counts the claim.
         [Fact]
-        public void Daily_tasks_are_made_for_the_players_level_and_more_slots_open_with_levels()
+        public void A_daily_task_is_claimed_in_its_window_and_its_rest_skipped_for_a_new_task()
         {
-            using (var game = new StartedGame(level: 3))
+            using (var game = new StartedGame(level: 4, fitBucks: 10))
             {
                 var daily = game.Get<LogicQuests>().DailyQuests;
+                var task = daily.Quests.First(quest => quest.DailyQuestType != DailyQuestType.DailyQuest);
+                int slot = daily.Quests.IndexOf(task);
+                task.CompleteSteps(task.IterationsGoal);
+                var wallet = game.Get<IWallet>();
+                int coins = wallet.GetAmountOf(CurrencyType.Coins);
 
-                var tasks = daily.Quests;
-                Assert.Equal(4, tasks.Count);
-                Assert.Single(tasks, task => task.DailyQuestType == DailyQuestType.DailyQuest);
-                var regular = tasks.Where(task => task.DailyQuestType != DailyQuestType.DailyQuest).ToList();
-                Assert.Equal(3, regular.Select(task => task.DailyQuestType).Distinct().Count());
-                Assert.All(regular.Where(task => task.Equipment != null), task => Assert.True(task.Equipment.levelRequirement <= 3));
+                ClubGame.Tap(game.Gui.hud.Get<DailyQuestsHudButton>());
+                Assert.True(game.RunUntil(() => Object.FindObjectOfType<DailyQuestsWindowViewModel>()?.DailyQuests.Count > 0));
+                var window = Object.FindObjectOfType<DailyQuestsWindowViewModel>();
+                Assert.Equal(3, window.DailyQuests.OfType<DailyQuestViewModel>().Count());
+                Assert.Equal(new[] { 5, 8 }, window.DailyQuests.OfType<LockedDailyQuestViewModel>().Select(locked => locked.LevelNeeded));
+                var card = window.DailyQuests.OfType<DailyQuestViewModel>().First(); // the task's: the first but the backpack's
+                card.Flip += turned => turned(); // the card's turn, which redraws it half way
+                Assert.True(card.IsReadyToClaim);
 
-                // The player gains the experience of level 5.
-                var profile = game.Get<IPlayerProfileManager>();
-                profile.AddExperience(((GalraLio.MyGym.Logic.PlayerProfile.Facade.LogicPlayerProfileBase) profile).expLevels.GetPrevExpThreshold(5) - profile.experience);
+                card.OnTap();
+                Assert.True(task.Claimed);
+                Assert.True(card.IsInCooldown);
+                Assert.Equal(coins + task.Reward.coins.BaseReward.Amount, wallet.GetAmountOf(CurrencyType.Coins));
+                Assert.Equal("1/3", window.BackpackProgress);
+                // At level 4 the task rests 5 minutes, a FitBuck a minute to skip.
+                Assert.Equal(5, card.SkipCost);
 
-                Assert.Equal(5, profile.level);
-                Assert.Equal(5, daily.Quests.Count);
+                card.TrySkip();
+                Assert.True(game.RunUntil(() => daily.Quests[slot] != task));
+                Assert.Equal(5, wallet.GetAmountOf(CurrencyType.FitBucks));
+                Assert.False(daily.Quests[slot].Completed);
+                Assert.False(card.IsInCooldown);
             }
         }
 
@@ -128,8 +151,10 @@ namespace MyGym.Tests.Quests
             }
         }
 
+        // Job 16: the daily bonus button opens the days; today's card pays its reward once, and
+        // closing the window moves to the next day and hides the button.
         [Fact]
-        public void The_daily_bonus_pays_once_a_day()
+        public void The_daily_bonus_window_pays_todays_reward_once()
         {
             using (var game = new StartedGame())
             {
@@ -142,41 +167,61 @@ namespace MyGym.Tests.Quests
                     : reward.type == Cost.CostType.BucksOnly ? wallet.GetAmountOf(CurrencyType.FitBucks)
                     : storage.GetResourcesCount(reward.resourceType);
                 var before = held();
+                var button = game.Gui.hud.Get<DailyBonusHudButton>();
+                var view = game.Gui.dailyBonus;
 
-                // The daily bonus window's day card, tapped twice, then closed.
-                Assert.True(bonus.IsAvailable());
-                bonus.Unlock(day);
-                var afterClaim = held();
-                bonus.Unlock(day);
-                bonus.OnCloseByUserClick();
+                ClubGame.Tap(button);
+                Assert.True(game.RunUntil(() => view.isVisible && view.items.Count == bonus.items.Length));
+                ClubGame.Tap(view.items[day + 1]);
+                Assert.Equal(before, held());
+                ClubGame.Tap(view.items[day]);
+                ClubGame.Tap(view.items[day]);
+                Assert.Equal(before + reward.value, held());
+                ClubGame.Tap(view, "btnClose");
 
-                Assert.Equal(before + reward.value, afterClaim);
-                Assert.Equal(afterClaim, held());
-                Assert.False(bonus.IsAvailable());
+                Assert.False(view.isVisible);
                 Assert.Equal(day + 1, bonus.currentDay);
+                Assert.True(game.RunUntil(() => !button.gameObject.activeSelf));
             }
         }
 
+        // Job 17: the wheel in the city opens the wheel's window; a video watched gives a spin, and
+        // the spin pays the prize the wheel stops on.
         [Fact]
-        public void A_wheel_spin_gives_one_of_the_wheels_items()
+        public void A_wheel_spin_won_by_a_video_pays_the_prize_the_wheel_stops_on()
         {
             using (var game = new StartedGame(level: 5))
             {
                 var wheel = game.Get<LogicWheelOfFortune>();
                 var storage = game.Get<IStorage>();
                 var wallet = game.Get<IWallet>();
+                var view = game.Gui.wheelOfFortune;
+                WheelItem prize = null;
+                int before = 0, after = 0;
+                Func<int> held = () => prize.Reward is CurrencyReward currency ? wallet.GetAmountOf(currency.CurrencyType)
+                    : storage.GetResourcesCount(((ResourcesReward) prize.Reward).Resource);
 
-                wheel.RandomizeItems();
-                var index = wheel.Spin();
-                var item = wheel.Items[index];
-                Func<int> held = () => item.Reward is CurrencyReward currency ? wallet.GetAmountOf(currency.CurrencyType)
-                    : storage.GetResourcesCount(((ResourcesReward) item.Reward).Resource);
-                var before = held();
-                wheel.GiveRewardForSpin(index, true);
-
+                Object.FindObjectOfType<WheelOfFortuneOpener>().GetComponent<EventTrigger>().OnPointerClick(new PointerEventData(null));
+                Assert.True(game.RunUntil(() => view.isVisible));
                 Assert.Equal(12, wheel.Items.Count);
-                Assert.Equal(before + item.Reward.Amount, held());
+                ClubGame.Tap(view, "watchAdButton");
+                Assert.True(game.RunUntil(() => view.transform.Find("spinButton").gameObject.activeSelf));
+                // What the prize the wheel stops on holds before and after the window pays it.
+                var pay = view.actionItemSelected;
+                view.actionItemSelected = index =>
+                {
+                    prize = wheel.Items[index];
+                    before = held();
+                    pay(index);
+                    after = held();
+                };
+                ClubGame.Tap(view, "spinButton");
+
+                Assert.True(game.RunUntil(() => prize != null));
+                Assert.Equal(before + prize.Reward.Amount, after);
                 Assert.Equal(1, wheel.SpinsMade);
+                // The next spin wants another video.
+                Assert.True(game.RunUntil(() => view.transform.Find("watchAdButton").gameObject.activeSelf));
             }
         }
 

@@ -1,27 +1,30 @@
-using System.Collections.Generic;
 using System.Linq;
 using GalraLio.MyGym.Core.Analytics;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Estate;
-using GalraLio.MyGym.Data.Estate.Upgrades;
 using GalraLio.MyGym.Data.Room;
-using GalraLio.MyGym.Logic.Core.Saves.Data.Components;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Estate;
-using GalraLio.MyGym.Logic.Estate.Facade;
 using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Logic.Rooms.Facade;
-using GalraLio.MyGym.Logic.Serialization;
 using GalraLio.MyGym.Logic.Storables;
+using GalraLio.MyGym.Logic.Storables.Views;
+using GalraLio.MyGym.Presentation.Facades;
+using GalraLio.MyGym.View.Actors;
 using GalraLio.MyGym.View.Rooms;
+using GalraLio.MyGym.View.Rooms.BlockGridRoom;
+using GalraLio.MyGym.View.UI.HUD.Elements.Buttons;
+using MyGym.Tests.Economy;
 using MyGym.Tests.Start;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace MyGym.Tests.Rooms
 {
-    // The rules behind placing, expanding, upgrading and the storage, in the started game:
-    // the player's level and money come from a save, the tables are the shipped configs.
+    // Jobs 8, 12 and 23 as the player taps them, and the rule behind placing: the player's level
+    // and money come from a save, the tables are the shipped configs.
     [Collection(EngineCollection.Name)]
     public class RoomsAndEquipmentRulesTests
     {
@@ -41,76 +44,98 @@ namespace MyGym.Tests.Rooms
             }
         }
 
+        // Job 8: the expand sign on a locked block beside the club's first one opens the expand
+        // window; its buy button pays the table's 500 coins and opens that block.
         [Fact]
-        public void Expanding_the_club_pays_the_table_cost_and_opens_the_next_block()
+        public void The_expand_sign_opens_the_next_block_of_the_club_for_the_table_cost()
         {
-            // The club starts at expand level 2 (one block); leaving it costs 500 coins.
             using (var game = new StartedGame(level: 5, coins: 1000))
             {
-                var room = game.Get<IRoomManager>().AllRooms.First(r => r.Type == RoomType.Club);
-                int startLevel = room.ExpandLevel;
+                var room = game.Get<IRoomManager>().Get(RoomType.Club);
+                var sign = Object.FindObjectsOfType<UnblockableCell>().Single(cell => cell.BlockIndex == 1);
 
-                bool expanded = room.TryExpandRequest(1);
+                sign.OnPointerClick(new PointerEventData(null));
+                Assert.True(game.RunUntil(() => game.Gui.buyWithResources.isVisible));
+                game.Gui.buyWithResources.btnBuyTransform.GetComponent<Button>().onClick.Invoke();
 
-                Assert.True(expanded);
                 Assert.True(game.RunUntil(() => room.ExpandLevel == 3));
-                Assert.Equal(2, startLevel);
                 Assert.Equal(new[] { 0, 1 }, room.Blocks.Select(block => block.Index).OrderBy(i => i));
                 Assert.Equal(2 * 6 * 6, room.SizeInCells);
                 Assert.Equal(500, game.Get<IWallet>().GetAmountOf(CurrencyType.Coins));
             }
         }
 
+        // Job 12: a tap on the treadmill shows its exercise panel; the panel's upgrade button opens
+        // the upgrade window, whose button pays level 1's 500 coins and 2 platinum. Level 2 needs
+        // player level 8, so the window then offers no upgrade.
         [Fact]
-        public void An_upgrade_takes_the_next_levels_price()
+        public void The_treadmills_upgrade_button_takes_the_next_levels_price()
         {
-            // Upgrading the treadmill to level 1 needs player level 6, 500 coins and 2 platinum;
-            // level 2 needs player level 8.
             using (var game = new StartedGame(level: 7, coins: 2000, platinum: 5))
             {
-                // A treadmill in the club, as the save holds it.
-                var manager = (LogicEquipmentManagerGame) game.Get<IEquipmentManager>();
-                ((IPersistent<EquipmentSaveModel>) manager).Deserialize(new EquipmentSaveModel
-                {
-                    Equipments = new List<EquipmentData>
-                    {
-                        new EquipmentData { id = 10, estateType = DataTables.instance.estateTypes[1], roomName = RoomType.Club, state = EquipmentState.Idle }
-                    }
-                });
+                SavedGym.WithEquipment(game, new EquipmentData { id = 10, estateType = DataTables.instance.estateTypes[1], roomName = RoomType.Club, state = EquipmentState.Idle });
+                var manager = game.Get<IEquipmentManager>();
+                var presenter = Object.FindObjectOfType<PresentationEquipmentManagerGame>();
+                var upgradeWindow = game.Gui.upgradeEquipment;
                 var wallet = game.Get<IWallet>();
 
-                bool upgraded = manager.UpgradeEquipment(10);
+                ((EquipmentActor) presenter.GetEquipmentActor(10)).OnPointerClick(new PointerEventData(null));
+                Assert.True(game.RunUntil(() => game.Gui.hud.exerciseSelectorPanel.upgrade.gameObject.activeSelf));
+                game.Gui.hud.exerciseSelectorPanel.upgrade.itemButton.GetComponent<Button>().onClick.Invoke();
+                Assert.True(game.RunUntil(() => upgradeWindow.isVisible));
+                upgradeWindow.transform.Find("upgradeButton").GetComponent<Button>().onClick.Invoke();
 
-                Assert.True(upgraded);
                 Assert.Equal(1, manager.FindEquipment(10).upgradeLevel);
                 Assert.Equal(1500, wallet.GetAmountOf(CurrencyType.Coins));
                 Assert.Equal(3, wallet.GetAmountOf(CurrencyType.Platinum));
-                Assert.Equal(UpgradeAvailabilityState.EquipmentLocked, manager.GetEquipmentUpgradeInfo(10, out _, out _));
-                Assert.False(manager.UpgradeEquipment(10));
-                Assert.Equal(1500, wallet.GetAmountOf(CurrencyType.Coins));
+
+                game.Gui.hud.exerciseSelectorPanel.upgrade.itemButton.GetComponent<Button>().onClick.Invoke();
+                Assert.True(game.RunUntil(() => upgradeWindow.isVisible));
+                Assert.False(upgradeWindow.transform.Find("upgradeButton").GetComponent<Button>().interactable);
             }
         }
 
+        // Job 23: a storage full of saws takes no more; the HUD's storage button opens it, asking
+        // for an upgrade; a tap on the saws in selling mode sells one for half its price and frees
+        // a place, and the upgrade button opens the expand window whose buy button raises the
+        // capacity to the next step.
         [Fact]
-        public void The_storage_fills_up_to_its_capacity_and_selling_frees_a_place()
+        public void The_storage_window_sells_a_saw_and_upgrades_the_capacity()
         {
-            using (var game = new StartedGame(level: 5))
+            using (var game = new StartedGame(level: 5, coins: 5000, fitBucks: 100))
             {
-                var saw = Storable.OfType<Saw>();
                 var storage = game.Get<IStorage>();
-                int held = storage.GetResourcesCount(saw);
-                int free = storage.CapacityAvailable;
-                storage.AddResource(saw, free - 2, false, new MoneyInfo("Shop", "Saw"));
-
-                storage.AddResource(saw, 5, false, new MoneyInfo("Shop", "Saw"));
-
-                Assert.Equal(held + free, storage.GetResourcesCount(saw));
-                Assert.True(storage.IsFull);
+                var saw = Storable.OfType<Saw>();
+                storage.AddResource(saw, storage.CapacityAvailable, false, new MoneyInfo("Shop", "Saw"));
                 Assert.False(storage.AddResource(saw, 1, false, new MoneyInfo("Shop", "Saw")));
+                int held = storage.GetResourcesCount(saw);
+                var wallet = game.Get<IWallet>();
+                int coins = wallet.GetAmountOf(CurrencyType.Coins);
+                int capacity = storage.Capacity;
 
-                Assert.True(storage.SpendResource(saw, new MoneyInfo("Sell", "Saw"), 1, force: false));
-                Assert.Equal(held + free - 1, storage.GetResourcesCount(saw));
+                game.Gui.hud.Get<StorageHudButton>().GetComponent<Button>().onClick.Invoke();
+                StorageWindowViewModel window = null;
+                Assert.True(game.RunUntil(() => (window = Object.FindObjectOfType<StorageWindowViewModel>()) != null && window.Content.Count > 0));
+                var saws = window.Content.Single(item => item.Resource.Type == saw);
+                Assert.Equal(held, saws.Resource.Amount);
+                Assert.True(window.NeedsUpgrade);
+
+                window.SwitchSellingMode();
+                saws.Callback();
+
+                Assert.Equal(held - 1, storage.GetResourcesCount(saw));
                 Assert.Equal(1, storage.CapacityAvailable);
+                Assert.Equal(coins + saws.SellPrice, wallet.GetAmountOf(CurrencyType.Coins));
+
+                window.Upgrade();
+                Assert.True(game.RunUntil(() => game.Gui.buyWithResources.isVisible));
+                game.Gui.buyWithResources.btnBuyTransform.GetComponent<Button>().onClick.Invoke();
+
+                Assert.True(game.RunUntil(() => storage.Capacity > capacity));
+                // 50 -> 75 takes 2 saws, a helmet and ink (the last two bought with bucks).
+                Assert.Equal(75, storage.Capacity);
+                Assert.Equal(held - 3, storage.GetResourcesCount(saw));
+                Assert.True(wallet.GetAmountOf(CurrencyType.FitBucks) < 100);
             }
         }
     }

@@ -1,11 +1,12 @@
 // Stands in for PlayMaker (HutongGames.PlayMaker and the global PlayMakerFSM component). The state
 // graphs live in assets that are not here; an FSM made in code holds its graph as its actions in order
 // (Fsm.Actions, a stand-in addition: one state per action, each state's one transition leading to the
-// next). It runs them as PlayMaker runs states: when the component starts, the first action's OnEnter;
-// when the action sends an event (Fsm.Event), or has finished (Finish) by the end of its OnEnter or of
-// a frame's OnUpdate, its OnExit and the next one's OnEnter. Variables hold their values and are found
-// by name (one is made on first lookup when the graph would have declared it), and the events sent to
-// an FSM are recorded in Fsm.SentEvents. The serialized fields are copied by Instantiate, as Unity does.
+// next, the last one's to the first when Fsm.Loops is set). It runs them as PlayMaker runs states: when
+// the component starts, the first action's OnEnter; when the action sends an event (Fsm.Event), or has
+// finished (Finish) by the end of its OnEnter or of a frame's OnUpdate, its OnExit and the next one's
+// OnEnter. Variables hold their values and are found by name (one is made on first lookup when the
+// graph would have declared it), and the events sent to an FSM are recorded in Fsm.SentEvents. The
+// serialized fields are copied by Instantiate, as Unity does.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -146,6 +147,9 @@ namespace HutongGames.PlayMaker
         /// <summary>The graph's states in order, one action each (a stand-in addition).</summary>
         public FsmStateAction[] Actions = new FsmStateAction[0];
 
+        /// <summary>The last state leads back to the first (a stand-in addition).</summary>
+        public bool Loops;
+
         private int activeIndex = -1;
         private bool eventSent;
         private bool running;
@@ -227,7 +231,7 @@ namespace HutongGames.PlayMaker
             while (ActiveAction != null && (ActiveAction.Finished || eventSent))
             {
                 ActiveAction.OnExit();
-                activeIndex++;
+                activeIndex = Loops ? (activeIndex + 1) % Actions.Length : activeIndex + 1;
                 if (ActiveAction != null)
                 {
                     Enter(ActiveAction);

@@ -217,7 +217,8 @@ namespace GalraLio.MyGym.View.UI.Juice
 
 		public void SubscribeOnDrag(Action begin, Action end)
 		{
-			var a = GetComponentsInChildren<JuiceDragHandler>();
+			// Hidden too when its presenter subscribes.
+			var a = GetComponentsInChildren<JuiceDragHandler>(true);
 			foreach (var handler in a)
 			{
 				handler.OnDragBeginCallback = begin;
