@@ -6,6 +6,7 @@ using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Logic.Scenarios.Tutorial;
 using GalraLio.MyGym.Logic.Tutorial.CutScenes;
+using GalraLio.MyGym.Presentation;
 using GalraLio.MyGym.Presentation.Facades;
 using GalraLio.MyGym.Scripts.Logic.Scenarios.Tutorial.Actions;
 using GalraLio.MyGym.Scripts.Logic.Scenarios.Tutorial.Actions.Cameras;
@@ -53,8 +54,21 @@ namespace MyGym.Host.Scenes
                 SetActors(root);
                 root.GetComponent<PresentationEquipmentManagerGame>().equipmentPrefabs = EquipmentModels();
                 SceneKit.Set(root.GetComponent<PresentationNotifications>(), "notifications", Notifications());
+                SceneKit.Set(root.GetComponent<PresentationJuiceBarGame>(), "juiceDrinks", JuiceDrinks());
                 SceneKit.Complete(root);
             });
+        }
+
+        /// <summary>The drink a juicer's tray shows while he drinks: a blank model per juice of the recipes.</summary>
+        private static JuiceBarDrinkPrefabs JuiceDrinks()
+        {
+            var drinks = ScriptableObject.CreateInstance<JuiceBarDrinkPrefabs>();
+            drinks.array = DataTables.instance.juiceRecipes.Select(recipe => new JuiceBarDrinkPrefabs.JuiceDrinkPrefab
+            {
+                storable_id = recipe.id.Id,
+                prefab = Engine.CreatePrefab("Drink_" + recipe.id.Id, root => root.AddComponent<MeshRenderer>())
+            }).ToArray();
+            return drinks;
         }
 
         /// <summary>

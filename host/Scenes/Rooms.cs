@@ -84,7 +84,8 @@ namespace MyGym.Host.Scenes
 
         /// <summary>
         /// The bar, whose tap opens the juice window (or, while the bar is locked, its locked
-        /// window), the juice cloud over it, where made juices show, and a fruit tree per tree of the table.
+        /// window), the juice cloud over it, where made juices show, a fruit tree per tree of the table,
+        /// and the seats with their trays.
         /// </summary>
         private static void BuildJuiceBar(GameObject room)
         {
@@ -102,6 +103,16 @@ namespace MyGym.Host.Scenes
                 var fruits = new GameObject[definition.maxFruits];
                 for (int i = 0; i < fruits.Length; i++) fruits[i] = Child(tree, "Fruit" + (i + 1), typeof(MeshRenderer));
                 Set(tree.AddComponent<FruitTreeActor>(), "fruits", fruits);
+            }
+
+            // The seats (static equipment, named after their estate type) and the tray of each, where the drink stands.
+            var trays = Child(room, "_JuiceTrays");
+            foreach (var estateType in DataTables.instance.estateTypes.Values.Where(t => t.itemType == EstateType.Subtype.Special))
+            {
+                var seat = Child(room, estateType.locNameId);
+                seat.transform.localPosition = new Vector3(0.3f + 0.2f * place++, 0f, 0.3f);
+                Prefabs.EquipmentModel(seat, 1);
+                Child(trays, estateType.locNameId);
             }
         }
 

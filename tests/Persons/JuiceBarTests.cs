@@ -1,9 +1,13 @@
 using System.Linq;
 using GalraLio.MyGym.Data;
+using GalraLio.MyGym.Data.Person;
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Logic.Common.SkipLogic;
+using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.JuiceBar;
 using GalraLio.MyGym.Logic.JuiceBar.Facade;
+using GalraLio.MyGym.Logic.Persons;
+using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Logic.Rooms.Facade;
 using GalraLio.MyGym.Logic.Rooms.Types;
 using GalraLio.MyGym.Logic.Storables;
@@ -23,12 +27,14 @@ namespace MyGym.Tests.Persons
     // The juice bar (job 18), as the player runs it: the apple tree's icon harvests its fruits into
     // the storage; a tap on the bar opens the juice window, where the apple juice's recipe dragged
     // onto the order slots is made from the fruits of its recipe; once it is done (the player comes
-    // back later) the juice cloud over the bar collects it into the storage.
+    // back later) the juice cloud over the bar collects it into the storage. A juicer then comes to
+    // the bar, sits and shows his order; the player taps it and drags the order onto its drop
+    // target: the juice leaves the storage and, once he has drunk it, the order's coins are paid.
     [Collection(EngineCollection.Name)]
     public class JuiceBarTests
     {
         [Fact]
-        public void The_harvested_apples_make_an_apple_juice_that_the_cloud_collects()
+        public void The_harvested_apples_make_an_apple_juice_that_the_cloud_collects_and_a_juicer_is_served()
         {
             using (var game = new StartedGame(level: 5, coins: 2000, fitBucks: 100))
             {
@@ -64,6 +70,27 @@ namespace MyGym.Tests.Persons
 
                 Assert.Equal(1, game.Get<IStorage>().GetResourcesCount(Storable.OfType<AppleJuice>()));
                 Assert.Empty(game.Get<LogicJuiceBar>().Orders);
+
+                PersonJuicer juicer = null;
+                Assert.True(game.RunUntil(() => (juicer = game.Get<IPersonManager>().persons.Values.OfType<PersonJuicer>()
+                    .FirstOrDefault(j => j.state == PersonState.Workout)) != null));
+                var quest = juicer.juiceQuest;
+                var wallet = game.Get<IWallet>();
+                int coins = wallet.GetAmountOf(CurrencyType.Coins);
+                Object.FindObjectsOfType<SingleActionIcon>().Single(icon => icon.name.StartsWith("characterOrderIconPrefab")).onClick.Invoke();
+                var order = JuicerOrderIcon.instance;
+                order.dragHandler.OnBeginDrag(new PointerEventData(null));
+                order.dropHandler.OnDrop(new PointerEventData(null));
+                order.dragHandler.OnEndDrag(new PointerEventData(null));
+
+                Assert.Equal(0, game.Get<IStorage>().GetResourcesCount(Storable.OfType<AppleJuice>()));
+                // The player skips his drinking.
+                Assert.True(game.RunUntil(() => juicer.state == PersonState.Workout));
+                game.Wait(juicer.TrySkipAsync(null));
+                Assert.True(game.RunUntil(() => quest.Claimed));
+                var reward = quest.Reward.coins;
+                Assert.InRange(wallet.GetAmountOf(CurrencyType.Coins) - coins, reward.BaseReward.Amount + reward.BonusMinReward,
+                    reward.BaseReward.Amount + reward.BonusMaxReward);
             }
         }
     }

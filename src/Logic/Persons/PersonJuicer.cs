@@ -15,8 +15,8 @@ namespace GalraLio.MyGym.Logic.Persons
 	/// <summary>
 	/// A customer of the juice bar. He comes in with a juice order (his juice quest), sits at a
 	/// free place of the bar and waits there until he is served; then he drinks (the drink
-	/// exercise of the juice), finishes (its complete exercise) and leaves once the order is
-	/// claimed.
+	/// exercise of the juice), finishes (its complete exercise), which claims the order, and
+	/// leaves.
 	/// </summary>
 	public class PersonJuicer : Person, IPersonJuicerInfo
 	{
@@ -139,6 +139,10 @@ namespace GalraLio.MyGym.Logic.Persons
 
 			if (newState != PersonState.Idle && newState != PersonState.Workout)
 				PersonManager.DeselectCharacterIfSelectedRequest(id);
+
+			// He has drunk his order and finished: it is claimed (its reward paid) and he goes.
+			if (newState == PersonState.ExerciseComplete && data.drinkStarted && juiceQuest != null && juiceQuest.Completed)
+				juiceQuest.Claim();
 
 			SaveRequested.Dispatch(SaveType.OnThisFrame);
 		}

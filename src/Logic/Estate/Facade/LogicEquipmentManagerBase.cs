@@ -23,9 +23,10 @@ namespace GalraLio.MyGym.Logic.Estate.Facade
     /// The equipment of the gym, loaded from and written to the "Equipment" save component, and
     /// its selection. The presenter shows every equipment (CreateEquipmentRequest) once both the
     /// presenter and the equipment are there, whichever comes first. Static equipment (placed in
-    /// the scene, sport machines) is made locked on a new game for every estate type of subtype
-    /// Sport and found in the scene by its name. The game manager adds buying, editing, selling,
-    /// upgrades, assembly and repairs; the demo one only shows a visited gym.
+    /// the scene) is made on a new game: a locked sport machine for every estate type of subtype
+    /// Sport, an idle juice bar seat for every one of subtype Special; each is found in the scene
+    /// by its name. The game manager adds buying, editing, selling, upgrades, assembly and
+    /// repairs; the demo one only shows a visited gym.
     /// </summary>
     public abstract class LogicEquipmentManagerBase : LogicComponent<IPresentationEquipmentManager, ILogicEquipmentManager>,
         ILogicEquipmentManager, IPersistent<EquipmentSaveModel>
@@ -358,19 +359,20 @@ namespace GalraLio.MyGym.Logic.Estate.Facade
         }
 
         /// <summary>
-        /// The locked static sport machines of a new gym.
+        /// The locked static sport machines and the juice bar's seats of a new gym.
         /// </summary>
         private void CreateStaticEquipment()
         {
-            foreach (var estateType in DataTables.instance.estateTypes.Values.Where(t => t.itemType == EstateType.Subtype.Sport))
+            foreach (var estateType in DataTables.instance.estateTypes.Values.Where(t => t.itemType == EstateType.Subtype.Sport || t.itemType == EstateType.Subtype.Special))
             {
+                bool seat = estateType.itemType == EstateType.Subtype.Special;
                 var data = new EquipmentData
                 {
                     id = equipments.Count == 0 ? 0 : equipments.Keys.Max() + 1,
                     estateType = estateType,
-                    roomName = RoomType.SportClub,
+                    roomName = seat ? RoomType.JuiceBar : RoomType.SportClub,
                     position = RoomCoordinates.InvalidPosition,
-                    state = EquipmentState.Locked,
+                    state = seat ? EquipmentState.Idle : EquipmentState.Locked,
                     staticEquipmentName = estateType.locNameId
                 };
                 Restore(data);
