@@ -18,6 +18,8 @@ using GalraLio.MyGym.Logic.Tutorial;
 using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Logic.PlayerProfile;
 using GalraLio.MyGym.Logic.Quests.Facade;
+using GalraLio.MyGym.Logic.Quests.DailyQuest.Types;
+using GalraLio.MyGym.Logic.Persons.Events;
 using GalraLio.MyGym.Data.Person;
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Logic.Persons;
@@ -240,6 +242,30 @@ namespace MyGym.Tests.Quests
             Assert.True(task.completed);
             Assert.Equal(1, completions);
             Assert.Equal(10, task.data.stepsCompleted);
+        }
+
+        // A visitor's Stats objective skipped before his exercise ends with no exercise; a Stats
+        // daily task counts nothing for it and the skip goes on.
+        [Fact]
+        public void A_stats_daily_task_counts_its_stat_of_an_ended_exercise_and_nothing_of_a_skipped_objective()
+        {
+            using (var game = new StartedGame(level: 5))
+            {
+                var exercise = DataTables.instance.exercises.Values.First(e => e.stats.Get(ExerciseType.Cardio) > 0);
+                var task = new StatsDailyQuest(new DailyQuestData { dailyQuestType = DailyQuestType.Stats, relatedId = (int) ExerciseType.Cardio, iterationsGoal = 1000 });
+                task.Subscribe();
+                try
+                {
+                    CharacterEndedExerciseEvent.Send(null, null, null, ExerciseInitiator.Player, ExerciseFlags.Skipped);
+                    Assert.Equal(0, task.IterationsDone);
+                    CharacterEndedExerciseEvent.Send(null, null, exercise, ExerciseInitiator.Player, ExerciseFlags.None);
+                    Assert.Equal(exercise.stats.Get(ExerciseType.Cardio), task.IterationsDone);
+                }
+                finally
+                {
+                    task.Unsubscribe();
+                }
+            }
         }
 
         [Fact]

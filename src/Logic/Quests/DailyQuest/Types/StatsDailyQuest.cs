@@ -32,10 +32,10 @@ namespace GalraLio.MyGym.Logic.Quests.DailyQuest.Types
 
         protected override void OnCharacterEndedExerciseEvent(Person person, Equipment equipment, Exercise exercise, ExerciseInitiator initiator, ExerciseFlags flags)
         {
-            var points = exercise.stats.Get(StatType);
-            if (points > 0)
+            // A skipped Stats objective ends with no exercise.
+            if (exercise != null && exercise.stats.Get(StatType) > 0)
             {
-                CompleteSteps(points);
+                CompleteSteps(exercise.stats.Get(StatType));
             }
         }
 
