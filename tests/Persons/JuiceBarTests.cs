@@ -26,8 +26,9 @@ namespace MyGym.Tests.Persons
 {
     // The juice bar (job 18), as the player runs it: the apple tree's icon harvests its fruits into
     // the storage; a tap on the bar opens the juice window, where the apple juice's recipe dragged
-    // onto the order slots is made from the fruits of its recipe; once it is done (the player comes
-    // back later) the juice cloud over the bar collects it into the storage. A juicer then comes to
+    // onto the order slots, twice, is made from the fruits of its recipe; the first order is skipped
+    // for its price, and once the second is done (the player comes back later) the juice cloud over
+    // the bar collects it into the storage. A juicer then comes to
     // the bar, sits and shows his order; the player taps it and drags the order onto its drop
     // target: the juice leaves the storage and, once he has drunk it, the order's coins are paid.
     [Collection(EngineCollection.Name)]
@@ -57,25 +58,37 @@ namespace MyGym.Tests.Persons
                 var window = game.Gui.makeJuice;
                 Assert.True(game.RunUntil(() => window.isVisible));
                 var drag = window.recipes[juiceBar.availableJuices.IndexOf(recipe.id)].dragHandler;
-                drag.OnBeginDrag(new PointerEventData(null));
-                window.GetComponentInChildren<JuiceDropHandler>().OnDrop(new PointerEventData(null));
-                drag.OnEndDrag(new PointerEventData(null));
+                for (int orders = 1; orders <= 2; orders++)
+                {
+                    drag.OnBeginDrag(new PointerEventData(null));
+                    window.GetComponentInChildren<JuiceDropHandler>().OnDrop(new PointerEventData(null));
+                    drag.OnEndDrag(new PointerEventData(null));
+                    Assert.True(game.RunUntil(() => juiceBar.Orders.Count == orders));
+                }
 
-                Assert.True(game.RunUntil(() => juiceBar.Orders.Count == 1));
                 Assert.Equal(recipe.id, juiceBar.Orders[0].Type);
-                Assert.Equal(apples - recipe.count_1, storage.GetResourcesCount(Storable.OfType<Apple>()));
+                Assert.Equal(apples - 2 * recipe.count_1, storage.GetResourcesCount(Storable.OfType<Apple>()));
+
+                // The first order's skip button pays its price and brings its juice in.
+                var wallet = game.Get<IWallet>();
+                int fitBucks = wallet.GetAmountOf(CurrencyType.FitBucks);
+                int skipCost = juiceBar.Orders[0].SkipCost.value;
+                Assert.True(skipCost > 0);
+                window.orderViews[0].btnSkip.onClick.Invoke();
+                Assert.Equal(fitBucks - skipCost, wallet.GetAmountOf(CurrencyType.FitBucks));
+                Assert.Equal(1, storage.GetResourcesCount(Storable.OfType<AppleJuice>()));
 
                 game.ComeBack(hoursLater: 0.1f);
                 Object.FindObjectOfType<BarJuiceCloudView>().btn.onClick.Invoke();
 
-                Assert.Equal(1, game.Get<IStorage>().GetResourcesCount(Storable.OfType<AppleJuice>()));
+                Assert.Equal(2, game.Get<IStorage>().GetResourcesCount(Storable.OfType<AppleJuice>()));
                 Assert.Empty(game.Get<LogicJuiceBar>().Orders);
 
                 PersonJuicer juicer = null;
                 Assert.True(game.RunUntil(() => (juicer = game.Get<IPersonManager>().persons.Values.OfType<PersonJuicer>()
                     .FirstOrDefault(j => j.state == PersonState.Workout)) != null));
                 var quest = juicer.juiceQuest;
-                var wallet = game.Get<IWallet>();
+                wallet = game.Get<IWallet>();
                 int coins = wallet.GetAmountOf(CurrencyType.Coins);
                 Object.FindObjectsOfType<SingleActionIcon>().Single(icon => icon.name.StartsWith("characterOrderIconPrefab")).onClick.Invoke();
                 var order = JuicerOrderIcon.instance;
@@ -83,7 +96,7 @@ namespace MyGym.Tests.Persons
                 order.dropHandler.OnDrop(new PointerEventData(null));
                 order.dragHandler.OnEndDrag(new PointerEventData(null));
 
-                Assert.Equal(0, game.Get<IStorage>().GetResourcesCount(Storable.OfType<AppleJuice>()));
+                Assert.Equal(1, game.Get<IStorage>().GetResourcesCount(Storable.OfType<AppleJuice>()));
                 // The player skips his drinking.
                 Assert.True(game.RunUntil(() => juicer.state == PersonState.Workout));
                 game.Wait(juicer.TrySkipAsync(null));

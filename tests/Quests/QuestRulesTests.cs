@@ -53,7 +53,12 @@ namespace MyGym.Tests.Quests
                 // A visitor comes in with a quest of two treadmill runs and two cardio points, as
                 // the game brings in a visitor with a set quest.
                 var exercises = DataTables.instance.exercises;
-                var visitor = ((LogicPersonManagerBase) game.Get<IPersonManager>()).CreateVisitor(RoomType.Club, Person.EntranceMode.ImmediateEntrance, null, new List<VisitorQuestObjectiveData>
+                var persons = (LogicPersonManagerBase) game.Get<IPersonManager>();
+                // The visitors numbered 3 to 10 get the first tasks of a new game instead; a
+                // passer-by takes such a number when the game's own visitor came in first.
+                while (persons.persons.ProposeKey() >= 3 && persons.persons.ProposeKey() <= 10)
+                    persons.CreatePasserby(RoomType.Club, Person.EntranceMode.ImmediateEntrance, null);
+                var visitor = persons.CreateVisitor(RoomType.Club, Person.EntranceMode.ImmediateEntrance, null, new List<VisitorQuestObjectiveData>
                 {
                     new VisitorQuestObjectiveData { type = VisitorQuestType.Exercise, exercise = exercises[101], iterationsGoal = 2 },
                     new VisitorQuestObjectiveData { type = VisitorQuestType.Stats, exerciseType = ExerciseType.Cardio, iterationsGoal = 2 }

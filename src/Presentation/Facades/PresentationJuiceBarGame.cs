@@ -129,6 +129,7 @@ namespace GalraLio.MyGym.Presentation.Facades
             foreach (var orderView in gui.makeJuice.orderViews)
             {
                 orderView.OnClickCallback = OnClaimOrder;
+                orderView.OnSkipCallback = OnSkipOrder;
                 orderView.OnClickUnlockCallback = logic.OnOrderSlotUnlockClick;
             }
 
@@ -186,6 +187,7 @@ namespace GalraLio.MyGym.Presentation.Facades
                     foreach (var orderView in gui.makeJuice.orderViews)
                     {
                         orderView.OnClickCallback = null;
+                        orderView.OnSkipCallback = null;
                         orderView.OnClickUnlockCallback = null;
                     }
                 }
@@ -890,6 +892,17 @@ namespace GalraLio.MyGym.Presentation.Facades
         void OnClaimOrder(int index)
         {
             if (logic.ClaimOrder(index))
+            {
+                gui.makeJuice.OnClaimJuice(index);
+            }
+        }
+
+        /// <summary>
+        /// The skip button pays the order's skip price; a full skip claims it.
+        /// </summary>
+        async void OnSkipOrder(int index)
+        {
+            if (await logic.Orders[index].TrySkipAsync() == SkipResult.Skipped)
             {
                 gui.makeJuice.OnClaimJuice(index);
             }

@@ -9,8 +9,8 @@ namespace GalraLio.MyGym.View.UI.Juice
 {
     /// <summary>
     /// One order slot of the juice bar: the juice, its timer and skip price, the claim and skip
-    /// buttons (both raise OnClickCallback with the slot's index), or, for a locked slot, the
-    /// unlock button and price.
+    /// buttons (OnClickCallback and OnSkipCallback with the slot's index), or, for a locked slot,
+    /// the unlock button and price.
     /// </summary>
     public class MakeJuiceOrderItemView : UIGenericMonoBehaviour
     {
@@ -26,6 +26,7 @@ namespace GalraLio.MyGym.View.UI.Juice
         public int idx;
 
         public Action<int> OnClickCallback;
+        public Action<int> OnSkipCallback;
         public Action OnClickUnlockCallback;
 
         public Image icon => iconImage;
@@ -52,7 +53,7 @@ namespace GalraLio.MyGym.View.UI.Juice
         protected void Awake()
         {
             claimButton.onClick.AddListener(() => OnClickCallback?.Invoke(idx));
-            skipButton.onClick.AddListener(() => OnClickCallback?.Invoke(idx));
+            skipButton.onClick.AddListener(() => OnSkipCallback?.Invoke(idx));
             unlockButton.onClick.AddListener(() => OnClickUnlockCallback?.Invoke());
         }
     }
