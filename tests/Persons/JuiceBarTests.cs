@@ -19,18 +19,20 @@ using GalraLio.MyGym.View.UI.OverheadUI.Components.Juice;
 using MyGym.Tests.Start;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Persons
 {
-    // The juice bar (job 18), as the player runs it: the apple tree's icon harvests its fruits into
-    // the storage; a tap on the bar opens the juice window, where the apple juice's recipe dragged
-    // onto the order slots, twice, is made from the fruits of its recipe; the first order is skipped
-    // for its price, and once the second is done (the player comes back later) the juice cloud over
-    // the bar collects it into the storage. A juicer then comes to
-    // the bar, sits and shows his order; the player taps it and drags the order onto its drop
-    // target: the juice leaves the storage and, once he has drunk it, the order's coins are paid.
+    // The juice bar (job 18), as the player runs it: a tap on the bar opens the juice window, where
+    // the apple juice's recipe dragged onto the order slots with no apples asks for them in
+    // FitBucks; the apple tree's icon harvests its fruits into the storage, and the recipe dragged
+    // again is made from them. The first order is skipped for its price; once the second is done
+    // (the player comes back later) the juice cloud over the bar collects it into the storage. A
+    // juicer then comes to the bar, sits and shows his order; the player taps it and drags the order
+    // onto its drop target: the juice leaves the storage and, once he has drunk it, the order's
+    // coins are paid.
     [Collection(EngineCollection.Name)]
     public class JuiceBarTests
     {
@@ -50,28 +52,37 @@ namespace MyGym.Tests.Persons
                 var recipe = DataTables.instance.juiceRecipes.First(r => r.id == Storable.OfType<AppleJuice>());
                 int apples = DataTables.instance.fruitTrees.First(tree => tree.name == "AppleTree").maxFruits;
 
-                Object.FindObjectsOfType<SingleActionIcon>().Single(icon => icon.name.StartsWith("fruitTreeOverheadIconPrefab")).onClick.Invoke();
-
-                Assert.Equal(apples, storage.GetResourcesCount(Storable.OfType<Apple>()));
-
                 GameObject.Find("Bar").GetComponent<EventTrigger>().OnPointerClick(null);
                 var window = game.Gui.makeJuice;
                 Assert.True(game.RunUntil(() => window.isVisible));
                 var drag = window.recipes[juiceBar.availableJuices.IndexOf(recipe.id)].dragHandler;
-                for (int orders = 1; orders <= 2; orders++)
+                System.Action dropRecipe = () =>
                 {
                     drag.OnBeginDrag(new PointerEventData(null));
                     window.GetComponentInChildren<JuiceDropHandler>().OnDrop(new PointerEventData(null));
                     drag.OnEndDrag(new PointerEventData(null));
-                    Assert.True(game.RunUntil(() => juiceBar.Orders.Count == orders));
-                }
+                };
 
-                Assert.Equal(recipe.id, juiceBar.Orders[0].Type);
-                Assert.Equal(apples - 2 * recipe.count_1, storage.GetResourcesCount(Storable.OfType<Apple>()));
-
-                // The first order's skip button pays its price and brings its juice in.
+                // With no apples the order is refused: the player is offered the missing apples
+                // for FitBucks, and his confirm buys them and makes the order.
                 var wallet = game.Get<IWallet>();
                 int fitBucks = wallet.GetAmountOf(CurrencyType.FitBucks);
+                dropRecipe();
+                Assert.True(game.RunUntil(() => game.Gui.confirmWithBucks.isVisible));
+                Assert.Empty(juiceBar.Orders);
+                game.Gui.confirmWithBucks.transform.Find("confirmButton").GetComponent<Button>().onClick.Invoke();
+                Assert.Single(juiceBar.Orders);
+                Assert.True(wallet.GetAmountOf(CurrencyType.FitBucks) < fitBucks);
+
+                Object.FindObjectsOfType<SingleActionIcon>().Single(icon => icon.name.StartsWith("fruitTreeOverheadIconPrefab")).onClick.Invoke();
+                Assert.Equal(apples, storage.GetResourcesCount(Storable.OfType<Apple>()));
+                dropRecipe();
+                Assert.True(game.RunUntil(() => juiceBar.Orders.Count == 2));
+                Assert.Equal(recipe.id, juiceBar.Orders[0].Type);
+                Assert.Equal(apples - recipe.count_1, storage.GetResourcesCount(Storable.OfType<Apple>()));
+
+                // The first order's skip button pays its price and brings its juice in.
+                fitBucks = wallet.GetAmountOf(CurrencyType.FitBucks);
                 int skipCost = juiceBar.Orders[0].SkipCost.value;
                 Assert.True(skipCost > 0);
                 window.orderViews[0].btnSkip.onClick.Invoke();

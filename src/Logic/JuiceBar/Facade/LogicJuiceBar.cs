@@ -186,7 +186,7 @@ namespace GalraLio.MyGym.Logic.JuiceBar.Facade
 				return true;
 			}
 
-			BuyShortageOfFruits(recipe);
+			presenter.BuyShortageOfFruits(recipe);
 			return false;
 		}
 
