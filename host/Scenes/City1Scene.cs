@@ -361,7 +361,7 @@ namespace MyGym.Host.Scenes
             storage.AddComponent<StorageOpener>();
 
             var agency = Child(city, "SportAgency");
-            agency.tag = "SportAgency";
+            agency.tag = SportAgencyOpener.sportAgencyTag;
             Child(agency, "icon_attachment");
             agency.AddComponent<EventTrigger>();
             agency.AddComponent<SportAgencyOpener>();

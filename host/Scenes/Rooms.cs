@@ -4,6 +4,7 @@ using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Estate;
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Logic.Rooms;
+using GalraLio.MyGym.Presentation.Facades;
 using GalraLio.MyGym.View.Actors;
 using GalraLio.MyGym.View.Juice;
 using GalraLio.MyGym.View.PrefabResources;
@@ -27,11 +28,9 @@ namespace MyGym.Host.Scenes
     /// </summary>
     public static class Rooms
     {
-        public const string RootName = "_Rooms";
-
         public static void Build(GameObject parent)
         {
-            var root = Child(parent, RootName);
+            var root = Child(parent, RoomsPresenterBase.roomsRootObjectName);
             var array = root.AddComponent<GameObjectsArray>();
             array.array = new[]
             {

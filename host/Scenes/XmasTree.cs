@@ -18,8 +18,6 @@ namespace MyGym.Host.Scenes
     /// </summary>
     public static class XmasTree
     {
-        private const int GiftsLimit = 40;
-
         public static void Build(GameObject city)
         {
             var tree = Child(city, "XmasTree").AddComponent<TreeView>();
@@ -43,7 +41,7 @@ namespace MyGym.Host.Scenes
             var restorer = Child(tree.gameObject, "GiftRestorer").AddComponent<PlayMakerFSM>();
             foreach (var array in new[] { "GiftPosV3Array", "GiftRotV3Array", "GiftType" })
             {
-                restorer.FsmVariables.GetFsmArray(array).Values = new object[GiftsLimit];
+                restorer.FsmVariables.GetFsmArray(array).Values = new object[new XmasConfig().GiftsLimit];
             }
 
             Set(tree, "giftRestorer", restorer);

@@ -276,7 +276,8 @@ namespace MyGym.Tests.Quests
         [Fact]
         public void Tutorials_run_one_at_a_time_by_priority_and_a_completed_one_gives_way_to_the_next()
         {
-            // The two tutorials' prefabs (their steps are PlayMaker graphs, which do not run here).
+            // The two tutorials' prefabs (their steps are PlayMaker graphs that are not in the source,
+            // so the prefabs hold none).
             Action tutorials = () =>
             {
                 Engine.RegisterPrefab("Scenarios/Tutorials/LinaGym", Engine.CreatePrefab("LinaGym", go => go.AddComponent<LinaGymTutorialSequence>().priority = 1));

@@ -4,6 +4,7 @@ using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Estate.Info;
 using GalraLio.MyGym.Logic.Shop.Facade;
 using GalraLio.MyGym.Presentation.Base;
+using GalraLio.MyGym.Presentation.Providers;
 using GalraLio.MyGym.View.UI.Base;
 using GalraLio.MyGym.View.UI.Windows;
 using GalraLio.MyGym.View.UI.WindowTypes;

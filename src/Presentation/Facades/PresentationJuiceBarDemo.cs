@@ -2,6 +2,7 @@ using System;
 using BridgeBinder;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Presentation.Base;
+using GalraLio.MyGym.Presentation.Providers;
 using GalraLio.MyGym.View.Actors;
 using UnityEngine;
 

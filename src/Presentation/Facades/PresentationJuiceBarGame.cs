@@ -18,6 +18,7 @@ using GalraLio.MyGym.Logic.JuiceBar.Facade;
 using GalraLio.MyGym.Logic.PlayerProfile;
 using GalraLio.MyGym.Logic.Storables;
 using GalraLio.MyGym.Logic.Shop.Items;
+using GalraLio.MyGym.Presentation.Providers;
 using GalraLio.MyGym.View;
 using GalraLio.MyGym.View.Actors;
 using GalraLio.MyGym.View.CameraHelpers;

@@ -13,6 +13,7 @@ using GalraLio.MyGym.Logic.Tutorial;
 using GalraLio.MyGym.Presentation.Base;
 using GalraLio.MyGym.Presentation.Facades.Interfaces.PlayerProfile;
 using GalraLio.MyGym.Presentation.Helpers;
+using GalraLio.MyGym.Presentation.Providers;
 using GalraLio.MyGym.View;
 using GalraLio.MyGym.View.Actors;
 using GalraLio.MyGym.View.CameraHelpers;

@@ -4,6 +4,7 @@ using GalraLio.MyGym.View.CameraHelpers;
 using GalraLio.MyGym.View.Rooms;
 using GalraLio.MyGym.Presentation.Base;
 using UnityEngine;
+using GalraLio.MyGym.Presentation.Providers;
 using GalraLio.MyGym.Logic.Quests.Facade;
 using GalraLio.MyGym.Logic.Quests.Visitor;
 using GalraLio.MyGym.Logic.Quests.Juicer;

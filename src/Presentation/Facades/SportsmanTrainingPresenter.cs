@@ -18,6 +18,7 @@ using GalraLio.MyGym.Logic.Persons.Events;
 using GalraLio.MyGym.Logic.PlayerProfile;
 using GalraLio.MyGym.Logic.Rewards;
 using GalraLio.MyGym.Logic.Rewards.Types;
+using GalraLio.MyGym.Presentation.Providers;
 using GalraLio.MyGym.Logic.SportAgency.Facade;
 using GalraLio.MyGym.Logic.Storables;
 using GalraLio.MyGym.View.UI.Base;

@@ -1,6 +1,7 @@
 using System.Linq;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Logic.Storables;
+using GalraLio.MyGym.Presentation.Providers;
 using GalraLio.MyGym.View.UI;
 using UnityEngine;
 using GalraLio.MyGym.View.UI.Base;

@@ -21,6 +21,7 @@ using GalraLio.MyGym.Logic.Rooms.Facade;
 using GalraLio.MyGym.Logic.Trainers.Facade;
 using GalraLio.MyGym.Presentation.Base;
 using GalraLio.MyGym.Presentation.Facades;
+using GalraLio.MyGym.Presentation.Providers;
 using GalraLio.MyGym.View;
 using GalraLio.MyGym.View.Actors;
 using GalraLio.MyGym.View.UI;

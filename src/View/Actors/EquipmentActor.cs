@@ -156,7 +156,7 @@ namespace GalraLio.MyGym.View.Actors
                 int heading = Mathf.RoundToInt(transform.localEulerAngles.y / 90f) & 3;
                 Vector3 local = roomConductor.roomObject.transform.InverseTransformPoint(transform.position);
                 RoomCoordinates orientedFootprint = footprint.GetOrientedSize(heading);
-                placement = new EquipmentPlacement(roomConductor.coordsMapper.AlignPositionToRoomCoordinatesRounded(local, orientedFootprint, EquipmentPlacement.GetShiftRotated(modelShift, heading)), heading);
+                placement = new EquipmentPlacement(roomConductor.coordsMapper.AlignPositionToRoomCoordinatesRounded(local, orientedFootprint, EquipmentPlacement.GetShiftRotated(modelShift, heading)), heading, id);
             }
 
             foreach (Renderer renderer in GetComponentsInChildren<Renderer>(true))
@@ -171,7 +171,8 @@ namespace GalraLio.MyGym.View.Actors
 
         public void SetPlacement(EquipmentPlacement placement)
         {
-            this.placement = placement.Snapshot;
+            // The placement keeps this actor's id (BlockGridRoomView reads it), whoever made it.
+            this.placement = new EquipmentPlacement(placement.Position, placement.Heading, id);
             if (roomConductor != null)
                 transform.localPosition = roomConductor.coordsMapper.AlignPositionFromRoomCooordinates(placement.Position, orientedSize, shiftRotated);
             transform.localRotation = Quaternion.Euler(0f, 90f * placement.Heading, 0f);

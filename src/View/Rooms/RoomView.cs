@@ -7,6 +7,7 @@ using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Logic.Common.SkipLogic;
 using GalraLio.MyGym.Presentation.Facades;
+using GalraLio.MyGym.Presentation.Providers;
 using GalraLio.MyGym.View.Actions;
 using GalraLio.MyGym.View.Actors;
 using GalraLio.MyGym.View.CameraHelpers;

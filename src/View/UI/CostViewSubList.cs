@@ -6,6 +6,7 @@ using GalraLio.MyGym.Core.Assets;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Logic.Common.SkipLogic;
 using GalraLio.MyGym.Logic.Storables;
+using GalraLio.MyGym.Presentation.Providers;
 using GalraLio.MyGym.View.UI.Base;
 using GalraLio.MyGym.View.UI.WindowTypes;
 using UnityEngine;

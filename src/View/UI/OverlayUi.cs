@@ -1,4 +1,5 @@
 using JetBrains.Annotations;
+using GalraLio.MyGym.View.UI.WindowTypes;
 using UnityEngine;
 
 namespace GalraLio.MyGym.View.UI

@@ -3,6 +3,7 @@ using System.Collections;
 using GalraLio.MyGym.Core.Network;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.View.UI.Base;
+using GalraLio.MyGym.View.UI.WindowTypes;
 using UnityEngine;
 using UnityEngine.UI;
 using Loc = GalraLio.MyGym.Data.Loc;

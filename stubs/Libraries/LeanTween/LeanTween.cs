@@ -153,7 +153,7 @@ public static class LeanTween
         }
     }
 
-    /// <summary>Stops the tween with this id (see LTDescr.id), if it still runs.</summary>
+    /// <summary>Stops the tween with this id (its slot, and how many tweens that slot held before it), if it still runs.</summary>
     public static void cancel(int uniqueId)
     {
         int slot = uniqueId & 0xFFFF;

@@ -4,6 +4,7 @@ using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Logic.Common.SkipLogic;
 using GalraLio.MyGym.Logic.Storables;
+using GalraLio.MyGym.Presentation.Providers;
 using UnityEngine;
 
 namespace GalraLio.MyGym.View.UI.Quests
