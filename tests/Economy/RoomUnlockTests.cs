@@ -17,7 +17,8 @@ namespace MyGym.Tests.Economy
     {
         // Job 9: the locked sport club's expand icon opens the unlock window; its button pays the
         // 5000 coins of the expand table and starts the 30 minutes of building, the same button then
-        // skips them for bucks, and the camera takes the player into the new room.
+        // skips them for bucks, and the camera takes the player into the new room. The window shows
+        // the room's texts, not their keys.
         [Fact]
         public void The_sport_club_is_built_for_its_price_and_its_building_time_skipped_for_bucks()
         {
@@ -28,10 +29,12 @@ namespace MyGym.Tests.Economy
                 ((RoomView) rooms.GetView(RoomType.SportClub)).StartExpand();
                 UnlockWindowViewModel window = null;
                 Assert.True(game.RunUntil(() => (window = Object.FindObjectOfType<UnlockWindowViewModel>()) != null && window.Title != null));
+                Assert.Equal("Sport club", window.Title);
 
                 window.OnUnlockClick();
 
                 Assert.True(game.RunUntil(() => window.IsInWaitingMode));
+                Assert.Equal("The sport club is being built.", window.MessageText);
                 Assert.Equal(0, game.Get<IWallet>().GetAmountOf(CurrencyType.Coins));
                 int bucks = room.SkipCost.value;
 

@@ -34,6 +34,7 @@ namespace MyGym.Tests.Events
             var saved = File.GetLastWriteTimeUtc(host.SavePath);
             Assert.True(host.Play(() => steps.ActiveAction is CompleteTutorialStep, StartedGame.Timeout));
             Assert.True(host.Play(() => Object.FindObjectOfType<FullLinaViewModel>()?.IsWelcomeWindow == true, StartedGame.Timeout));
+            Assert.StartsWith("Hi, I'm Lina!", Object.FindObjectOfType<FullLinaViewModel>().Message);
             Assert.False(tutorial.IsAnyTutorialRunning);
             Assert.True(tutorial.IsTutorialFinished<InitialTutorialSequence>());
             Assert.True(host.Play(() => File.GetLastWriteTimeUtc(host.SavePath) > saved, StartedGame.Timeout));

@@ -58,7 +58,7 @@ namespace MyGym.Tests.Meta
                 var hq = Object.FindObjectOfType<HqViewModel>();
                 Assert.False(hq.StaffViewModel.IsLocked);
                 Assert.True(hq.LeaderboardViewModel.IsLocked);
-                Assert.Equal(5, hq.LeaderboardViewModel.UnlockLevel);
+                Assert.Equal("Opens at level 5", hq.LeaderboardViewModel.UnlockString);
 
                 hq.StaffViewModel.OnClickAction();
 
@@ -79,6 +79,7 @@ namespace MyGym.Tests.Meta
                 Assert.Equal(HUDMode.None, game.Gui.hud.Mode);
                 Assert.True(game.RunUntil(() => Object.FindObjectsOfType<ZoneSignViewModel>().Count(sign => !(sign.InfoProvider is DefaultZoneInfoProvider)) == 6));
                 var storage = Object.FindObjectsOfType<ZoneSignViewModel>().Single(sign => sign.InfoProvider is StorageZoneInfoProvider);
+                Assert.Equal("Storage", storage.Title);
 
                 storage.OnSignClicked();
                 Assert.True(game.RunUntil(() => game.Gui.windows.GetCurrentType() is Storage));

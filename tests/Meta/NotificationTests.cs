@@ -23,6 +23,8 @@ namespace MyGym.Tests.Meta
                 // The balance's dailyActiveRemainderDays (1, 3, 7) give one reminder each.
                 var reminders = UnifiedNotificationsService.ScheduledNotifications.Where(n => n.id == "DailyActive").ToList();
                 Assert.Equal(new[] { 1, 3, 7 }, reminders.Select(n => (int) Math.Round((n.fireDate - DateTime.UtcNow).TotalDays)).OrderBy(d => d));
+                Assert.Equal("Your gym", reminders[0].notification.title);
+                Assert.Equal("Your visitors miss you! Come back to your gym.", reminders[0].notification.message);
 
                 Engine.SetApplicationPaused(false);
 

@@ -6,6 +6,7 @@ using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Logic.Shop.Facade;
 using GalraLio.MyGym.Logic.Shop.Items;
 using MyGym.Tests.Start;
+using UnityEngine.UI;
 using Xunit;
 
 namespace MyGym.Tests.Network
@@ -30,6 +31,7 @@ namespace MyGym.Tests.Network
                 game.Get<TryToBuyInAppItem>().Dispatch(pack);
 
                 Assert.True(game.RunUntil(() => game.Gui.confirmWnd.isVisible));
+                Assert.Equal("No connection to the server", game.Gui.confirmWnd.transform.Find("headerText").GetComponent<Text>().text);
                 Assert.False(storeAsked);
                 var wallet = game.Get<IWallet>();
                 Assert.Equal(100, wallet.GetAmountOf(CurrencyType.Coins));

@@ -29,7 +29,8 @@ namespace MyGym.Tests.UI
             }
         }
 
-        // Job 24: the achievements button opens the rank achievements window (its tasks listed with their icons).
+        // Job 24: the achievements button opens the rank achievements window (its tasks listed with their
+        // icons and texts).
         [Fact]
         public void The_achievements_button_opens_the_rank_achievements()
         {
@@ -37,6 +38,9 @@ namespace MyGym.Tests.UI
             {
                 game.Gui.hud.Get<AchievementsHudButton>().GetComponent<Button>().onClick.Invoke();
                 Assert.True(game.RunUntil(() => game.Gui.rankAchievements.isVisible));
+                var row = game.Gui.rankAchievements.list.items[0].transform;
+                Assert.Equal("Level up", row.Find("titleText").GetComponent<Text>().text);
+                Assert.Equal("Reach level 3", row.Find("subTitleText").GetComponent<Text>().text);
             }
         }
     }
