@@ -8,7 +8,8 @@ namespace MyGym.Host.Scenes
     /// <summary>
     /// The list views (UIBaseViewList&lt;T&gt; and UIViewList&lt;T&gt;): their item prefab carries
     /// the item component T, and the items root ("items") of a UIBaseViewList is a one-column grid
-    /// in a scroll view, as the list code lays its items out.
+    /// in a scroll view, as the list code lays its items out; the items root of a UIViewList is a
+    /// one-column grid too.
     /// </summary>
     public static class Lists
     {
@@ -32,6 +33,9 @@ namespace MyGym.Host.Scenes
                     }));
                 }
 
+                // A UIViewList's items root lays its rows out as the editor's list does.
+                var itemsRoot = view.GetType().GetField("itemsRoot")?.GetValue(view) as Transform;
+                if (itemsRoot != null && itemsRoot.GetComponent<LayoutGroup>() == null) OneColumn(itemsRoot.gameObject.AddComponent<GridLayoutGroup>());
                 GameObject items = null;
                 foreach (Transform child in view.transform)
                 {
@@ -40,13 +44,17 @@ namespace MyGym.Host.Scenes
 
                 if (items == null) continue;
                 if (items.GetComponent<ScrollRect>() == null) items.AddComponent<ScrollRect>();
-                var grid = items.GetComponent<GridLayoutGroup>() ?? items.AddComponent<GridLayoutGroup>();
-                grid.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
-                grid.constraintCount = 1;
-                grid.cellSize = new Vector2(400f, 100f);
+                OneColumn(items.GetComponent<GridLayoutGroup>() ?? items.AddComponent<GridLayoutGroup>());
             }
 
             return root;
+        }
+
+        private static void OneColumn(GridLayoutGroup grid)
+        {
+            grid.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
+            grid.constraintCount = 1;
+            grid.cellSize = new Vector2(400f, 100f);
         }
 
         private static Type ItemType(Type type)

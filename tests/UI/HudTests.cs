@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using GalraLio.MyGym.Logic.PlayerProfile;
 using GalraLio.MyGym.Logic.PlayerProfile.Facade;
 using GalraLio.MyGym.View.UI.HUD.Elements.Buttons;
 using MyGym.Tests.Start;
+using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -29,14 +31,21 @@ namespace MyGym.Tests.UI
             }
         }
 
-        // Job 24: the achievements button opens the rank achievements window (its tasks listed with their icons).
+        // Job 24: the achievements button opens the rank achievements window (its tasks listed with
+        // their icons), whose list lays its rows out again once they are filled, throwing nothing.
         [Fact]
         public void The_achievements_button_opens_the_rank_achievements()
         {
             using (var game = new StartedGame(level: 5))
             {
+                var thrown = new List<string>();
+                Application.LogCallback logged = (message, stack, type) => { if (type == LogType.Exception) thrown.Add(message); };
+                Application.logMessageReceived += logged;
                 game.Gui.hud.Get<AchievementsHudButton>().GetComponent<Button>().onClick.Invoke();
                 Assert.True(game.RunUntil(() => game.Gui.rankAchievements.isVisible));
+                game.Host.Frame();
+                Application.logMessageReceived -= logged;
+                Assert.Empty(thrown);
             }
         }
     }
