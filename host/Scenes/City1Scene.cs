@@ -23,6 +23,7 @@ using GalraLio.MyGym.View.UI;
 using GalraLio.MyGym.View.UI.Base;
 using GalraLio.MyGym.View.UI.GlobalView;
 using GalraLio.MyGym.Logic.Core;
+using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.View.Juice;
 using GalraLio.MyGym.View.UI.HUD;
 using GalraLio.MyGym.View.UI.HUD.Elements;
@@ -231,9 +232,15 @@ namespace MyGym.Host.Scenes
             // in the demo mode, the back button in both, the others in the main game.
             var elements = typeof(HudElement).Assembly.GetTypes().Where(t => typeof(HudElement).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters);
             var panel = Ui(hud, "Elements", typeof(GridLayoutGroup));
-            foreach (var type in elements.Where(t => t != typeof(SimpleHudWindowOpener)))
+            foreach (var type in elements.Where(t => t != typeof(SimpleHudWindowOpener) && t != typeof(CurrencyHudButton)))
             {
                 Element(panel, type.Name, type);
+            }
+
+            // The money buttons, each opening the bank on its currency.
+            foreach (var currency in new[] { CurrencyType.Coins, CurrencyType.FitBucks })
+            {
+                Set(Element(panel, currency + "Button", typeof(CurrencyHudButton)), "currency", currency);
             }
 
             // A plain window opener for each window the game asks the HUD for that has no button of its own.

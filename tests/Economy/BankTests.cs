@@ -5,8 +5,12 @@ using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Logic.Shop.Facade;
 using GalraLio.MyGym.Logic.Shop.Items;
 using GalraLio.MyGym.View.UI;
+using GalraLio.MyGym.View.UI.HUD.Elements.Buttons;
+using GalraLio.MyGym.View.UI.Windows;
 using MyGym.Tests.Start;
+using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Economy
 {
@@ -16,6 +20,21 @@ namespace MyGym.Tests.Economy
     [Collection(EngineCollection.Name)]
     public class BankTests
     {
+        // Job 5: the HUD's FitBucks button opens the bank on the FitBucks packs.
+        [Fact]
+        public void The_huds_fitbucks_button_opens_the_bank_on_the_fitbucks_packs()
+        {
+            using (var game = new StartedGame(level: 5))
+            {
+                game.Gui.hud.GetAll<CurrencyHudButton>().Single(button => button.Currency == CurrencyType.FitBucks).GetComponent<Button>().onClick.Invoke();
+
+                // Offline the bank then closes at once and tells the player so; it had listed the packs.
+                BankViewModel bank = null;
+                Assert.True(game.RunUntil(() => (bank = bank ?? Object.FindObjectOfType<BankViewModel>())?.Items.Count > 0));
+                Assert.All(bank.Items, item => Assert.Equal(CurrencyType.FitBucks, item.Value.Single().Type));
+            }
+        }
+
         [Fact]
         public void A_bank_pack_the_store_answers_unpaid_fails_tells_the_player_and_grants_nothing()
         {
