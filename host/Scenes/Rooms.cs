@@ -189,7 +189,10 @@ namespace MyGym.Host.Scenes
             Child(room, "unlock_look").transform.localPosition = middle;
             if (setup.roomType == RoomType.JuiceBar) BuildJuiceBar(room);
             if (setup.roomType == RoomType.SportClub) BuildSportClub(room);
-            room.AddComponent<TView>();
+            var view = room.AddComponent<TView>();
+            // The window its tap shows while it is locked, under the GUI root (built before the rooms).
+            var locked = setup.roomType == RoomType.SportClub ? typeof(SportClubLockedWindow) : setup.roomType == RoomType.JuiceBar ? typeof(JuiceBarLockedWindow) : null;
+            if (locked != null) Set(view, "LockedWindow", root.transform.parent.GetComponentInChildren(locked, true));
             room.AddComponent<RoomZoneTrigger>();
             return room;
         }

@@ -7,7 +7,9 @@ using GalraLio.MyGym.Presentation.Facades;
 using GalraLio.MyGym.View.Rooms;
 using GalraLio.MyGym.View.UI.UnlockWindow;
 using MyGym.Tests.Start;
+using GalraLio.MyGym.View.UI.WindowTypes;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace MyGym.Tests.Economy
@@ -15,6 +17,20 @@ namespace MyGym.Tests.Economy
     [Collection(EngineCollection.Name)]
     public class RoomUnlockTests
     {
+        // Job 9: below the sport club's level, a tap on the locked club shows its locked window,
+        // which tells what the club is for.
+        [Fact]
+        public void The_locked_sport_club_tapped_below_its_level_shows_its_locked_window()
+        {
+            using (var game = new StartedGame(level: 5))
+            {
+                ((RoomView) game.Get<IRoomManager>().GetView(RoomType.SportClub)).StartTransitionToRoom();
+
+                Assert.True(game.RunUntil(() => game.Gui.windows.GetCurrentType() is SportClubLocked));
+                Assert.Equal("Open the sport club to train sportsmen.", game.Gui.SportClubLockedWindow.transform.Find("description").GetComponent<Text>().text);
+            }
+        }
+
         // Job 9: the locked sport club's expand icon opens the unlock window; its button pays the
         // 5000 coins of the expand table and starts the 30 minutes of building, the same button then
         // skips them for bucks, and the camera takes the player into the new room.

@@ -68,7 +68,7 @@ namespace MyGym.Tests.Meta
 
         // Job 37: pinching out past the switch distance turns the city's overview on: the HUD
         // leaves its modes and each zone shows its sign; a sign takes the camera to its zone and
-        // opens it, and pinching in again ends the overview.
+        // opens it (a locked zone's sign its locked window), and pinching in again ends the overview.
         [Fact]
         public void Pinching_out_shows_the_city_overview_with_a_sign_per_zone_and_the_storage_sign_opens_the_storage()
         {
@@ -78,7 +78,14 @@ namespace MyGym.Tests.Meta
                 Assert.True(game.RunUntil(() => game.Get<GlobalViewData>().IsGlobalViewEnabled));
                 Assert.Equal(HUDMode.None, game.Gui.hud.Mode);
                 Assert.True(game.RunUntil(() => Object.FindObjectsOfType<ZoneSignViewModel>().Count(sign => !(sign.InfoProvider is DefaultZoneInfoProvider)) == 6));
-                var storage = Object.FindObjectsOfType<ZoneSignViewModel>().Single(sign => sign.InfoProvider is StorageZoneInfoProvider);
+                // The sport club, locked below level 8: its sign takes the camera there and shows its
+                // locked window; the player closes it and pinches out again.
+                Object.FindObjectsOfType<ZoneSignViewModel>().Single(sign => sign.InfoProvider is SportClubZoneInfoProvider).OnSignClicked();
+                Assert.True(game.RunUntil(() => game.Gui.windows.GetCurrentType() is SportClubLocked));
+                game.Get<GalraLio.MyGym.Core.Strange.Signals.WindowHideRequest>().Dispatch();
+                EasyTouch.RaiseEvent(EasyTouch.EvtType.On_PinchIn, new Gesture { deltaPinch = 400f });
+                ZoneSignViewModel storage = null;
+                Assert.True(game.RunUntil(() => (storage = Object.FindObjectsOfType<ZoneSignViewModel>().SingleOrDefault(sign => sign.InfoProvider is StorageZoneInfoProvider)) != null));
 
                 storage.OnSignClicked();
                 Assert.True(game.RunUntil(() => game.Gui.windows.GetCurrentType() is Storage));
