@@ -10,9 +10,11 @@ using GalraLio.MyGym.View.Juice;
 using GalraLio.MyGym.View.PrefabResources;
 using GalraLio.MyGym.View.Rooms;
 using GalraLio.MyGym.View.Rooms.BlockGridRoom;
+using GalraLio.MyGym.View.Rooms.BlockGridRoom.Walls;
 using GalraLio.MyGym.View.Rooms.FixedSizeRoom;
 using GalraLio.MyGym.View.Rooms.LinearExpandRoom;
 using GalraLio.MyGym.View.UI;
+using GalraLio.Shared.Utils;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using static MyGym.Host.Scenes.SceneKit;
@@ -128,6 +130,27 @@ namespace MyGym.Host.Scenes
         }
 
         /// <summary>
+        /// The club's walls: a full wall is one paintable sector (its sprite's renderer and a box
+        /// the finger's ray hits) standing on a block's edge, and the frame around the sector being
+        /// painted lies on the floor's canvas.
+        /// </summary>
+        private static void BuildWalls(RoomView club)
+        {
+            var wall = Engine.CreatePrefab("WallFull", root =>
+            {
+                var sector = Child(root, "Sector", typeof(SpriteRenderer), typeof(TiledSpriteRenderer), typeof(BoxCollider));
+                sector.transform.localPosition = new Vector3(0.3f, 0.15f, 0.6f);
+                sector.GetComponent<BoxCollider>().size = new Vector3(0.6f, 0.3f, 0.02f);
+                sector.AddComponent<WallSector>();
+                root.AddComponent<WallPart>();
+            });
+            Set(club, "wallParts", new[] { new WallPrefab { border = BorderType.Full, prefab = wall.GetComponent<WallPart>() } });
+            var canvas = Ui(club.gameObject, "floorCanvas", typeof(Canvas));
+            Set(club, "floorCanvas", canvas.GetComponent<Canvas>());
+            Ui(canvas, "WallSelection").AddComponent<WallSelectionBorder>();
+        }
+
+        /// <summary>
         /// The places persons go to, by the names the persons' code gives them: where each kind of
         /// person comes in, waits (lobby) and leaves, the queue places, in the room's local x/z (its
         /// cells are 0.1 wide; a flipped room lies on the negative side).
@@ -182,6 +205,10 @@ namespace MyGym.Host.Scenes
 
             var floor = Child(room, "floor", typeof(BoxCollider));
             floor.tag = RoomView.roomFloorTag;
+            // Its collider: a thin slab under the floor (on the negative side in a flipped room).
+            var extent = new Vector3(setup.maxSizeInCells.x, 0f, setup.maxSizeInCells.y) * (CoordsMapper.defaultCellSize * (flipped ? -1f : 1f));
+            floor.GetComponent<BoxCollider>().center = extent * 0.5f - new Vector3(0f, 0.005f, 0f);
+            floor.GetComponent<BoxCollider>().size = new Vector3(Mathf.Abs(extent.x), 0.01f, Mathf.Abs(extent.z));
             if (typeof(TView) == typeof(BlockGridRoomView)) Child(room, "_Blocks");
             // Where the camera looks at the room (RoomView.HomeFocusPosition) and at it once unlocked: the floor's middle.
             var middle = new Vector3(setup.maxSizeInCells.x, 0f, setup.maxSizeInCells.y) * (CoordsMapper.defaultCellSize * 0.5f);
@@ -190,6 +217,7 @@ namespace MyGym.Host.Scenes
             if (setup.roomType == RoomType.JuiceBar) BuildJuiceBar(room);
             if (setup.roomType == RoomType.SportClub) BuildSportClub(room);
             var view = room.AddComponent<TView>();
+            if (view is BlockGridRoomView) BuildWalls(view);
             // The window its tap shows while it is locked, under the GUI root (built before the rooms).
             var locked = setup.roomType == RoomType.SportClub ? typeof(SportClubLockedWindow) : setup.roomType == RoomType.JuiceBar ? typeof(JuiceBarLockedWindow) : null;
             if (locked != null) Set(view, "LockedWindow", root.transform.parent.GetComponentInChildren(locked, true));
