@@ -265,13 +265,16 @@ namespace MyGym.Host.Scenes
             hud.AddComponent<HUD>();
         }
 
-        /// <summary>The main camera with its controller (the zoom curves as the editor sets them) and the global view switcher.</summary>
+        /// <summary>
+        /// The main camera with its controller (the zoom curves as the editor sets them), the
+        /// raycaster that finds what a finger presses, and the global view switcher.
+        /// </summary>
         private static void BuildCamera(GameObject root)
         {
             var pivot = Child(root, "CameraSetup");
             pivot.transform.position = new Vector3(-0.9f, 0f, -0.9f);
             pivot.transform.eulerAngles = new Vector3(0f, 45f, 0f);
-            var camera = Child(pivot, "Main Camera", typeof(Camera));
+            var camera = Child(pivot, "Main Camera", typeof(Camera), typeof(PhysicsRaycaster));
             camera.tag = "MainCamera";
             var controller = camera.AddComponent<CameraController>();
             Set(controller, "cameraSetupTransform", pivot.transform);

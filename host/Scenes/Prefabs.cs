@@ -53,6 +53,11 @@ namespace MyGym.Host.Scenes
 
                 SetActors(root);
                 root.GetComponent<PresentationEquipmentManagerGame>().equipmentPrefabs = EquipmentModels();
+                // The raycaster's layers while equipment is edited and moved; the moved one goes onto
+                // the layer rays pass through, so the finger's ray finds the floor under it.
+                root.GetComponent<PresentationEquipmentManagerGame>().equipmentEditingRaycastMask = Physics.DefaultRaycastLayers;
+                root.GetComponent<PresentationEquipmentManagerGame>().equipmentMovementRaycastMask = Physics.DefaultRaycastLayers;
+                root.GetComponent<PresentationEquipmentManagerGame>().equipmentMovementLayerName = "Ignore Raycast";
                 SceneKit.Set(root.GetComponent<PresentationNotifications>(), "notifications", Notifications());
                 SceneKit.Set(root.GetComponent<PresentationJuiceBarGame>(), "juiceDrinks", JuiceDrinks());
                 SceneKit.Complete(root);
@@ -124,10 +129,12 @@ namespace MyGym.Host.Scenes
             return models;
         }
 
-        /// <summary>An equipment's model on the object: a box the pointer hits, the actor with its footprint.</summary>
+        /// <summary>An equipment's model on the object: a box the pointer hits over its footprint, the actor with its footprint.</summary>
         public static EquipmentActor EquipmentModel(GameObject root, int size)
         {
-            root.AddComponent<BoxCollider>();
+            var box = root.AddComponent<BoxCollider>();
+            box.center = new Vector3(0f, 0.1f, 0f);
+            box.size = new Vector3(0.1f * size, 0.2f, 0.1f * size);
             root.AddComponent<MeshRenderer>();
             SceneKit.Child(root, "OverheadAnchor").transform.localPosition = new Vector3(0f, 2f, 0f);
             var actor = root.AddComponent<EquipmentActor>();

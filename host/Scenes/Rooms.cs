@@ -5,6 +5,7 @@ using GalraLio.MyGym.Data.Estate;
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Logic.Rooms;
 using GalraLio.MyGym.Presentation.Facades;
+using GalraLio.MyGym.View.Actions;
 using GalraLio.MyGym.View.Actors;
 using GalraLio.MyGym.View.Juice;
 using GalraLio.MyGym.View.PrefabResources;
@@ -131,17 +132,19 @@ namespace MyGym.Host.Scenes
 
         /// <summary>
         /// The club's walls: a full wall is one paintable sector (its sprite's renderer and a box
-        /// the finger's ray hits) standing on a block's edge, and the frame around the sector being
-        /// painted lies on the floor's canvas.
+        /// the finger's ray hits) standing on a block's edge, hidden while the camera is outside it
+        /// (its auto hider), and the frame around the sector being painted lies on the floor's canvas.
         /// </summary>
         private static void BuildWalls(RoomView club)
         {
             var wall = Engine.CreatePrefab("WallFull", root =>
             {
                 var sector = Child(root, "Sector", typeof(SpriteRenderer), typeof(TiledSpriteRenderer), typeof(BoxCollider));
-                sector.transform.localPosition = new Vector3(0.3f, 0.15f, 0.6f);
+                sector.transform.localPosition = new Vector3(-0.3f, 0.15f, 0f);
+                sector.transform.localRotation = Quaternion.AngleAxis(180f, Vector3.up);
                 sector.GetComponent<BoxCollider>().size = new Vector3(0.6f, 0.3f, 0.02f);
                 sector.AddComponent<WallSector>();
+                sector.AddComponent<AutoHider>().directions = new[] { 0f };
                 root.AddComponent<WallPart>();
             });
             Set(club, "wallParts", new[] { new WallPrefab { border = BorderType.Full, prefab = wall.GetComponent<WallPart>() } });

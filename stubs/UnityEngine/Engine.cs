@@ -25,7 +25,11 @@ namespace UnityEngine
             Camera.onPreCull = null;
             Application.quitRequested = false;
             Application.isFocused = true;
+            Input.touchCount = 0;
         }
+
+        // The number of fingers on the screen, as Input.touchCount reports it.
+        public static void SetTouchCount(int count) { Input.touchCount = count; }
 
         public static void SetDataFolders(string persistentDataPath, string temporaryCachePath)
         {

@@ -5,7 +5,10 @@ using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Estate.Facade;
 using GalraLio.MyGym.Logic.Estate;
 using GalraLio.MyGym.Logic.Player.Wallet;
+using System.Linq;
 using GalraLio.MyGym.Presentation.Facades;
+using GalraLio.MyGym.View.Actors;
+using MyGym.Host;
 using MyGym.Tests.Start;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,8 +19,11 @@ namespace MyGym.Tests.Economy
     [Collection(EngineCollection.Name)]
     public class EquipmentEditTests
     {
+        // Job 10: a finger held on a placed plant starts its edit mode and drags it across the floor;
+        // then its rotate and confirm icons turn it and keep it there; held again, its sell icon and
+        // the dialog's confirm button sell it for half its price.
         [Fact]
-        public void A_placed_plant_is_turned_in_edit_mode_and_then_sold_for_half_its_price()
+        public void A_plant_held_down_is_moved_and_turned_in_edit_mode_and_then_sold_for_half_its_price()
         {
             using (var game = new StartedGame(level: 2, coins: 100))
             {
@@ -28,17 +34,24 @@ namespace MyGym.Tests.Economy
                 });
                 var manager = (LogicEquipmentManagerGame) game.Get<IEquipmentManager>();
                 var icons = Object.FindObjectOfType<PresentationEquipmentManagerGame>().equipmentPlacementIcon;
+                var plant = Object.FindObjectsOfType<EquipmentActor>().Single(actor => actor.id == 10);
+                var finger = new Finger();
 
-                // A long press on the plant ends in the edit request; then its rotate and confirm icons.
-                Assert.True(manager.EditEquipmentRequest(10));
+                finger.Press(Camera.main.WorldToScreenPoint(plant.position));
+                Assert.True(game.RunUntil(() => manager.isInEditMode));
+                finger.MoveTo(Camera.main.WorldToScreenPoint(plant.position + new Vector3(-0.3f, 0f, -0.3f)));
+                finger.Release();
                 icons.instance.onRotateClick.Invoke();
                 icons.instance.onConfirmClick.Invoke();
 
                 Assert.False(manager.isInEditMode);
-                Assert.Equal(1, manager.FindEquipment(10).placement.Heading);
+                var placement = manager.FindEquipment(10).placement;
+                Assert.True(placement.Position.x > 3 && placement.Position.y > 3);
+                Assert.Equal(1, placement.Heading);
 
-                // Its sell icon, then the dialog's confirm button.
-                Assert.True(manager.EditEquipmentRequest(10));
+                finger.Press(Camera.main.WorldToScreenPoint(plant.position));
+                Assert.True(game.RunUntil(() => manager.isInEditMode));
+                finger.Release();
                 int price = manager.GetSellPrice(10).Amount;
                 icons.instance.onSellClick.Invoke();
                 Assert.True(game.Gui.confirmWnd.isVisible);

@@ -1,8 +1,10 @@
 // Stand-in for UnityEngine.EventSystems: event data, the handler interfaces, ExecuteEvents (which really calls the
-// handlers on a target's components), EventTrigger, EventSystem and raycasters. There is no pointer input, so
-// raycasts find nothing; the host sends events itself (e.g. a Button's onClick).
+// handlers on a target's components), EventTrigger, EventSystem and raycasters. There is no input module: the host
+// sends events itself (a Button's onClick, a finger's press to what the raycasters find under it). A
+// PhysicsRaycaster finds the colliders under a screen point (Physics.RaycastAll from its camera); nothing finds UI.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
@@ -54,6 +56,7 @@ namespace UnityEngine.EventSystems
     {
         public GameObject gameObject { get; set; }
         public BaseRaycaster module;
+        public float distance;
         public Vector3 worldPosition;
         public Vector2 screenPosition;
 
@@ -62,11 +65,24 @@ namespace UnityEngine.EventSystems
 
     public abstract class BaseRaycaster : UIBehaviour
     {
+        public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
     }
 
+    [RequireComponent(typeof(Camera))]
     public class PhysicsRaycaster : BaseRaycaster
     {
         public LayerMask eventMask { get; set; } = -1;
+
+        // The colliders of the mask's layers on the camera's ray through the pointer, nearest first.
+        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+        {
+            var camera = GetComponent<Camera>();
+            if (camera == null) return;
+            foreach (RaycastHit hit in Physics.RaycastAll(camera.ScreenPointToRay(eventData.position), float.PositiveInfinity, eventMask.value & camera.cullingMask).OrderBy(hit => hit.distance))
+            {
+                resultAppendList.Add(new RaycastResult { gameObject = hit.collider.gameObject, module = this, distance = hit.distance, worldPosition = hit.point, screenPosition = eventData.position });
+            }
+        }
     }
 
     public class EventSystem : UIBehaviour
@@ -82,7 +98,17 @@ namespace UnityEngine.EventSystems
 
         public int pixelDragThreshold { get; set; } = 10;
 
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
+        // What every active raycaster finds under the pointer, nearest first.
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            var found = new List<RaycastResult>();
+            foreach (Object raycaster in Player.FindObjects(typeof(BaseRaycaster), false))
+            {
+                if (((BaseRaycaster)raycaster).isActiveAndEnabled) ((BaseRaycaster)raycaster).Raycast(eventData, found);
+            }
+            raycastResults.Clear();
+            raycastResults.AddRange(found.OrderBy(result => result.distance));
+        }
 
         protected override void OnEnable()
         {

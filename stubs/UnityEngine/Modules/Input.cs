@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Input and KeyCode: a phone with no keyboard, mouse or touches (nothing is pressed).
+// Stand-in for UnityEngine.Input and KeyCode: a phone with no keyboard or mouse; its touches are the fingers the host
+// puts on the screen (Engine.SetTouchCount).
 namespace UnityEngine
 {
     public enum KeyCode
@@ -18,7 +19,7 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; internal set; }
         public static bool mousePresent { get { return false; } }
         public static bool touchSupported { get { return true; } }
-        public static int touchCount { get { return 0; } }
+        public static int touchCount { get; internal set; }
         public static bool anyKey { get { return false; } }
         public static string inputString { get { return ""; } }
 
