@@ -65,6 +65,9 @@ namespace MyGym.Tests.Economy
                 var room = game.Get<IRoomManager>().Get(RoomType.Club);
                 var block = room.Blocks.Single(b => b.Index == id.RoomBlock.ToSpiralBlockIndex(room.SetupData.maxSizeInBlocks));
                 Assert.Equal(2, block.Serialize().walls[id.SerializedValue()]);
+                // The wall is drawn with its style again.
+                var laid = game.Get<IRoomManager>().GetView(RoomType.Club).WallsBuilder.Sectors.Single(sector => sector.Id.Equals(id));
+                Assert.NotNull(laid.Sprite);
             }
         }
 
