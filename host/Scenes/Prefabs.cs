@@ -52,12 +52,12 @@ namespace MyGym.Host.Scenes
                 }
 
                 SetActors(root);
-                root.GetComponent<PresentationEquipmentManagerGame>().equipmentPrefabs = EquipmentModels();
+                var equipment = root.GetComponent<PresentationEquipmentManagerGame>();
+                equipment.equipmentPrefabs = EquipmentModels();
                 // The raycaster's layers while equipment is edited and moved; the moved one goes onto
                 // the layer rays pass through, so the finger's ray finds the floor under it.
-                root.GetComponent<PresentationEquipmentManagerGame>().equipmentEditingRaycastMask = Physics.DefaultRaycastLayers;
-                root.GetComponent<PresentationEquipmentManagerGame>().equipmentMovementRaycastMask = Physics.DefaultRaycastLayers;
-                root.GetComponent<PresentationEquipmentManagerGame>().equipmentMovementLayerName = "Ignore Raycast";
+                equipment.equipmentEditingRaycastMask = equipment.equipmentMovementRaycastMask = Physics.DefaultRaycastLayers;
+                equipment.equipmentMovementLayerName = "Ignore Raycast";
                 SceneKit.Set(root.GetComponent<PresentationNotifications>(), "notifications", Notifications());
                 SceneKit.Set(root.GetComponent<PresentationJuiceBarGame>(), "juiceDrinks", JuiceDrinks());
                 SceneKit.Complete(root);
