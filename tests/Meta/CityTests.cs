@@ -78,10 +78,6 @@ namespace MyGym.Tests.Meta
                 Assert.True(game.RunUntil(() => game.Get<GlobalViewData>().IsGlobalViewEnabled));
                 Assert.Equal(HUDMode.None, game.Gui.hud.Mode);
                 Assert.True(game.RunUntil(() => Object.FindObjectsOfType<ZoneSignViewModel>().Count(sign => !(sign.InfoProvider is DefaultZoneInfoProvider)) == 6));
-<<<<<<< HEAD
-                var storage = Object.FindObjectsOfType<ZoneSignViewModel>().Single(sign => sign.InfoProvider is StorageZoneInfoProvider);
-                Assert.Equal("Storage", storage.Title);
-=======
                 // The sport club, locked below level 8: its sign takes the camera there and shows its
                 // locked window; the player closes it and pinches out again.
                 Object.FindObjectsOfType<ZoneSignViewModel>().Single(sign => sign.InfoProvider is SportClubZoneInfoProvider).OnSignClicked();
@@ -90,7 +86,7 @@ namespace MyGym.Tests.Meta
                 EasyTouch.RaiseEvent(EasyTouch.EvtType.On_PinchIn, new Gesture { deltaPinch = 400f });
                 ZoneSignViewModel storage = null;
                 Assert.True(game.RunUntil(() => (storage = Object.FindObjectsOfType<ZoneSignViewModel>().SingleOrDefault(sign => sign.InfoProvider is StorageZoneInfoProvider)) != null));
->>>>>>> i14
+                Assert.Equal("Storage", storage.Title);
 
                 storage.OnSignClicked();
                 Assert.True(game.RunUntil(() => game.Gui.windows.GetCurrentType() is Storage));
