@@ -18,7 +18,7 @@ namespace MyGym.Tests.Economy
     public class RoomUnlockTests
     {
         // Job 9: below the sport club's level, a tap on the locked club shows its locked window,
-        // which tells what the club is for.
+        // which tells the level it opens at.
         [Fact]
         public void The_locked_sport_club_tapped_below_its_level_shows_its_locked_window()
         {
@@ -27,7 +27,7 @@ namespace MyGym.Tests.Economy
                 ((RoomView) game.Get<IRoomManager>().GetView(RoomType.SportClub)).StartTransitionToRoom();
 
                 Assert.True(game.RunUntil(() => game.Gui.windows.GetCurrentType() is SportClubLocked));
-                Assert.Equal("Open the sport club to train sportsmen.", game.Gui.SportClubLockedWindow.transform.Find("description").GetComponent<Text>().text);
+                Assert.Equal("The sport club opens at level 8.", game.Gui.SportClubLockedWindow.transform.Find("description").GetComponent<Text>().text);
             }
         }
 
