@@ -17,7 +17,7 @@ using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 
-namespace MyGym.GameServer
+namespace MyGym.Server
 {
     public sealed class GameServer : IDisposable
     {

@@ -3,7 +3,7 @@
 using System;
 using System.Threading;
 
-namespace MyGym.GameServer
+namespace MyGym.Server
 {
     public static class Program
     {

@@ -23,9 +23,11 @@ namespace GalraLio.MyGym.Core.Strange.Commands.Technical {
 		public SwitchGameState SwitchGameState { get; set; }
 
 		/// <summary>
-		/// Only the Startup state is dispatched; the injected components are otherwise unused.
+		/// Injecting the social manager initializes the social networks; the friends manager starts
+		/// with them.
 		/// </summary>
 		public override void Execute() {
+			FriendsManager.Initialize();
 			SwitchGameState.Dispatch(GameState.Startup);
 		}
 	}
