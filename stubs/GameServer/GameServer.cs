@@ -30,7 +30,6 @@ namespace MyGym.Server
         private const int LeaderboardPage = 20;
 
         private readonly HttpListener listener = new HttpListener();
-        private readonly object sync = new object();
         private readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
         private readonly Dictionary<string, Profile> profiles = new Dictionary<string, Profile>();
         private Task serving;
@@ -105,17 +104,16 @@ namespace MyGym.Server
 
             // Paths written with a leading "/" arrive with a double slash: empty parts are dropped.
             var path = request.Url.AbsolutePath.Split('/', StringSplitOptions.RemoveEmptyEntries).Select(Uri.UnescapeDataString).ToArray();
+            // Requests are answered one at a time, so the state needs no lock.
             Reply reply;
-            lock (sync)
+            try
             {
-                try
-                {
-                    reply = Route(request.HttpMethod, path, body);
-                }
-                catch (Exception e) when (e is System.Text.Json.JsonException || e is FormatException || e is InvalidOperationException || e is NullReferenceException)
-                {
-                    reply = new Reply(400, e.Message);
-                }
+                reply = Route(request.HttpMethod, path, body);
+            }
+            catch (Exception e) when (e is System.Text.Json.JsonException || e is FormatException || e is InvalidOperationException || e is NullReferenceException)
+            {
+                // A body or path part that is not what the route reads.
+                reply = new Reply(400, e.Message);
             }
 
             Log?.Invoke($"{request.HttpMethod} /{string.Join("/", path)} -> {reply.Code}");

@@ -1,54 +1,95 @@
-using System.Linq;
-using GalraLio.MyGym.Core.Network;
+using System;
+using System.IO;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Logic.Core.Saves;
-using GalraLio.MyGym.Logic.Core.Saves.Conflicts;
-using GalraLio.MyGym.Logic.Core.Saves.Data;
-using GalraLio.MyGym.Logic.Core.Saves.Data.Components;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Player.Wallet;
-using GalraLio.MyGym.Logic.Shop.Facade;
-using GalraLio.Utils;
+using GalraLio.MyGym.Logic.PlayerProfile;
+using GalraLio.MyGym.Logic.PlayerProfile.Facade;
+using GalraLio.MyGym.View.UI;
+using MyGym.Host;
 using MyGym.Tests.Start;
+using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Meta
 {
-    // Job 41: a save asked for by the logic (TransactionalSaveRequested, as a purchase asks) goes
-    // through the Saver to WriteSaveCommand, which writes it on the device ("Offline") and then
-    // to the cloud ("Online"). The cloud is the game server, which is not rebuilt: its write and
-    // read fail, and the conflict solver then keeps the device's save.
+    // Job 41: each save the game writes on the device ("Offline") is posted to the cloud ("Online",
+    // the game server's stand-in started in this process); a returning start reads the cloud save
+    // (ProcessSavesCommand) and the conflict solver picks one, or asks the player.
     [Collection(EngineCollection.Name)]
     public class SaveTests
     {
+        // Two devices of one player: X, and Y, which holds only X's client id (persistent
+        // localdata.dat). Y's clock runs three hours ahead, so its saves are dated after X's.
         [Fact]
-        public void A_transactional_save_is_written_on_the_device_and_with_the_cloud_unreachable_the_device_save_wins()
+        public void Saves_go_to_the_cloud_and_a_newer_save_with_less_experience_opens_the_conflict_dialog_whose_buttons_keep_the_save_they_name()
         {
-            using (var game = new StartedGame(level: 3))
+            string y = Path.Combine(Path.GetTempPath(), "mygym-game-" + Guid.NewGuid().ToString("N"));
+            try
             {
-                var wallet = game.Get<IWallet>();
-                wallet.Add(750.Of<Coins>());
-                int coins = wallet.GetAmountOf(CurrencyType.Coins);
+                using (ServerStandIn.Start())
+                using (var x = new StartedGame(level: 3, coins: 500))
+                {
+                    Directory.CreateDirectory(Path.Combine(y, "persistent"));
+                    File.Copy(Path.Combine(x.Host.PersistentDataPath, "localdata.dat"), Path.Combine(y, "persistent", "localdata.dat"));
 
-                var transaction = new Transaction();
-                game.Get<TransactionalSaveRequested>().Dispatch(transaction);
-                var saved = transaction.Wait();
-                Assert.True(game.RunUntil(() => saved.IsCompleted));
-                Assert.True(transaction.IsSuccessful);
+                    // Y's first start reads X's save from the cloud, and posts it again.
+                    var host = GameHost.Start(y, 3f);
+                    Assert.True(host.Play(() => host.SplashRemoved, StartedGame.Timeout));
+                    Assert.Equal(3, host.Get<IPlayerProfileManager>().level);
+                    Assert.Equal(500, host.Get<IWallet>().GetAmountOf(CurrencyType.Coins));
 
-                var app = game.Host.AppBinder;
-                var pipeline = app.GetInstance<SavePipeline>();
-                var device = new LocalSaveData(game.Wait(pipeline.GetSaveModelAsync(app.GetInstance<ISaveIoWorker>("Offline"))));
-                var cloud = new RemoteSaveData(game.Wait(pipeline.GetSaveModelAsync(app.GetInstance<ISaveIoWorker>("Online"))));
-                Assert.Equal(coins, device.Result.Components.OfType<WalletSaveModel>().Single().Accounts.Single(a => a.Type == CurrencyType.Coins).Amount);
-                Assert.True(cloud.HasErrors);
-                Assert.Equal(GenericNetworkStatus.ConnectionFailed, app.GetInstance<INetworkStatusChecker>().CachedStatus);
+                    // X reaches level 5; his save is posted.
+                    x.Restart();
+                    var profile = (LogicPlayerProfileBase) x.Get<IPlayerProfileManager>();
+                    profile.AddExperience(profile.expLevels.GetPrevExpThreshold(5) - profile.experience);
+                    x.Get<SaveRequested>().Dispatch(SaveType.Immediate);
+                    UntilCloudLevel(x.Host, 5);
 
-                var solved = app.GetInstance<IAutoConflictSolver>().Solve(device, cloud);
+                    // On Y the device save is newer with less experience: Y keeps it, and posts it.
+                    host = StartThroughConflict(y, 3f, "btnUseDevice");
+                    Assert.Equal(3, host.Get<IPlayerProfileManager>().level);
+                    UntilCloudLevel(host, 3);
 
-                Assert.Equal(ConflictSolveStatus.Solved, solved.Status);
-                Assert.Same(device, solved.Result);
+                    // On X the cloud save is newer with less experience: X takes it.
+                    host = StartThroughConflict(x.Host.DataFolder, 0f, "btnUseCloud");
+                    Assert.Equal(3, host.Get<IPlayerProfileManager>().level);
+                }
             }
+            finally
+            {
+                Directory.Delete(y, true);
+            }
+        }
+
+        /// <summary>Runs until the save in the cloud, as the game reads it, is at the level.</summary>
+        private static void UntilCloudLevel(GameHost host, int level)
+        {
+            var pipeline = host.AppBinder.GetInstance<SavePipeline>();
+            var cloud = host.AppBinder.GetInstance<ISaveIoWorker>("Online");
+            Assert.True(host.RunUntil(() =>
+            {
+                var read = pipeline.GetSaveModelAsync(cloud);
+                return host.RunUntil(() => read.IsCompleted, StartedGame.Timeout) && read.Result.SaveModel?.Meta().Level == level;
+            }, StartedGame.Timeout));
+        }
+
+        /// <summary>
+        /// The app started over a data folder until the save-conflict dialog shows; the player taps
+        /// one of its buttons once they are enabled, and the start goes on past the splash (its
+        /// save posted).
+        /// </summary>
+        private static GameHost StartThroughConflict(string folder, float clockHours, string button)
+        {
+            var host = GameHost.Start(folder, clockHours);
+            Assert.True(host.Play(() => Object.FindObjectOfType<OverlayUi>()?.saveConflict.gameObject.activeSelf == true, StartedGame.Timeout));
+            var tap = Object.FindObjectOfType<OverlayUi>().saveConflict.transform.Find(button).GetComponent<Button>();
+            Assert.True(host.Play(() => tap.interactable, StartedGame.Timeout));
+            tap.onClick.Invoke();
+            Assert.True(host.Play(() => host.SplashRemoved, StartedGame.Timeout));
+            return host;
         }
     }
 }

@@ -36,9 +36,9 @@ using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Meta
 {
-    // Jobs 27-32, the social part of the game, against the game server's stand-in started in this
-    // process (ServerStandIn): each player is a game started in his own data folder, one after
-    // the other. The built-in demo friend (Lina) needs no server.
+    // Jobs 27-32 and the mailbox messages of job 35, against the game server's stand-in started
+    // in this process (ServerStandIn): each player is a game started in his own data folder, one
+    // after the other. The built-in demo friend (Lina) needs no server.
     [Collection(EngineCollection.Name)]
     public class SocialTests
     {

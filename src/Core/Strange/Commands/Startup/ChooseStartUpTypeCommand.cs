@@ -85,7 +85,8 @@ namespace GalraLio.MyGym.Core.Strange.Commands.Startup {
             if (task.Result != null) {
                 return false;
             }
-            if (Data.ClientId != null){
+            // The client id kept on the device is restored here, as CheckLocalData runs after this.
+            if (Data.ClientId != null || Data.TryRestore()){
                 return false;
             }
             return true;
