@@ -10,10 +10,12 @@ using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Persons;
 using GalraLio.MyGym.Logic.Persons.Facade;
 using GalraLio.MyGym.Logic.Player.Wallet;
+using GalraLio.MyGym.Logic.Quests.Facade;
 using GalraLio.MyGym.Logic.Serialization;
 using GalraLio.MyGym.Core;
 using GalraLio.MyGym.Presentation.Facades;
 using GalraLio.MyGym.View.UI.HUD.Elements.Buttons;
+using GalraLio.MyGym.View.UI.Quests;
 using MyGym.Tests.Club;
 using MyGym.Tests.Start;
 using Xunit;
@@ -21,9 +23,10 @@ using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Persons
 {
-    // Serving visitors (job 13): what a skip costs, kicking a visitor and skipping all. Their
-    // exercises and the claim are in Club/VisitorsTests. Each game is started inside its test, so
-    // that what the taps leave running belongs to the game's own main thread.
+    // Serving visitors (job 13): what a skip costs, kicking a visitor, skipping the place he leaves
+    // waiting in the visitor quests window (job 14) and skipping all. Their exercises and the claim
+    // are in Club/VisitorsTests. Each game is started inside its test, so that what the taps leave
+    // running belongs to the game's own main thread.
     [Collection(EngineCollection.Name)]
     public class VisitorTests
     {
@@ -64,21 +67,39 @@ namespace MyGym.Tests.Persons
         }
 
         [Fact]
-        public void A_visitor_kicked_from_his_card_leaves_and_skip_all_finishes_the_others_quests_for_their_cost()
+        public void Visitors_kicked_from_their_cards_leave_places_each_skipped_for_its_price_and_skip_all_finishes_the_others_quests_for_their_cost()
         {
             using (var world = new StartedGame(level: 5, fitBucks: 20))
             {
                 var persons = world.Get<IPersonManager>();
                 Func<PersonVisitor[]> waiting = () => persons.persons.Values.OfType<PersonVisitor>().Where(v => v.state == PersonState.Idle && v.visitorQuest != null).ToArray();
-                Assert.True(world.RunUntil(() => waiting().Length >= 2));
-                PersonVisitor kicked = waiting()[0];
+                Assert.True(world.RunUntil(() => waiting().Length >= 4));
+                var quests = world.Get<LogicQuests>().visitorQuests;
+                int places = quests.Quests.Count;
 
-                // The player taps him and the kick button of his card.
-                Object.FindObjectOfType<PresentationPersonManager>().SelectCharacter(kicked.id);
-                ClubGame.Tap(world.Gui.hud.personPanel.visitor, "kickButton");
+                // The player taps three of them, each time with the kick button of his card; each
+                // leaves his place waiting in the visitor quests window.
+                foreach (PersonVisitor kicked in waiting().Take(3))
+                {
+                    Object.FindObjectOfType<PresentationPersonManager>().SelectCharacter(kicked.id);
+                    ClubGame.Tap(world.Gui.hud.personPanel.visitor, "kickButton");
 
-                Assert.Null(kicked.visitorQuest);
-                Assert.False(kicked.isNotLeavingOrDead);
+                    Assert.Null(kicked.visitorQuest);
+                    Assert.False(kicked.isNotLeavingOrDead);
+                }
+
+                // A waiting row's skip pays its place's skip price once and frees that place alone,
+                // also when the row is redrawn for the place after it.
+                ClubGame.Tap(world.Gui.hud.Get<VisitorQuestsHudButton>());
+                int skipPrice = quests.Quests.First(q => q.Timer != null).SkipCost.value;
+                for (int skipped = 1; skipped <= 2; skipped++)
+                {
+                    Assert.True(world.RunUntil(() => world.Gui.visitorQuests.items.Count(row => row.itemType == VisitorQuestsViewItem.Type.Timer) == 4 - skipped));
+                    ClubGame.Tap(world.Gui.visitorQuests.items.Where(row => row.itemType == VisitorQuestsViewItem.Type.Timer).ElementAt(skipped - 1), "skipButton");
+                    Assert.True(world.RunUntil(() => quests.Quests.Count <= places - skipped));
+                    Assert.Equal(places - skipped, quests.Quests.Count);
+                    Assert.Equal(20 - skipped * skipPrice, world.Get<IWallet>().GetAmountOf(CurrencyType.FitBucks));
+                }
 
                 // The skip-all button asks to confirm its price; the confirm button pays it and
                 // every other visitor's quest is done.
@@ -89,7 +110,7 @@ namespace MyGym.Tests.Persons
                 Assert.True(world.Gui.confirmWnd.isVisible);
                 ClubGame.Tap(world.Gui.confirmWnd, "confirmButton");
 
-                Assert.Equal(20 - cost, world.Get<IWallet>().GetAmountOf(CurrencyType.FitBucks));
+                Assert.Equal(20 - 2 * skipPrice - cost, world.Get<IWallet>().GetAmountOf(CurrencyType.FitBucks));
                 Assert.All(others, v => Assert.True(v.visitorQuest.Completed));
             }
         }

@@ -426,8 +426,7 @@ namespace GalraLio.MyGym.Presentation.Quests
                         viewItem.SetTimerMode();
                         viewItem.time = PrintHelper.GetTimeString(timeLeft);
                         viewItem.skipPrice = cost.value;
-                        // Adds to the handler each time; a reused row that is refreshed again gets
-                        // another skip call added.
+                        // SetTimerMode dropped the skip call of the row's former quest.
                         viewItem.skipHandler += () => { ((ISkippable)quest).TrySkipAsync(null); };
                     }
                     else

@@ -86,6 +86,7 @@ namespace GalraLio.MyGym.View.UI.Quests
         public void SetTimerMode()
         {
             SetMode(Type.Timer);
+            skipHandler = null;
         }
 
         public void SetNextVisitorMode(int styleLevel)
