@@ -8,9 +8,11 @@ using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Logic.Core;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Estate;
+using GalraLio.MyGym.Logic.Persons;
 using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Logic.PlayerProfile;
 using GalraLio.MyGym.Logic.Rooms;
+using GalraLio.MyGym.Presentation.Facades;
 using GalraLio.MyGym.View.UI;
 using GalraLio.MyGym.View.UI.HUD.Elements;
 using GalraLio.MyGym.View.UI.HUD.Elements.Buttons;
@@ -67,6 +69,9 @@ namespace MyGym.Tests.Meta
                 Assert.True(game.Get<GymOwner>().Owner.IsLina);
                 Assert.Equal(10, game.Get<IPlayerProfileManager>().level);
                 Assert.Equal(new[] { 1, 2 }, game.Get<IEquipmentManager>().equipment.Values.Select(e => e.estateType.id).OrderBy(id => id));
+                // A passer-by comes into her gym and is shown there.
+                var people = Object.FindObjectOfType<PresentationPersonManager>();
+                Assert.True(game.RunUntil(() => game.Get<IPersonManager>().persons.Values.OfType<PersonPasserby>().Any(p => people.GetCharacterActor(p.id) != null)));
 
                 game.Gui.hud.Get<BackHudButton>().GetComponent<Button>().onClick.Invoke();
                 Assert.True(game.RunUntil(() => mode.IsInMainMode && game.Host.SplashRemoved));

@@ -443,18 +443,18 @@ namespace GalraLio.MyGym.Logic.Quests.Visitor
 			// them all.
 			if (!restored)
 			{
-				presenter.ScheduleUpdateView();
+				presenter?.ScheduleUpdateView();
 			}
 		}
 
 		private void OnCharacterEnteredRoomEvent(Person person)
 		{
-			presenter.ScheduleUpdateView();
+			presenter?.ScheduleUpdateView();
 		}
 
 		private void OnPersonDeathEvent(int id)
 		{
-			presenter.ScheduleUpdateView();
+			presenter?.ScheduleUpdateView();
 		}
 
 		protected override void OnQuestTimeRunOut(BaseQuestLogic<VisitorQuestLogic, VisitorQuestData> quest)
