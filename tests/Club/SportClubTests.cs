@@ -21,7 +21,7 @@ namespace MyGym.Tests.Club
     public class SportClubTests
     {
         [Fact]
-        public void A_regular_sportsman_trained_on_the_bike_trainer_becomes_a_cyclist()
+        public void A_regular_sportsman_trained_on_the_bike_trainer_across_a_restart_becomes_a_cyclist()
         {
             // The unlocked club comes with a regular sportsman; the save holds the bike trainer in
             // working order and a cycling helmet in the storage.
@@ -42,6 +42,12 @@ namespace MyGym.Tests.Club
                 ((EquipmentActor) Object.FindObjectOfType<PresentationEquipmentManagerGame>().GetEquipmentActor(bike.id)).pointerClickEvent.Invoke(bike.id, null);
                 ClubGame.Tap(game.Gui.sportsmanTrainingView.GetComponentInChildren<SportExercisesList>(true).items[0]);
                 Assert.True(game.RunUntil(() => sportsman.state == PersonState.Workout));
+
+                // The game is closed and started again: his training goes on.
+                game.ComeBack();
+                sportsman = game.Get<LogicSportsmen>().members.Single();
+                Assert.Equal(PersonState.Workout, sportsman.state);
+                Assert.Equal(EquipmentState.Working, game.Get<IEquipmentManager>().equipment[bike.id].state);
                 game.Wait(sportsman.TrySkipAsync(null));
                 Assert.True(game.RunUntil(() => sportsman.state == PersonState.ExerciseComplete));
 

@@ -410,9 +410,12 @@ namespace GalraLio.MyGym.Logic.Estate.Facade
                 return false;
             }
 
-            // Rows whose estate type is no longer in the tables are dropped.
+            // Rows whose estate type is no longer in the tables are dropped. A machine in use comes
+            // back waiting for its person, whose load resumes the exercise on it.
             foreach (var data in save.Equipments.Where(d => d != null && d.estateType != null))
             {
+                if (data.state == EquipmentState.Working)
+                    data.state = EquipmentState.WorkPending;
                 Restore(data);
             }
 
