@@ -1,10 +1,13 @@
+using System;
 using System.Linq;
 using GalraLio.MyGym.Core.Analytics;
 using GalraLio.MyGym.Data.Estate;
 using GalraLio.MyGym.Data.Person;
+using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Logic.Estate;
 using GalraLio.MyGym.Logic.Facades;
 using GalraLio.MyGym.Logic.Persons;
+using GalraLio.MyGym.Logic.Rooms.Facade;
 using GalraLio.MyGym.Logic.Storables;
 using GalraLio.MyGym.Presentation.Facades;
 using GalraLio.MyGym.View.Actors;
@@ -21,15 +24,14 @@ namespace MyGym.Tests.Club
     public class SportClubTests
     {
         [Fact]
-        public void A_regular_sportsman_trained_on_the_bike_trainer_across_a_restart_becomes_a_cyclist()
+        public void A_regular_sportsman_trained_on_the_bike_trainer_across_a_restart_becomes_a_cyclist_and_a_bought_one_trains_next()
         {
             // The unlocked club comes with a regular sportsman; the save holds the bike trainer in
-            // working order and a cycling helmet in the storage.
+            // working order and two cycling helmets in the storage.
             using (var game = ClubGame.WithSportClub(level: 10, coins: 40000, fitBucks: 500))
             {
                 game.Get<IEquipmentManager>().equipment.Values.First(e => e.estateType.id == 30).SetState(EquipmentState.Idle);
-                var helmet = Storable.OfType<CyclingHelmet>();
-                game.Get<IStorage>().AddResource(helmet, 1, false, new MoneyInfo("Shop", "CyclingHelmet"));
+                game.Get<IStorage>().AddResource(Storable.OfType<CyclingHelmet>(), 2, false, new MoneyInfo("Shop", "CyclingHelmet"));
                 game.ComeBack();
                 var sportsmen = game.Get<LogicSportsmen>();
                 Assert.True(game.RunUntil(() => sportsmen.GetSportsmanCount(SportsmanType.Regular, null, PersonState.Idle) == 1));
@@ -45,14 +47,28 @@ namespace MyGym.Tests.Club
 
                 // The game is closed and started again: his training goes on.
                 game.ComeBack();
-                sportsman = game.Get<LogicSportsmen>().members.Single();
+                sportsmen = game.Get<LogicSportsmen>();
+                sportsman = sportsmen.members.Single();
                 Assert.Equal(PersonState.Workout, sportsman.state);
                 Assert.Equal(EquipmentState.Working, game.Get<IEquipmentManager>().equipment[bike.id].state);
                 game.Wait(sportsman.TrySkipAsync(null));
                 Assert.True(game.RunUntil(() => sportsman.state == PersonState.ExerciseComplete));
 
                 Assert.Equal(SportsmanType.Sportsman_0, sportsman.sportsmanType);
-                Assert.Equal(0, game.Get<IStorage>().GetResourcesCount(helmet));
+                // A start makes the storable types anew.
+                Func<int> helmets = () => game.Get<IStorage>().GetResourcesCount(Storable.OfType<CyclingHelmet>());
+                Assert.Equal(1, helmets());
+
+                // No regular is left: picking the cyclist and the bike trainer's exercise again
+                // offers a regular for FitBucks, who trains once he has come in.
+                ClubGame.Tap(game.Gui.hud.GetWindowOpener(new SportsmansList()));
+                ClubGame.Tap(game.Gui.sportsmen.items.Single());
+                Assert.True(game.RunUntil(() => game.Get<IRoomManager>().ActiveRoom?.Type == RoomType.SportClub));
+                ((EquipmentActor) Object.FindObjectOfType<PresentationEquipmentManagerGame>().GetEquipmentActor(bike.id)).pointerClickEvent.Invoke(bike.id, null);
+                ClubGame.Tap(game.Gui.sportsmanTrainingView.GetComponentInChildren<SportExercisesList>(true).items[0]);
+                ClubGame.Tap(game.Gui.confirmWithBucks, "confirmButton");
+                Assert.True(game.RunUntil(() => sportsmen.members.Any(m => m.state == PersonState.Workout && m.currentOrNextSportsmanType == SportsmanType.Sportsman_0 && m != sportsman)));
+                Assert.Equal(0, helmets());
             }
         }
     }

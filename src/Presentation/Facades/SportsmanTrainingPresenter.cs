@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 using GalraLio.MyGym.View.UI;
 using GalraLio.MyGym.Presentation.Base;
@@ -99,6 +100,11 @@ namespace GalraLio.MyGym.Presentation.Facades {
             }
         }
 
+        private IEnumerator WhenEntered(SportsmanType type, System.Action action) {
+            yield return new WaitUntil(() => LogicSportsmen.GetSportsmanCount(type, null, PersonState.Entering) == 0);
+            action();
+        }
+
         private void OnSportsmanTypeChangedEvent(PersonSportsman personSportsman, SportsmanType sportsmanType) {
             UpdateView();
         }
@@ -132,12 +138,12 @@ namespace GalraLio.MyGym.Presentation.Facades {
                 EvaluateSportsmenPurchase(exercise.trainFrom, 
                     sportsmenCost => {
                         if (logic.QuickPurchaseSportsmen(sportsmenCost, exercise)) {
-                            // Retried on a later tick so the bought sportsmen exist before the
-                            // exercise is selected again.
-                            DelayedInvoke(() => {
+                            // Retried once the bought sportsmen have come in: one still entering
+                            // refuses the equipment.
+                            StartCoroutine(WhenEntered(exercise.trainFrom, () => {
                                 UpdateView();
                                 OnExerciseSelected(exerciseindex);
-                            });
+                            }));
                         }
                     }, 
                     sportsmenCost => { PlayerProfile.SendNotEnoughMoneyEvent(sportsmenCost.ToItemPrice(), true); }, null);
