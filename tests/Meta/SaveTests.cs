@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Core.Network;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Logic.Core.Saves;
@@ -8,9 +11,14 @@ using GalraLio.MyGym.Logic.Core.Saves.Data.Components;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Logic.Shop.Facade;
+using GalraLio.MyGym.View.UI;
 using GalraLio.Utils;
+using MyGym.Host;
 using MyGym.Tests.Start;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Meta
 {
@@ -48,6 +56,33 @@ namespace MyGym.Tests.Meta
 
                 Assert.Equal(ConflictSolveStatus.Solved, solved.Status);
                 Assert.Same(device, solved.Result);
+            }
+        }
+
+        // With both copies unreadable (the device's broken, the cloud unreachable) the start shows
+        // its error and stops there: the launch is given no save.
+        [Fact]
+        public void With_the_device_save_unreadable_and_the_cloud_unreachable_the_start_stops_at_its_error()
+        {
+            using (var game = new StartedGame())
+            {
+                File.WriteAllBytes(game.Host.SavePath, new byte[] { 1, 2, 3 });
+                var exceptions = new List<string>();
+                Application.LogCallback logged = (message, stack, type) =>
+                {
+                    if (type == LogType.Exception) exceptions.Add(message);
+                };
+                Application.logMessageReceived += logged;
+                var host = GameHost.Start(Path.GetDirectoryName(Path.GetDirectoryName(game.Host.SavePath)));
+                Assert.True(host.Play(() => Object.FindObjectOfType<ModalConfirmWindow>() != null, StartedGame.Timeout));
+                var error = Object.FindObjectOfType<ModalConfirmWindow>();
+                int frames = 0;
+                host.Play(() => ++frames > 60, StartedGame.Timeout);
+                Application.logMessageReceived -= logged;
+
+                Assert.Equal(Loc.Get("SaveGameLoadingFailedHeader"), error.transform.Find("header").GetComponent<Text>().text);
+                Assert.Empty(exceptions);
+                Assert.False(host.InGame);
             }
         }
     }

@@ -17,6 +17,10 @@ namespace GalraLio.MyGym.Logic.Core.Saves
 
 		public void SetSave(SaveData saveData)
 		{
+			// No save (both copies unreadable): the launch keeps waiting behind the error shown.
+			if (saveData == null)
+				return;
+
 			if (waiting != null)
 			{
 				var pending = waiting;
