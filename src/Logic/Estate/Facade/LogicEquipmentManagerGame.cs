@@ -65,11 +65,14 @@ namespace GalraLio.MyGym.Logic.Estate.Facade
             base.Start();
             timersJob = TimersJob();
             Coroutiner.StartCoroutine(timersJob);
+            // An equipment that breaks in use shows its broken icon.
+            EquipmentRepairRequiredEvent.Event += UpdatePresentation;
         }
 
         protected override void CleanUp()
         {
             base.CleanUp();
+            EquipmentRepairRequiredEvent.Event -= UpdatePresentation;
             if (timersJob != null)
             {
                 Coroutiner.StopCoroutine(timersJob);
