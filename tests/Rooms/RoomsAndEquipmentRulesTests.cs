@@ -66,12 +66,13 @@ namespace MyGym.Tests.Rooms
         }
 
         // Job 12: a tap on the treadmill shows its exercise panel; the panel's upgrade button opens
-        // the upgrade window, whose button pays level 1's 500 coins and 2 platinum. Level 2 needs
-        // player level 8, so the window then offers no upgrade.
+        // the upgrade window, whose button asks FitBucks for the platinum missing of level 1's 500
+        // coins and 2 platinum, and the confirm pays the price. Level 2 needs player level 8, so
+        // the window then offers no upgrade.
         [Fact]
         public void The_treadmills_upgrade_button_takes_the_next_levels_price()
         {
-            using (var game = new StartedGame(level: 7, coins: 2000, platinum: 5))
+            using (var game = new StartedGame(level: 7, coins: 2000, fitBucks: 20, platinum: 1))
             {
                 SavedGym.WithEquipment(game, new EquipmentData { id = 10, estateType = DataTables.instance.estateTypes[1], roomName = RoomType.Club, state = EquipmentState.Idle });
                 var manager = game.Get<IEquipmentManager>();
@@ -84,10 +85,15 @@ namespace MyGym.Tests.Rooms
                 game.Gui.hud.exerciseSelectorPanel.upgrade.itemButton.GetComponent<Button>().onClick.Invoke();
                 Assert.True(game.RunUntil(() => upgradeWindow.isVisible));
                 upgradeWindow.transform.Find("upgradeButton").GetComponent<Button>().onClick.Invoke();
+                // The missing platinum at the resource shop's price of 5 FitBucks.
+                Assert.True(game.Gui.confirmWithBucks.isVisible);
+                Assert.Equal("5", game.Gui.confirmWithBucks.transform.Find("bucksText").GetComponent<Text>().text);
+                game.Gui.confirmWithBucks.transform.Find("confirmButton").GetComponent<Button>().onClick.Invoke();
 
                 Assert.Equal(1, manager.FindEquipment(10).upgradeLevel);
                 Assert.Equal(1500, wallet.GetAmountOf(CurrencyType.Coins));
-                Assert.Equal(3, wallet.GetAmountOf(CurrencyType.Platinum));
+                Assert.Equal(0, wallet.GetAmountOf(CurrencyType.Platinum));
+                Assert.Equal(20 - 5, wallet.GetAmountOf(CurrencyType.FitBucks));
 
                 game.Gui.hud.exerciseSelectorPanel.upgrade.itemButton.GetComponent<Button>().onClick.Invoke();
                 Assert.True(game.RunUntil(() => upgradeWindow.isVisible));
