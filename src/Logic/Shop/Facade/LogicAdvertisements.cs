@@ -34,9 +34,20 @@ namespace GalraLio.MyGym.Logic.Shop.Facade
             
             LevelUpSignal?.AddListener(OnLevelUp);
 
-            // A game count of 0 is treated as the first launch, so an interstitial is only
-            // preloaded then. Later launches try to show one at the friend-visit placement.
-            if (Game.GameStateGameCount == 0)
+            // Every subscription made here is removed in CleanUp; keep the two lists matched so
+            // handlers are not left attached after teardown.
+            StaticEvent<CompleteDailyActivity.Delegate>.Event += OnCompleteDailyActivityEvent;
+            AchievementClaimed.AddListener(OnAchievementClaimedSignal);
+        }
+
+        /// <summary>
+        /// Decided once the player's data is loaded (at Start the level still reads 0).
+        /// </summary>
+        public override void OnGameStarted(bool isInitialSave)
+        {
+            // A game count of 1 (this start) is treated as the first launch, so an interstitial is
+            // only preloaded then. Later launches try to show one at the friend-visit placement.
+            if (Game.GameStateGameCount == 1)
             {
                 // first launch
                 RequestInterstitial();
@@ -49,11 +60,6 @@ namespace GalraLio.MyGym.Logic.Shop.Facade
                     RequestShowInterstitial(intPlacementFriendVisit.PlacementStr);
                 }
             }
-            
-            // Every subscription made here is removed in CleanUp; keep the two lists matched so
-            // handlers are not left attached after teardown.
-            StaticEvent<CompleteDailyActivity.Delegate>.Event += OnCompleteDailyActivityEvent;
-            AchievementClaimed.AddListener(OnAchievementClaimedSignal);
         }
 
         protected override void CleanUp()
