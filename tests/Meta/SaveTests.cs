@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Logic.Core.Saves;
 using GalraLio.MyGym.Logic.Currencies;
@@ -7,8 +9,10 @@ using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Logic.PlayerProfile;
 using GalraLio.MyGym.Logic.PlayerProfile.Facade;
 using GalraLio.MyGym.View.UI;
+using GalraLio.Utils;
 using MyGym.Host;
 using MyGym.Tests.Start;
+using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -90,6 +94,33 @@ namespace MyGym.Tests.Meta
             tap.onClick.Invoke();
             Assert.True(host.Play(() => host.SplashRemoved, StartedGame.Timeout));
             return host;
+        }
+
+        // With both copies unreadable (the device's broken, the cloud unreachable) the start shows
+        // its error and stops there: the launch is given no save.
+        [Fact]
+        public void With_the_device_save_unreadable_and_the_cloud_unreachable_the_start_stops_at_its_error()
+        {
+            using (var game = new StartedGame())
+            {
+                File.WriteAllBytes(game.Host.SavePath, new byte[] { 1, 2, 3 });
+                var exceptions = new List<string>();
+                Application.LogCallback logged = (message, stack, type) =>
+                {
+                    if (type == LogType.Exception) exceptions.Add(message);
+                };
+                Application.logMessageReceived += logged;
+                var host = GameHost.Start(Path.GetDirectoryName(Path.GetDirectoryName(game.Host.SavePath)));
+                Assert.True(host.Play(() => Object.FindObjectOfType<ModalConfirmWindow>() != null, StartedGame.Timeout));
+                var error = Object.FindObjectOfType<ModalConfirmWindow>();
+                int frames = 0;
+                host.Play(() => ++frames > 60, StartedGame.Timeout);
+                Application.logMessageReceived -= logged;
+
+                Assert.Equal(Loc.Get("SaveGameLoadingFailedHeader"), error.transform.Find("header").GetComponent<Text>().text);
+                Assert.Empty(exceptions);
+                Assert.False(host.InGame);
+            }
         }
     }
 }

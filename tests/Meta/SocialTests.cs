@@ -17,6 +17,7 @@ using GalraLio.MyGym.Logic.Core;
 using GalraLio.MyGym.Logic.Core.Saves;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Estate;
+using GalraLio.MyGym.Logic.Persons;
 using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Logic.PlayerProfile;
 using GalraLio.MyGym.Logic.Rooms;
@@ -109,6 +110,9 @@ namespace MyGym.Tests.Meta
                 Assert.True(game.Get<GymOwner>().Owner.IsLina);
                 Assert.Equal(10, game.Get<IPlayerProfileManager>().level);
                 Assert.Equal(new[] { 1, 2 }, game.Get<IEquipmentManager>().equipment.Values.Select(e => e.estateType.id).OrderBy(id => id));
+                // A passer-by comes into her gym and is shown there.
+                var people = Object.FindObjectOfType<PresentationPersonManager>();
+                Assert.True(game.RunUntil(() => game.Get<IPersonManager>().persons.Values.OfType<PersonPasserby>().Any(p => people.GetCharacterActor(p.id) != null)));
 
                 Back(game);
                 Assert.Equal(5, game.Get<IPlayerProfileManager>().level);
