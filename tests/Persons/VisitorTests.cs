@@ -74,6 +74,8 @@ namespace MyGym.Tests.Persons
                 var persons = world.Get<IPersonManager>();
                 Func<PersonVisitor[]> waiting = () => persons.persons.Values.OfType<PersonVisitor>().Where(v => v.state == PersonState.Idle && v.visitorQuest != null).ToArray();
                 Assert.True(world.RunUntil(() => waiting().Length >= 4));
+                // The HUD stayed open while they came in; the skip-all button showed itself.
+                Assert.True(world.RunUntil(() => world.Gui.hud.Get<SkipAllHudButton>().gameObject.activeSelf));
                 var quests = world.Get<LogicQuests>().visitorQuests;
                 int places = quests.Quests.Count;
 

@@ -70,6 +70,8 @@ namespace GalraLio.MyGym.View.UI.HUD.Elements.Buttons {
         }
         private void OnCharacterStateChangedEvent(int id, MyGym.Data.Person.PersonState oldState, MyGym.Data.Person.PersonState newState) {
             costValid = false;
+            // A hidden button runs no LateUpdate, so the HUD's next refresh checks it instead.
+            if (!gameObject.activeSelf) Hud?.RequestUpdateHUD();
         }
         protected override void OnDestroy() {
             base.OnDestroy();
