@@ -80,6 +80,7 @@ namespace MyGym.Host.Scenes
             Item(conflict, "progressDevice", typeof(Slider));
             conflict.AddComponent<UIGenericView>();
             overlay.saveConflict = conflict.AddComponent<SaveConflictView>();
+            overlay.saveConflict.newerColor = Color.green;
 
             var confirm = Ui(overlay.gameObject, "ModalConfirmWindow");
             confirm.SetActive(false);

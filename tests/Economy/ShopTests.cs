@@ -1,4 +1,5 @@
 using System.Linq;
+using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Estate;
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Logic.Currencies;
@@ -17,13 +18,19 @@ namespace MyGym.Tests.Economy
     [Collection(EngineCollection.Name)]
     public class ShopTests
     {
-        // Job 2: the shop's bike is previewed on a free place of the club, and its confirm icon pays
-        // its 450 coins and places it, assembling.
+        // Job 2: the shop's bike is previewed on a free place of the club, off the treadmill the
+        // save holds where a first piece goes, and its confirm icon pays its 450 coins and places
+        // it, assembling.
         [Fact]
         public void A_bike_bought_in_the_shop_is_placed_in_the_club_and_paid()
         {
             using (var game = new StartedGame(level: 2, coins: 1000))
             {
+                SavedGym.WithEquipment(game, new EquipmentData
+                {
+                    id = 10, estateType = DataTables.instance.estateTypes[1], roomName = RoomType.Club,
+                    position = new RoomCoordinates(2, 2), state = EquipmentState.Idle
+                });
                 var manager = game.Get<IEquipmentManager>();
                 game.Gui.hud.Get<ShopHudButton>().GetComponent<Button>().onClick.Invoke();
                 var shop = game.Gui.xshop.GetComponent<ShopWindowViewModel>();
@@ -40,6 +47,7 @@ namespace MyGym.Tests.Economy
                 Assert.Equal(RoomType.Club, bike.roomName);
                 Assert.Equal(EquipmentState.Assembling, bike.state);
                 Assert.True(bike.placement.IsValid());
+                Assert.False(Mathf.Abs(bike.placement.Position.x - 2) < 2 && Mathf.Abs(bike.placement.Position.y - 2) < 2);
             }
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Core.Strange.Signals;
 using GalraLio.MyGym.Logic.Core.Saves;
@@ -81,15 +82,17 @@ namespace MyGym.Tests.Meta
         }
 
         /// <summary>
-        /// The app started over a data folder until the save-conflict dialog shows; the player taps
-        /// one of its buttons once they are enabled, and the start goes on past the splash (its
-        /// save posted).
+        /// The app started over a data folder until the save-conflict dialog shows, the higher level
+        /// (5) in a colour that is seen; the player taps one of its buttons once they are enabled,
+        /// and the start goes on past the splash (its save posted).
         /// </summary>
         private static GameHost StartThroughConflict(string folder, float clockHours, string button)
         {
             var host = GameHost.Start(folder, clockHours);
             Assert.True(host.Play(() => Object.FindObjectOfType<OverlayUi>()?.saveConflict.gameObject.activeSelf == true, StartedGame.Timeout));
-            var tap = Object.FindObjectOfType<OverlayUi>().saveConflict.transform.Find(button).GetComponent<Button>();
+            var conflict = Object.FindObjectOfType<OverlayUi>().saveConflict.transform;
+            Assert.Contains(new[] { "txtCloudLevel", "txtDeviceLevel" }, label => Regex.IsMatch(conflict.Find(label).GetComponent<Text>().text, "<color=#[0-9A-F]{6}FF>5</color>"));
+            var tap = conflict.Find(button).GetComponent<Button>();
             Assert.True(host.Play(() => tap.interactable, StartedGame.Timeout));
             tap.onClick.Invoke();
             Assert.True(host.Play(() => host.SplashRemoved, StartedGame.Timeout));

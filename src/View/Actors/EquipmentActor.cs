@@ -40,6 +40,8 @@ namespace GalraLio.MyGym.View.Actors
         private Material editModeMaterial;
         private Material invalidPlacementMaterial;
         private bool editMode;
+        private bool lifted;
+        private PlacementResult occupation;
         private float wrongPlacementUntil;
         private IWorldPositionProvider worldPositionProvider;
 
@@ -59,7 +61,9 @@ namespace GalraLio.MyGym.View.Actors
 
         public EquipmentPlacement placement { get; private set; } = EquipmentPlacement.Invalid;
 
-        public PlacementResult placementState => roomConductor != null ? roomConductor.CheckOccupationMap(this) : new PlacementResult(PlacementResult.OccupationState.Invalid);
+        /// <summary>The cells it takes where it stands; else whether its place is free.</summary>
+        public PlacementResult placementState => roomConductor == null ? new PlacementResult(PlacementResult.OccupationState.Invalid)
+            : occupation.HasOccupation ? occupation : roomConductor.CheckOccupationMap(this);
 
         public bool selectable => isSelectable;
 
@@ -161,10 +165,12 @@ namespace GalraLio.MyGym.View.Actors
 
             foreach (Renderer renderer in GetComponentsInChildren<Renderer>(true))
                 renderer.enabled = displayMode != DisplayMode.Hidden;
+            UpdateOccupation(true);
         }
 
         public void Destroy()
         {
+            UpdateOccupation(false);
             RemoveOverheadUIIcon();
             Object.Destroy(gameObject);
         }
@@ -176,6 +182,7 @@ namespace GalraLio.MyGym.View.Actors
             if (roomConductor != null)
                 transform.localPosition = roomConductor.coordsMapper.AlignPositionFromRoomCooordinates(placement.Position, orientedSize, shiftRotated);
             transform.localRotation = Quaternion.Euler(0f, 90f * placement.Heading, 0f);
+            UpdateOccupation(true);
             UpdateTint();
         }
 
@@ -192,6 +199,8 @@ namespace GalraLio.MyGym.View.Actors
                 editStartPlacement = placement.Snapshot;
 
             this.editMode = editMode;
+            lifted = editMode && selected;
+            UpdateOccupation(true);
             UpdateTint();
         }
 
@@ -265,6 +274,19 @@ namespace GalraLio.MyGym.View.Actors
         private void OnDestroy()
         {
             RemoveOverheadUIIcon();
+        }
+
+        /// <summary>
+        /// Frees its cells in the room's maps, then takes them again where it stands: not when it is
+        /// a preview not bought yet, lifted for editing (it does not stand in its own way) or gone.
+        /// </summary>
+        private void UpdateOccupation(bool standing)
+        {
+            if (roomConductor == null)
+                return;
+            roomConductor.RemoveEquipmentFromOccupationMap(occupation);
+            occupation = standing && !lifted && id != EquipmentData.InvalidId && placement.IsValid()
+                ? roomConductor.AddEquipmentToOccupationMap(this) : new PlacementResult();
         }
 
         /// <summary>

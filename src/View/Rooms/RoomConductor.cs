@@ -177,6 +177,15 @@ namespace GalraLio.MyGym.View.Rooms
             return new PlacementResult(occupiesFloorSpace && wallMounted ? PlacementResult.OccupationState.OccupiesFloorAndWall : (occupiesFloorSpace ? PlacementResult.OccupationState.OccupiesFloor : PlacementResult.OccupationState.OccupiesWall), occupiedFloorSpaceOrigin, occupiedFloorSpaceSize, occupiedWallSpaceOrigin, occupiedWallSpaceSize);
         }
         /// <summary>
+        /// Frees the floor and wall cells that AddEquipmentToOccupationMap took (an unused part has
+        /// zero size).
+        /// </summary>
+        public void RemoveEquipmentFromOccupationMap(PlacementResult occupied)
+        {
+            occupationMap.Set(occupied.OccupationMapPosition.x, occupied.OccupationMapPosition.y, occupied.OccupationMapOrientedSize.x, occupied.OccupationMapOrientedSize.y, false);
+            wallOccupationMap.Set(occupied.WallOccupationMapPosition.x, occupied.WallOccupationMapPosition.y, occupied.WallOccupationMapOrientedSize.x, occupied.WallOccupationMapOrientedSize.y, false);
+        }
+        /// <summary>
         /// Same tests as AddEquipmentToOccupationMap, but it never writes a map. With
         /// alsoCheckConstraints it also rejects positions outside the current size or over any
         /// locked cell.
