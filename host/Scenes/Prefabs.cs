@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GalraLio.MyGym.Core.Legal.Views;
 using GalraLio.MyGym.Core.Network.Friends;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Room;
@@ -16,6 +17,7 @@ using GalraLio.MyGym.View.NavigationHelpers;
 using GalraLio.MyGym.View.UI;
 using GalraLio.MyGym.View.UI.Base;
 using GalraLio.MyGym.View.UI.Windows.Friends;
+using GalraLio.MyGym.View.UI.Windows;
 using GalraLio.MyGym.View.UI.Windows.Customize;
 using GalraLio.MyGym.View.UI.Windows.General;
 using GalraLio.Shared.Views.UI;
@@ -221,6 +223,13 @@ namespace MyGym.Host.Scenes
                     root.AddComponent(type);
                     if (type == typeof(HqWindow)) AddHqTiles(root);
                     if (type == typeof(GymCustomizeWindow)) AddPaintPool(root);
+                    // The bank lays its packs out in a grid that it sizes to fit.
+                    if (type == typeof(BankWindow)) SceneKit.Ui(root, "Packs", typeof(GridLayoutGroup));
+                    if (type == typeof(TermsOfUseWindow) || type == typeof(SettingsWindow))
+                    {
+                        SceneKit.Ui(root, "LegalTextPopUp", typeof(CanvasGroup), typeof(LegalTextPopUpViewModel));
+                        root.AddComponent<LegalTextBinding>();
+                    }
                     // The premade friend (the built-in demo gym, level 10).
                     if (type == typeof(FriendsWindow)) SceneKit.Set(root.GetComponent<FriendsWindowViewModel>(), "premadeCharacter", new PlayerDescriptor(10, "Lina", Gender.Female, null));
                     SceneKit.Complete(root);

@@ -5,6 +5,7 @@ using GalraLio.MyGym.Data.Person;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Facades;
 using GalraLio.MyGym.Logic.Player.Wallet;
+using GalraLio.MyGym.Logic.Quests.SportQuest.SportLaneQuest;
 using GalraLio.MyGym.Logic.Quests.SportQuest.SportLaneQuest.Facade;
 using GalraLio.MyGym.View.UI;
 using GalraLio.MyGym.View.UI.WindowTypes;
@@ -39,6 +40,13 @@ namespace MyGym.Tests.Club
                 Assert.Equal(coins + quest.rewards.Where(r => r.rewardType == SportQuestRewardType.Coin).Sum(r => r.count), wallet.GetAmountOf(CurrencyType.Coins));
                 Assert.Equal(platinum + quest.rewards.Where(r => r.rewardType == SportQuestRewardType.Platinum).Sum(r => r.count), wallet.GetAmountOf(CurrencyType.Platinum));
                 Assert.Equal(0, sportsmen.GetSportsmanCount(SportsmanType.Sportsman_0, null, PersonState.Idle));
+
+                // The lane's cooldown runs out while the game is closed; the next lane comes when
+                // the player opens it.
+                game.ComeBack(hoursLater: 0.05f);
+                game.ComeBack();
+                ClubGame.Tap(game.Gui.hud.GetWindowOpener(new SportLaneQuest()));
+                Assert.True(game.RunUntil(() => game.Get<SportLaneQuestLogic>().CurrentLaneQuest.State == LaneQuestState.ProgressAccumulation));
             }
         }
     }

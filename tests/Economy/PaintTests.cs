@@ -34,8 +34,15 @@ namespace MyGym.Tests.Economy
                 var tile = club.FloorPainter.SelectedTile;
                 var floor = customize.GetComponentsInChildren<InteriorDraggable>().First(d => d.ItemViewModel.Data.Id == 2);
 
-                // Over the tile (tiles are 0.2 wide), then the dialog's confirm button.
-                DragAndBuy(game, floor, club.RoomObject.transform.position + new Vector3(-tile.x, 0f, -tile.y) * 0.2f);
+                // Over the tile (tiles are 0.2 wide); the player first says no in the dialog, which
+                // costs nothing and keeps the tile selected, then drags it again and confirms.
+                var point = club.RoomObject.transform.position + new Vector3(-tile.x, 0f, -tile.y) * 0.2f;
+                Drag(game, floor, point).Cancel();
+                Assert.True(game.RunUntil(() => Object.FindObjectOfType<ModalDialogViewModel>() == null && customize.ShowShop));
+                Assert.Equal(tile, club.FloorPainter.SelectedTile);
+                Assert.Equal(1000, game.Get<IWallet>().GetAmountOf(CurrencyType.Coins));
+                floor = customize.GetComponentsInChildren<InteriorDraggable>().First(d => d.ItemViewModel.Data.Id == 2);
+                DragAndBuy(game, floor, point);
 
                 Assert.Equal(800, game.Get<IWallet>().GetAmountOf(CurrencyType.Coins));
                 var block = game.Get<IRoomManager>().Get(RoomType.Club).Blocks.Single(b => b.Index == club.GetBlockIndex(tile));
@@ -83,9 +90,17 @@ namespace MyGym.Tests.Economy
             return customize;
         }
 
-        // The finger pulls the item out of the list, then over the point (a point of the UI canvas
-        // that shows on screen where the point does), and lets go; the player agrees to buy it.
+        // The finger pulls the item out of the list, then over the point, and lets go; the player
+        // agrees to buy it.
         private static void DragAndBuy(StartedGame game, InteriorDraggable item, Vector3 point)
+        {
+            Drag(game, item, point).Confirm();
+            Assert.True(game.RunUntil(() => item.ItemViewModel.Data.AlreadyBought));
+        }
+
+        // The finger pulls the item out of the list, then over the point (a point of the UI canvas
+        // that shows on screen where the point does), and lets go: the dialog asks to buy it.
+        private static ModalDialogViewModel Drag(StartedGame game, InteriorDraggable item, Vector3 point)
         {
             var onScreen = Camera.main.WorldToScreenPoint(point);
             var onCanvas = ((CameraController) CameraController.instance).UiCamera.ScreenToWorldPoint(new Vector3(onScreen.x, onScreen.y, 10f));
@@ -99,8 +114,7 @@ namespace MyGym.Tests.Economy
 
             ModalDialogViewModel dialog = null;
             Assert.True(game.RunUntil(() => (dialog = Object.FindObjectOfType<ModalDialogViewModel>()) != null && dialog.OnConfirm != null));
-            dialog.Confirm();
-            Assert.True(game.RunUntil(() => item.ItemViewModel.Data.AlreadyBought));
+            return dialog;
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using GalraLio.MyGym.Core.Legal.Views;
 using GalraLio.MyGym.Core.Strange;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.View;
@@ -26,6 +27,12 @@ namespace MyGym.Tests.Meta
 
                 settings.SoundOn = false;
                 Assert.False(Sound.instance.SoundOn);
+
+                // The privacy policy shows in the window's legal text popup.
+                settings.OpenPrivacyPolicy();
+                var policy = settings.GetComponentInChildren<LegalTextPopUpViewModel>().Text;
+                Assert.False(string.IsNullOrEmpty(policy));
+                Assert.Equal(settings.LegalDataProvider.PrivacyPolicy, policy);
 
                 // ContactSupportCommand opens a mail to the support address of AppSettings (the
                 // engine stand-in logs the URL it is asked to open).

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using GalraLio.MyGym.Core.Analytics;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Quests.DailyQuest;
 using GalraLio.MyGym.Data.Quests.Visitor;
@@ -17,6 +18,7 @@ using GalraLio.MyGym.Logic.Storables;
 using GalraLio.MyGym.Logic.Tutorial;
 using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Logic.PlayerProfile;
+using GalraLio.MyGym.Logic.Quests.Base;
 using GalraLio.MyGym.Logic.Quests.Facade;
 using GalraLio.MyGym.Logic.Quests.DailyQuest.Types;
 using GalraLio.MyGym.Logic.Persons.Events;
@@ -127,6 +129,41 @@ namespace MyGym.Tests.Quests
                 Assert.Equal(5, wallet.GetAmountOf(CurrencyType.FitBucks));
                 Assert.False(daily.Quests[slot].Completed);
                 Assert.False(card.IsInCooldown);
+            }
+        }
+
+        // Job 15's backpack, full after three claimed tasks: with no room in the storage for its
+        // resources it stays unclaimed and the player is told; with room it pays them.
+        [Fact]
+        public void The_full_backpack_waits_for_room_in_the_storage_then_pays_its_resources()
+        {
+            using (var game = new StartedGame(level: 4))
+            {
+                var daily = game.Get<LogicQuests>().DailyQuests;
+                var backpack = daily.Quests.First(quest => quest.DailyQuestType == DailyQuestType.DailyQuest);
+                for (int i = 0; i < 3; i++)
+                {
+                    var task = daily.Quests.First(quest => quest != backpack && !quest.Claimed);
+                    task.CompleteSteps(task.IterationsGoal);
+                    Assert.True(task.Claim());
+                }
+                var storage = game.Get<IStorage>();
+                var saw = Storable.OfType<Saw>();
+                storage.AddResource(saw, storage.CapacityAvailable, false, new MoneyInfo("Shop", "Saw"));
+                ClubGame.Tap(game.Gui.hud.Get<DailyQuestsHudButton>());
+                DailyQuestsWindowViewModel window = null;
+                Assert.True(game.RunUntil(() => (window = Object.FindObjectOfType<DailyQuestsWindowViewModel>())?.DailyQuests.Count > 0));
+
+                window.TryClaimBackpack();
+                Assert.False(backpack.Claimed);
+                Assert.True(game.Gui.confirmWnd.isVisible);
+
+                game.Gui.confirmWnd.OnBackgroundClick();
+                Assert.True(storage.SpendResource(saw, new MoneyInfo("Shop", "Saw"), storage.GetResourcesCount(saw)));
+                int stored = storage.CountTotal;
+                window.TryClaimBackpack();
+                Assert.True(backpack.Claimed);
+                Assert.Equal(stored + backpack.Reward.RewardItems.OfType<ResourceQuestRewardItem>().Sum(item => item.baseReward), storage.CountTotal);
             }
         }
 

@@ -49,19 +49,26 @@ namespace MyGym.Tests.Rooms
         [Fact]
         public void The_expand_sign_opens_the_next_block_of_the_club_for_the_table_cost()
         {
-            using (var game = new StartedGame(level: 5, coins: 1000))
+            using (var game = new StartedGame(level: 2, coins: 1000))
             {
                 var room = game.Get<IRoomManager>().Get(RoomType.Club);
                 var sign = Object.FindObjectsOfType<UnblockableCell>().Single(cell => cell.BlockIndex == 1);
 
                 sign.OnPointerClick(new PointerEventData(null));
                 Assert.True(game.RunUntil(() => game.Gui.buyWithResources.isVisible));
+                bool signsUpdated = false;
+                game.Get<IRoomManager>().onRoomsExpandAvailabilityUpdatedEvent += () => signsUpdated = true;
                 game.Gui.buyWithResources.btnBuyTransform.GetComponent<Button>().onClick.Invoke();
 
-                Assert.True(game.RunUntil(() => room.ExpandLevel == 3));
+                Assert.True(game.RunUntil(() => room.ExpandLevel == 3 && signsUpdated));
                 Assert.Equal(new[] { 0, 1 }, room.Blocks.Select(block => block.Index).OrderBy(i => i));
                 Assert.Equal(2 * 6 * 6, room.SizeInCells);
                 Assert.Equal(500, game.Get<IWallet>().GetAmountOf(CurrencyType.Coins));
+
+                // The next expand opens at level 4: a sign tapped says so.
+                Object.FindObjectsOfType<UnblockableCell>().First().OnPointerClick(new PointerEventData(null));
+                Assert.True(game.RunUntil(() => game.Gui.confirmWnd.isVisible));
+                Assert.Contains(Loc.Get("cannotExpandBlockLevelMessage", 4), game.Gui.confirmWnd.GetComponentsInChildren<Text>().Select(text => text.text));
             }
         }
 

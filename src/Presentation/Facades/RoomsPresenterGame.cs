@@ -282,7 +282,7 @@ namespace GalraLio.MyGym.Presentation.Facades
 		private void OnCannotExpand(RoomType roomName, CannotExpandReason reason, Action onConfirm = null) {
 			if (!equipmentInteractionProvider.isInEditMode) {
 				int level = 0;
-				if (reason == CannotExpandReason.InsufficientLevel) {
+				if (reason == CannotExpandReason.InsufficientLevel || reason == CannotExpandReason.AvailableAtLevel) {
 					level = logic.Get(roomName).GetNextExpandLevel();
 					if (level <= 0) {
 						reason = CannotExpandReason.AtMaxExpandLevel;

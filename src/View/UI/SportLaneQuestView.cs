@@ -51,11 +51,13 @@ namespace GalraLio.MyGym.View.UI
         protected void Update()
         {
             var lane = logic?.CurrentLaneQuest;
-            if (lane == null || lane.State != LaneQuestState.WaitForNewQuests || lane.CurrentStateTimer == null)
+            if (lane == null || lane.State != LaneQuestState.WaitForNewQuests)
                 return;
 
-            cooldownTimeText.text = PrintHelper.GetTimeString(lane.CurrentStateTimer.SecondsToFinish);
-            if (lane.CurrentStateTimer.SecondsToFinish <= 0f)
+            // A cooldown that ran out while the game was closed is loaded with no timer.
+            float secondsLeft = lane.CurrentStateTimer?.SecondsToFinish ?? 0f;
+            cooldownTimeText.text = PrintHelper.GetTimeString(secondsLeft);
+            if (secondsLeft <= 0f)
                 presenter.FinishCooldown();
         }
 
@@ -64,7 +66,7 @@ namespace GalraLio.MyGym.View.UI
             var lane = logic.CurrentLaneQuest;
             bool cooldown = lane.State == LaneQuestState.WaitForNewQuests;
             cooldownPart.SetActive(cooldown);
-            if (cooldown && logic.CurrentStateSkippable != null)
+            if (cooldown && logic.CurrentStateSkippable?.SkipCost != null)
                 skipCostText.text = logic.CurrentStateSkippable.SkipCost.value.ToString();
 
             var quests = cooldown ? new System.Collections.Generic.List<SingleSportLaneQuest>() : lane.GetQuestList();

@@ -1,8 +1,10 @@
 // Stands in for Unity IAP (UnityEngine.Purchasing): module, configuration builder, store
 // controller and listener. The store initializes at once with the catalog's products (no products:
 // OnInitializeFailed(NoProductsAvailable)). Billing is not rebuilt: every purchase answers unpaid
-// (OnPurchaseFailed with PaymentDeclined), unless a test has set TestStore.PayForPurchases.
+// (OnPurchaseFailed with PaymentDeclined) half a second later, unless a test has set
+// TestStore.PayForPurchases.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -276,25 +278,32 @@ namespace UnityEngine.Purchasing
 
             public void InitiatePurchase(string productId, string payload)
             {
+                // The store's payment sheet answers a moment later, never within the call.
+                LibraryStandIns.LibraryRunner.Run(Purchase(productId, payload));
+            }
+
+            private IEnumerator Purchase(string productId, string payload)
+            {
+                yield return new WaitForSeconds(0.5f);
                 Product product = products.WithID(productId);
                 if (product == null)
                 {
                     var unknown = new Product(new ProductDefinition(productId, productId, ProductType.Consumable), new ProductMetadata(0m, "USD"));
                     listener.OnPurchaseFailed(unknown, PurchaseFailureReason.ProductUnavailable);
-                    return;
+                    yield break;
                 }
 
                 if (pending.Contains(productId))
                 {
                     listener.OnPurchaseFailed(product, PurchaseFailureReason.ExistingPurchasePending);
-                    return;
+                    yield break;
                 }
 
                 if (!PayForPurchases)
                 {
                     Debug.Log("IAP store: purchase of '" + productId + "' is not paid (billing is not rebuilt).");
                     listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-                    return;
+                    yield break;
                 }
 
                 Issue(product, payload);

@@ -100,13 +100,14 @@ namespace GalraLio.MyGym.View.Rooms.BlockGridRoom
         }
 
         /// <summary>
-        /// Undoes the recorded steps, newest first; steps without a previous sprite are skipped.
+        /// Undoes the recorded steps, newest first; a tile that had no sprite is left bare again.
         /// </summary>
         public void Revert()
         {
-            foreach (var step in Enumerable.Reverse(stage).Where(step => step.From != null))
+            foreach (var step in Enumerable.Reverse(stage))
             {
-                sprites[step.Coordinates] = step.From;
+                if (step.From == null) sprites.Remove(step.Coordinates);
+                else sprites[step.Coordinates] = step.From;
                 GetOrCreateTile(step.Coordinates).sprite = step.From;
             }
 

@@ -122,6 +122,7 @@ namespace GalraLio.MyGym.View.UI.Windows.Customize
             if (tile != RoomCoordinates.InvalidPosition)
             {
                 painter.Select(tile);
+                lastSelectedTile = tile;
             }
             else
             {
