@@ -112,9 +112,13 @@ namespace MyGym.Host.Scenes
             });
         }
 
+        /// <summary>The decor hung on a wall (the decor shop's mirror and poster).</summary>
+        private static readonly string[] WallMeshes = { "mirror", "poster" };
+
         /// <summary>
         /// A model per mesh the shop configs name (equipment, decor, sport equipment), named after
-        /// it, with its equipment actor: a 2 x 2 footprint for equipment, 1 x 1 for decor.
+        /// it, with its equipment actor: a 2 x 2 footprint for equipment, 1 x 1 for decor; a wall
+        /// decor hangs on a wall (one wall cell, backing onto the room's edge), off the floor.
         /// </summary>
         public static List<GameObject> EquipmentModels()
         {
@@ -125,7 +129,14 @@ namespace MyGym.Host.Scenes
             foreach (var (mesh, size) in meshes)
             {
                 if (string.IsNullOrEmpty(mesh) || models.Any(m => m.name == mesh)) continue;
-                models.Add(Engine.CreatePrefab(mesh, root => EquipmentModel(root, size)));
+                models.Add(Engine.CreatePrefab(mesh, root =>
+                {
+                    var actor = EquipmentModel(root, size);
+                    if (!WallMeshes.Contains(mesh)) return;
+                    SceneKit.Set(actor, "isWallMounted", true);
+                    SceneKit.Set(actor, "isOccupyingFloorSpace", false);
+                    SceneKit.Set(actor, "wallFootprint", new RoomCoordinates(1, 1));
+                }));
             }
 
             return models;

@@ -6,6 +6,7 @@ using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Estate;
 using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Presentation.Facades;
+using GalraLio.MyGym.View.Rooms;
 using GalraLio.MyGym.View.UI.HUD.Elements.Buttons;
 using GalraLio.MyGym.View.UI.Windows;
 using MyGym.Tests.Start;
@@ -48,6 +49,37 @@ namespace MyGym.Tests.Economy
                 Assert.Equal(EquipmentState.Assembling, bike.state);
                 Assert.True(bike.placement.IsValid());
                 Assert.False(Mathf.Abs(bike.placement.Position.x - 2) < 2 && Mathf.Abs(bike.placement.Position.y - 2) < 2);
+            }
+        }
+
+        // Job 2 with a wall decor: the shop's mirror (level 3, 500 coins) is previewed against a
+        // wall of the club, the east side of its first block where block 1 is locked, and its
+        // confirm icon pays and hangs it there: its wall cell is taken, its floor cell stays free.
+        [Fact]
+        public void A_mirror_bought_in_the_shop_hangs_on_a_wall_of_the_club()
+        {
+            using (var game = new StartedGame(level: 3, coins: 1000))
+            {
+                var manager = game.Get<IEquipmentManager>();
+                var club = GameObject.Find("Club").GetComponent<RoomConductor>();
+                game.Gui.hud.Get<ShopHudButton>().GetComponent<Button>().onClick.Invoke();
+                var shop = game.Gui.xshop.GetComponent<ShopWindowViewModel>();
+                Assert.True(game.RunUntil(() => shop.CategoriesShown));
+                shop.ShowDecor();
+                shop.CurrentItems.OfType<DecorShopItemViewModel>().First(i => i.Data.Id == 12).OnBuyClicked();
+                var icons = Object.FindObjectOfType<PresentationEquipmentManagerGame>().equipmentPlacementIcon;
+                Assert.True(game.RunUntil(() => icons.instance.gameObject.activeSelf));
+
+                icons.instance.onConfirmClick.Invoke();
+
+                Assert.Equal(500, game.Get<IWallet>().GetAmountOf(CurrencyType.Coins));
+                var mirror = manager.equipment.Values.Single(e => e.estateType.id == 12);
+                Assert.Equal(new RoomCoordinates(5, 2), mirror.placement.Position);
+                Assert.Equal(3, mirror.placement.Heading);
+                Assert.True(club.IsSectorLocked(new RoomCoordinates(6, 2), RoomCoordinates.One));
+                var wallSearch = new FindPlacementOptions { StartingSearchPosition = new RoomCoordinates(5, 2), InitialHeading = 3 };
+                Assert.NotEqual(new RoomCoordinates(5, 2), club.FindFreeSpaceOnWall(RoomCoordinates.One, RoomCoordinates.One, RoomCoordinates.One, wallSearch, false).Position);
+                Assert.Equal(new RoomCoordinates(5, 2), club.FindFreeSpace(RoomCoordinates.One, new FindPlacementOptions { StartingSearchPosition = new RoomCoordinates(5, 2) }).Position);
             }
         }
     }
