@@ -241,8 +241,8 @@ namespace MyGym.Host.Scenes
                         SceneKit.Ui(root, "LegalTextPopUp", typeof(CanvasGroup), typeof(LegalTextPopUpViewModel));
                         root.AddComponent<LegalTextBinding>();
                     }
-                    // The premade friend (the built-in demo gym, level 10).
-                    if (type == typeof(FriendsWindow)) SceneKit.Set(root.GetComponent<FriendsWindowViewModel>(), "premadeCharacter", new PlayerDescriptor(10, "Lina", Gender.Female, null));
+                    // The premade friend (the built-in demo gym, level 10), with her avatar (a blank).
+                    if (type == typeof(FriendsWindow)) SceneKit.Set(root.GetComponent<FriendsWindowViewModel>(), "premadeCharacter", new PlayerDescriptor(10, "Lina", Gender.Female, Resources.Load<Sprite>("UI/Blank")));
                     SceneKit.Complete(root);
                 });
                 Engine.RegisterPrefab("Windows/" + type.Name, prefab);

@@ -29,6 +29,9 @@ namespace MyGym.Server
 
         private const int LeaderboardPage = 20;
 
+        /// <summary>The premade character's profile (the client's Player.LinaProfileId): her gym is built into the client, her likes and gifts are kept here.</summary>
+        private const string PremadeProfileId = "598dd5e2db2900148a31e5a0";
+
         private readonly HttpListener listener = new HttpListener();
         private readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
         private readonly Dictionary<string, Profile> profiles = new Dictionary<string, Profile>();
@@ -39,6 +42,7 @@ namespace MyGym.Server
         {
             Address = address.TrimEnd('/');
             listener.Prefixes.Add(Address + "/");
+            profiles[PremadeProfileId] = new Profile(PremadeProfileId) { Name = "Lina" };
         }
 
         /// <summary>The first host of the game's network settings (Resources/Settings/NetworkCoreSettings.json).</summary>
@@ -333,7 +337,7 @@ namespace MyGym.Server
                 return NotFound;
             }
 
-            var strangers = profiles.Values.Where(p => p != me && !IsFriend(me, p) && !me.Followees.Contains(p.Id));
+            var strangers = profiles.Values.Where(p => p != me && p.Save != null && !IsFriend(me, p) && !me.Followees.Contains(p.Id));
             return Json(new JsonObject
             {
                 ["suggestions"] = new JsonArray(strangers.Select(p => FriendInfo(me, p)).ToArray()),

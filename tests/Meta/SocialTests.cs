@@ -120,14 +120,16 @@ namespace MyGym.Tests.Meta
             }
         }
 
-        // Job 29: A likes B's gym; the like is sent when he leaves it (GymLiked), so B's count is
-        // 1 on the next visit; liking again takes it back.
+        // Job 29: A likes B's gym; the like is sent when he leaves it (GymLiked), for B even when
+        // he goes on from there to C's gym, so B's count is 1 on the next visit; liking again
+        // takes it back.
         [Fact]
         public void A_like_given_in_a_visited_gym_is_sent_when_leaving_it_and_a_second_like_takes_it_back()
         {
             using (ServerStandIn.Start())
             {
                 string b = PlayerOnline();
+                string c = PlayerOnline();
                 using (var a = new StartedGame())
                 {
                     var liked = new List<int>();
@@ -136,8 +138,10 @@ namespace MyGym.Tests.Meta
                     var likes = VisitAndReadLikes(a, b);
                     Assert.Equal(0, likes.Likes);
                     likes.Like();
-                    Back(a);
+                    likes = VisitAndReadLikes(a, c);
                     Assert.Equal(new[] { 1 }, liked);
+                    Assert.Equal(0, likes.Likes);
+                    Back(a);
 
                     likes = VisitAndReadLikes(a, b);
                     Assert.Equal(1, likes.Likes);
@@ -331,7 +335,7 @@ namespace MyGym.Tests.Meta
             Assert.True(game.RunUntil(() => friends.VisibleItems.Any(f => f.Player.ProfileId == profileId)));
             friends.VisibleItems.Single(f => f.Player.ProfileId == profileId).Visit();
             var mode = game.Host.AppBinder.GetInstance<Game>();
-            Assert.True(game.RunUntil(() => !mode.IsInMainMode && game.Host.SplashRemoved));
+            Assert.True(game.RunUntil(() => !mode.IsInMainMode && game.Host.SplashRemoved && game.Get<GymOwner>().Owner.ProfileId == profileId));
         }
 
         /// <summary>The likes panel of a visited gym, once it has read the gym's likes from the server.</summary>

@@ -57,10 +57,14 @@ namespace MyGym.Tests.Persons
                 int expected = (int) Math.Ceiling(visitor.TimeLeft / 60f * settings.skipCostPerMinute);
                 Assert.Equal(expected, visitor.SkipCost.value);
 
-                SkipResult result = world.Wait(visitor.TrySkipAsync(null));
+                // The player selects the visitor (as the visitor quests list does): the skip panel
+                // offers the rest of the exercise, and its button skips it.
+                Object.FindObjectOfType<PresentationPersonManager>().SelectCharacter(1);
+                var skipPanel = world.Gui.hud.skipPanel;
+                Assert.True(skipPanel.IsShown);
+                ClubGame.Tap(skipPanel, "skipButton");
 
-                Assert.Equal(SkipResult.Skipped, result);
-                Assert.Equal(20 - expected, world.Get<IWallet>().GetAmountOf(CurrencyType.FitBucks));
+                Assert.True(world.RunUntil(() => world.Get<IWallet>().GetAmountOf(CurrencyType.FitBucks) == 20 - expected));
                 // The skipped exercise is sped up to its last seconds.
                 Assert.InRange(visitor.TimeLeft, 0f, 2f);
             }

@@ -5,6 +5,7 @@ using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Person;
 using GalraLio.MyGym.Data.Person.Info;
 using GalraLio.MyGym.Data.Room;
+using GalraLio.MyGym.Logic.Common.SkipLogic;
 using GalraLio.MyGym.Logic.Estate;
 using GalraLio.MyGym.Logic.Persons;
 using GalraLio.MyGym.Logic.Persons.Events;
@@ -388,6 +389,10 @@ namespace GalraLio.MyGym.Presentation.Facades
 				CameraController.instance.CenterCameraOn(actor.transform.position);
 
 			onCharacterSelected?.Invoke(person, focus);
+
+			// A visitor working out offers the rest of the exercise for a skip.
+			if (person.Skippable != null && person.SkipMode == SkipMode.CostOrFree)
+				gui.hud.skipPanel.Display(person.Skippable, true, () => logic.selectedCharacterId != person.id, null, Loc.Get("idWorkout"));
 		}
 
 		private void OnCharacterEndedExercise(Person person, Equipment equipment, Exercise exercise, ExerciseInitiator initiator, ExerciseFlags flags)

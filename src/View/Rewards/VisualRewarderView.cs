@@ -63,7 +63,11 @@ namespace GalraLio.MyGym.View.Rewards
             var popUp = Instantiate(popUpPrefab, transform);
             popUp.transform.position = position;
             popUp.Init(rewards.Select(reward => new KeyValuePair<Reward, RewardVisualOptions>(reward, PrepareVisualOptionsFor(reward))).ToList());
-            DOVirtual.DelayedCall(popUpShowTime, () => popUp.Hide(() => Destroy(popUp.gameObject)));
+            // A popup gone with its scene (a gym reloaded meanwhile) has nothing left to hide.
+            DOVirtual.DelayedCall(popUpShowTime, () =>
+            {
+                if (popUp != null) popUp.Hide(() => Destroy(popUp.gameObject));
+            });
         }
 
         public void ShowParticlesExplosion(Reward reward, Vector3 position)

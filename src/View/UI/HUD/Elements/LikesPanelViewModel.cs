@@ -23,6 +23,7 @@ namespace GalraLio.MyGym.View.UI.HUD.Elements
 		private int _Likes;
 		private bool alreadyLiked;
 		private bool alreadyLikedOnStart;
+		private string likedProfileId;
 
 		[Inject]
 		public GymOwner GymOwner
@@ -156,7 +157,9 @@ namespace GalraLio.MyGym.View.UI.HUD.Elements
 		{
 			base.Start();
 
-			var apiResponse = await ServerApi.GetLikesAsync(GymOwner.Owner.ProfileId);
+			// The gym shown; on a visit to the next gym the owner changes before this panel goes.
+			likedProfileId = GymOwner.Owner.ProfileId;
+			var apiResponse = await ServerApi.GetLikesAsync(likedProfileId);
 			// On failure LikesAvailable stays false and the baseline stays false.
 			if (!apiResponse.IsOk)
 				return;
@@ -183,7 +186,7 @@ namespace GalraLio.MyGym.View.UI.HUD.Elements
 	        if (alreadyLiked != alreadyLikedOnStart)
 	        {
 	            GymLiked.Dispatch(Likes);
-	            ServerApi.LikeAsync(GymOwner.Owner.ProfileId);
+	            ServerApi.LikeAsync(likedProfileId);
 	        }
 	        base.OnDestroy();
 	    }

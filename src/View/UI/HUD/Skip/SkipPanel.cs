@@ -66,7 +66,7 @@ namespace GalraLio.MyGym.View.UI.HUD.Skip
         private void Refresh()
         {
             timeText.text = PrintHelper.GetTimeString(Mathf.Max(0f, skippable.TimeLeft));
-            priceText.text = skippable.SkipCost.value.ToString();
+            priceText.text = (skippable.SkipCost?.value ?? 0).ToString();
         }
 
         private async void OnSkipClick()
