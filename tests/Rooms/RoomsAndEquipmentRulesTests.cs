@@ -14,6 +14,7 @@ using GalraLio.MyGym.View.Actors;
 using GalraLio.MyGym.View.Rooms;
 using GalraLio.MyGym.View.Rooms.BlockGridRoom;
 using GalraLio.MyGym.View.UI.HUD.Elements.Buttons;
+using GalraLio.MyGym.View.UI.HUD.ExerciseSelector;
 using MyGym.Tests.Economy;
 using MyGym.Tests.Start;
 using UnityEngine;
@@ -105,6 +106,8 @@ namespace MyGym.Tests.Rooms
                 game.Gui.hud.exerciseSelectorPanel.upgrade.itemButton.GetComponent<Button>().onClick.Invoke();
                 Assert.True(game.RunUntil(() => upgradeWindow.isVisible));
                 Assert.False(upgradeWindow.transform.Find("upgradeButton").GetComponent<Button>().interactable);
+                // Level 1 shows one star.
+                Assert.Single(upgradeWindow.GetComponentInChildren<StarsIcon>(true).transform.Cast<Transform>(), star => star.gameObject.activeSelf);
             }
         }
 
@@ -149,6 +152,8 @@ namespace MyGym.Tests.Rooms
                 Assert.Equal(75, storage.Capacity);
                 Assert.Equal(held - 3, storage.GetResourcesCount(saw));
                 Assert.True(wallet.GetAmountOf(CurrencyType.FitBucks) < 100);
+                // The HUD's storage button shows the new capacity.
+                Assert.Equal($"{storage.CountTotal}/75", game.Gui.hud.Get<StorageHudButton>().transform.Find("count").GetComponent<Text>().text);
             }
         }
     }

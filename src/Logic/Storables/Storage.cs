@@ -261,6 +261,8 @@ namespace GalraLio.MyGym.Logic.Storables
             if (PlayerProfile.SpendMoney(CapacityUpgradeCost.ToItemPrice(), new MoneyInfo("Storage", "Storage"), true))
             {
                 IncreaseCapacity();
+                StaticEvent<StorageUpdatedEvent.Delegate, int, int, float>.Send(CountTotal, Capacity, CapacityRatio);
+                StorageUpdated.Dispatch();
             
                 var paramsEvent = new []
                 {
