@@ -281,7 +281,7 @@ namespace GalraLio.MyGym.Logic.Facades {
 			if(CanExpand()) {
 				// The analytics id carries the level being bought, e.g. "expand_3" when moving
 				// from level 2 to 3. The level only rises if spending succeeds.
-				if (PlayerProfile.SpendMoney(expandCost.ToItemPrice(), new MoneyInfo("Expand Bench", "expand_" + (level + 1).ToString()))) {
+				if (PlayerProfile.SpendMoney(expandCost.ToItemPrice(), new MoneyInfo("Expand Bench", "expand_" + (level + 1).ToString()), true)) {
 					level = level + 1;
 					Analytics.GameEvent("SportBench Expand", new GameEventParam("Level", PlayerProfile.level),
 						new GameEventParam("Expand level", level));

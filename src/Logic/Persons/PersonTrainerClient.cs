@@ -227,9 +227,9 @@ namespace GalraLio.MyGym.Logic.Persons
                 {
                     if (objective.Completed) continue;
 
-                    if (objective.Type == VisitorQuestType.Matching)
+                    if (objective.Type == VisitorQuestType.Exercise)
                     {
-                        // A Matching objective fixes the exercise, so the only choice left is the
+                        // An Exercise objective fixes the exercise, so the only choice left is the
                         // most upgraded usable equipment.
                         var equipmentResult = equipmentArray.Where(e => e.roomName == roomType && e.isUsable && e.estateType.trainerLevelRequirement <= Trainer.level && objective.CanUseEquipment(e.estateType))
                             .OrderByDescending(e => e.upgradeLevel)

@@ -169,7 +169,7 @@ namespace GalraLio.MyGym.Presentation.Facades {
                     gui.xshop.OnHideHandler.AddListener(ReturnToTrainingAfterShopUltimateHide);
                 };
                 confirmWithBucks.OnConfirm = () => {
-                    if (PlayerProfile.SpendMoney(cost.ToItemPrice(), new MoneyInfo("SportClub", "Training"))) {
+                    if (PlayerProfile.SpendMoney(cost.ToItemPrice(), new MoneyInfo("SportClub", "Training"), true)) {
                         Rewarder.GiveReward(new ResourcesReward(exercise.needResource, 1, new MoneyInfo("SportClub", exercise.needResource.ToString())));
                         // Re-enters selection after the purchase so any other missing requirement
                         // is checked in turn.
