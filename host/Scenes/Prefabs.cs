@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GalraLio.MyGym.Core.Legal.Views;
 using GalraLio.MyGym.Core.Network.Friends;
+using GalraLio.MyGym.Core.Social;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Room;
 using GalraLio.MyGym.Logic.Scenarios.Tutorial;
@@ -16,6 +17,7 @@ using GalraLio.MyGym.View.Actors.Helpers;
 using GalraLio.MyGym.View.NavigationHelpers;
 using GalraLio.MyGym.View.UI;
 using GalraLio.MyGym.View.UI.Base;
+using GalraLio.MyGym.View.UI.Components;
 using GalraLio.MyGym.View.UI.Windows.Friends;
 using GalraLio.MyGym.View.UI.Windows;
 using GalraLio.MyGym.View.UI.Windows.Customize;
@@ -241,6 +243,10 @@ namespace MyGym.Host.Scenes
                         SceneKit.Ui(root, "LegalTextPopUp", typeof(CanvasGroup), typeof(LegalTextPopUpViewModel));
                         root.AddComponent<LegalTextBinding>();
                     }
+                    // The settings' sign-in toggles, one per network (the toggle, its label and images filled below).
+                    if (type == typeof(SettingsWindow))
+                        foreach (var network in new[] { SocialNetworkType.Facebook, SocialNetworkType.GooglePlay })
+                            SceneKit.Set(SceneKit.Ui(root, network.ToString(), typeof(SocialNetworkIndicator), typeof(SocialToggleBinding)).GetComponent<SocialNetworkIndicator>(), "socialNetworkType", network);
                     // The premade friend (the built-in demo gym, level 10), with her avatar (a blank).
                     if (type == typeof(FriendsWindow)) SceneKit.Set(root.GetComponent<FriendsWindowViewModel>(), "premadeCharacter", new PlayerDescriptor(10, "Lina", Gender.Female, Resources.Load<Sprite>("UI/Blank")));
                     SceneKit.Complete(root);

@@ -1,6 +1,7 @@
 // Shared by the sign-in and push stand-ins (Facebook, Google Play Games, Firebase Instance ID):
 // the local account of this machine. Sign-in is not rebuilt: an id, a display name and a token
-// are made once and kept in a file under Application.persistentDataPath, so every run on this
+// are made once and kept in a file under Application.persistentDataPath (with what the sign-in
+// stand-ins keep of their sign-ins), so every run on this
 // machine signs in as the same local user. Without a usable folder they live for the run only.
 using System;
 using System.Collections.Generic;
@@ -37,6 +38,28 @@ namespace SdkStandIns
             {
                 Load();
                 values[key] = value ? "true" : "false";
+                Save();
+            }
+        }
+
+        /// <summary>A value kept for the local user, or null.</summary>
+        public static string GetValue(string key)
+        {
+            lock (sync)
+            {
+                Load();
+                return values.TryGetValue(key, out string value) ? value : null;
+            }
+        }
+
+        /// <summary>Keeps a value for the local user; null forgets it.</summary>
+        public static void SetValue(string key, string value)
+        {
+            lock (sync)
+            {
+                Load();
+                if (value == null) values.Remove(key);
+                else values[key] = value;
                 Save();
             }
         }

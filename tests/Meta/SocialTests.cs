@@ -23,6 +23,7 @@ using GalraLio.MyGym.Logic.PlayerProfile;
 using GalraLio.MyGym.Logic.Rooms;
 using GalraLio.MyGym.Presentation.Facades;
 using GalraLio.MyGym.View.UI;
+using GalraLio.MyGym.View.UI.Components;
 using GalraLio.MyGym.View.UI.HUD.Elements;
 using GalraLio.MyGym.View.UI.HUD.Elements.Buttons;
 using GalraLio.MyGym.View.UI.OverheadUI.Components;
@@ -44,6 +45,8 @@ namespace MyGym.Tests.Meta
     public class SocialTests
     {
         private const string LocalAccountFile = "sdk-local-account.json";
+        // The start-up sign-ins to Google Play left (AutoLoginSocialNetwork): 0 when the player refused them.
+        private const string GooglePlayStartAttempts = "GooglePlayAttempts";
 
         // Job 27: player B exists; player A finds him among the friends window's suggestions,
         // follows him from his gym's owner card (B is then under A's followees) and unfollows him
@@ -234,7 +237,8 @@ namespace MyGym.Tests.Meta
         // Job 32: the friends window's Facebook button signs in (the stand-in signs in the local
         // user of the data folder, kept in its sdk-local-account.json) and links the account on
         // the server, then posts the friends; the Facebook bonus is paid, once. The same local user signed in from
-        // another data folder, on a profile of its own, shows the social conflict.
+        // another data folder, on a profile of its own (Google Play's start-up sign-in refused there, or
+        // it would bring A's profile back), shows the social conflict.
         [Fact]
         public void A_facebook_sign_in_is_linked_and_paid_once_and_the_same_id_on_another_profile_shows_the_social_conflict()
         {
@@ -265,7 +269,11 @@ namespace MyGym.Tests.Meta
                     account = File.ReadAllText(Path.Combine(a.Host.PersistentDataPath, LocalAccountFile));
                 }
 
-                using (var b = new StartedGame(level: 2, onStart: () => File.WriteAllText(Path.Combine(Application.persistentDataPath, LocalAccountFile), account)))
+                using (var b = new StartedGame(level: 2, onStart: () =>
+                {
+                    File.WriteAllText(Path.Combine(Application.persistentDataPath, LocalAccountFile), account);
+                    PlayerPrefs.SetInt(GooglePlayStartAttempts, 0);
+                }))
                 {
                     OpenFriends(b).TryConnectFacebook();
 
@@ -273,6 +281,33 @@ namespace MyGym.Tests.Meta
                     Assert.True(b.RunUntil(() => conflict.gameObject.activeSelf));
                     Assert.Equal("Wow! Another progress found", conflict.transform.Find("txtHeader").GetComponent<Text>().text);
                 }
+            }
+        }
+
+        // Job 32, Google Play (its sign-in at the first starts refused: no start-up attempt left):
+        // the settings window's Google Play toggle signs in the local user and links him on the
+        // server; at the next start the game signs him in again by itself.
+        [Fact]
+        public void A_google_play_sign_in_from_the_settings_toggle_is_linked_and_signed_in_again_at_the_next_start()
+        {
+            using (ServerStandIn.Start())
+            using (var game = new StartedGame(() => PlayerPrefs.SetInt(GooglePlayStartAttempts, 0)))
+            {
+                var network = game.Get<ISocialManager>().Get(SocialNetworkType.GooglePlay);
+                Assert.Equal(SocialNetworkState.LoggedOut, network.State);
+                game.Gui.hud.GetWindowOpener(new Settings()).GetComponent<Button>().onClick.Invoke();
+                var indicator = Object.FindObjectsOfType<SocialNetworkIndicator>().Single(i => i.name == "GooglePlay");
+                var label = indicator.transform.Find("text").GetComponent<Text>();
+                Assert.True(game.RunUntil(() => label.text == Loc.Get("settingsDisconnected")));
+
+                indicator.GetComponentInChildren<Toggle>().OnPointerClick(null);
+                Assert.True(game.RunUntil(() => network.State == SocialNetworkState.LoggedInAndSynced && label.text == "Local Player"));
+                var linked = game.Wait(game.Get<IServerApi>().GetSocialStatus(SocialNetworkType.GooglePlay, game.Wait(network.GetUserDataAsync()).userId)).Result;
+                Assert.Equal(game.Get<LocallySavedData>().ProfileId, linked.Id);
+
+                game.Restart();
+                network = game.Get<ISocialManager>().Get(SocialNetworkType.GooglePlay);
+                Assert.True(game.RunUntil(() => network.State == SocialNetworkState.LoggedInAndSynced));
             }
         }
 

@@ -1,6 +1,7 @@
 // Stands in for the Facebook SDK (Facebook.Unity). Sign-in is not rebuilt: Init succeeds at once,
 // and a login signs in the local user of this machine (see LocalAccount) with the permissions asked
-// for. Graph requests: "me" answers that local user's id and name, "me/friends" an empty list
+// for; the sign-in is kept with that user, as the SDK keeps its token on the device, until LogOut.
+// Graph requests: "me" answers that local user's id and name, "me/friends" an empty list
 // ({"data": []}), any other request an error. App events and purchases are logged through
 // Debug.Log; nothing is sent. Callbacks run at once.
 using System.Collections.Generic;
@@ -46,7 +47,16 @@ namespace Facebook.Unity
             Permissions = permissions.ToList();
         }
 
-        public static AccessToken CurrentAccessToken { get; internal set; }
+        // Kept with the local user: a login lasts into the next runs until LogOut.
+        public static AccessToken CurrentAccessToken
+        {
+            get
+            {
+                string granted = LocalAccount.GetValue("facebookPermissions");
+                return granted == null ? null : new AccessToken(granted.Split(',', System.StringSplitOptions.RemoveEmptyEntries));
+            }
+            internal set { LocalAccount.SetValue("facebookPermissions", value == null ? null : string.Join(",", value.Permissions)); }
+        }
 
         public IEnumerable<string> Permissions { get; }
     }

@@ -1,7 +1,10 @@
 using System;
 using System.Threading.Tasks;
+using GalraLio.MyGym.Core.Legal;
 using GalraLio.MyGym.Core.Network;
+using GalraLio.MyGym.Core.Social;
 using GalraLio.MyGym.Core.Strange.Signals;
+using GalraLio.MyGym.Logic.PlayerProfile;
 using GalraLio.MyGym.Network.Messages;
 using UnityEngine;
 
@@ -15,6 +18,12 @@ namespace GalraLio.MyGym.Strange.Commands.Technical
 		public Messaging Messaging { get; set; }
 		[Inject]
 		public NetworkSessionStarted NetworkSessionStarted { get; set; }
+		[Inject]
+		public ISocialManager SocialManager { get; set; }
+		[Inject]
+		public IUserLegal UserLegal { get; set; }
+		[Inject]
+		public IPlayerProfileManager PlayerProfile { get; set; }
 
 		/// <summary>
 		/// Retries every five seconds while the player is running; the retained command is released
@@ -34,6 +43,11 @@ namespace GalraLio.MyGym.Strange.Commands.Technical
 					// Listeners learn of the session before messaging is initialised.
 					NetworkSessionStarted.Dispatch();
 					Messaging.Init();
+					// Signs in again the signed-out networks that sign in at start (Google Play) or that
+					// kept their session (Facebook); only once the consent is given, so no window opens.
+					if (UserLegal.HasGivenConsentToProcessPersonalData)
+						foreach (var network in SocialManager.GetAll(n => n.State == SocialNetworkState.LoggedOut, false))
+							if (network.AutoLogin || await network.NeedRelogin(PlayerProfile)) await network.LoginAndSync(UserLegal);
 					break;
 				}
 				await Task.Delay(5000);
