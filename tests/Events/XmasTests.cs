@@ -7,7 +7,9 @@ using GalraLio.MyGym.Addons.Xmas.UI.Windows;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.View.UI.WindowTypes;
+using MyGym.Host;
 using MyGym.Tests.Start;
+using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -61,6 +63,37 @@ namespace MyGym.Tests.Events
                 Assert.True(game.RunUntil(() => santa.iconHolder != null));
                 santa.iconHolder.icon.GetComponent<Button>().onClick.Invoke();
                 Assert.True(game.RunUntil(() => game.Gui.windows.GetCurrentType() is Santa));
+            }
+        }
+
+        [Fact]
+        public void The_tree_tapped_below_the_events_level_shows_the_level_and_gifts_collected_lie_under_it_after_a_restart()
+        {
+            float giftDays = HoursUntil(new DateTime(2026, 12, 20, 12, 0, 0));
+            using (var game = new StartedGame(level: 5, clockHours: giftDays))
+            {
+                // Below the event's level the tree has no icon: the player taps the tree itself.
+                var finger = new Finger();
+                finger.Press(Camera.main.WorldToScreenPoint(Object.FindObjectOfType<TreeView>().transform.position));
+                finger.Release();
+                Assert.True(game.RunUntil(() => game.Gui.windows.GetCurrentType() is ChristmasGiftsLocked));
+                Assert.Equal(6, Object.FindObjectOfType<ChristmasGiftLockedViewModel>().UnlockLevel);
+            }
+
+            using (var game = new StartedGame(level: 6, clockHours: giftDays))
+            {
+                var tree = Object.FindObjectOfType<TreeView>();
+                Assert.True(game.RunUntil(() => tree.iconHolder != null));
+                tree.iconHolder.icon.GetComponent<Button>().onClick.Invoke();
+                Assert.True(game.RunUntil(() => game.Get<IXmasLogic>().GetAllCollectedGifts().Count == 1));
+                var collected = game.Get<IXmasLogic>().GetAllCollectedGifts()[0].Position;
+
+                // Started again, the gift lies under the tree where it landed, and is not collected twice.
+                game.ComeBack(giftDays);
+                var restored = Object.FindObjectOfType<TreeView>().transform.Find("GiftRestorer");
+                Assert.True(game.RunUntil(() => restored.childCount == 1));
+                Assert.Equal(collected, restored.GetChild(0).position);
+                Assert.Single(game.Get<IXmasLogic>().GetAllCollectedGifts());
             }
         }
 
