@@ -71,12 +71,15 @@ namespace MyGym.Tests.Club
                 Assert.True(game.RunUntil(() => game.Get<IRoomManager>().ActiveRoom?.Type == RoomType.SportClub));
                 ((EquipmentActor) Object.FindObjectOfType<PresentationEquipmentManagerGame>().GetEquipmentActor(bike.id)).pointerClickEvent.Invoke(bike.id, null);
                 ClubGame.Tap(game.Gui.sportsmanTrainingView.GetComponentInChildren<SportExercisesList>(true).items[0]);
+                Func<int> offered = () => int.Parse(game.Gui.confirmWithBucks.transform.Find("bucksText").GetComponent<Text>().text);
+                int regularPrice = offered();
                 ClubGame.Tap(game.Gui.confirmWithBucks, "confirmButton");
                 Assert.True(game.RunUntil(() => game.Gui.confirmWithBucks.isVisible));
+                int helmetPrice = offered();
                 ClubGame.Tap(game.Gui.confirmWithBucks, "confirmButton");
                 Assert.True(game.RunUntil(() => sportsmen.members.Any(m => m.state == PersonState.Workout && m.currentOrNextSportsmanType == SportsmanType.Sportsman_0 && m != sportsman)));
                 Assert.Equal(0, helmets());
-                Assert.True(game.Get<IWallet>().GetAmountOf(CurrencyType.FitBucks) < fitBucks - 5);
+                Assert.Equal(fitBucks - regularPrice - helmetPrice, game.Get<IWallet>().GetAmountOf(CurrencyType.FitBucks));
             }
         }
 
@@ -88,15 +91,17 @@ namespace MyGym.Tests.Club
             using (var game = ClubGame.WithSportClub(level: 10, coins: 40000, fitBucks: 500))
             {
                 var sportsmen = game.Get<LogicSportsmen>();
-                int capacity = sportsmen.GetSportsmenCapacity();
+                int capacity = sportsmen.nextCapacity;
+                int fitBucks = game.Get<IWallet>().GetAmountOf(CurrencyType.FitBucks);
 
                 ClubGame.Tap(game.Gui.hud.GetWindowOpener(new SportsmansList()));
                 game.Gui.sportsmen.genericView.GetComponent<Button>("btnIncCapacity").onClick.Invoke();
                 Assert.True(game.RunUntil(() => game.Gui.buyWithResources.isVisible));
+                int price = int.Parse(game.Gui.buyWithResources.genericView.GetComponent<Text>("btnBuyPriceText").text);
                 game.Gui.buyWithResources.btnBuyTransform.GetComponent<Button>().onClick.Invoke();
 
-                Assert.True(sportsmen.GetSportsmenCapacity() > capacity);
-                Assert.True(game.Get<IWallet>().GetAmountOf(CurrencyType.FitBucks) < 500);
+                Assert.Equal(capacity, sportsmen.GetSportsmenCapacity());
+                Assert.Equal(fitBucks - price, game.Get<IWallet>().GetAmountOf(CurrencyType.FitBucks));
             }
         }
     }

@@ -41,10 +41,11 @@ namespace MyGym.Tests.Club
                 Assert.Equal(platinum + quest.rewards.Where(r => r.rewardType == SportQuestRewardType.Platinum).Sum(r => r.count), wallet.GetAmountOf(CurrencyType.Platinum));
                 Assert.Equal(0, sportsmen.GetSportsmanCount(SportsmanType.Sportsman_0, null, PersonState.Idle));
 
-                // The lane's cooldown runs out while the game is closed; the next lane comes when
-                // the player opens it.
+                // The lane's cooldown runs out while the game is closed: the first start saves it
+                // run out (with no timer), the second loads it so; the next lane comes when the
+                // player opens it.
                 game.ComeBack(hoursLater: 0.05f);
-                game.ComeBack();
+                game.ComeBack(hoursLater: 0.1f);
                 ClubGame.Tap(game.Gui.hud.GetWindowOpener(new SportLaneQuest()));
                 Assert.True(game.RunUntil(() => game.Get<SportLaneQuestLogic>().CurrentLaneQuest.State == LaneQuestState.ProgressAccumulation));
             }

@@ -52,17 +52,24 @@ namespace MyGym.Tests.Economy
                     if (type == LogType.Exception || type == LogType.Error) errors.Add(message);
                 };
                 Application.logMessageReceived += onLog;
-                game.Gui.hud.GetAll<CurrencyHudButton>().Single(button => button.Currency == CurrencyType.Coins).GetComponent<Button>().onClick.Invoke();
-                BankViewModel bank = null;
-                Assert.True(game.RunUntil(() => (bank = bank ?? Object.FindObjectOfType<BankViewModel>())?.Items.Count > 0 && game.Gui.windows.GetCurrentType() is Bank));
-                InAppItem failed = null;
-                game.Get<InAppTransactionFailed>().AddListener(item => failed = item);
+                int shown = 0;
+                try
+                {
+                    game.Gui.hud.GetAll<CurrencyHudButton>().Single(button => button.Currency == CurrencyType.Coins).GetComponent<Button>().onClick.Invoke();
+                    BankViewModel bank = null;
+                    Assert.True(game.RunUntil(() => (bank = bank ?? Object.FindObjectOfType<BankViewModel>())?.Items.Count > 0 && game.Gui.windows.GetCurrentType() is Bank));
+                    InAppItem failed = null;
+                    game.Get<InAppTransactionFailed>().AddListener(item => failed = item);
 
-                bank.Items.First().OnClick();
-                Assert.True(game.RunUntil(() => game.Gui.windows.GetCurrentType() is InApp));
-                int shown = game.Host.Frames;
-                Assert.True(game.RunUntil(() => failed != null && !(game.Gui.windows.GetCurrentType() is InApp)));
-                Application.logMessageReceived -= onLog;
+                    bank.Items.First().OnClick();
+                    Assert.True(game.RunUntil(() => game.Gui.windows.GetCurrentType() is InApp));
+                    shown = game.Host.Frames;
+                    Assert.True(game.RunUntil(() => failed != null && !(game.Gui.windows.GetCurrentType() is InApp)));
+                }
+                finally
+                {
+                    Application.logMessageReceived -= onLog;
+                }
 
                 // It closes on the store's answer, not on its ten-second timeout.
                 Assert.True(game.Host.Frames - shown < 2 * 30);

@@ -67,7 +67,7 @@ namespace MyGym.Tests.Rooms
                 Assert.Equal(500, game.Get<IWallet>().GetAmountOf(CurrencyType.Coins));
 
                 // The next expand opens at level 4: a sign tapped says so.
-                Object.FindObjectsOfType<UnblockableCell>().First().OnPointerClick(new PointerEventData(null));
+                Object.FindObjectsOfType<UnblockableCell>().Single(cell => cell.BlockIndex == 2).OnPointerClick(new PointerEventData(null));
                 Assert.True(game.RunUntil(() => game.Gui.confirmWnd.isVisible));
                 Assert.Contains(Loc.Get("cannotExpandBlockLevelMessage", 4), game.Gui.confirmWnd.GetComponentsInChildren<Text>().Select(text => text.text));
             }

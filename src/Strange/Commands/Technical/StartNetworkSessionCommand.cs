@@ -43,10 +43,11 @@ namespace GalraLio.MyGym.Strange.Commands.Technical
 					// Listeners learn of the session before messaging is initialised.
 					NetworkSessionStarted.Dispatch();
 					Messaging.Init();
-					// Signs in again the signed-out networks that sign in at start (Google Play) or that
-					// kept their session (Facebook); only once the consent is given, so no window opens.
+					// The networks that sign in at start (Google Play) or that kept their session
+					// (Facebook) are signed in, once the player has consented to the processing of his
+					// personal data (LoginAndSync would ask him for it again).
 					if (UserLegal.HasGivenConsentToProcessPersonalData)
-						foreach (var network in SocialManager.GetAll(n => n.State == SocialNetworkState.LoggedOut, false))
+						foreach (var network in SocialManager.GetAll(any => true, false))
 							if (network.AutoLogin || await network.NeedRelogin(PlayerProfile)) await network.LoginAndSync(UserLegal);
 					break;
 				}
