@@ -420,6 +420,9 @@ namespace MyGym.Server
                 case "relink":
                     owner?.Links.Remove(network);
                     account.Profile.Links[network] = networkId;
+                    // The network's name goes with its link; a profile left with no link has none.
+                    account.Profile.Name = owner?.Name ?? account.Profile.Name;
+                    if (owner != null && owner.Links.Count == 0) owner.Name = null;
                     return Json(new JsonObject());
             }
 
