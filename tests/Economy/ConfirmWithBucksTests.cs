@@ -3,11 +3,8 @@ using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Estate;
 using GalraLio.MyGym.Logic.Player.Wallet;
-using GalraLio.MyGym.Presentation.Facades;
-using GalraLio.MyGym.View.UI.HUD.Elements.Buttons;
 using GalraLio.MyGym.View.UI.Windows;
 using MyGym.Tests.Start;
-using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -25,14 +22,11 @@ namespace MyGym.Tests.Economy
             {
                 var manager = game.Get<IEquipmentManager>();
                 int count = manager.equipment.Count;
-                game.Gui.hud.Get<ShopHudButton>().GetComponent<Button>().onClick.Invoke();
-                var shop = game.Gui.xshop.GetComponent<ShopWindowViewModel>();
-                Assert.True(game.RunUntil(() => shop.CategoriesShown));
-                shop.ShowEquipment();
-                shop.CurrentItems.OfType<EquipmentShopItemViewModel>().First(i => i.Data.Id == 2).OnBuyClicked();
-                var icons = Object.FindObjectOfType<PresentationEquipmentManagerGame>().equipmentPlacementIcon;
-                Assert.True(game.RunUntil(() => icons.instance.gameObject.activeSelf));
-                icons.instance.onConfirmClick.Invoke();
+                ShopTests.BuyAndConfirm(game, shop =>
+                {
+                    shop.ShowEquipment();
+                    shop.CurrentItems.OfType<EquipmentShopItemViewModel>().First(i => i.Data.Id == 2).OnBuyClicked();
+                });
 
                 // The bike costs 450 coins: the dialog asks the bucks for the 150 missing.
                 var dialog = game.Gui.confirmWithBucks;

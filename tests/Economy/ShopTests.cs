@@ -33,15 +33,11 @@ namespace MyGym.Tests.Economy
                     position = new RoomCoordinates(2, 2), state = EquipmentState.Idle
                 });
                 var manager = game.Get<IEquipmentManager>();
-                game.Gui.hud.Get<ShopHudButton>().GetComponent<Button>().onClick.Invoke();
-                var shop = game.Gui.xshop.GetComponent<ShopWindowViewModel>();
-                Assert.True(game.RunUntil(() => shop.CategoriesShown));
-                shop.ShowEquipment();
-                shop.CurrentItems.OfType<EquipmentShopItemViewModel>().First(i => i.Data.Id == 2).OnBuyClicked();
-                var icons = Object.FindObjectOfType<PresentationEquipmentManagerGame>().equipmentPlacementIcon;
-                Assert.True(game.RunUntil(() => icons.instance.gameObject.activeSelf));
-
-                icons.instance.onConfirmClick.Invoke();
+                BuyAndConfirm(game, shop =>
+                {
+                    shop.ShowEquipment();
+                    shop.CurrentItems.OfType<EquipmentShopItemViewModel>().First(i => i.Data.Id == 2).OnBuyClicked();
+                });
 
                 Assert.Equal(550, game.Get<IWallet>().GetAmountOf(CurrencyType.Coins));
                 var bike = manager.equipment.Values.Single(e => e.estateType.id == 2);
@@ -62,15 +58,11 @@ namespace MyGym.Tests.Economy
             {
                 var manager = game.Get<IEquipmentManager>();
                 var club = GameObject.Find("Club").GetComponent<RoomConductor>();
-                game.Gui.hud.Get<ShopHudButton>().GetComponent<Button>().onClick.Invoke();
-                var shop = game.Gui.xshop.GetComponent<ShopWindowViewModel>();
-                Assert.True(game.RunUntil(() => shop.CategoriesShown));
-                shop.ShowDecor();
-                shop.CurrentItems.OfType<DecorShopItemViewModel>().First(i => i.Data.Id == 12).OnBuyClicked();
-                var icons = Object.FindObjectOfType<PresentationEquipmentManagerGame>().equipmentPlacementIcon;
-                Assert.True(game.RunUntil(() => icons.instance.gameObject.activeSelf));
-
-                icons.instance.onConfirmClick.Invoke();
+                BuyAndConfirm(game, shop =>
+                {
+                    shop.ShowDecor();
+                    shop.CurrentItems.OfType<DecorShopItemViewModel>().First(i => i.Data.Id == 12).OnBuyClicked();
+                });
 
                 Assert.Equal(500, game.Get<IWallet>().GetAmountOf(CurrencyType.Coins));
                 var mirror = manager.equipment.Values.Single(e => e.estateType.id == 12);
@@ -81,6 +73,21 @@ namespace MyGym.Tests.Economy
                 Assert.NotEqual(new RoomCoordinates(5, 2), club.FindFreeSpaceOnWall(RoomCoordinates.One, RoomCoordinates.One, RoomCoordinates.One, wallSearch, false).Position);
                 Assert.Equal(new RoomCoordinates(5, 2), club.FindFreeSpace(RoomCoordinates.One, new FindPlacementOptions { StartingSearchPosition = new RoomCoordinates(5, 2) }).Position);
             }
+        }
+
+        /// <summary>
+        /// The player opens the shop, taps a buy button there (tapBuy picks the category and the
+        /// item), and the placement icon's confirm once the item is previewed.
+        /// </summary>
+        internal static void BuyAndConfirm(StartedGame game, System.Action<ShopWindowViewModel> tapBuy)
+        {
+            game.Gui.hud.Get<ShopHudButton>().GetComponent<Button>().onClick.Invoke();
+            var shop = game.Gui.xshop.GetComponent<ShopWindowViewModel>();
+            Assert.True(game.RunUntil(() => shop.CategoriesShown));
+            tapBuy(shop);
+            var icons = Object.FindObjectOfType<PresentationEquipmentManagerGame>().equipmentPlacementIcon;
+            Assert.True(game.RunUntil(() => icons.instance.gameObject.activeSelf));
+            icons.instance.onConfirmClick.Invoke();
         }
     }
 }

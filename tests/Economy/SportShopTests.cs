@@ -3,13 +3,9 @@ using GalraLio.MyGym.Data.Estate;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Estate;
 using GalraLio.MyGym.Logic.Player.Wallet;
-using GalraLio.MyGym.Presentation.Facades;
-using GalraLio.MyGym.View.UI.HUD.Elements.Buttons;
 using GalraLio.MyGym.View.UI.Windows;
 using MyGym.Tests.Club;
 using MyGym.Tests.Start;
-using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace MyGym.Tests.Economy
@@ -24,15 +20,11 @@ namespace MyGym.Tests.Economy
         {
             using (var game = ClubGame.WithSportClub(level: 8, coins: 9000, fitBucks: 200))
             {
-                game.Gui.hud.Get<ShopHudButton>().GetComponent<Button>().onClick.Invoke();
-                var shop = game.Gui.xshop.GetComponent<ShopWindowViewModel>();
-                Assert.True(game.RunUntil(() => shop.CategoriesShown));
-                shop.ShowSportEquipment();
-                shop.CurrentItems.OfType<SportEquipmentShopItemViewModel>().First(i => i.Data.Id == 30).OnBuyClicked();
-                var icons = Object.FindObjectOfType<PresentationEquipmentManagerGame>().equipmentPlacementIcon;
-                Assert.True(game.RunUntil(() => icons.instance.gameObject.activeSelf));
-
-                icons.instance.onConfirmClick.Invoke();
+                ShopTests.BuyAndConfirm(game, shop =>
+                {
+                    shop.ShowSportEquipment();
+                    shop.CurrentItems.OfType<SportEquipmentShopItemViewModel>().First(i => i.Data.Id == 30).OnBuyClicked();
+                });
 
                 Assert.Equal(1000, game.Get<IWallet>().GetAmountOf(CurrencyType.Coins));
                 var machine = game.Get<IEquipmentManager>().equipment.Values.Single(e => e.estateType.id == 30);
