@@ -71,9 +71,9 @@
 					return;
 
 				var fsmVars = giftRestorer.FsmVariables;
-				// The FSM is told the full gift count, while the arrays below are filled only up
-				// to GiftsLimit.
-				fsmVars.GetFsmInt("GiftToRestore").Value = allGifts.Count;
+				// The FSM is told the gift count capped at GiftsLimit, matching how far the arrays
+				// below are filled.
+				fsmVars.GetFsmInt("GiftToRestore").Value = Mathf.Min(allGifts.Count, XmasConfig.GiftsLimit);
 
 				// For example, with 12 saved gifts and a limit of 10, only the first 10 slots are
 				// written.
