@@ -68,5 +68,28 @@ namespace MyGym.Tests.Network
                 Assert.Equal("Appodeal: interstitial 'friendVisit' shown.", Assert.Single(shown));
             }
         }
+
+        [Fact]
+        public void A_rewarded_video_closed_before_its_end_reports_no_reward_and_lets_the_game_reload_again()
+        {
+            using (var game = new StartedGame(level: 5))
+            {
+                var logic = game.Get<LogicAdvertisements>();
+                bool? watched = null;
+                AppodealAds.Unity.Api.Appodeal.ClosedBeforeTheEnd = true;
+                try
+                {
+                    Assert.True(logic.ShowRewardedVideo(finished => watched = finished, "wheel"));
+                    Assert.True(game.RunUntil(() => watched != null));
+                }
+                finally
+                {
+                    AppodealAds.Unity.Api.Appodeal.ClosedBeforeTheEnd = false;
+                }
+
+                Assert.False(watched);
+                Assert.False(game.Host.AppBinder.GetInstance<Game>().NoReloadAfterPause);
+            }
+        }
     }
 }

@@ -131,6 +131,7 @@ namespace GalraLio.MyGym.Core.Advertisements
 		void DoReset()
 		{
 			advertisementData = null;
+			Sound.instance?.UnMute();
 
 			if (currentNetwork != null)
 			{
@@ -293,11 +294,15 @@ namespace GalraLio.MyGym.Core.Advertisements
                 return false;
             }
 
-            bool res = currentNetwork.ShowRewardedVideo(callback, placement);
+            bool res = currentNetwork.ShowRewardedVideo((result, amount, name) =>
+            {
+                Sound.instance?.UnMute();
+                callback?.Invoke(result, amount, name);
+            }, placement);
             if (res)
             {
-                // Sound is muted only when the network accepted the show; it is restored in
-                // OnVideoWatched.
+                // Sound is muted only when the network accepted the show; it is restored when
+                // the video reports its result, in OnVideoWatched, or on reload.
                 Sound.instance?.Mute();
             }
 

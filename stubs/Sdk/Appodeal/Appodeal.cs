@@ -52,6 +52,9 @@ namespace AppodealAds.Unity.Api
         private const double RewardAmount = 1;
         private const string RewardName = "Reward";
 
+        /// <summary>The player closes the rewarded videos before their end (set by a test).</summary>
+        public static bool ClosedBeforeTheEnd;
+
         private static int initializedTypes;
         private static IRewardedVideoAdListener rewardedVideoListener;
         private static IInterstitialAdListener interstitialListener;
@@ -118,10 +121,18 @@ namespace AppodealAds.Unity.Api
         {
             if (adTypes == REWARDED_VIDEO && isLoaded(REWARDED_VIDEO))
             {
-                Debug.Log("Appodeal: rewarded video '" + placement + "' watched to the end.");
                 rewardedVideoListener?.onRewardedVideoShown();
-                rewardedVideoListener?.onRewardedVideoFinished(RewardAmount, RewardName);
-                rewardedVideoListener?.onRewardedVideoClosed(true);
+                if (ClosedBeforeTheEnd)
+                {
+                    Debug.Log("Appodeal: rewarded video '" + placement + "' closed before the end.");
+                    rewardedVideoListener?.onRewardedVideoClosed(false);
+                }
+                else
+                {
+                    Debug.Log("Appodeal: rewarded video '" + placement + "' watched to the end.");
+                    rewardedVideoListener?.onRewardedVideoFinished(RewardAmount, RewardName);
+                    rewardedVideoListener?.onRewardedVideoClosed(true);
+                }
                 ReportLoaded(REWARDED_VIDEO);
                 return true;
             }

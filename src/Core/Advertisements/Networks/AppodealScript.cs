@@ -19,6 +19,7 @@ namespace GalraLio.MyGym.Core.Advertisements.Networks
 		private string rewardCurrencyName = null;
 
 		private bool hasRewardedVideoReward = false;
+		private bool hasRewardedVideoClosedUnfinished = false;
 
 		private bool isRewardedVideoLoaded = false;
 		private bool isInterstitialLoaded = false;
@@ -65,6 +66,7 @@ namespace GalraLio.MyGym.Core.Advertisements.Networks
 			lock (this)
 			{
 				isShowing = false;
+				hasRewardedVideoClosedUnfinished = !finished && !hasRewardedVideoReward;
 				Debug.Log($"Rewarded Video is closed. Finished: {finished}");
 			}
 		}
@@ -150,6 +152,7 @@ namespace GalraLio.MyGym.Core.Advertisements.Networks
 			// to new game state.
 			callback = null;
 			hasRewardedVideoReward = false;
+			hasRewardedVideoClosedUnfinished = false;
 		}
 
 		public void UpdateAds()
@@ -177,6 +180,14 @@ namespace GalraLio.MyGym.Core.Advertisements.Networks
 
 			        callback?.Invoke(UnityEngine.Advertisements.ShowResult.Finished,
 			            Mathf.Max(rewardAmount, 1), rewardCurrencyName);
+			    }
+
+			    // A video closed before its end reports Skipped, as the other networks do.
+			    if (hasRewardedVideoClosedUnfinished)
+			    {
+			        hasRewardedVideoClosedUnfinished = false;
+
+			        callback?.Invoke(UnityEngine.Advertisements.ShowResult.Skipped, 0, String.Empty);
 			    }
 
 			    if (isRewardedVideoLoaded)
