@@ -33,6 +33,10 @@ namespace GalraLio.MyGym.Core.Advertisements.Networks
 		public void Init(bool canUsePersonalData)
 		{
 
+			MetaData gdprMetaData = new MetaData("gdpr");
+			gdprMetaData.Set("consent", canUsePersonalData ? "true" : "false");
+			Advertisement.SetMetaData(gdprMetaData);
+
 			// Also returns when already initialised, which makes repeat Init calls harmless.
 			if (!Advertisement.isSupported || Advertisement.isInitialized)
 			{
