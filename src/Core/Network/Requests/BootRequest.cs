@@ -43,8 +43,9 @@ namespace GalraLio.MyGym.Core.Network.Requests
         {
             Enabled = true,
             ExpirationSeconds = (int) Settings.networkStatusCacheTimeout,
-            CanBeCached = () => Response != null && (Response.GenericStatus == GenericNetworkStatus.OK ||
-                                                     Response.GenericStatus == GenericNetworkStatus.OutdatedVersion)
+            CanBeCached = () => Response != null && GenericStatus == GenericNetworkStatus.OK &&
+                                (Status == GenericNetworkStatus.OK ||
+                                 Status == GenericNetworkStatus.OutdatedVersion)
         };
 
         protected override void AddStatusHandlings(IDictionary<HttpStatusCode, GenericNetworkStatus> statusHandlings)
