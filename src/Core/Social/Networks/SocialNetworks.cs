@@ -234,6 +234,12 @@ namespace GalraLio.MyGym.Core.Social.Networks
                     // and trying to load snapshot of remote profile
                     
                     var saveResponse = await ServerApi.GetSocialStatus(Type, socialId, true);
+                    if (!saveResponse.IsOk)
+                    {
+                        UnityEngine.Debug.LogWarning($"Failed to fetch {Type} save from server, aborting");
+                        State = SocialNetworkState.LoggedIn;
+                        return;
+                    }
                     await SocialConflictSolver.SolveSocialConflict(Type, saveResponse.Result.RawSave, socialId);
 
                     CompleteSyncing();
