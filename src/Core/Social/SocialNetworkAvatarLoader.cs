@@ -74,7 +74,16 @@ namespace GalraLio.MyGym.Core.Social
                     tcs.SetResult(null);
                     return;
                 }
-                JObject result = JObject.Parse(response.DataAsText);
+                JObject result;
+                try
+                {
+                    result = JObject.Parse(response.DataAsText);
+                }
+                catch (Newtonsoft.Json.JsonReaderException)
+                {
+                    tcs.SetResult(null);
+                    return;
+                }
                 JToken photoUrl = result?["image"]?["url"];
                 // A default placeholder picture counts as no avatar, so callers can show their own
                 // fallback.
