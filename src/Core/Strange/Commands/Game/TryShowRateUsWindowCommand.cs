@@ -24,8 +24,8 @@ namespace GalraLio.MyGym.Core.Strange.Commands.Game
         
         public override void Execute()
         {
-            // Retained before the listener is added; the else branch releases at once, but the
-            // listener is not removed there.
+            // Retained before the listener is added; the else branch removes the listener and
+            // releases at once.
             Retain();
 
             WindowClosed.AddListener(OnWindowClosed);
@@ -39,6 +39,7 @@ namespace GalraLio.MyGym.Core.Strange.Commands.Game
             }
             else
             {
+                WindowClosed.RemoveListener(OnWindowClosed);
                 Release();
             }
         }
