@@ -53,6 +53,7 @@ namespace GalraLio.MyGym.Core.Strange.Commands.Startup {
             var result = await ServerApi.GetCidAsync(data.ProfileId, adminKey);
             if (!result.IsOk) {
                 Debug.LogError($"Error while converting Pid to Cid");
+                Fail();
                 return;
             }
             Debug.LogWarning($"Setting cid to {result.Result.cid}");
