@@ -170,12 +170,24 @@ namespace GalraLio.MyGym.Core.Strange.Commands.Startup
                 {
                     Debug.Log($"Will download Main OBB file: {mainObbFilePath}...");
                     // Starts the download, then polls every 100 ms until the main file path
-                    // resolves. The loop then goes on to the mount check.
+                    // resolves or the app is back from the downloader without it. The loop then
+                    // goes on to the mount check, or to another pass.
                     global::GooglePlayDownloader.FetchOBB();
+                    bool pausedDuringDownload = false;
+                    string downloadedObbPath;
                     do
                     {
                         await Task.Delay(100);
-                    } while (GetOBBFilePath(obbDir, OBBFileType.Main) == null);
+                        pausedDuringDownload |= isPausedNow;
+                        downloadedObbPath = GetOBBFilePath(obbDir, OBBFileType.Main);
+                    } while (downloadedObbPath == null && !(pausedDuringDownload && !isPausedNow));
+                    if (downloadedObbPath == null)
+                    {
+                        // The download may go on in the background; the next pass checks again
+                        // and shows the downloader while the file is missing.
+                        Debug.LogWarning("Main OBB file download did not complete, will check again.");
+                        continue;
+                    }
                     Debug.Log("Main OBB file downloaded, will check if it's mounted...");
                 }
             }
