@@ -31,7 +31,7 @@ namespace GalraLio.MyGym.Core
             // MakeTArray<int> yields five default ints, so index 0 reads 0.
             Debug.Log("Should be empty: " + strArray[0]);
             // SomeClasses is still unset at this point, so this indexing sees a null array.
-            Debug.Log("Should be null:" +  SomeClasses[0]);
+            Debug.Log("Should be null:" +  SomeClasses?[0]);
 
             var property2 = type.GetProperty("SomeClasses", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
             var method2 = GetParserMethodForTypeOf(property2);
