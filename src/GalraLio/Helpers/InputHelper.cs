@@ -27,11 +27,15 @@ namespace GalraLio.Helpers
         {
             if (keyboardInput)
             {
-                // Return ends input but leaves the callback and keyboardInput set.
+                // Return ends input, stops polling and clears the callback.
                 if (Input.GetKeyDown(KeyCode.Return))
                 {
-                    if (CustomInputCallBack != null)
-                        CustomInputCallBack();
+                    CustomInputEnd endCallBack = CustomInputCallBack;
+                    CustomInputCallBack = null;
+                    keyboardInput = false;
+                    if (endCallBack != null)
+                        endCallBack();
+                    return;
                 }
                 if (Input.GetKeyDown(KeyCode.Backspace))
                 {
