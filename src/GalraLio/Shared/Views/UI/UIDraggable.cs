@@ -50,6 +50,10 @@ namespace GalraLio.Shared.Views.UI
                 return;
             }
 
+            // A refused drag already snapped back and reported DragOver in MoveTo.
+            if (!IsDragging)
+                return;
+
             // Drops on nothing always return home, even when AnimateSelf is off.
             if (AnimateSelf || goal == null)
                 AnimateToStart();
