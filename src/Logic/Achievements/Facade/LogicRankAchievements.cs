@@ -546,7 +546,7 @@ namespace GalraLio.MyGym.Logic.Achievements.Facade
         /// <summary>
         /// Rebuilds live tasks from the saved data only in main mode, otherwise tasks stays empty.
         /// Parameter is not saved, so it is taken again from the table row of the same rank and
-        /// type. If several rows share a type, the last one wins.
+        /// type. If several rows share a type, the row with the same id is preferred.
         /// </summary>
         bool IPersistent<RankAchievementsSaveModel>.Deserialize(RankAchievementsSaveModel obj)
         {
@@ -561,10 +561,14 @@ namespace GalraLio.MyGym.Logic.Achievements.Facade
                     tasks.Add(task);
                     
                     var ranks = DataTables.instance.rankAchievements;
+                    var matchedId = false;
                     foreach (var rank in ranks)
                     {
-                        if (rank.rank == data.currentRank && rank.type == taskData.task.type)
+                        if (rank.rank == data.currentRank && rank.type == taskData.task.type && (!matchedId || rank.id == taskData.task.id))
+                        {
                             task.parameter = rank.parameter;
+                            matchedId = rank.id == taskData.task.id;
+                        }
                     }
                 }
             }
