@@ -240,7 +240,11 @@ namespace GalraLio.MyGym.Core.Social.Networks
                         State = SocialNetworkState.LoggedIn;
                         return;
                     }
-                    await SocialConflictSolver.SolveSocialConflict(Type, saveResponse.Result.RawSave, socialId);
+                    if (!await SocialConflictSolver.SolveSocialConflict(Type, saveResponse.Result.RawSave, socialId))
+                    {
+                        State = SocialNetworkState.LoggedIn;
+                        return;
+                    }
 
                     CompleteSyncing();
                 }

@@ -56,11 +56,12 @@ namespace GalraLio.MyGym.Logic.Core.Saves.Conflicts
 
 		private SocialNetworkType socialNetwork;
 		private SaveModel conflictedSaveModel;
-		private readonly TaskCompletionSource<bool> tcs = new TaskCompletionSource<bool>();
+		private TaskCompletionSource<bool> tcs;
 		private string idInNetwork;
 
 		public async Task<bool> SolveSocialConflict(SocialNetworkType conflictedSocialNetwork, string conflictedSave, string idInNetwork)
 		{
+			tcs = new TaskCompletionSource<bool>();
 			this.idInNetwork = idInNetwork;
 			socialNetwork = conflictedSocialNetwork;
 
@@ -117,7 +118,7 @@ namespace GalraLio.MyGym.Logic.Core.Saves.Conflicts
 #endif
 			}
 
-			tcs.SetResult(true);
+			tcs.SetResult(response.IsOk);
 		}
 
 		private async void OnUseCloud()
@@ -126,6 +127,7 @@ namespace GalraLio.MyGym.Logic.Core.Saves.Conflicts
 
 			if (!response.IsOk)
 			{
+				tcs.SetResult(false);
 				return;
 			}
 
