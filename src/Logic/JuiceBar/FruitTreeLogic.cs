@@ -103,10 +103,9 @@ namespace GalraLio.MyGym.Logic.JuiceBar
 		public DateTime EndTime => DateTime.UtcNow + TimeSpan.FromSeconds(TimeLeft);
 
 		/// <summary>
-		/// Seconds per fruit as shown to the skip UI: regenTime divided by maxFruits, not regenTime
-		/// itself.
+		/// Seconds per fruit as shown to the skip UI: the full regenTime of one fruit.
 		/// </summary>
-		public float TotalTime => (float)Definition.regenTime.TotalSeconds / Definition.maxFruits;
+		public float TotalTime => (float)Definition.regenTime.TotalSeconds;
 
 		public float TimeLeft => RegenNextTimeLeft;
 
@@ -291,9 +290,9 @@ namespace GalraLio.MyGym.Logic.JuiceBar
 			//sanity check, it should be there
 			if (Definition.regenTime > TimeSpan.Zero)
 			{
-				// Fractional fruits earned so far, capped at the gap. E.g. regen 60s, 150s passed,
+				// Fractional fruits earned so far, capped at the gap. E.g. regen 60s, 30s left,
 				// gap 3: 2.5.
-				float maxAllowedFruits = Math.Min(Definition.maxFruits - data.numFruits, data.maxFruitsRegenTimer.SecondsPassed / (float) Definition.regenTime.TotalSeconds);
+				float maxAllowedFruits = Math.Min(Definition.maxFruits - data.numFruits, (Definition.maxFruits - data.numFruits) - data.maxFruitsRegenTimer.SecondsToFinish / (float) Definition.regenTime.TotalSeconds);
 				int getFruits = Math.Min(Definition.maxFruits - data.numFruits, Mathf.FloorToInt(maxAllowedFruits));
 				if (getFruits > 0)
 				{
