@@ -436,9 +436,8 @@ namespace GalraLio.MyGym.Logic.PlayerProfile
 						r => r.Id == resId);
 					if (sportResourceConfig != null)
 					{
-						// A sport resource config adds its flat Bucks price once, independent of
-						// the missing amount num3.
-						num += sportResourceConfig.Bucks;
+						// A sport resource config adds its Bucks price for each missing unit num3.
+						num += sportResourceConfig.Bucks*num3;
 					}
 					else
 					{

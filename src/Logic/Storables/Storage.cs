@@ -114,9 +114,8 @@ namespace GalraLio.MyGym.Logic.Storables
                     var bufff = DataTables.instance.sportResources.FirstOrDefault(r => r.Id == resId);
                     if (bufff != null)
                     {
-                        // With a sport resource entry the flat Bucks value is added once
-                        // regardless of shortage size, unlike the per-unit path below.
-                        priceInFitBucks += bufff.Bucks;
+                        // A sport resource entry adds its Bucks price for each missing unit.
+                        priceInFitBucks += bufff.Bucks * shortage;
                     }
                     else
                     {
