@@ -91,11 +91,11 @@ namespace GalraLio.MyGym.Logic.Quests.Base
 
         /// <summary>
         /// Claimed is set before OnClaim and the signal, so listeners already see the quest as
-        /// claimed. A completed quest can be claimed again.
+        /// claimed. A completed quest can be claimed only once.
         /// </summary>
         public virtual bool Claim()
         {
-            if (Completed)
+            if (Completed && !Claimed)
             {
                 data.claimed = true;
                 OnClaim();

@@ -214,6 +214,9 @@ namespace GalraLio.MyGym.Logic.Quests.SportQuest.SportLaneQuest.Facade
             var quest = CurrentLaneQuest.GetQuest(questIndex);
             if (quest == null)
                 throw new NullReferenceException();
+            // A claimed quest is not paid again.
+            if (quest.Claimed)
+                return;
 
             // During any tutorial the shortage and storage checks are skipped and the claim goes
             // straight through.
