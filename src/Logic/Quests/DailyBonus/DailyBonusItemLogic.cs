@@ -285,10 +285,11 @@ namespace GalraLio.MyGym.Logic.Quests.DailyBonus
         private void OnLevelUp(int level)
         {
             // Generates the cycle only on the level-up that first makes the bonus available.
-            // wasAvailable is set only at post-load, so if the player levels up again in the same
-            // session, the cycle is rebuilt.
+            // wasAvailable is set at post-load, at a skipped load and here, so later level-ups in
+            // the same session keep the cycle.
             if (!wasAvailable && IsAvailableByLevel())
             {
+                wasAvailable = true;
                 Generate();
             }
         }
@@ -419,6 +420,7 @@ namespace GalraLio.MyGym.Logic.Quests.DailyBonus
         void IPersistent.OnLoadSkipped()
         {
             Generate();
+            wasAvailable = IsAvailableByLevel();
         }
         #endregion
 
