@@ -233,7 +233,7 @@ namespace GalraLio.MyGym.Logic.Quests.SportQuest.SportLaneQuest.Facade
                         if (ignoredShortage != null)
                         {
                             if (!ignoredShortage.Any(x => x.sportsmanType == objective.sportsmanType))
-                                continue;
+                                throw new NeedMoreSportsmensException();
 
                             if (shortage <= ignoredShortage.First(x => x.sportsmanType == objective.sportsmanType).count)
                                 continue;
@@ -334,11 +334,11 @@ namespace GalraLio.MyGym.Logic.Quests.SportQuest.SportLaneQuest.Facade
                 foreach (var objective in quest.Objectives)
                 {
                     // For a covered type it removes goal minus the covered count. For example, a
-                    // goal of 5 with 2 covered removes 3. Otherwise it removes every athlete
-                    // counted as done.
+                    // goal of 5 with 2 covered removes 3. Otherwise it removes the athletes counted
+                    // as done, up to the goal.
                     var removeAmount = ignoredShortage.Any(x => x.sportsmanType == objective.sportsmanType)
                         ? objective.IterationsGoal - ignoredShortage.First(x => x.sportsmanType == objective.sportsmanType).count
-                        : objective.IterationsDone;
+                        : Math.Min(objective.IterationsGoal, objective.IterationsDone);
 
                     if (removeAmount > 0)
                         LogicSportsmen.RemoveSportsmen(objective.sportsmanType, removeAmount, new MoneyInfo("LaneQuest", objective.sportsmanType.ToString()));
