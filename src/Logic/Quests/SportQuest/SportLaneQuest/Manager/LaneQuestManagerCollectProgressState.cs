@@ -117,8 +117,8 @@ namespace GalraLio.MyGym.Logic.Quests.SportQuest.SportLaneQuest.Manager
             // timer doesn't also fire.
             if (persistentData.questStateTimer.SecondsToFinish <= 1f)
             {
-                // Only a state restored from save records the failure and reports analytics; a
-                // fresh one simply completes and leaves the failure flag as it was.
+                // Both a state restored from save and a fresh one record the failure and report
+                // analytics.
                 if (isStateRestored)
                 {
                     Debug.Log("LaneQuests: state progress accumulation failed by timer...");
@@ -132,7 +132,12 @@ namespace GalraLio.MyGym.Logic.Quests.SportQuest.SportLaneQuest.Manager
                 }
                 else
                 {
+                    persistentData.isLastProgressAccumulationFailed = true;
                     onStateCompleted.Invoke();
+
+                    Analytics.GameEvent("Sport Lane Quest Failed",
+                        new GameEventParam("Level", PlayerProfile.level)
+                    );
                 }
             }
         }
