@@ -280,7 +280,7 @@ namespace GalraLio.MyGym.Logic.Rooms.Facade
             // the view never gets a size before the room is ready.
             await room.Prepare();
 
-            presenter.SetSize(type.ToString(), room.ExpandLevel, room.CurrentSize, room.Blocks, false);
+            presenter.SetSize(rsdi.name, room.ExpandLevel, room.CurrentSize, room.Blocks, false);
             SendOnRoomsExpandAvailabilityUpdatedEvent();
         }
 
@@ -295,7 +295,7 @@ namespace GalraLio.MyGym.Logic.Rooms.Facade
             {
                 // Only rooms that are not yet keyed under this name get prepared with empty data.
                 // Rooms restored from a save keep their saved data.
-                if (Rooms.Keys.All(name => !name.Equals(rsdi.roomType.ToString())))
+                if (Rooms.Keys.All(name => !name.Equals(rsdi.name)))
                 {
                     PrepareRooom(rsdi.roomType, null);
                 }
