@@ -16,9 +16,9 @@ namespace GalraLio.MyGym.Logic.Rooms
 		public Game Game { get; set; }
 		
 		/// <summary>
-		/// True only in main mode, where reading Owner throws.
+		/// True only outside main mode, where reading Owner does not throw.
 		/// </summary>
-		public bool HasOwner { get { return Game.IsInMainMode; } }
+		public bool HasOwner { get { return !Game.IsInMainMode; } }
 		
 		public Player Owner {
 			get
