@@ -65,9 +65,9 @@ namespace GalraLio.MyGym.Logic.Shop.Items
 
         public override bool Equals(System.Object obj)
         {
-            // Only EquipShopItem instances can compare equal, and == on this type checks reference
+            // Only EstateShopItem instances can compare equal, and == on this type checks reference
             // identity.
-            var otherEquipment = obj as EquipShopItem;
+            var otherEquipment = obj as EstateShopItem;
             if (otherEquipment == null)
             {
                 return false;
