@@ -77,11 +77,12 @@ namespace GalraLio.MyGym.Logic.SpecialOffers
                 int i = 0;
                 foreach (string id in info.InAppIds)
                 {
+                    int index = i++;
                     if (!IapStore.GetProductInfo(id, out ProductInfo productInfo))
                     {
                         continue;
                     }
-                    yield return new OfferShopItem(this, productInfo, id, info.Contents[i++]);
+                    yield return new OfferShopItem(this, productInfo, id, info.Contents[index]);
                 }
             }
         }
