@@ -349,9 +349,10 @@ namespace GalraLio.MyGym.Logic.SportAgency.Facade
         {
             data = obj;
 
-            // Started even when obj is null. TimerJob then ends immediately and refreshes with
-            // null data.
-            UpdateTimerCoroutine();
+            // Started only when save data exists. Otherwise the timer starts once default data is
+            // created.
+            if (data != null)
+                UpdateTimerCoroutine();
 
             return data != null;
         }
