@@ -60,6 +60,7 @@ namespace GalraLio.MyGym.Logic.Storables.Views {
 						state = OverheadUIDataBuildings.State.RoomStorage
 					};
 					data.ApplyData(overheadIcon.instance);
+					UpdateOverheadUi();
 				}
 			}
 			else {
@@ -78,8 +79,8 @@ namespace GalraLio.MyGym.Logic.Storables.Views {
 		}
 		
 		private void OnLevelUp(int level) {
-			// Icon visibility is only refreshed on level-up, so below level 5 it stays visible
-			// until then; a click does nothing.
+			// Icon visibility is refreshed on level-up, so the icon appears once level 5 is
+			// reached.
 			UpdateOverheadUi();
 		}
 		
