@@ -45,21 +45,21 @@ namespace GalraLio.MyGym.Logic.Tutorial.CutScenes
         }
 
         /// <summary>
-        /// When SwitchCameraOnStart is false nothing happens, so the animator is never rebound or
-        /// enabled here.
+        /// When SwitchCameraOnStart is false the cameras are left as they are, but the scene still
+        /// plays.
         /// </summary>
         public void Play()
         {
-            if (!SwitchCameraOnStart)
-                return;
-
             // The culling mask is saved before it is zeroed, so SwitchToGameCamera can restore it;
             // calling Play twice would save the zero mask.
             savedCameraCullingMask = camera.CameraCullingMask;
-            camera.CameraCullingMask = 0;
             cameraTransitionTransform = transform.Find(CameraTransitionName);
 
-            guiCameraOn = false;
+            if (SwitchCameraOnStart)
+            {
+                camera.CameraCullingMask = 0;
+                guiCameraOn = false;
+            }
             gameObject.SetActive(true);
 
             animator.enabled = true;
