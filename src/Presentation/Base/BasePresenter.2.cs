@@ -64,6 +64,7 @@ namespace GalraLio.MyGym.Presentation.Base
 			    if (result.CanUse)
 			    {
 				    gui.sportsmenAgency.ShowBuyTab();
+				    gui.sportsmenAgency.OnHideHandler.RemoveListener(GoBackToMyView);
 				    gui.sportsmenAgency.OnHideHandler.AddListener(GoBackToMyView);
 			    }
 			    else
@@ -91,6 +92,7 @@ namespace GalraLio.MyGym.Presentation.Base
 
         protected virtual void GoBackToMyView()
 		{
+			gui.sportsmenAgency.OnHideHandler.RemoveListener(GoBackToMyView);
 			var componentLogic = logic as LogicComponent;
 			if (componentLogic == null)
 			{
