@@ -206,6 +206,8 @@ namespace GalraLio.MyGym.Presentation.Base
         /// </summary>
         protected virtual void GoBackToMyView()
 		{
+			gui.sportsmenAgency.OnHideHandler.RemoveListener(GoBackToMyView);
+			gui.xshop.OnHideHandler.RemoveListener(GoBackToMyView);
 			var componentLogic = logic as LogicComponent;
 			if (componentLogic == null)
 			{
@@ -216,7 +218,6 @@ namespace GalraLio.MyGym.Presentation.Base
 			var myView = GetView();
 			if (myView != null)
 			{
-				myView.OnHideHandler.RemoveListener(GoBackToMyView);
 				// Waits at least one frame so the hiding window is gone before the current window
 				// type is checked.
 				componentLogic.DelayedInvoke(() =>
