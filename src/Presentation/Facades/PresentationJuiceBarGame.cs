@@ -254,16 +254,16 @@ namespace GalraLio.MyGym.Presentation.Facades
         /// </summary>
         public void OnClickJuiceCloud()
         {
-            var storables = GetOrdersReadyInfo();
-            // Each group claims its key index count times, not each order's own index. The
-            // descending order of the keys is kept so that claims at higher slots are made before
-            // lower ones.
-            foreach (var st in storables)
+            // Each ready order is claimed at its own index. Indices are claimed in descending
+            // order so that claims at higher slots are made before lower ones.
+            var readyIndices = logic.Orders.Select((order, i) => new { order, i })
+                .Where(x => x.order.Time != null && x.order.Time.SecondsToFinish <= 0)
+                .Select(x => x.i)
+                .OrderByDescending(i => i)
+                .ToList();
+            foreach (var index in readyIndices)
             {
-                for (int i = 0; i < st.Value.count; i++)
-                {
-                    logic.ClaimOrder(st.Key);
-                }
+                logic.ClaimOrder(index);
             }
         }
 
