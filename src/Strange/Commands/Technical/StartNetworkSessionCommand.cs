@@ -32,11 +32,16 @@ namespace GalraLio.MyGym.Strange.Commands.Technical
 		public override async void Execute()
 		{
 			Retain();
+			var released = false;
 			while (Application.isPlaying)
 			{
 				var task = Session.TryStartSession();
 				await task;
-				Release();
+				if (!released)
+				{
+					Release();
+					released = true;
+				}
 
 				if (task.Result == LoginStatus.OK)
 				{
