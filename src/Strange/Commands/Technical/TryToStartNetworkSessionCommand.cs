@@ -76,12 +76,12 @@ namespace GalraLio.MyGym.Strange.Commands.Technical
             if (loginResult.Success)
             {
                 var neededMinTime = Session.NextTimeToFetchConfig;
-                Debug.Log($"OnLoginSuccess. Elapsed {timer.Elapsed.Milliseconds}. Neede time {neededMinTime} ms.");
+                Debug.Log($"OnLoginSuccess. Elapsed {timer.Elapsed.TotalMilliseconds}. Neede time {neededMinTime} ms.");
 
                 // If less time has passed than the session requires before fetching config, this
                 // waits once and stops without connecting. The flag keeps this instance from
                 // waiting a second time.
-                if (timer.Elapsed.Milliseconds < neededMinTime && !networkStartedWithDelay)
+                if (timer.Elapsed.TotalMilliseconds < neededMinTime && !networkStartedWithDelay)
                 {
                     networkStartedWithDelay = true;
                     await Session.WaitAsync();
