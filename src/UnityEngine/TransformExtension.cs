@@ -150,9 +150,13 @@ namespace UnityEngine
             if (transform != null && childName != null)
             {
                 //if this search transform
-                var result = transform.Find(childName);
+                var result = childName.Contains("/") ? transform.Find(childName) : null;
                 if (result != null)
                     yield return result;
+                else
+                    foreach (Transform sibling in transform)
+                        if (sibling.name == childName)
+                            yield return sibling;
 
                 //search in child and recursive children for child with name equals childName
                 foreach (Transform child in transform)
