@@ -35,14 +35,17 @@ namespace GalraLio.MyGym.View.Actions
             {
                 // Abs keeps the order positive, since instance IDs can be negative.
                 int instanceId = Mathf.Abs(gameObject.GetInstanceID());
+                // Number of whole blocks that fit in the non-negative sorting order range.
+                int blockCount = Mathf.Max(1, (short.MaxValue + 1) / orderedRenderers.Length);
+                int block = instanceId % blockCount;
                 for ( int i = 0; i < orderedRenderers.Length; i++ )
                 {
                     Renderer renderer = orderedRenderers[i];
                     renderer.sortingLayerID = sortinglLayer;
                     // Each object gets a block of Length slots. Example: id 5 with 3 renderers
                     // gives orders 15, 16, 17, so objects' renderers do not interleave. Large ids
-                    // can overflow int or exceed the sorting order range.
-                    renderer.sortingOrder = instanceId * orderedRenderers.Length + i;
+                    // wrap around so orders stay within the sorting order range.
+                    renderer.sortingOrder = block * orderedRenderers.Length + i;
                 }
             }
         }
