@@ -31,8 +31,8 @@ namespace GalraLio.MyGym.View.Actions {
         protected override void Start()
         {
             base.Start();
-            // Shuts off when no name is usable or no event exists; a null name still left in the
-            // list reaches Input unchanged.
+            // Null or empty names are dropped first; shuts off when no name is usable or no event exists.
+            if (buttonNames != null) buttonNames = Array.FindAll(buttonNames, i => !string.IsNullOrEmpty(i));
             if (!IsButtonListValid() || (onButtonHeld == null && onButtonDown == null && onButtonUp == null) )
             {
                 enabled = false;
@@ -88,7 +88,7 @@ namespace GalraLio.MyGym.View.Actions {
 
         private bool IsButtonListValid()
         {
-            // At least one entry must be non-empty; other entries are not filtered out.
+            // At least one entry must be non-empty.
             return buttonNames != null && buttonNames.Length > 0 && Array.Exists(buttonNames, i => i != null && i != string.Empty);
         }
     }
