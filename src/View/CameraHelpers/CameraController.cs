@@ -182,6 +182,11 @@ namespace GalraLio.MyGym.View.CameraHelpers
             get { return cameraSetupTransform.position; }
         }
 
+        /// <summary>
+        /// Where the pivot is eased to: LookAtPoint once the current pan has settled.
+        /// </summary>
+        public Vector3 TargetLookAtPoint => defaultPos + PositionDelta;
+
         public bool MovementAllowed
         {
             get { return !states.dragEquip && !states.windowOpened; }
@@ -237,10 +242,6 @@ namespace GalraLio.MyGym.View.CameraHelpers
                 Vector3 lerpPosition = Vector3.Lerp(cameraSetupTransform.transform.position,
                     defaultPos + PositionDelta,
                     cameraMove.smoothness * Time.deltaTime);
-
-                // Writes the eased offset back so that PositionDelta follows the pivot's actual
-                // position, not the requested target.
-                PositionDelta = lerpPosition - defaultPos;
 
                 Vector3 delta = lerpPosition - cameraSetupTransform.transform.position;
 
@@ -498,6 +499,8 @@ namespace GalraLio.MyGym.View.CameraHelpers
             if (groundPlane.Raycast(ray, out distance))
             {
                 cameraSetupTransform.position = ray.GetPoint(distance);
+                // The pivot stays where it was set, not eased back to the previous target.
+                PositionDelta = cameraSetupTransform.position - defaultPos;
                 if (ignoreZoom)
                 {
                     Vector3 euler = otherTransform.rotation.eulerAngles;

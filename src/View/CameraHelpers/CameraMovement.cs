@@ -54,8 +54,9 @@ namespace GalraLio.MyGym.View.CameraHelpers
             {
                 Vector3 oldDelta = camera.PositionDelta;
                 // The goal is expressed as a pan offset. Adding the gap between the target and the
-                // current look-at to the current delta lands the pivot on Position.
-                Vector3 goal = Position.Value - camera.LookAtPoint + oldDelta;
+                // look-at that the pivot is eased to onto the current delta lands the pivot on
+                // Position.
+                Vector3 goal = Position.Value - camera.TargetLookAtPoint + oldDelta;
 
                 sequence.Insert(0, DOVirtual.Float(0, 1, duration,
                     (value) => { camera.TryUpdatePositionDelta(Vector3.Lerp(oldDelta, goal, value), InputOrigin.AutoMove); }));
