@@ -187,12 +187,11 @@ namespace GalraLio.MyGym.View.NavigationHelpers
 
         void Start()
         {
-            // This branch runs only when navMeshAgent is null, and it then dereferences it. The
-            // assignment is therefore reached only in that case and throws.
-            if ((navMeshAgent == null))
+            // The up-axis setting is applied once. The component is left enabled, so that a
+            // navigation started before Start goes on; an idle Update disables it.
+            if ((navMeshAgent != null))
             {
                 navMeshAgent.updateUpAxis = updateUpAxis;
-                enabled = false;
             }
         }
 
