@@ -258,11 +258,11 @@ namespace GalraLio.MyGym.View.Rooms.BlockGridRoom {
             // mode, where deferred Destroy does not apply.
             var blocksRootName = "_Blocks";
             blocksRoot = this.transform.Find(blocksRootName);
-            if (Application.isPlaying)
+            if (blocksRoot != null && Application.isPlaying)
             {
                 Destroy(blocksRoot.gameObject);
             }
-            else
+            else if (blocksRoot != null)
             {
                 DestroyImmediate(blocksRoot.gameObject);
             }
@@ -362,6 +362,12 @@ namespace GalraLio.MyGym.View.Rooms.BlockGridRoom {
                         diff.RemovedBlocks.Add(neighbour.blockCoords);
                         diff.AddedBlocks.Add(neighbour);
                     }
+                }
+            }
+
+            foreach (var newBlock in newState) {
+                if (!diff.AddedBlocks.Contains(newBlock)) {
+                    newBlock.UnblockableCell = blocksRuntimeData.First(data => data.blockCoords == newBlock.blockCoords).UnblockableCell;
                 }
             }
 
