@@ -84,14 +84,18 @@ namespace GalraLio.MyGym.View.Rooms.BlockGridRoom.Walls
         }
 
         /// <summary>
-        /// Every sector passed here must have a wall in the list, since First throws when none
-        /// matches.
+        /// Sectors with no wall in the list, such as borders skipped at build time, are ignored.
         /// </summary>
         private void RemoveWalls(List<BorderSector> wallsToRemove, bool animate)
         {
             foreach (var sector in wallsToRemove)
             {
-                var wall = walls.First(part => part.Sector == sector);
+                var wall = walls.FirstOrDefault(part => part.Sector == sector);
+                if (wall == null)
+                {
+                    continue;
+                }
+
                 walls.Remove(wall);
                 if (animate)
                 {
@@ -283,7 +287,10 @@ namespace GalraLio.MyGym.View.Rooms.BlockGridRoom.Walls
             foreach (var presetWallSector in presetsInBlock)
             {
                 var sprite = block.Block.GetWallSprite(presetWallSector);
-                Paint(presetWallSector, new Identifiable<Sprite>(sprite), animate, false);
+                if (sprite != null)
+                {
+                    Paint(presetWallSector, new Identifiable<Sprite>(sprite), animate, false);
+                }
             }
         }
     }
