@@ -214,16 +214,15 @@ namespace GalraLio.MyGym.View.Rooms.LinearExpandRoom
                     var iconAttachmentObject = currentPartRoot.Find(iconAttachmentObjectName);
                     if (iconAttachmentObject != null)
                     {
-                        if (expandOverheadIcon != null)
+                        if (expandOverheadIcon != null && expandOverheadIcon.icon != null)
                         {
-                            // The icon field is dereferenced without a null check here, unlike in
-                            // the hiding branch below.
+                            // The icon field is null-checked here, as in the hiding branch below.
                             expandOverheadIcon.icon.worldPositionProvider =
                                 new DynamicWorldPositionProvider(iconAttachmentObject);
                             expandOverheadIcon.icon.worldPositionProvider.enabled =
                                 IsActivated || expandLevel == 0;
                         }
-                        if (expandPendingOverheadIcon != null)
+                        if (expandPendingOverheadIcon != null && expandPendingOverheadIcon.icon != null)
                         {
                             expandPendingOverheadIcon.icon.worldPositionProvider =
                                 new DynamicWorldPositionProvider(iconAttachmentObject);
