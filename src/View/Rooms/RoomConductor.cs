@@ -298,7 +298,7 @@ namespace GalraLio.MyGym.View.Rooms
                         }
                     }
                 }
-                else if (!placementOptions.NoRotate ? (size.x != size.y) : (placementOptions.InitialHeading % 2 != 0)) // try Rotated Size if rotation wasn't tried in previous step
+                if (!placement.IsValid() && (!placementOptions.NoRotate ? (size.x != size.y) : (placementOptions.InitialHeading % 2 != 0))) // try Rotated Size if rotation wasn't tried in previous step
                 {
                     var sizeRotated = size.SizeRotated;
                     if (coords.x + sizeRotated.x <= currentSize.x && coords.y + sizeRotated.y <= currentSize.y)
@@ -307,7 +307,7 @@ namespace GalraLio.MyGym.View.Rooms
                         {
                             if (!unlockedCellsMap.IsAnyOccupied(coords.x, coords.y, sizeRotated.x, sizeRotated.y))
                             {
-                                placement = new EquipmentPlacement(coords, !placementOptions.NoRotate ? 2 : placementOptions.InitialHeading);
+                                placement = new EquipmentPlacement(coords, !placementOptions.NoRotate ? 1 : placementOptions.InitialHeading);
                             }
                         }
                     }
