@@ -697,10 +697,9 @@ namespace GalraLio.MyGym.View.Rooms
         }
 
         /// <summary>
-        /// Called from Start and again from every SetNewSize, and subscribes floor routers with +=
-        /// each time, so a router that already existed gets one more subscription per resize and
-        /// its floor events fire once per subscription. OnDestroy removes only one subscription per
-        /// router.
+        /// Called from Start and again from every SetNewSize. Each floor router's handlers are
+        /// removed before they are added, so a router holds one subscription however many resizes
+        /// happen, and OnDestroy removes it.
         /// </summary>
         private void FindAllObjects()
         {
@@ -717,6 +716,9 @@ namespace GalraLio.MyGym.View.Rooms
                     // reading its gameObject.
                     if (router.gameObject.CompareTag(roomFloorTag))
                     {
+                        router.onPointerClick -= OnFloorPointerClick;
+                        router.onPointerDown -= OnFloorPointerDown;
+                        router.onPointerUp -= OnFloorPointerUp;
                         router.onPointerClick += OnFloorPointerClick;
                         router.onPointerDown += OnFloorPointerDown;
                         router.onPointerUp += OnFloorPointerUp;
