@@ -582,8 +582,9 @@ namespace GalraLio.MyGym.View.UI.Base
 			if( uiComponent != null )
 			{
 				uiComponent.alias = alias;
-				// The copied item is not Init'ed, so its component fields stay empty until Init
-				// runs on it.
+				// The copied item is Init'ed and listed like an item found by the scan.
+				uiComponent.Init( this.transform );
+				this.items.Add( uiComponent );
 				this.itemsDic.Add( alias, uiComponent );
 			}
 			else
@@ -592,6 +593,7 @@ namespace GalraLio.MyGym.View.UI.Base
 				if( uiView != null )
 				{
 					uiView.alias = alias;
+					this.subViews.Add( uiView );
 					this.subViewsDic.Add( alias, uiView );
 				}
 				else
