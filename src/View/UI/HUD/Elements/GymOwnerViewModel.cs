@@ -351,6 +351,10 @@ namespace GalraLio.MyGym.View.UI.HUD.Elements
 		/// </summary>
 		private void OnFollowerChanged(Player player)
 		{
+			if (Player == null)
+			{
+				return;
+			}
 			if (player.NetworkId == Player.NetworkId)
 			{
 				SetPlayerType(player.Type);
@@ -376,6 +380,7 @@ namespace GalraLio.MyGym.View.UI.HUD.Elements
 			}
 			else
 			{
+				IsSocialNetworksFriend = false;
 				CanBeFollowed = FriendsManager.CanAddMoreFollowers;
 				CanBeUnfollowed = type == PlayerType.Followee;
 			}
