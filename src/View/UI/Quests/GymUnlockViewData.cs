@@ -37,7 +37,7 @@ namespace GalraLio.MyGym.View.UI.Quests
                 case Cost.CostType.None:
                     break;
                 case Cost.CostType.CoinsOnly:
-                    if (!hasEnoughMoney) priceNeeded += CurrencyExchange.CoinsToFitBucks(unlockCost.value);
+                    if (!hasEnoughMoney) priceNeeded += CurrencyExchange.CoinsToFitBucks(unlockCost.value - profile.coins);
                     break;
                 case Cost.CostType.BucksOnly:
                     if (!hasEnoughMoney) priceNeeded += unlockCost.value;
