@@ -121,6 +121,9 @@ public class UIAnimator : MonoBehaviour {
 					initPos = transform.localPosition;
 					hiddenPos = GetHiddenPos();
 				}
+				else {
+					LeanTween.cancel(gameObject);
+				}
 
 				if (canvasGroup != null) {
 					// Input is off while hiding and restored only after a show completes.
