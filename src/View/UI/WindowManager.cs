@@ -53,7 +53,7 @@ namespace GalraLio.MyGym.View.UI
                 {
                     if (openWindowsFromResources.Any())
                     {
-                        return openWindowsFromResources.First();
+                        return openWindowsFromResources.LastOrDefault(w => w.Type.Equals(curType)) ?? openWindowsFromResources.First();
                     }
                     else
                     {
@@ -424,7 +424,7 @@ namespace GalraLio.MyGym.View.UI
 
                 // Both a registered view and a prefab instance of the current type can get the
                 // click.
-                openWindowsFromResources.FirstOrDefault(window => window.Type.Equals(curType))?.OnBackgroundClick();
+                openWindowsFromResources.LastOrDefault(window => window.Type.Equals(curType))?.OnBackgroundClick();
             }
         }
 
