@@ -198,7 +198,7 @@ namespace GalraLio.MyGym.View.UI.Windows.Customize
         /// </summary>
         private RoomCoordinates GetFloorTileCoordinates(Vector3 floorPoint)
         {
-            if (floorPoint == Vector3.negativeInfinity)
+            if (floorPoint.Equals(Vector3.negativeInfinity))
             {
                 return RoomCoordinates.InvalidPosition;
             }
