@@ -219,6 +219,8 @@ namespace GalraLio.MyGym.View.UI.Windows.Customize
         /// </summary>
         public override void CleanUp()
         {
+            // The base resets the zoom limits.
+            base.CleanUp();
             painter.Select(RoomCoordinates.InvalidPosition);
         }
     }

@@ -119,7 +119,7 @@ namespace GalraLio.MyGym.View.UI.Windows.Customize
 
         public override void CleanUp()
         {
-            CameraController.instance.ResetZoomLimits();
+            CameraController.instance?.ResetZoomLimits();
         }
     }
 }

@@ -169,7 +169,8 @@ namespace GalraLio.MyGym.View.UI.Windows.Customize
 
         public override void CleanUp()
         {
-            // Unlike the base, this does not reset the zoom limits.
+            // The base resets the zoom limits.
+            base.CleanUp();
             builder.Deselect();
         }
     }
