@@ -407,8 +407,15 @@ namespace GalraLio.MyGym.View.UI.Windows.Friends
 		{
 			IsLoading = true;
 			var network = SocialManager.Get<FacebookNetwork>();
-			await network.LoginAndSync( UserLegal );
-			// IsLoading stays true if login does not reach LoggedInAndSynced.
+			try
+			{
+				await network.LoginAndSync( UserLegal );
+			}
+			finally
+			{
+				// IsLoading is cleared whatever the login result.
+				IsLoading = false;
+			}
 			if( network.State == SocialNetworkState.LoggedInAndSynced )
 			{
 				IsLoading = false;
@@ -435,6 +442,7 @@ namespace GalraLio.MyGym.View.UI.Windows.Friends
 			// Offline, only players with IsLina are kept and the view moves to the Friends tab.
 			AllFriends = AllFriends.Where( model => model.Player.IsLina ).ToList();
 			CurrentCategory = CategoryByType( FriendsTabType.Friends );
+			CurrentCategory.PrepareWindow();
 		}
 
 		protected override void OnNetworkEnabled()
