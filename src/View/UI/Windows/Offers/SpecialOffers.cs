@@ -407,12 +407,13 @@ namespace GalraLio.MyGym.View.UI.Windows.Offers
         }
 
         /// <summary>
-        /// Handler for OfferViewed and the background click. It unsubscribes only when the view was
-        /// destroyed, and advances to the next offer either way.
+        /// Handler for OfferViewed and the background click. It unsubscribes and advances to the
+        /// next offer only when the view was destroyed; a view that refuses stays current.
         /// </summary>
         public void CloseOffer()
         {
-            if (currentOffer != null && currentOffer.TryDestroying()) currentOffer.OfferViewed -= CloseOffer;
+            if (currentOffer != null && !currentOffer.TryDestroying()) return;
+            if (currentOffer != null) currentOffer.OfferViewed -= CloseOffer;
             TryShowNextOffer();
         }
 
