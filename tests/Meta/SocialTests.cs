@@ -5,6 +5,7 @@ using System.Linq;
 using GalraLio.MyGym.Addons.Xmas.Logic;
 using GalraLio.MyGym.Addons.Xmas.Network;
 using GalraLio.MyGym.Addons.Xmas.Tree;
+using GalraLio.MyGym.Core.Legal;
 using GalraLio.MyGym.Core.Network;
 using GalraLio.MyGym.Core.Network.Friends;
 using GalraLio.MyGym.Core.Social;
@@ -280,6 +281,42 @@ namespace MyGym.Tests.Meta
                     var conflict = Object.FindObjectOfType<OverlayUi>().saveConflict;
                     Assert.True(b.RunUntil(() => conflict.gameObject.activeSelf));
                     Assert.Equal("Wow! Another progress found", conflict.transform.Find("txtHeader").GetComponent<Text>().text);
+                }
+            }
+        }
+
+        // Job 32, the social conflict with the server gone when the player taps "use cloud": the
+        // restore fails, and the sign-in (the friends window's LoginAndSync) ends with the network LoggedIn.
+        [Fact]
+        public void A_social_conflict_whose_cloud_restore_fails_ends_the_sign_in_logged_in()
+        {
+            var server = ServerStandIn.Start();
+            using (server)
+            {
+                string account;
+                using (var a = new StartedGame())
+                {
+                    OpenFriends(a).TryConnectFacebook();
+                    Assert.True(a.RunUntil(() => a.Get<ISocialManager>().Get<FacebookNetwork>().State == SocialNetworkState.LoggedInAndSynced));
+                    account = File.ReadAllText(Path.Combine(a.Host.PersistentDataPath, LocalAccountFile));
+                }
+
+                using (var b = new StartedGame(level: 2, onStart: () =>
+                {
+                    File.WriteAllText(Path.Combine(Application.persistentDataPath, LocalAccountFile), account);
+                    PlayerPrefs.SetInt(GooglePlayStartAttempts, 0);
+                }))
+                {
+                    var network = b.Get<ISocialManager>().Get<FacebookNetwork>();
+                    var login = network.LoginAndSync(b.Get<IUserLegal>());
+                    var conflict = Object.FindObjectOfType<OverlayUi>().saveConflict;
+                    var useCloud = conflict.transform.Find("btnUseCloud").GetComponent<Button>();
+                    Assert.True(b.RunUntil(() => conflict.gameObject.activeSelf && useCloud.interactable));
+
+                    server.Dispose();
+                    useCloud.onClick.Invoke();
+                    Assert.True(b.RunUntil(() => login.IsCompleted));
+                    Assert.Equal(SocialNetworkState.LoggedIn, network.State);
                 }
             }
         }

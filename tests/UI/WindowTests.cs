@@ -1,6 +1,13 @@
+using System.Linq;
 using GalraLio.MyGym.Core.Strange.Signals;
+using GalraLio.MyGym.Data.Room;
+using GalraLio.MyGym.Logic.Rooms.Facade;
+using GalraLio.MyGym.View.Rooms;
+using GalraLio.MyGym.View.UI.UnlockWindow;
+using GalraLio.MyGym.View.UI.Windows.Dialogs;
 using GalraLio.MyGym.View.UI.WindowTypes;
 using MyGym.Tests.Start;
+using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -30,6 +37,26 @@ namespace MyGym.Tests.UI
                 Assert.False(trainers.gameObject.activeSelf);
                 Assert.IsType<NoWindow>(game.Gui.windows.GetCurrentType());
                 Assert.False(game.Gui.hud.wndMode);
+            }
+        }
+
+        // A dialog over a prefab window (the unlock window, left open under it), then a second
+        // dialog asked for: the second dialog is shown, not handed to the unlock window.
+        [Fact]
+        public void A_second_dialog_asked_for_over_a_dialog_on_the_unlock_window_is_shown()
+        {
+            using (var game = new StartedGame(level: 8))
+            {
+                ((RoomView) game.Get<IRoomManager>().GetView(RoomType.SportClub)).StartExpand();
+                Assert.True(game.RunUntil(() => Object.FindObjectOfType<UnlockWindowViewModel>()?.Title != null));
+                var dialogs = game.Get<IModalDialog>();
+                dialogs.AskUser(new DialogRequest { Header = "First", Message = "", ConfirmText = "Ok" });
+                Assert.True(game.RunUntil(() => Object.FindObjectsOfType<ModalDialogViewModel>().Any(d => d.Header == "First")));
+
+                dialogs.AskUser(new DialogRequest { Header = "Second", Message = "", ConfirmText = "Ok" });
+
+                Assert.True(game.RunUntil(() => Object.FindObjectsOfType<ModalDialogViewModel>().Any(d => d.Header == "Second" && d.gameObject.activeInHierarchy)));
+                Assert.IsType<GalraLio.MyGym.View.UI.WindowTypes.ModalDialog>(game.Gui.windows.GetCurrentType());
             }
         }
     }
