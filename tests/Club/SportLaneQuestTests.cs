@@ -50,5 +50,27 @@ namespace MyGym.Tests.Club
                 Assert.True(game.RunUntil(() => game.Get<SportLaneQuestLogic>().CurrentLaneQuest.State == LaneQuestState.ProgressAccumulation));
             }
         }
+
+        [Fact]
+        public void A_lane_quest_takes_only_the_cyclists_it_asks_for()
+        {
+            using (var game = ClubGame.WithSportClub(level: 10, coins: 40000, fitBucks: 500))
+            {
+                // The club holds two cyclists; the first lane asks for one, and the player claims it.
+                var sportsmen = game.Get<LogicSportsmen>();
+                for (int i = 0; i < 2; i++)
+                    sportsmen.CreateSportsman(SportsmanType.Sportsman_0, PersonAppearance.Gender.Male, new MoneyInfo("SportAgency", "SportAgency"));
+                Assert.True(game.RunUntil(() => sportsmen.GetSportsmanCount(SportsmanType.Sportsman_0, null, PersonState.Idle) == 2));
+                var quest = game.Get<SportLaneQuestLogic>().CurrentLaneQuest.GetQuest(0);
+                Assert.Equal(1, quest.Objectives.Single(o => o.sportsmanType == SportsmanType.Sportsman_0).IterationsGoal);
+
+                ClubGame.Tap(game.Gui.hud.GetWindowOpener(new SportLaneQuest()));
+                ClubGame.Tap(game.Gui.sportLaneQuest.GetComponentInChildren<SportLaneQuestsList>(true).items[0]);
+
+                // The quest took one cyclist; the other stays in the club.
+                Assert.True(quest.Claimed);
+                Assert.Equal(1, sportsmen.GetSportsmanCount(SportsmanType.Sportsman_0, null, PersonState.Idle));
+            }
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System.Linq;
+using GalraLio.MyGym.Core.Analytics;
 using GalraLio.MyGym.Data;
 using GalraLio.MyGym.Data.Person;
 using GalraLio.MyGym.Data.Room;
@@ -115,6 +116,64 @@ namespace MyGym.Tests.Persons
                 var reward = quest.Reward.coins;
                 Assert.InRange(wallet.GetAmountOf(CurrencyType.Coins) - coins, reward.BaseReward.Amount + reward.BonusMinReward,
                     reward.BaseReward.Amount + reward.BonusMaxReward);
+            }
+        }
+
+        [Fact]
+        public void An_apple_grows_on_time_after_a_harvest_while_the_tree_regrows()
+        {
+            using (var game = new StartedGame(level: 5, coins: 2000, fitBucks: 100))
+            {
+                // The bar is built and its apple tree (6 apples, 600 s each) is full; the player
+                // harvests it, comes back 900 s later to one apple and harvests that too.
+                var room = game.Get<IRoomManager>().Get<JuiceBarRoom>();
+                Assert.True(room.TryUnlockRequest());
+                Assert.Equal(SkipResult.Skipped, game.Wait(room.TrySkipAsync()));
+                Assert.True(game.RunUntil(() => game.Get<LogicJuiceBar>().FruitTrees["AppleTree"].IsAtCap));
+                Assert.Equal(6, game.Get<LogicJuiceBar>().CollectFruitsFromTree("AppleTree"));
+                game.ComeBack(hoursLater: 900f / 3600);
+                Assert.Equal(1, game.Get<LogicJuiceBar>().CollectFruitsFromTree("AppleTree"));
+
+                // 330 s later the next apple is there (the half apple grown before that harvest
+                // counts), and its wait shown is at most one apple's time.
+                game.ComeBack(hoursLater: (900f + 330f) / 3600);
+                var tree = game.Get<LogicJuiceBar>().FruitTrees["AppleTree"];
+                Assert.Equal(1, tree.NumFruits);
+                Assert.InRange(tree.TimeLeft, 0f, tree.TotalTime);
+            }
+        }
+
+        [Fact]
+        public void The_juice_cloud_collects_the_finished_orders_and_leaves_the_one_being_made()
+        {
+            using (var game = new StartedGame(level: 5, coins: 2000, fitBucks: 100))
+            {
+                // The player builds the bar, buys a third order slot and orders three apple juices;
+                // the first and the last are done, the middle one is still being made.
+                var room = game.Get<IRoomManager>().Get<JuiceBarRoom>();
+                Assert.True(room.TryUnlockRequest());
+                Assert.Equal(SkipResult.Skipped, game.Wait(room.TrySkipAsync()));
+                var club = Object.FindObjectOfType<RoomsPresenterGame>() as IClubInteractionProvider;
+                Assert.True(game.RunUntil(() => club.activeRoomName == RoomType.JuiceBar.ToString()));
+                GameObject.Find("Bar").GetComponent<EventTrigger>().OnPointerClick(null);
+                Assert.True(game.RunUntil(() => game.Gui.makeJuice.isVisible));
+                var juiceBar = game.Get<LogicJuiceBar>();
+                var storage = game.Get<IStorage>();
+                var recipe = DataTables.instance.juiceRecipes.First(r => r.id == Storable.OfType<AppleJuice>());
+                juiceBar.OnOrderSlotUnlockClick();
+                storage.AddResource(Storable.OfType<Apple>(), 3 * recipe.count_1, false, new MoneyInfo("Shop", "Apple"));
+                for (int i = 0; i < 3; i++)
+                    Assert.True(juiceBar.Make(recipe));
+                var pending = juiceBar.Orders[1];
+                juiceBar.Orders[0].Time.FastForward(juiceBar.Orders[0].TimeLeft);
+                juiceBar.Orders[2].Time.FastForward(juiceBar.Orders[2].TimeLeft);
+                int juices = storage.GetResourcesCount(Storable.OfType<AppleJuice>());
+
+                // The cloud over the bar brings in the two done juices only.
+                Object.FindObjectOfType<BarJuiceCloudView>().btn.onClick.Invoke();
+
+                Assert.Same(pending, Assert.Single(juiceBar.Orders));
+                Assert.Equal(juices + 2, storage.GetResourcesCount(Storable.OfType<AppleJuice>()));
             }
         }
     }

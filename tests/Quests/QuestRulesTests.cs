@@ -18,6 +18,7 @@ using GalraLio.MyGym.Logic.Storables;
 using GalraLio.MyGym.Logic.Tutorial;
 using GalraLio.MyGym.Logic.Player.Wallet;
 using GalraLio.MyGym.Logic.PlayerProfile;
+using GalraLio.MyGym.Logic.PlayerProfile.Facade;
 using GalraLio.MyGym.Logic.Quests.Base;
 using GalraLio.MyGym.Logic.Quests.Facade;
 using GalraLio.MyGym.Logic.Quests.DailyQuest.Types;
@@ -117,9 +118,12 @@ namespace MyGym.Tests.Quests
                 Assert.True(card.IsReadyToClaim);
 
                 card.OnTap();
+                // A second claim of the claimed task is refused and pays nothing more.
+                var claimedAgain = task.Claim();
                 Assert.True(task.Claimed);
                 Assert.True(card.IsInCooldown);
                 Assert.Equal(coins + task.Reward.coins.BaseReward.Amount, wallet.GetAmountOf(CurrencyType.Coins));
+                Assert.False(claimedAgain);
                 Assert.Equal("1/3", window.BackpackProgress);
                 // At level 4 the task rests 5 minutes, a FitBuck a minute to skip.
                 Assert.Equal(5, card.SkipCost);
@@ -226,6 +230,14 @@ namespace MyGym.Tests.Quests
                 Assert.False(view.isVisible);
                 Assert.Equal(day + 1, bonus.currentDay);
                 Assert.True(game.RunUntil(() => !button.gameObject.activeSelf));
+
+                // The player levels up twice: today's bonus stays claimed and accepted.
+                var profile = (LogicPlayerProfileBase) game.Get<IPlayerProfileManager>();
+                for (int level = profile.level + 1, top = level + 1; level <= top; level++)
+                    profile.AddExperience(profile.expLevels.GetPrevExpThreshold(level) - profile.experience);
+                Assert.True(bonus.items[day].data.claimed);
+                Assert.True(bonus.accepedByUser);
+                Assert.Equal(day + 1, bonus.currentDay);
             }
         }
 
