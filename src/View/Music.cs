@@ -22,8 +22,7 @@ namespace GalraLio.MyGym.View
 	
 	    IEnumerator Play()
 	    {
-			bool truth = true;
-			while(truth)
+			while(true)
 	        {
 				RandomizeTrack();
 				source.Play();

@@ -111,11 +111,11 @@ namespace GalraLio.MyGym.Logic.Storables
                 var shortage = count - resCount;
                 if (shortage > 0)
                 {
-                    var bufff = DataTables.instance.sportResources.FirstOrDefault(r => r.Id == resId);
-                    if (bufff != null)
+                    var sportResource = DataTables.instance.sportResources.FirstOrDefault(r => r.Id == resId);
+                    if (sportResource != null)
                     {
                         // A sport resource entry adds its Bucks price for each missing unit.
-                        priceInFitBucks += bufff.Bucks * shortage;
+                        priceInFitBucks += sportResource.Bucks * shortage;
                     }
                     else
                     {

@@ -160,7 +160,7 @@ namespace GalraLio.MyGym.Presentation.Base
 			    type = Cost.CostType.BucksOnly,
 			    value = CurrencyExchange.CoinsToFitBucks(cost.value)
 		    };
-		    confirmWithBucks.OnNeedResources2(cost.ToItemPrice(), bucksPrice.value);
+		    confirmWithBucks.OnNeedResources(cost.ToItemPrice(), bucksPrice.value);
 		    
 		    confirmWithBucks.OnOpenShop = () =>
 		    {

@@ -1475,7 +1475,7 @@ namespace GalraLio.MyGym.Presentation.Facades
                     // No shortage cost means nothing can be offered, so no dialog is shown.
                     if (price == null)
                         return;
-                    gui.confirmWithBucks.OnNeedResources2(price,
+                    gui.confirmWithBucks.OnNeedResources(price,
                         playerProfileInteractionProvider.storage.GetExtraBucksPrice(requiredSpend).value,
                         false);
 

@@ -332,7 +332,7 @@ namespace GalraLio.MyGym.Presentation.Facades
             // A null shortage means nothing is missing, so no window is opened.
             if (priceShortage != null)
             {
-                gui.confirmWithBucks.OnNeedResources2(priceShortage, playerProfileInteractionProvider.storage.GetExtraBucksPrice(costRecipe.ToItemPrice()).value, false, true);
+                gui.confirmWithBucks.OnNeedResources(priceShortage, playerProfileInteractionProvider.storage.GetExtraBucksPrice(costRecipe.ToItemPrice()).value, false, true);
 
                 gui.confirmWithBucks.OnOpenShop = () =>
                 {
@@ -824,7 +824,7 @@ namespace GalraLio.MyGym.Presentation.Facades
                                                ItemPrice costShortage = playerProfileInteractionProvider.GetShortageCost(actor.unlockCost.ToItemPrice());
                                                if (costShortage != null)
                                                {
-                                                   gui.confirmWithBucks.OnNeedResources2(shortage: costShortage,
+                                                   gui.confirmWithBucks.OnNeedResources(shortage: costShortage,
                                                                                          extraBucks: !costShortage.IsCoinsOnly() ? playerProfileInteractionProvider.storage.GetExtraBucksPrice(actor.unlockCost.ToItemPrice()).value : CurrencyExchange.CoinsToFitBucks(costShortage.Coins().Amount));
                                                    gui.confirmWithBucks.OnOpenShop = () =>
                                                                                      {

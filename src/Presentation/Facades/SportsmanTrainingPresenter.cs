@@ -157,7 +157,7 @@ namespace GalraLio.MyGym.Presentation.Facades {
                 var confirmWithBucks = gui.confirmWithBucks;
                 var cost = new Cost() {type = Cost.CostType.ResourcesOnly};
                 cost.AddResource(exercise.needResource, 1);
-                confirmWithBucks.OnNeedResources2(cost.ToItemPrice(), Storage.GetExtraBucksPrice(cost.ToItemPrice(), null, true).value);
+                confirmWithBucks.OnNeedResources(cost.ToItemPrice(), Storage.GetExtraBucksPrice(cost.ToItemPrice(), null, true).value);
                 confirmWithBucks.OnOpenShop = () => {
                     skipDeselectOnViewHide = true;
                     WindowWithOptionsRequest.Dispatch(new XShop(),new ShopWindowOptions

@@ -125,7 +125,7 @@ namespace GalraLio.MyGym.Presentation.Quests
             {
                 // Confirm and shop callbacks are assigned after the dialog is opened; they replace
                 // whatever a previous caller left on the shared dialog.
-                gui.confirmWithBucks.OnNeedResources2(priceShortage, Storage.GetExtraBucksPrice(allPrice, null, true).value, false, true);
+                gui.confirmWithBucks.OnNeedResources(priceShortage, Storage.GetExtraBucksPrice(allPrice, null, true).value, false, true);
                 gui.confirmWithBucks.OnOpenShop = () =>
                 {
                     parent.WindowWithOptionsRequest.Dispatch(new Bank(),

@@ -44,7 +44,7 @@ namespace GalraLio.MyGym.View.UI
         /// The currencies and resources of shortage, to be bought for extraBucks. showShopButton
         /// offers the shop instead; storables names them as fruits or juices rather than resources.
         /// </summary>
-        public void OnNeedResources2(ItemPrice shortage, int extraBucks, bool showShopButton = true, bool storables = false)
+        public void OnNeedResources(ItemPrice shortage, int extraBucks, bool showShopButton = true, bool storables = false)
         {
             var lines = new List<string>();
             foreach (var currency in shortage.Currencies)

@@ -185,11 +185,11 @@ namespace GalraLio.MyGym.View.UI
 
                 // Red count with grey total when short, all green when enough; the outline swaps
                 // to white or black to match.
-                var redColorString = !enough ? "red" : "#B0E727FF";
+                var countColor = !enough ? "red" : "#B0E727FF";
                 var shadowColor    = !enough ? Color.white : Color.black;
                 var text = !enough
-                    ? $"<color=#333333><color={redColorString}>{hasCount}</color>/{needCount}</color>"
-                    : $"<color={redColorString}>{hasCount}/{needCount}</color>";
+                    ? $"<color=#333333><color={countColor}>{hasCount}</color>/{needCount}</color>"
+                    : $"<color={countColor}>{hasCount}/{needCount}</color>";
 
                 itemView.genericView.GetComponent<Outline>(CommonGUIPaths.Texts.ItemCount).effectColor = shadowColor;
                 itemView.genericView.SetSprite(CommonGUIPaths.Images.ItemIcon, Storable.GetIcon(resource.Key));
@@ -235,11 +235,11 @@ namespace GalraLio.MyGym.View.UI
                 var fitbucksCost = CurrencyExchange.CoinsToFitBucks(needCoins - hasCoins);
                 var enough = hasCoins >= needCoins;
 
-                var redColorString = !enough ? "red" : "#B0E727FF";
+                var countColor = !enough ? "red" : "#B0E727FF";
                 var shadowColor    = !enough ? Color.white : Color.black;
                 var text = !enough
-                    ? $"<color=#333333><color={redColorString}>{hasCoins}</color>/{needCoins}</color>"
-                    : $"<color={redColorString}>{hasCoins}/{needCoins}</color>";
+                    ? $"<color=#333333><color={countColor}>{hasCoins}</color>/{needCoins}</color>"
+                    : $"<color={countColor}>{hasCoins}/{needCoins}</color>";
 
                 itemView.genericView.GetComponent<Outline>(CommonGUIPaths.Texts.ItemCount).effectColor = shadowColor;
                 itemView.genericView.SetSprite(CommonGUIPaths.Images.ItemIcon, SingletonResource<GUICollections>.instance.GetSpriteCoins());

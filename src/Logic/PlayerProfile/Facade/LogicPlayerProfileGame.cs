@@ -56,16 +56,16 @@ namespace GalraLio.MyGym.Logic.PlayerProfile.Facade
 
             // One Cost is built per player-level row, in table order, so the array index lines up
             // with level - 1.
-            var rusults = DataTables.instance.playerLevels.Select(x => x.reward).ToArray();
-            levelUpsReward = new Cost[rusults.Length];
+            var levelRewards = DataTables.instance.playerLevels.Select(x => x.reward).ToArray();
+            levelUpsReward = new Cost[levelRewards.Length];
 
-            for (int i = 0; i < rusults.Length; ++i)
+            for (int i = 0; i < levelRewards.Length; ++i)
             {
                 var data = DataTables.instance.playerLevels[i];
 
                 levelUpsReward[i] = new Cost();
                 var cost = levelUpsReward[i];
-                cost.value = rusults[i];
+                cost.value = levelRewards[i];
 
                 // Each row can grant up to two extra storables, one unit each; inactive types are
                 // skipped.

@@ -211,8 +211,8 @@ namespace GalraLio.MyGym.Logic.Quests.Base
             if (!MayBeCombinedWith(another))
                 throw new Exception("Trying to combine different quest rewards");
 
-            var sressCandy = (CurrencyQuestRewardItem<T>) another;
-            return sressCandy + this;
+            var other = (CurrencyQuestRewardItem<T>) another;
+            return other + this;
         }
     }
 

@@ -68,9 +68,9 @@ namespace GalraLio.MyGym.View.UI.Juice
 			for (int i = 1; i < 6; i++)
 			{
 				GameObject clone = Instantiate(order1.gameObject, order1.transform.parent); 
-				MakeJuiceOrderItemView grilledPin = clone.GetComponent<MakeJuiceOrderItemView>();
-				grilledPin.idx = i;
-				orderViews.Add(grilledPin);
+				MakeJuiceOrderItemView orderView = clone.GetComponent<MakeJuiceOrderItemView>();
+				orderView.idx = i;
+				orderViews.Add(orderView);
 			}
 
 			recipeDetails = GetComponentInChildren<JuiceRecipeDetailsView>();

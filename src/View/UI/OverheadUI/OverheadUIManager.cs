@@ -179,7 +179,7 @@ namespace GalraLio.MyGym.View.UI.OverheadUI
 				for (int i = 0; i < icons.Count; i++)
 				{
 					Transform subject = icons[i].Transform;
-					if (subject.gameObject.activeSelf && subject.position.z > 0) // [v1964] fix for warning: the transforms of elements going through calculated icon and children's list in which indexes become changed are inactive OR behind camera
+					if (subject.gameObject.activeSelf && subject.position.z > 0) // fix for warning: the transforms of elements going through calculated icon and children's list in which indexes become changed are inactive OR behind camera
 					{
 						// The index is offset by one, so sibling slot 0 is never given to an icon.
 						subject.SetSiblingIndex(i + 1);

@@ -134,7 +134,7 @@ namespace GalraLio.MyGym.Core.Strange.Commands.Shop {
 
             // The popup gets both the original currencies and the FitBucks total, so it can show
             // what is missing and what it costs.
-            bucksScreen.OnNeedResources2(
+            bucksScreen.OnNeedResources(
                 new ItemPrice { Currencies = currencies },
                 bucksPrice.FitBucks().Amount,
                 false);

@@ -59,8 +59,8 @@ namespace GalraLio.MyGym.Core.Strange.Commands.Startup
             // GameStarted is dispatched.
             Retain();
 
-            var paper = UnityEngine.Object.FindObjectOfType<GUIRoot>();
-            paper.windows.OnShowDefault();
+            var guiRoot = UnityEngine.Object.FindObjectOfType<GUIRoot>();
+            guiRoot.windows.OnShowDefault();
 
             // Waits until ProcessSavesCommand or PrepareInitialSaveCommand has placed a save in
             // the holder.
