@@ -17,7 +17,7 @@ namespace UnityEngine
             var go = GameObject.Find(objectName);
             if (go != null)
                 return go.GetComponent<T>();
-            else return null as T;
+            else return null;
         }
 
         public static T GetComponentInChild<T>(this GameObject gameObject, string childName) where T : class
@@ -25,7 +25,7 @@ namespace UnityEngine
             Transform child = gameObject.transform.FindDeepChild(childName);
             if (child != null)
                 return child.GetComponent<T>();
-            else return null as T;
+            else return null;
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace UnityEngine
             Transform child = gameObject.transform.FindDeepChild(childName);
             if (child != null)
                 return child.GetComponent<T>();
-            else return null as T;
+            else return null;
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace UnityEngine
                 currParent = currParent.transform.parent;
             }
 
-            return null as T;
+            return null;
         }
 
         /// <summary>
@@ -135,9 +135,9 @@ namespace UnityEngine
             {
                 var child = transform.FindDeepChild(childName);
                 if (child != null)
-                    return child.GetComponent<T>() as T;
+                    return child.GetComponent<T>();
             }
-            return null as T;
+            return null;
         }
 
         /// <summary>

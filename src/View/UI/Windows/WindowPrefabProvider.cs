@@ -41,8 +41,7 @@ namespace GalraLio.MyGym.View.UI.Windows
 
             if (extract != null)
             {
-                Window window = Resources.Load<Window>(string.Format("{0}/{1}", pathPrefix, extract.PrefabName)) as Window;
-                return window;
+                return Resources.Load<Window>(string.Format("{0}/{1}", pathPrefix, extract.PrefabName));
             }
             
             Debug.LogWarning($"Can not find {id} window with key {key}, returning default");
@@ -57,8 +56,7 @@ namespace GalraLio.MyGym.View.UI.Windows
 
             if (extract != null)
             {
-                Window defaultWindow = Resources.Load<Window>(string.Format("{0}/{1}", pathPrefix, extract.PrefabName)) as Window;
-                return defaultWindow;
+                return Resources.Load<Window>(string.Format("{0}/{1}", pathPrefix, extract.PrefabName));
             }
             
             Debug.LogWarning($"Can not find default variant for window {id}, result is undeterminated");
@@ -68,7 +66,7 @@ namespace GalraLio.MyGym.View.UI.Windows
             extract = windowExtracts.FirstOrDefault(x => x.Type.Equals(id));
 
             if(extract != null)
-                return Resources.Load<Window>(string.Format("{0}/{1}", pathPrefix, extract.PrefabName)) as Window;
+                return Resources.Load<Window>(string.Format("{0}/{1}", pathPrefix, extract.PrefabName));
             
             // Thrown only when no prefab at all has this window type.
             throw new NoSuchWindowFoundException($"Cannot find any window widh type {id}");
