@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Club
 {
-    // The sport agency (job 21): sportsmen are bought from its offers and sold through its slots.
+    // The sport agency: sportsmen are bought from its offers and sold through its slots.
     [Collection(EngineCollection.Name)]
     public class SportAgencyTests
     {

@@ -22,7 +22,7 @@ using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Club
 {
-    // The sport club (job 19): its sportsmen and their training on the sport equipment.
+    // The sport club: its sportsmen and their training on the sport equipment.
     [Collection(EngineCollection.Name)]
     public class SportClubTests
     {

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace MyGym.Tests.Club
 {
-    // Sport lane quests (job 20): sportsmen are sent to the lane's quests for their rewards.
+    // Sport lane quests: sportsmen are sent to the lane's quests for their rewards.
     [Collection(EngineCollection.Name)]
     public class SportLaneQuestTests
     {

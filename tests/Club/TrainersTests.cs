@@ -17,7 +17,7 @@ using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Club
 {
-    // Trainers (job 22): hired in the trainers window, visitors assigned to them.
+    // Trainers: hired in the trainers window, visitors assigned to them.
     [Collection(EngineCollection.Name)]
     public class TrainersTests
     {

@@ -18,7 +18,7 @@ using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Club
 {
-    // Serving visitors (job 13).
+    // Serving visitors.
     [Collection(EngineCollection.Name)]
     public class VisitorsTests
     {

@@ -17,13 +17,13 @@ using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Economy
 {
-    // The bank (job 5). Its packs are asked of the store once the network is up (offline the game
+    // The bank. Its packs are asked of the store once the network is up (offline the game
     // stops before the store: tests/Network/StoreRulesTests). The billing stand-in answers unpaid
     // (PaymentDeclined).
     [Collection(EngineCollection.Name)]
     public class BankTests
     {
-        // Job 5: the HUD's FitBucks button opens the bank on the FitBucks packs.
+        // The HUD's FitBucks button opens the bank on the FitBucks packs.
         [Fact]
         public void The_huds_fitbucks_button_opens_the_bank_on_the_fitbucks_packs()
         {

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace MyGym.Tests.Economy
 {
-    // Issue 9: a purchase short of coins offers to buy the missing coins with FitBucks
+    // A purchase short of coins offers to buy the missing coins with FitBucks
     // (PurchaseCommand.BuyWithBucksInsteadOfCurrencies -> GUIRoot.confirmWithBucks).
     [Collection(EngineCollection.Name)]
     public class ConfirmWithBucksTests

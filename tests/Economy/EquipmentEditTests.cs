@@ -20,7 +20,7 @@ namespace MyGym.Tests.Economy
     [Collection(EngineCollection.Name)]
     public class EquipmentEditTests
     {
-        // Job 10: a finger held on a placed plant starts its edit mode and drags it across the floor,
+        // A finger held on a placed plant starts its edit mode and drags it across the floor,
         // where the treadmill's cells refuse it (no confirm) and the next free ones take it; then its
         // rotate and confirm icons turn it and keep it there; held again, its sell icon and the
         // dialog's confirm button sell it for half its price, which frees its cell.

@@ -21,7 +21,7 @@ namespace MyGym.Tests.Economy
     [Collection(EngineCollection.Name)]
     public class PaintTests
     {
-        // Job 7: the shop's customize button opens floor painting on the tile under the camera; the
+        // The shop's customize button opens floor painting on the tile under the camera; the
         // player drags floor 2 (200 coins) from the list onto that tile, agrees to buy it, and the
         // club's floor keeps it.
         [Fact]
@@ -50,7 +50,7 @@ namespace MyGym.Tests.Economy
             }
         }
 
-        // Job 7, walls: the walls tab takes the camera to the wall nearest the screen's middle and
+        // Walls: the walls tab takes the camera to the wall nearest the screen's middle and
         // selects it; the player drags wall 2 (150 coins) onto it (the wall under the finger is
         // found by a ray), agrees to buy it, and the club keeps it after a restart.
         [Fact]

@@ -25,7 +25,7 @@ namespace MyGym.Tests.Economy
     [Collection(EngineCollection.Name)]
     public class RepairTests
     {
-        // Job 11: a machine that breaks in use shows its broken icon, whose tap starts its repair.
+        // A machine that breaks in use shows its broken icon, whose tap starts its repair.
         [Fact]
         public void A_treadmill_broken_in_use_tapped_starts_its_repair_and_the_skip_panel_finishes_it_for_bucks()
         {

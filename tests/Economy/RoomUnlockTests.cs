@@ -17,7 +17,7 @@ namespace MyGym.Tests.Economy
     [Collection(EngineCollection.Name)]
     public class RoomUnlockTests
     {
-        // Job 9: below the sport club's level, a tap on the locked club shows its locked window,
+        // Below the sport club's level, a tap on the locked club shows its locked window,
         // which tells the level it opens at.
         [Fact]
         public void The_locked_sport_club_tapped_below_its_level_shows_its_locked_window()
@@ -31,7 +31,7 @@ namespace MyGym.Tests.Economy
             }
         }
 
-        // Job 9: the locked sport club's expand icon opens the unlock window; its button pays the
+        // The locked sport club's expand icon opens the unlock window; its button pays the
         // 5000 coins of the expand table and starts the 30 minutes of building, the same button then
         // skips them for bucks, and the camera takes the player into the new room. The window shows
         // the room's texts, not their keys.

@@ -19,7 +19,7 @@ namespace MyGym.Tests.Economy
     [Collection(EngineCollection.Name)]
     public class ShopTests
     {
-        // Job 2: the shop's bike is previewed on a free place of the club, off the treadmill the
+        // The shop's bike is previewed on a free place of the club, off the treadmill the
         // save holds where a first piece goes, and its confirm icon pays its 450 coins and places
         // it, assembling.
         [Fact]
@@ -48,7 +48,7 @@ namespace MyGym.Tests.Economy
             }
         }
 
-        // Job 2 with a wall decor: the shop's mirror (level 3, 500 coins) is previewed against a
+        // With a wall decor: the shop's mirror (level 3, 500 coins) is previewed against a
         // wall of the club, the east side of its first block where block 1 is locked, and its
         // confirm icon pays and hangs it there: its wall cell is taken, its floor cell stays free.
         [Fact]

@@ -13,7 +13,7 @@ namespace MyGym.Tests.Economy
     [Collection(EngineCollection.Name)]
     public class SportShopTests
     {
-        // Job 3: in a built sport club, the shop's bike trainer (3000 coins) unlocks the locked
+        // In a built sport club, the shop's bike trainer (3000 coins) unlocks the locked
         // machine standing there, which then assembles.
         [Fact]
         public void A_sport_machine_bought_in_the_shop_is_unlocked_and_assembles()

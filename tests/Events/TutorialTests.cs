@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Events
 {
-    // Job 38: the tutorial a new player needs starts at the program's start (StartNeededTutorialsCommand
+    // The tutorial a new player needs starts at the program's start (StartNeededTutorialsCommand
     // -> LogicTutorial -> ScenarioRunner) and its PlayMaker steps run one after another, each ending
     // when its own code ends it.
     [Collection(EngineCollection.Name)]

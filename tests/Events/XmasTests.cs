@@ -16,7 +16,7 @@ using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Events
 {
-    // Job 39: the Christmas add-on (Xmas_Timeline: gifts are received from 10 December to 7 January
+    // The Christmas add-on (Xmas_Timeline: gifts are received from 10 December to 7 January
     // and unpacked until 14 January), played on the game's clock moved into those days.
     [Collection(EngineCollection.Name)]
     public class XmasTests

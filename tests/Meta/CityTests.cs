@@ -16,11 +16,11 @@ using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Meta
 {
-    // Jobs 35-37: what the player reaches in the city around the gym.
+    // What the player reaches in the city around the gym.
     [Collection(EngineCollection.Name)]
     public class CityTests
     {
-        // Job 35: the mailbox (NewsOpener) opens the news (NewsProvider: the local news and the
+        // The mailbox (NewsOpener) opens the news (NewsProvider: the local news and the
         // published ones of the config); the welcome news carries 500 coins. The server's messages
         // (Messaging) are not reachable, so only these show.
         [Fact]
@@ -46,7 +46,7 @@ namespace MyGym.Tests.Meta
             }
         }
 
-        // Job 36: the HQ building opens the HQ window, whose tiles show what is open at the
+        // The HQ building opens the HQ window, whose tiles show what is open at the
         // player's level and open their windows.
         [Fact]
         public void The_hq_shows_the_trainers_open_and_the_leaderboard_locked_at_level_4_and_its_trainers_tile_opens_the_trainers()
@@ -66,7 +66,7 @@ namespace MyGym.Tests.Meta
             }
         }
 
-        // Job 37: pinching out past the switch distance turns the city's overview on: the HUD
+        // Pinching out past the switch distance turns the city's overview on: the HUD
         // leaves its modes and each zone shows its sign; a sign takes the camera to its zone and
         // opens it (a locked zone's sign its locked window), and pinching in again ends the overview.
         [Fact]

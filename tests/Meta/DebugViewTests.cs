@@ -7,7 +7,7 @@ using Xunit;
 
 namespace MyGym.Tests.Meta
 {
-    // Job 42: the cheats button opens the debug view (DbgView); its "delete save", tapped twice,
+    // The cheats button opens the debug view (DbgView); its "delete save", tapped twice,
     // resets the account (ResetAccountCommand) and quits the app (QuitCommand).
     [Collection(EngineCollection.Name)]
     public class DebugViewTests

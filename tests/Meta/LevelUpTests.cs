@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Meta
 {
-    // Job 25: the LevelUpSignal sequence (level-up window, rate-us prompt, offers, tutorials).
+    // The LevelUpSignal sequence (level-up window, rate-us prompt, offers, tutorials).
     [Collection(EngineCollection.Name)]
     public class LevelUpTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace MyGym.Tests.Meta
 {
-    // Job 40: LogicNotifications has PresentationNotifications schedule the local reminders when
+    // LogicNotifications has PresentationNotifications schedule the local reminders when
     // the app goes to the background (UnityEventsListener -> ApplicationPausedSignal) and clears
     // them when it comes back.
     [Collection(EngineCollection.Name)]

@@ -20,7 +20,7 @@ using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Meta
 {
-    // Job 41: each save the game writes on the device ("Offline") is posted to the cloud ("Online",
+    // Each save the game writes on the device ("Offline") is posted to the cloud ("Online",
     // the game server's stand-in started in this process); a returning start reads the cloud save
     // (ProcessSavesCommand) and the conflict solver picks one, or asks the player.
     [Collection(EngineCollection.Name)]

@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Meta
 {
-    // Job 33: the settings window (SettingsWindowViewModel) opened with the HUD's settings button.
+    // The settings window (SettingsWindowViewModel) opened with the HUD's settings button.
     [Collection(EngineCollection.Name)]
     public class SettingsTests
     {

@@ -39,9 +39,10 @@ using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Meta
 {
-    // Jobs 27-32 and the mailbox messages of job 35, against the game server's stand-in started
-    // in this process (ServerStandIn): each player is a game started in his own data folder, one
-    // after the other. The built-in demo friend (Lina) needs no server.
+    // Friends, visits, likes, the leaderboard, repair help, the social networks and the mailbox's
+    // messages, against the game server's stand-in started in this process (ServerStandIn): each
+    // player is a game started in his own data folder, one after the other. The built-in demo
+    // friend (Lina) needs no server.
     [Collection(EngineCollection.Name)]
     public class SocialTests
     {
@@ -49,7 +50,7 @@ namespace MyGym.Tests.Meta
         // The start-up sign-ins to Google Play left (AutoLoginSocialNetwork): 0 when the player refused them.
         private const string GooglePlayStartAttempts = "GooglePlayAttempts";
 
-        // Job 27: player B exists; player A finds him among the friends window's suggestions,
+        // Player B exists; player A finds him among the friends window's suggestions,
         // follows him from his gym's owner card (B is then under A's followees) and unfollows him
         // from the followees tab.
         [Fact]
@@ -77,7 +78,7 @@ namespace MyGym.Tests.Meta
             }
         }
 
-        // Job 28: the friends window's "visit" shows the other player's gym from his save on the
+        // The friends window's "visit" shows the other player's gym from his save on the
         // server (demo mode); the back button (RestoreMyGym) brings the player's own gym back.
         [Fact]
         public void Visiting_another_player_shows_his_gym_from_the_server_and_the_back_button_brings_the_players_gym_back()
@@ -99,7 +100,7 @@ namespace MyGym.Tests.Meta
             }
         }
 
-        // Job 28 offline: SwitchToAnotherGym loads Lina's gym from Resources (Saves/savegame_demo)
+        // Offline: SwitchToAnotherGym loads Lina's gym from Resources (Saves/savegame_demo)
         // in the demo mode; the back button (RestoreMyGym) brings the player's own gym back.
         [Fact]
         public void Visiting_the_premade_friend_shows_her_gym_and_the_back_button_brings_the_players_gym_back()
@@ -124,7 +125,7 @@ namespace MyGym.Tests.Meta
             }
         }
 
-        // Job 29: A likes B's gym; the like is sent when he leaves it (GymLiked), for B even when
+        // A likes B's gym; the like is sent when he leaves it (GymLiked), for B even when
         // he goes on from there to C's gym, so B's count is 1 on the next visit; liking again
         // takes it back.
         [Fact]
@@ -160,7 +161,7 @@ namespace MyGym.Tests.Meta
             }
         }
 
-        // Job 30: the HQ's leaderboard tile opens the leaderboard: the players ranked by the fit
+        // The HQ's leaderboard tile opens the leaderboard: the players ranked by the fit
         // points of their saves on the server, the player's own place marked; the friends tab
         // keeps the player and those he follows.
         [Fact]
@@ -196,7 +197,7 @@ namespace MyGym.Tests.Meta
             }
         }
 
-        // Job 31 and the help message of job 35: B asks for help with a broken treadmill (the
+        // Repair help and its mailbox message: B asks for help with a broken treadmill (the
         // server api; no screen asks), A sees him needing help in the friends window and gives it;
         // B's first mailbox poll on his next start brings EquipmentFixed: the treadmill shows its
         // help-received icon, and B's tap on it repairs it and removes the message.
@@ -235,7 +236,7 @@ namespace MyGym.Tests.Meta
             }
         }
 
-        // Job 32: the friends window's Facebook button signs in (the stand-in signs in the local
+        // The friends window's Facebook button signs in (the stand-in signs in the local
         // user of the data folder, kept in its sdk-local-account.json) and links the account on
         // the server, then posts the friends; the Facebook bonus is paid, once. The same local user signed in from
         // another data folder, on a profile of its own (Google Play's start-up sign-in refused there, or
@@ -285,7 +286,7 @@ namespace MyGym.Tests.Meta
             }
         }
 
-        // Job 32, the social conflict with the server gone when the player taps "use cloud": the
+        // The social conflict with the server gone when the player taps "use cloud": the
         // restore fails, and the sign-in (the friends window's LoginAndSync) ends with the network LoggedIn.
         [Fact]
         public void A_social_conflict_whose_cloud_restore_fails_ends_the_sign_in_logged_in()
@@ -321,7 +322,7 @@ namespace MyGym.Tests.Meta
             }
         }
 
-        // Job 32, Google Play (its sign-in at the first starts refused: no start-up attempt left):
+        // Google Play (its sign-in at the first starts refused: no start-up attempt left):
         // the settings window's Google Play toggle signs in the local user and links him on the
         // server; at the next start the game signs him in again by itself.
         [Fact]
@@ -348,7 +349,7 @@ namespace MyGym.Tests.Meta
             }
         }
 
-        // Job 35, the gift message: in the gift days A taps B's tree in B's gym and gives him a
+        // The gift message: in the gift days A taps B's tree in B's gym and gives him a
         // Christmas gift; B's mailbox poll on his next start brings ChristmasGift: the gift waits
         // for him under his tree, and the message is removed.
         [Fact]

@@ -18,7 +18,7 @@ using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Network
 {
-    // Job 26: the ads stand-in always has a video or interstitial ready and reports it watched to
+    // The ads stand-in always has a video or interstitial ready and reports it watched to
     // the end.
     [Collection(EngineCollection.Name)]
     public class AdsRulesTests

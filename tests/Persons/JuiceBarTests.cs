@@ -26,7 +26,7 @@ using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Persons
 {
-    // The juice bar (job 18), as the player runs it: a tap on the bar opens the juice window, where
+    // The juice bar, as the player runs it: a tap on the bar opens the juice window, where
     // the apple juice's recipe dragged onto the order slots with no apples asks for them in
     // FitBucks; the apple tree's icon harvests its fruits into the storage, and the recipe dragged
     // again is made from them. The first order is skipped for its price; once the second is done
@@ -42,7 +42,7 @@ namespace MyGym.Tests.Persons
         {
             using (var game = new StartedGame(level: 5, coins: 2000, fitBucks: 100))
             {
-                // The player has built the bar (job 9) and is taken into it.
+                // The player has built the bar and is taken into it.
                 var room = game.Get<IRoomManager>().Get<JuiceBarRoom>();
                 Assert.True(room.TryUnlockRequest());
                 Assert.Equal(SkipResult.Skipped, game.Wait(room.TrySkipAsync()));

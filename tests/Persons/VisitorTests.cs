@@ -23,8 +23,8 @@ using Object = UnityEngine.Object;
 
 namespace MyGym.Tests.Persons
 {
-    // Serving visitors (job 13): what a skip costs, kicking a visitor, skipping the place he leaves
-    // waiting in the visitor quests window (job 14) and skipping all. Their exercises and the claim
+    // Serving visitors: what a skip costs, kicking a visitor, skipping the place he leaves
+    // waiting in the visitor quests window and skipping all. Their exercises and the claim
     // are in Club/VisitorsTests. Each game is started inside its test, so that what the taps leave
     // running belongs to the game's own main thread.
     [Collection(EngineCollection.Name)]

@@ -46,7 +46,7 @@ namespace MyGym.Tests.Quests
     [Collection(EngineCollection.Name)]
     public class QuestRulesTests
     {
-        // Job 14: the visitor quests window's row of a visitor selects him, and the claim button of
+        // The visitor quests window's row of a visitor selects him, and the claim button of
         // his card, shown once his quest is done, pays it and counts a trained visitor.
         [Fact]
         public void A_visitor_quest_done_by_its_exercises_is_claimed_from_the_visitor_quests_window()
@@ -93,7 +93,7 @@ namespace MyGym.Tests.Quests
             }
         }
 
-        // Job 15: the daily quests window shows the level's three tasks and the slots later levels
+        // The daily quests window shows the level's three tasks and the slots later levels
         // open; a done task's card claims it, its card then skips its rest for FitBucks and the
         // slot gets a new task, and the backpack counts the claim.
         [Fact]
@@ -136,8 +136,8 @@ namespace MyGym.Tests.Quests
             }
         }
 
-        // Job 15's backpack, full after three claimed tasks: with no room in the storage for its
-        // resources it stays unclaimed and the player is told; with room it pays them.
+        // The daily quests' backpack, full after three claimed tasks: with no room in the storage
+        // for its resources it stays unclaimed and the player is told; with room it pays them.
         [Fact]
         public void The_full_backpack_waits_for_room_in_the_storage_then_pays_its_resources()
         {
@@ -199,7 +199,7 @@ namespace MyGym.Tests.Quests
             }
         }
 
-        // Job 16: the daily bonus button opens the days; today's card pays its reward once, and
+        // The daily bonus button opens the days; today's card pays its reward once, and
         // closing the window moves to the next day and hides the button.
         [Fact]
         public void The_daily_bonus_window_pays_todays_reward_once()
@@ -241,7 +241,7 @@ namespace MyGym.Tests.Quests
             }
         }
 
-        // Job 17: the wheel in the city opens the wheel's window; a video watched gives a spin, and
+        // The wheel in the city opens the wheel's window; a video watched gives a spin, and
         // the spin pays the prize the wheel stops on.
         [Fact]
         public void A_wheel_spin_won_by_a_video_pays_the_prize_the_wheel_stops_on()

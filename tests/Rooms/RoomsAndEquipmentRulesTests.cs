@@ -24,8 +24,8 @@ using Xunit;
 
 namespace MyGym.Tests.Rooms
 {
-    // Jobs 8, 12 and 23 as the player taps them, and the rule behind placing: the player's level
-    // and money come from a save, the tables are the shipped configs.
+    // Expanding, upgrading and the storage as the player taps them, and the rule behind placing:
+    // the player's level and money come from a save, the tables are the shipped configs.
     [Collection(EngineCollection.Name)]
     public class RoomsAndEquipmentRulesTests
     {
@@ -45,7 +45,7 @@ namespace MyGym.Tests.Rooms
             }
         }
 
-        // Job 8: the expand sign on a locked block beside the club's first one opens the expand
+        // The expand sign on a locked block beside the club's first one opens the expand
         // window; its buy button pays the table's 500 coins and opens that block.
         [Fact]
         public void The_expand_sign_opens_the_next_block_of_the_club_for_the_table_cost()
@@ -73,7 +73,7 @@ namespace MyGym.Tests.Rooms
             }
         }
 
-        // Job 12: a tap on the treadmill shows its exercise panel; the panel's upgrade button opens
+        // A tap on the treadmill shows its exercise panel; the panel's upgrade button opens
         // the upgrade window, whose button asks FitBucks for the platinum missing of level 1's 500
         // coins and 2 platinum, and the confirm pays the price. Level 2 needs player level 8, so
         // the window then offers no upgrade.
@@ -111,7 +111,7 @@ namespace MyGym.Tests.Rooms
             }
         }
 
-        // Job 23: a storage full of saws takes no more; the HUD's storage button opens it, asking
+        // A storage full of saws takes no more; the HUD's storage button opens it, asking
         // for an upgrade; a tap on the saws in selling mode sells one for half its price and frees
         // a place, and the upgrade button opens the expand window whose buy button raises the
         // capacity to the next step.

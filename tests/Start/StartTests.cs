@@ -9,7 +9,7 @@ using Xunit;
 
 namespace MyGym.Tests.Start
 {
-    // Job 1: the program starts as the host starts it; the next start loads the save.
+    // The program starts as the host starts it; the next start loads the save.
     [Collection(EngineCollection.Name)]
     public class StartTests : IDisposable
     {

@@ -31,7 +31,7 @@ namespace MyGym.Tests.UI
             }
         }
 
-        // Job 24: the achievements button opens the rank achievements window (its tasks listed with
+        // The achievements button opens the rank achievements window (its tasks listed with
         // their icons and texts), whose list lays its rows out again once they are filled, throwing
         // nothing.
         [Fact]
