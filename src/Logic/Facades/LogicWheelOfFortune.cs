@@ -117,9 +117,9 @@ namespace GalraLio.MyGym.Logic.Facades
                 map.Add(item, item.Weight);
             }
 
-            var item2 = map.Get();
+            var picked = map.Get();
             
-            return Items.IndexOf(item2);
+            return Items.IndexOf(picked);
         }
 
         public void GiveRewardForSpin(int idx, bool incrementSpins)

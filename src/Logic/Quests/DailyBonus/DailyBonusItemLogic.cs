@@ -266,18 +266,18 @@ namespace GalraLio.MyGym.Logic.Quests.DailyBonus
             SaveRequested.Dispatch(Core.Saves.SaveType.OnThisFrame);
         }
 
-        private void SetNextDay(int days_ = 1)
+        private void SetNextDay(int days = 1)
         {
-            var num = persistentData.data.dayNumber;
-            num += days_;
+            var dayNumber = persistentData.data.dayNumber;
+            dayNumber += days;
             // After the last of the 28 days the cycle wraps to day 0 and new rewards are drawn at
             // the player's current level.
-            if (num >= daysCount)
+            if (dayNumber >= daysCount)
             {
-                num = 0;
+                dayNumber = 0;
                 UpdateData();
             }
-            persistentData.data.dayNumber = num;
+            persistentData.data.dayNumber = dayNumber;
 
             SaveRequested.Dispatch(Core.Saves.SaveType.OnThisFrame);
         }

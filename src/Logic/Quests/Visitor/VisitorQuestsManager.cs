@@ -247,10 +247,10 @@ namespace GalraLio.MyGym.Logic.Quests.Visitor
 		public VisitorQuestLogic GenerateRandomQuest(VisitorQuestData visitorQuestData, int levelAccess)
 		{
 			// Simple exercises stay allowed while at most two quests already use them.
-			bool isSimpleExercisesStatus = CountQuestWithSimpleExercises() <= 2;
+			bool allowSimpleExercises = CountQuestWithSimpleExercises() <= 2;
 
 			// Если нет ни одного задания на простых тренажерах с простыми, разрешить ни
-			bool ant_isSimpleEquip_SimpleExercises_Status = !AvailableQuestWith_SimpleExeOnSimpleEquip();
+			bool allowSimpleEquipment = !AvailableQuestWith_SimpleExeOnSimpleEquip();
 			// А если есть, запретить
 
 			var rewardModifiers = VisitorRewardModifierFactory.CreateListFor(visitorQuestData);
@@ -271,7 +271,7 @@ namespace GalraLio.MyGym.Logic.Quests.Visitor
 					RoomManager.Get<SportClubRoom>().ExpandLevel > 0;
 
 			var equips = LogicQuests.exerciseEquipSelector.GetRandomEquipment(PlayerProfile.level,
-					ant_isSimpleEquip_SimpleExercises_Status, IsEquipmentRelevant, objectiveCount);
+					allowSimpleEquipment, IsEquipmentRelevant, objectiveCount);
 
 			for (int i = 0; i < objectiveCount; ++i)
 			{
@@ -290,7 +290,7 @@ namespace GalraLio.MyGym.Logic.Quests.Visitor
 				if (percent <= balance.exerciseProbability)
 				{
 					objective.type = VisitorQuestType.Exercise;
-					objective.exercise = LogicQuests.exerciseEquipSelector.GetRandomExercise(PlayerProfile.level, equips[i], isSimpleExercisesStatus);
+					objective.exercise = LogicQuests.exerciseEquipSelector.GetRandomExercise(PlayerProfile.level, equips[i], allowSimpleExercises);
 					objective.iterationsGoal = RandomExerciseIterations(levelAccess);
 				}
 				else

@@ -213,8 +213,8 @@ namespace GalraLio.MyGym.View.UI.Windows
         public void ShowExpand()
         {
             WindowHideRequest.Dispatch();
-            var room = FindObjectOfType<BasePresenter>().GetComponent<IClubInteractionProvider>();
-            room.GetRoomOfType(RoomType.Club).StartExpand();
+            var clubInteraction = FindObjectOfType<BasePresenter>().GetComponent<IClubInteractionProvider>();
+            clubInteraction.GetRoomOfType(RoomType.Club).StartExpand();
         }
         
         /// <summary>
