@@ -37,17 +37,22 @@ namespace MyGym.Tests.Persons
     [Collection(EngineCollection.Name)]
     public class JuiceBarTests
     {
+        // The player builds the bar (its building skipped) and is taken into it.
+        private static void BuildTheBar(StartedGame game)
+        {
+            var room = game.Get<IRoomManager>().Get<JuiceBarRoom>();
+            Assert.True(room.TryUnlockRequest());
+            Assert.Equal(SkipResult.Skipped, game.Wait(room.TrySkipAsync()));
+            var club = Object.FindObjectOfType<RoomsPresenterGame>() as IClubInteractionProvider;
+            Assert.True(game.RunUntil(() => club.activeRoomName == RoomType.JuiceBar.ToString()));
+        }
+
         [Fact]
         public void The_harvested_apples_make_an_apple_juice_that_the_cloud_collects_and_a_juicer_is_served()
         {
             using (var game = new StartedGame(level: 5, coins: 2000, fitBucks: 100))
             {
-                // The player has built the bar and is taken into it.
-                var room = game.Get<IRoomManager>().Get<JuiceBarRoom>();
-                Assert.True(room.TryUnlockRequest());
-                Assert.Equal(SkipResult.Skipped, game.Wait(room.TrySkipAsync()));
-                var club = Object.FindObjectOfType<RoomsPresenterGame>() as IClubInteractionProvider;
-                Assert.True(game.RunUntil(() => club.activeRoomName == RoomType.JuiceBar.ToString()));
+                BuildTheBar(game);
                 var storage = game.Get<IStorage>();
                 var juiceBar = game.Get<LogicJuiceBar>();
                 var recipe = DataTables.instance.juiceRecipes.First(r => r.id == Storable.OfType<AppleJuice>());
@@ -126,9 +131,7 @@ namespace MyGym.Tests.Persons
             {
                 // The bar is built and its apple tree (6 apples, 600 s each) is full; the player
                 // harvests it, comes back 900 s later to one apple and harvests that too.
-                var room = game.Get<IRoomManager>().Get<JuiceBarRoom>();
-                Assert.True(room.TryUnlockRequest());
-                Assert.Equal(SkipResult.Skipped, game.Wait(room.TrySkipAsync()));
+                BuildTheBar(game);
                 Assert.True(game.RunUntil(() => game.Get<LogicJuiceBar>().FruitTrees["AppleTree"].IsAtCap));
                 Assert.Equal(6, game.Get<LogicJuiceBar>().CollectFruitsFromTree("AppleTree"));
                 game.ComeBack(hoursLater: 900f / 3600);
@@ -150,11 +153,7 @@ namespace MyGym.Tests.Persons
             {
                 // The player builds the bar, buys a third order slot and orders three apple juices;
                 // the first and the last are done, the middle one is still being made.
-                var room = game.Get<IRoomManager>().Get<JuiceBarRoom>();
-                Assert.True(room.TryUnlockRequest());
-                Assert.Equal(SkipResult.Skipped, game.Wait(room.TrySkipAsync()));
-                var club = Object.FindObjectOfType<RoomsPresenterGame>() as IClubInteractionProvider;
-                Assert.True(game.RunUntil(() => club.activeRoomName == RoomType.JuiceBar.ToString()));
+                BuildTheBar(game);
                 GameObject.Find("Bar").GetComponent<EventTrigger>().OnPointerClick(null);
                 Assert.True(game.RunUntil(() => game.Gui.makeJuice.isVisible));
                 var juiceBar = game.Get<LogicJuiceBar>();
