@@ -1,8 +1,9 @@
 // Stands in for the Appodeal ads SDK (AppodealAds.Unity.Api / .Common, an older plugin whose
 // listener interfaces carry exactly the members the game implements). Nothing is fetched or
 // shown: an initialized ad type is always loaded; showing a rewarded video reports shown, finished
-// (1 unit of reward), closed and then the next one loaded; an interstitial reports shown, closed,
-// loaded. Callbacks run at once on the caller's thread.
+// (1 unit of reward), closed and then the next one loaded (a test may have it closed before its
+// end instead: shown, closed unfinished); an interstitial reports shown, closed, loaded. Callbacks
+// run at once on the caller's thread.
 using AppodealAds.Unity.Common;
 using UnityEngine;
 
