@@ -236,11 +236,10 @@ namespace MyGym.Tests.Meta
             }
         }
 
-        // The friends window's Facebook button signs in (the stand-in signs in the local
-        // user of the data folder, kept in its sdk-local-account.json) and links the account on
-        // the server, then posts the friends; the Facebook bonus is paid, once. The same local user signed in from
-        // another data folder, on a profile of its own (Google Play's start-up sign-in refused there, or
-        // it would bring A's profile back), shows the social conflict.
+        // The friends window's Facebook button signs in (the stand-in signs in the local user of
+        // the data folder, kept in its sdk-local-account.json) and links the account on the
+        // server, then posts the friends; the Facebook bonus is paid, once. The same local user
+        // signed in from another data folder, on a profile of its own, shows the social conflict.
         [Fact]
         public void A_facebook_sign_in_is_linked_and_paid_once_and_the_same_id_on_another_profile_shows_the_social_conflict()
         {
@@ -271,11 +270,7 @@ namespace MyGym.Tests.Meta
                     account = File.ReadAllText(Path.Combine(a.Host.PersistentDataPath, LocalAccountFile));
                 }
 
-                using (var b = new StartedGame(level: 2, onStart: () =>
-                {
-                    File.WriteAllText(Path.Combine(Application.persistentDataPath, LocalAccountFile), account);
-                    PlayerPrefs.SetInt(GooglePlayStartAttempts, 0);
-                }))
+                using (var b = StartedWithAccountOf(account))
                 {
                     OpenFriends(b).TryConnectFacebook();
 
@@ -286,8 +281,9 @@ namespace MyGym.Tests.Meta
             }
         }
 
-        // The social conflict with the server gone when the player taps "use cloud": the
-        // restore fails, and the sign-in (the friends window's LoginAndSync) ends with the network LoggedIn.
+        // The social conflict with the server gone when the player taps "use cloud": the restore
+        // fails, and the sign-in (the friends window's LoginAndSync) ends with the network
+        // LoggedIn.
         [Fact]
         public void A_social_conflict_whose_cloud_restore_fails_ends_the_sign_in_logged_in()
         {
@@ -302,11 +298,7 @@ namespace MyGym.Tests.Meta
                     account = File.ReadAllText(Path.Combine(a.Host.PersistentDataPath, LocalAccountFile));
                 }
 
-                using (var b = new StartedGame(level: 2, onStart: () =>
-                {
-                    File.WriteAllText(Path.Combine(Application.persistentDataPath, LocalAccountFile), account);
-                    PlayerPrefs.SetInt(GooglePlayStartAttempts, 0);
-                }))
+                using (var b = StartedWithAccountOf(account))
                 {
                     var network = b.Get<ISocialManager>().Get<FacebookNetwork>();
                     var login = network.LoginAndSync(b.Get<IUserLegal>());
@@ -391,6 +383,18 @@ namespace MyGym.Tests.Meta
                 game.ComeBack();
                 return game.Get<LocallySavedData>().ProfileId;
             }
+        }
+
+        // Another player's start on a profile of his own, signed in to the networks with the given
+        // local account (Google Play's start-up sign-in refused, or it would bring that account's
+        // profile back).
+        private static StartedGame StartedWithAccountOf(string account)
+        {
+            return new StartedGame(level: 2, onStart: () =>
+            {
+                File.WriteAllText(Path.Combine(Application.persistentDataPath, LocalAccountFile), account);
+                PlayerPrefs.SetInt(GooglePlayStartAttempts, 0);
+            });
         }
 
         private static FriendsWindowViewModel OpenFriends(StartedGame game)
