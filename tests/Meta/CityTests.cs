@@ -1,6 +1,8 @@
 using System.Linq;
 using GalraLio.MyGym.Logic.Currencies;
 using GalraLio.MyGym.Logic.Player.Wallet;
+using GalraLio.MyGym.Logic.Rooms.Facade;
+using GalraLio.MyGym.Logic.Rooms.Types;
 using GalraLio.MyGym.Presentation.Openers;
 using GalraLio.MyGym.View.CameraHelpers;
 using GalraLio.MyGym.View.UI;
@@ -10,6 +12,7 @@ using GalraLio.MyGym.View.UI.HUD;
 using GalraLio.MyGym.View.UI.Windows.News;
 using GalraLio.MyGym.View.UI.WindowTypes;
 using HedgehogTeam.EasyTouch;
+using MyGym.Tests.Club;
 using MyGym.Tests.Start;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -95,6 +98,23 @@ namespace MyGym.Tests.Meta
                 EasyTouch.RaiseEvent(EasyTouch.EvtType.On_PinchOut, new Gesture { deltaPinch = 400f });
                 Assert.True(game.RunUntil(() => !game.Get<GlobalViewData>().IsGlobalViewEnabled));
                 Assert.True(game.RunUntil(() => Object.FindObjectsOfType<ZoneSignViewModel>().Length == 0));
+            }
+        }
+
+        // An open sport club's sign takes the player into the club, not to its locked window.
+        [Fact]
+        public void The_sign_of_an_open_sport_club_takes_the_player_into_the_club()
+        {
+            using (var game = ClubGame.WithSportClub(level: 8, coins: 1000, fitBucks: 200))
+            {
+                EasyTouch.RaiseEvent(EasyTouch.EvtType.On_PinchIn, new Gesture { deltaPinch = 400f });
+                ZoneSignViewModel sportClub = null;
+                Assert.True(game.RunUntil(() => (sportClub = Object.FindObjectsOfType<ZoneSignViewModel>().SingleOrDefault(sign => sign.InfoProvider is SportClubZoneInfoProvider)) != null));
+
+                sportClub.OnSignClicked();
+
+                Assert.True(game.RunUntil(() => game.Get<IRoomManager>().ActiveRoom is SportClubRoom));
+                Assert.False(game.Gui.windows.GetCurrentType() is SportClubLocked);
             }
         }
     }

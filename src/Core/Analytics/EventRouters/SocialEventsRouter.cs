@@ -43,13 +43,9 @@ namespace GalraLio.MyGym.Core.Analytics.EventRouters
                                 new GameEventParam("Level", PlayerProfile.level));
 		}
 
-		/// <summary>
-		/// Sent under the same event name as OnFixHelpRequested, only without Level, so the two can
-		/// be told apart only by which parameters are present.
-		/// </summary>
 		private void OnFixHelpProvided(int id)
 		{
-			Analytics.GameEvent("Fix Help Requested",
+			Analytics.GameEvent("Fix Help Provided",
 								new GameEventParam("Equipment ID", id));
 		}
 

@@ -47,10 +47,9 @@ namespace GalraLio.MyGym.Core.Strange.Commands.Game {
             if (Game.IsInMainMode == false || LogicTutorial.IsAnyTutorialRunning)
                 return;
 
-            // Retain keeps the command alive through the camera animation and the window. If there
-            // are no unread messages, Release is never called and the command stays retained.
-            Retain();
             if (NewsProvider.HasUnreadMessages) {
+                // Retain keeps the command alive through the camera animation and the window.
+                Retain();
                 var mailbox = Object.FindObjectOfType<MailboxCityObject>();
                 var camera = CameraController.instance;
                 // The flight cannot be interrupted, so OnMailboxShown is sure to run and the

@@ -50,6 +50,7 @@ namespace GalraLio.MyGym.Core.Strange.Commands.Startup {
             }
             // Retain keeps the command chain waiting until the async lookup finishes.
             Retain();
+            InitAdminKey();
             var result = await ServerApi.GetCidAsync(data.ProfileId, adminKey);
             if (!result.IsOk) {
                 Debug.LogError($"Error while converting Pid to Cid");

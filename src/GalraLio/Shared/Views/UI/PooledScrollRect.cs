@@ -230,7 +230,7 @@ namespace GalraLio.Shared.Views.UI {
 						if (itemWrapper.RealNumber + draggableItemWrappers.Count < realCount) {
 							itemWrapper.RealNumber += draggableItemWrappers.Count;
 							// We need to move on the neccessary number of draggables down to create the illusion of endless scrolling
-							itemWrapper.GetComponent<RectTransform>().anchoredPosition += Vector2.down * (DraggableHeight + Spacing) * draggableItemWrappers.Count;
+							itemWrapper.GetComponent<RectTransform>().anchoredPosition += -BaseDirectionVector * (DraggableHeight + Spacing) * draggableItemWrappers.Count;
 							itemWrapper.SetOptions(AllItems[itemWrapper.RealNumber]);
 							item.SetAsLastSibling();
 							item = content.GetChild(0);
@@ -323,7 +323,7 @@ namespace GalraLio.Shared.Views.UI {
 		/// Re-applies current options to every wrapper, for example after item data change.
 		/// </summary>
 		public void RefreshVisible() {
-			foreach (var wrapper in draggableItemWrappers) {
+			foreach (var wrapper in draggableItemWrappers.Take(realCount)) {
 				wrapper.SetOptions(AllItems[wrapper.RealNumber]);
 			}
 		}

@@ -74,17 +74,17 @@ namespace GalraLio.MyGym.View.UI.GlobalView.Zones
             var name = RoomManager.GetRoomNameOfType(RoomType.SportClub);
             switch (FeatureAvailable.Type)
             {
-                case CanUseFeatureResult.ResultType.CanUse:
-                // Open and level-locked clubs both show the room's locked view with a message
-                // built from the room name and the needed level.
+                // A level-locked club shows the room's locked view with a message built from the
+                // room name and the needed level.
                 case CanUseFeatureResult.ResultType.LockedNeededLevel:
                     var presentation = Object.FindObjectOfType<RoomsPresenterBase>();
                     var room = presentation.GetRoomOfType(RoomType.SportClub);
                     room.ShowLockedView(Loc.Get($"unlock{name}Message", FeatureAvailable.Level));
                     break;
+                case CanUseFeatureResult.ResultType.CanUse:
                 case CanUseFeatureResult.ResultType.AvailableForUnlock:
                 case CanUseFeatureResult.ResultType.Pending:
-                    // Unlock-ready and pending clubs go into the room instead.
+                    // Open, unlock-ready and pending clubs go into the room instead.
                     RoomManager.TryTransitTo(RoomType.SportClub);
                     break;
                 default:
